@@ -1,0 +1,43 @@
+using Jalbelio;
+using Jalbelio.Events;
+using Jalbelio.Events.ModalChannel;
+using Jalbelio.Events.XPromoChannel;
+using UnityEngine;
+using CrossPromo;
+using SlotChannel;
+
+namespace CrossPromo
+{
+	public class XPromoCloseButtonClickHandler : XPromoClickHandler
+	{
+		/// <summary>
+		/// Replaces the base click entirely, so no click callback or redirect happens; only a
+		/// closing zone inside a slot, and not inside a modal, detaches the slot and reports the
+		/// close.
+		/// </summary>
+		protected override void XpromoClicked()
+		{
+			if (zone != null && zone.closeModal)
+			{
+				var modal = GetComponentInParent<XPromoInterstitialModal>();
+
+				if (modal == null)
+				{
+					var slot = GetComponentInParent<XPromoSlot>();
+
+					if (slot != null)
+					{
+						// The first label is the one the slot was attached with, so it identifies
+						// which prefab to detach.
+						EventBus.Instance.Publish<DetachPrefab>(new DetachPrefab(slot.labels[0]));
+
+						if (callbacks.onClose != null)
+						{
+							callbacks.onClose(banner, version, zone);	
+						}
+					}
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,33 @@
+using Jalbelio.Base;
+using Jalbelio.Events;
+using Jalbelio.Framework.FTUE;
+using UnityEngine.Events;
+
+public class FTUEDebug : MHBehaviour
+{
+    IFtueStorage sm;
+
+    void Start()
+    {
+        base.Start();
+
+        eventBus.AddListener<StickyChannel.ProviderRequestAsync<IFtueStorage>>(
+            this, (StickyChannel.ProviderRequestAsync<IFtueStorage> e) => { sm = e.instance; });
+
+        AddDebug();
+    }
+
+    private void OnDestroy()
+    {
+        eventBus.RemoveAllListeners(this);
+    }
+
+    void AddDebug()
+    {
+        eventBus.Publish(new DebugChannel.AddDebugFunction()
+        {
+            name = "reset FTUe",
+            function = () => { sm.Reset("main"); }
+        });
+    }
+}

@@ -1,0 +1,49 @@
+using AlraVex;
+using UnityEngine;
+using Jalbelio.Currencies;
+
+namespace MHIAP
+{
+  /// <summary>
+  /// Coin package is a CurrencyPackage that handles Coins.
+  /// </summary>
+  public class CoinPackage : CurrencyPackage
+  {
+    public const int SKU_INDEX_PRICE = 2;
+
+    public const char SKU_SEPARATOR = '_';
+
+    public CoinPackage(string sku, PayingStatus target, OfferType type, System.Collections.Generic.List<ShopType> list, bool isFree = false, System.Collections.Generic.IEnumerable<TagType> tags = null) 
+    :   base(sku, target, type, list, isFree, tags) {
+      this.currencyType = CurrencyName.Coins;
+    }
+
+    /// <summary>
+    /// Parses the SKU. This method is called by the constructor.
+    /// </summary>
+    public override void ParseSku() {
+
+      if (string.IsNullOrEmpty(sku)) {
+        return;
+      }
+
+      string[] tokens = sku.Split(SKU_SEPARATOR);
+
+      int currentIndex = 0;
+      foreach (string token in tokens) {
+        switch (currentIndex) {
+          case SKU_INDEX_PRICE:
+            priceSku     = float.Parse(token);
+            break;
+        }
+        currentIndex++;
+      }
+
+      products = new System.Collections.Generic.List<IAPProduct>();
+      CoinProduct coin;
+      if (CoinProduct.TryParse(sku, tokens, out coin)) {
+        products.Add(coin);
+      }
+    }
+  }
+}

@@ -1,0 +1,34 @@
+using AlraVex;
+using UnityEngine;
+using Jalbelio.Currencies.Rewards;
+using Jalbelio.Currencies;
+using Jalbelio.Events;
+using Jalbelio.Events.StickyChannel;
+using AlraVex.Magic;
+
+namespace MHIAP {
+  public class DailyFreeMagicPackage : MagicPackage {
+    protected FreeMagicCooldown daily;
+    protected MagicProduct product;
+
+    public override bool IsValid() {
+      return daily != null && daily.CanBeClaimed();
+    }
+
+    public override void Consume(PurchaseResult purchaseResult) {
+      Logger.Info(string.Concat("Got free ", this.product.GetQuantity(), " magic"));
+
+      base.Consume(purchaseResult);
+
+      if (this.daily == null) {
+        Debug.LogError("DailyFreeMagicPackage cannot be used because missing FreeMagicCooldown");
+      } else {     
+        this.daily.AtClaim(this);
+      }
+    }   
+
+    void AtDailyFreeProvider(ProviderRequestAsync<MagicManager> ev) {
+      daily = ev.instance.GetDailyCooldown();
+    }
+  }
+}

@@ -1,0 +1,82 @@
+using Jalbelio.Events;
+using Jalbelio.Events.DebugChannel;
+using UnityEngine;
+using AlraVex;
+using Jalbelio.Leaderboard;
+using Jalbelio.Navigation.Manager;
+using Jalbelio.Navigation;
+using UnityEngine.Events;
+using Jalbelio.Currencies;
+using Jalbelio.Base;
+
+public class TournamentWithoutCooldownDebug : MHBehaviour
+{
+
+
+
+    public TournamentWithoutCooldownDebug()
+    {
+
+    }
+
+    void Start()
+    {
+        if (!(Debug.isDebugBuild))
+        {
+            return;
+        }
+        
+        // Runs only in debug builds, so release builds never call the base Start and never
+        // register these menu entries.
+        base.Start();
+
+        AddDebug();
+    }
+
+
+    protected void AddDebug()
+    {
+        this.eventBus.Publish(new AddDebugFunction
+        {
+            name = "Clear TWNCD",
+            function = delegate
+            {
+                // Subtracts a large amount instead of setting zero; the manager clamps the balance
+                // at 0, so this empties any realistic balance.
+                var channel = new CurrenciesChannel.UpdateCurrencyQuantity<Currency.TournamentWithoutCooldown>(-10000000, CurrencyUpdateSource.Debug);
+                this.eventBus.Publish(channel);
+            }
+        }
+        );
+
+        this.eventBus.Publish(new AddDebugFunction
+        {
+            name = "TWNCD +1",
+            function = delegate
+            {
+                var channel = new CurrenciesChannel.UpdateCurrencyQuantity<Currency.TournamentWithoutCooldown>(1, CurrencyUpdateSource.Debug);
+                this.eventBus.Publish(channel);
+            }
+        }
+        );
+
+        this.eventBus.Publish(new AddDebugFunction
+        {
+            name = "TWC +10",
+            function = delegate
+            {
+                // Despite the "TWC" label this adds to the same TournamentWithoutCooldown currency
+                // as the other entries.
+                var channel = new CurrenciesChannel.UpdateCurrencyQuantity<Currency.TournamentWithoutCooldown>(10, CurrencyUpdateSource.Debug);
+                this.eventBus.Publish(channel);
+            }
+        }
+        );
+
+    }
+
+
+
+
+
+}
