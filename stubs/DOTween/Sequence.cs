@@ -1,0 +1,190 @@
+// Stand-in for DOTween's Sequence (DG.Tweening), written for this project to run the game under .NET.
+using System;
+using System.Collections.Generic;
+
+namespace DG.Tweening
+{
+    /// <summary>
+    /// A timeline of nested tweens, intervals and callbacks. Nested tweens are driven by the sequence;
+    /// a callback runs when the sequence's position reaches its time.
+    /// </summary>
+    public sealed class Sequence : Tween
+    {
+        sealed class Item
+        {
+            internal float time;
+            internal Tween tween;
+            internal TweenCallback callback;
+            internal int order;
+        }
+
+        readonly List<Item> items = new List<Item>();
+        float lastAppendTime;
+        float lastPosition = -1f;
+        int lastLoop;
+        int nextOrder;
+
+        internal Sequence()
+        {
+            ease = Ease.Linear;
+        }
+
+        internal void Add(float time, Tween tween, TweenCallback callback)
+        {
+            if (tween != null)
+            {
+                if (tween.sequenceParent != null || tween.killed)
+                {
+                    UnityEngine.Debug.LogWarning("DOTween: a tween can be nested only once, and not after being killed.");
+                    return;
+                }
+                tween.sequenceParent = this;
+                tween.isPlaying = true;
+                TweenManager.Remove(tween);
+                if (tween.loops < 0)
+                    tween.loops = 1;
+            }
+            items.Add(new Item { time = time, tween = tween, callback = callback, order = nextOrder++ });
+            if (tween != null)
+                duration = Math.Max(duration, time + tween.delay + tween.FullDuration);
+            else
+                duration = Math.Max(duration, time);
+        }
+
+        // Unlike DOTween, where these are extension methods, they are members here, so that they are
+        // found without "using DG.Tweening;" (AlraVex/EndGameManager.cs calls them that way).
+
+        public Sequence Append(Tween t)
+        {
+            if (t == null)
+                return this;
+            lastAppendTime = duration;
+            Add(duration, t, null);
+            return this;
+        }
+
+        public Sequence Join(Tween t)
+        {
+            if (t != null)
+                Add(lastAppendTime, t, null);
+            return this;
+        }
+
+        public Sequence Insert(float atPosition, Tween t)
+        {
+            if (t != null)
+                Add(atPosition, t, null);
+            return this;
+        }
+
+        public Sequence AppendInterval(float interval)
+        {
+            duration += Math.Max(0f, interval);
+            return this;
+        }
+
+        public Sequence PrependInterval(float interval)
+        {
+            interval = Math.Max(0f, interval);
+            foreach (Item item in items)
+                item.time += interval;
+            lastAppendTime += interval;
+            duration += interval;
+            return this;
+        }
+
+        public Sequence AppendCallback(TweenCallback callback)
+        {
+            if (callback == null)
+                return this;
+            lastAppendTime = duration;
+            Add(duration, null, callback);
+            return this;
+        }
+
+        public Sequence PrependCallback(TweenCallback callback)
+        {
+            return InsertCallback(0f, callback);
+        }
+
+        public Sequence InsertCallback(float atPosition, TweenCallback callback)
+        {
+            if (callback != null)
+                Add(atPosition, null, callback);
+            return this;
+        }
+
+        public Sequence Prepend(Tween t)
+        {
+            if (t == null)
+                return this;
+            float shift = t.delay + t.FullDuration;
+            foreach (Item item in items)
+                item.time += shift;
+            lastAppendTime += shift;
+            duration += shift;
+            Add(0f, t, null);
+            return this;
+        }
+
+        internal override void Startup()
+        {
+        }
+
+        internal override void Apply(float loopPosition, int loopIndex)
+        {
+            float pos = loopPosition;
+            if (loopType == LoopType.Yoyo && loopIndex % 2 == 1)
+                pos = duration - loopPosition;
+            if (loopIndex != lastLoop)
+            {
+                lastLoop = loopIndex;
+                lastPosition = -1f;
+            }
+            bool forward = pos >= lastPosition;
+            List<Item> ordered = new List<Item>(items);
+            ordered.Sort((a, b) => a.time != b.time ? a.time.CompareTo(b.time) : a.order.CompareTo(b.order));
+            if (!forward)
+                ordered.Reverse();
+            float previous = lastPosition;
+            lastPosition = pos;
+            foreach (Item item in ordered)
+            {
+                if (killed)
+                    return;
+                if (item.callback != null)
+                {
+                    if (forward && applyingWithCallbacks && item.time > previous && item.time <= pos)
+                        Fire(item.callback);
+                    continue;
+                }
+                Tween t = item.tween;
+                if (t.killed)
+                    continue;
+                float local = pos - item.time - t.delay;
+                if (local < 0f && !t.startupDone)
+                    continue;
+                if (local < 0f && !forward && t.FullPosition <= 0f)
+                    continue;
+                t.GotoPosition(local, forward && applyingWithCallbacks);
+            }
+        }
+
+        internal override void DoRewind(bool includeDelay, bool fireRewind)
+        {
+            base.DoRewind(includeDelay, fireRewind);
+            lastPosition = -1f;
+            lastLoop = 0;
+            for (int i = items.Count - 1; i >= 0; i--)
+            {
+                Tween t = items[i].tween;
+                if (t != null && !t.killed && t.startupDone)
+                {
+                    t.GotoPosition(0f, false);
+                    t.isComplete = false;
+                    t.startFired = false;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,446 @@
+// Stand-in for DOTween's Tween and Tweener (DG.Tweening), written for this project to run the game under .NET.
+// Tweens run on the simulated clock of UnityStandIn.PlayerLoop.
+using System;
+using System.Collections.Generic;
+using DG.Tweening.Core;
+
+namespace DG.Tweening
+{
+    /// <summary>
+    /// A timed animation: an optional delay, then loops of `duration` seconds. It plays at creation
+    /// (unless paused) and is killed when complete unless SetAutoKill(false).
+    /// </summary>
+    public abstract class Tween
+    {
+        public object id;
+        public string stringId;
+        public int intId = -999;
+        public object target;
+        public float timeScale = 1f;
+        public bool isBackwards;
+        public TweenCallback onPlay;
+        public TweenCallback onPause;
+        public TweenCallback onRewind;
+        public TweenCallback onUpdate;
+        public TweenCallback onStepComplete;
+        public TweenCallback onComplete;
+        public TweenCallback onKill;
+        internal TweenCallback onStart;
+
+        internal float duration;
+        internal float delay;
+        internal int loops = 1;
+        internal LoopType loopType = DOTween.defaultLoopType;
+        internal Ease ease = DOTween.defaultEaseType;
+        internal bool autoKill = DOTween.defaultAutoKill;
+        internal bool independentUpdate = DOTween.defaultTimeScaleIndependent;
+        internal bool isRelative;
+        internal Sequence sequenceParent;
+
+        internal bool killed;
+        internal bool applyingWithCallbacks;
+        internal bool isPlaying;
+        internal bool isComplete;
+        internal bool startupDone;
+        internal bool startFired;
+        internal float elapsedDelay;
+        internal float position;
+        internal int completedLoops;
+
+        internal float FullPosition
+        {
+            get { return completedLoops * duration + position; }
+        }
+
+        internal float FullDuration
+        {
+            get { return loops < 0 ? float.PositiveInfinity : duration * loops; }
+        }
+
+        /// <summary>
+        /// Reads start values (first time the tween is reached).
+        /// </summary>
+        internal abstract void Startup();
+
+        /// <summary>
+        /// Sets the tweened values for a position inside a loop.
+        /// </summary>
+        internal abstract void Apply(float loopPosition, int loopIndex);
+
+        internal static void Fire(TweenCallback callback)
+        {
+            if (callback == null)
+                return;
+            try
+            {
+                callback();
+            }
+            catch (Exception e)
+            {
+                UnityEngine.Debug.LogException(e);
+            }
+        }
+
+        /// <summary>
+        /// Advances a top-level tween by dt seconds (after its own timeScale).
+        /// </summary>
+        internal void Advance(float dt)
+        {
+            if (killed || !isPlaying)
+                return;
+            dt *= timeScale * DOTween.timeScale;
+            if (isBackwards)
+            {
+                GotoPosition(FullPosition - dt, true);
+                return;
+            }
+            if (elapsedDelay < delay)
+            {
+                elapsedDelay += dt;
+                if (elapsedDelay < delay)
+                    return;
+                dt = elapsedDelay - delay;
+                elapsedDelay = delay;
+            }
+            GotoPosition(FullPosition + dt, true);
+        }
+
+        /// <summary>
+        /// Moves to a position (all loops counted), applying values and firing callbacks crossed.
+        /// </summary>
+        internal void GotoPosition(float to, bool withCallbacks)
+        {
+            if (killed)
+                return;
+            applyingWithCallbacks = withCallbacks;
+            if (!startupDone)
+            {
+                startupDone = true;
+                try
+                {
+                    Startup();
+                }
+                catch (Exception e)
+                {
+                    UnityEngine.Debug.LogException(e);
+                }
+            }
+            if (withCallbacks && !startFired)
+            {
+                startFired = true;
+                Fire(onStart);
+            }
+            float full = FullDuration;
+            if (to < 0f)
+                to = 0f;
+            if (to > full)
+                to = full;
+            bool forward = to >= FullPosition;
+            int previousLoops = completedLoops;
+
+            int newLoops;
+            float newPosition;
+            if (duration <= 0f)
+            {
+                newLoops = loops < 0 ? 1 : loops;
+                newPosition = 0f;
+                if (loops < 0)
+                    newLoops = previousLoops + 1;
+            }
+            else
+            {
+                newLoops = (int)Math.Floor(to / duration);
+                newPosition = to - newLoops * duration;
+                if (loops >= 0 && newLoops >= loops)
+                {
+                    newLoops = loops;
+                    newPosition = duration;
+                }
+            }
+
+            if (forward && withCallbacks)
+            {
+                for (int i = previousLoops; i < newLoops && !killed; i++)
+                {
+                    bool last = loops >= 0 && i == loops - 1;
+                    if (i != previousLoops || position < duration || duration <= 0f)
+                        SafeApply(duration, i);
+                    if (last)
+                        break;
+                    completedLoops = i + 1;
+                    position = 0f;
+                    Fire(onStepComplete);
+                }
+            }
+            if (killed)
+                return;
+            completedLoops = newLoops;
+            position = newPosition;
+            bool ended = loops >= 0 && completedLoops >= loops;
+            SafeApply(ended ? duration : position, ended ? Math.Max(0, loops - 1) : completedLoops);
+            if (withCallbacks)
+                Fire(onUpdate);
+
+            if (ended && forward && !isComplete)
+            {
+                isComplete = true;
+                isPlaying = false;
+                if (withCallbacks)
+                {
+                    Fire(onStepComplete);
+                    Fire(onComplete);
+                }
+                if (autoKill && sequenceParent == null && !killed)
+                    Kill(false);
+            }
+            else if (!ended)
+            {
+                isComplete = false;
+                if (!forward && to <= 0f && isBackwards && sequenceParent == null)
+                {
+                    isPlaying = false;
+                    if (withCallbacks)
+                        Fire(onRewind);
+                }
+            }
+        }
+
+        void SafeApply(float loopPosition, int loopIndex)
+        {
+            try
+            {
+                Apply(loopPosition, loopIndex);
+            }
+            catch (Exception e)
+            {
+                UnityEngine.Debug.LogException(e);
+                Kill(false);
+            }
+        }
+
+        /// <summary>
+        /// The eased progress (0 to 1) for a position inside a loop, with Yoyo loops reversed.
+        /// </summary>
+        internal float Progress(float loopPosition, int loopIndex)
+        {
+            float t = duration <= 0f ? 1f : loopPosition / duration;
+            if (loopType == LoopType.Yoyo && loopIndex % 2 == 1)
+                t = 1f - t;
+            return Easing.Evaluate(ease, t);
+        }
+
+        // ---- control, used by TweenExtensions ----
+
+        internal void DoPlay()
+        {
+            if (killed || isPlaying)
+                return;
+            if (isComplete && !isBackwards)
+                return;
+            if (isBackwards && FullPosition <= 0f)
+                return;
+            isPlaying = true;
+            Fire(onPlay);
+        }
+
+        internal void DoPause()
+        {
+            if (killed || !isPlaying)
+                return;
+            isPlaying = false;
+            Fire(onPause);
+        }
+
+        internal virtual void DoRewind(bool includeDelay, bool fireRewind)
+        {
+            if (killed)
+                return;
+            bool wasAtStart = FullPosition <= 0f && (!includeDelay || elapsedDelay <= 0f);
+            isPlaying = false;
+            isComplete = false;
+            if (startupDone)
+            {
+                completedLoops = 0;
+                position = 0f;
+                applyingWithCallbacks = false;
+                SafeApply(0f, 0);
+            }
+            completedLoops = 0;
+            position = 0f;
+            if (includeDelay)
+                elapsedDelay = 0f;
+            if (fireRewind && !wasAtStart)
+                Fire(onRewind);
+        }
+
+        internal void DoRestart(bool includeDelay, float changeDelayTo)
+        {
+            if (killed)
+                return;
+            if (changeDelayTo >= 0f)
+                delay = changeDelayTo;
+            DoRewind(includeDelay, false);
+            isBackwards = false;
+            startFired = false;
+            isPlaying = true;
+            Fire(onPlay);
+        }
+
+        internal void DoComplete(bool withCallbacks)
+        {
+            if (killed || loops < 0)
+                return;
+            if (!isComplete)
+            {
+                elapsedDelay = delay;
+                bool wasBackwards = isBackwards;
+                isBackwards = false;
+                GotoPosition(FullDuration, withCallbacks);
+                isBackwards = wasBackwards;
+            }
+        }
+
+        internal void DoKill(bool complete)
+        {
+            if (killed)
+                return;
+            if (complete)
+                DoComplete(true);
+            if (killed)
+                return;
+            Kill(false);
+        }
+
+        void Kill(bool unused)
+        {
+            killed = true;
+            isPlaying = false;
+            Fire(onKill);
+        }
+    }
+
+    /// <summary>
+    /// A tween of one value between its start and an end value.
+    /// </summary>
+    public abstract class Tweener : Tween
+    {
+    }
+
+    internal sealed class ValueTweener<T> : Tweener
+    {
+        readonly DOGetter<T> getter;
+        readonly DOSetter<T> setter;
+        readonly Func<T, T, float, T> lerp;
+        readonly Func<T, T, T> add;
+        readonly Func<T, float, T> custom;
+        T startValue;
+        T endValue;
+
+        internal ValueTweener(DOGetter<T> getter, DOSetter<T> setter, T endValue, float duration, Func<T, T, float, T> lerp, Func<T, T, T> add)
+        {
+            this.getter = getter;
+            this.setter = setter;
+            this.endValue = endValue;
+            this.duration = Math.Max(0f, duration);
+            this.lerp = lerp;
+            this.add = add;
+        }
+
+        /// <summary>
+        /// A tween whose value is worked out from the start value and the plain progress (punch,
+        /// shake, text).
+        /// </summary>
+        internal ValueTweener(DOGetter<T> getter, DOSetter<T> setter, float duration, Func<T, float, T> custom)
+        {
+            this.getter = getter;
+            this.setter = setter;
+            this.duration = Math.Max(0f, duration);
+            this.custom = custom;
+        }
+
+        internal override void Startup()
+        {
+            startValue = getter();
+            if (isRelative && add != null)
+                endValue = add(startValue, endValue);
+        }
+
+        internal override void Apply(float loopPosition, int loopIndex)
+        {
+            if (target is UnityEngine.Object o && o == null)
+            {
+                killed = true;
+                isPlaying = false;
+                return;
+            }
+            if (custom != null)
+            {
+                float t = duration <= 0f ? 1f : loopPosition / duration;
+                setter(custom(startValue, t));
+                return;
+            }
+            float e = Progress(loopPosition, loopIndex);
+            T from = startValue;
+            T to = endValue;
+            if (loopType == LoopType.Incremental && loopIndex > 0)
+            {
+                from = lerp(startValue, endValue, loopIndex);
+                to = lerp(startValue, endValue, loopIndex + 1);
+            }
+            setter(lerp(from, to, e));
+        }
+    }
+
+    /// <summary>
+    /// The running top-level tweens, advanced once a frame by UnityStandIn.PlayerLoop.
+    /// </summary>
+    internal static class TweenManager
+    {
+        static readonly List<Tween> tweens = new List<Tween>();
+
+        internal static void Add(Tween t)
+        {
+            tweens.Add(t);
+        }
+
+        internal static void Remove(Tween t)
+        {
+            tweens.Remove(t);
+        }
+
+        internal static void Update(float deltaTime, float unscaledDeltaTime)
+        {
+            foreach (Tween t in tweens.ToArray())
+            {
+                if (t.killed || t.sequenceParent != null)
+                    continue;
+                if (t.target is UnityEngine.Object o && o == null)
+                {
+                    t.DoKill(false);
+                    continue;
+                }
+                try
+                {
+                    t.Advance(t.independentUpdate ? unscaledDeltaTime : deltaTime);
+                }
+                catch (Exception e)
+                {
+                    UnityEngine.Debug.LogException(e);
+                }
+            }
+            tweens.RemoveAll(t => t.killed || t.sequenceParent != null);
+        }
+
+        internal static List<Tween> Active()
+        {
+            return tweens.FindAll(t => !t.killed && t.sequenceParent == null);
+        }
+
+        internal static void Clear()
+        {
+            foreach (Tween t in tweens)
+                t.killed = true;
+            tweens.Clear();
+        }
+    }
+}

@@ -1,0 +1,148 @@
+// Stand-in for Unity's UnityEngine.Debug, written for this project to run the game under .NET.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text.Json;
+using UnityStandIn;
+
+namespace UnityEngine
+{
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    /// <summary>
+    /// Writes each message as one line on standard output; warnings, errors and exceptions get a
+    /// short prefix.
+    /// </summary>
+    public static class Debug
+    {
+        static string settingsRoot;
+        static bool settingsDebugBuild;
+
+        /// <summary>
+        /// PlayerLoop.IsDebugBuild when set, else "developmentBuild" of ProjectSettings.json at the
+        /// resources root (false when missing).
+        /// </summary>
+        public static bool isDebugBuild
+        {
+            get
+            {
+                if (PlayerLoop.IsDebugBuild.HasValue)
+                    return PlayerLoop.IsDebugBuild.Value;
+                string root = PlayerLoop.ResourcesRoot;
+                if (settingsRoot != root)
+                {
+                    settingsRoot = root;
+                    settingsDebugBuild = ReadDevelopmentBuild(Path.Combine(root, "ProjectSettings.json"));
+                }
+                return settingsDebugBuild;
+            }
+        }
+
+        static bool ReadDevelopmentBuild(string file)
+        {
+            try
+            {
+                if (!File.Exists(file))
+                    return false;
+                using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
+                {
+                    JsonElement e;
+                    return doc.RootElement.ValueKind == JsonValueKind.Object
+                        && doc.RootElement.TryGetProperty("developmentBuild", out e)
+                        && e.ValueKind == JsonValueKind.True;
+                }
+            }
+            catch (Exception e)
+            {
+                Write("WARNING: cannot read " + file + ": " + e.Message);
+                return false;
+            }
+        }
+
+        internal static void ForgetSettings()
+        {
+            settingsRoot = null;
+        }
+
+        public static bool developerConsoleVisible { get; set; }
+
+        internal static void Write(string line)
+        {
+            Console.Out.WriteLine(line == null ? "" : line.Replace("\r", "").Replace("\n", " | "));
+        }
+
+        static string Text(object message)
+        {
+            return message == null ? "Null" : message.ToString();
+        }
+
+        public static void Log(object message) { Write(Text(message)); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogWarning(object message) { Write("WARNING: " + Text(message)); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogError(object message) { Write("ERROR: " + Text(message)); }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+        public static void LogFormat(Object context, string format, params object[] args) { LogFormat(format, args); }
+        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
+        public static void LogWarningFormat(Object context, string format, params object[] args) { LogWarningFormat(format, args); }
+        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+        public static void LogErrorFormat(Object context, string format, params object[] args) { LogErrorFormat(format, args); }
+
+        public static void LogException(Exception exception)
+        {
+            if (exception == null)
+            {
+                Write("EXCEPTION: null");
+                return;
+            }
+            string where = "";
+            StackTrace trace = new StackTrace(exception, false);
+            if (trace.FrameCount > 0)
+            {
+                System.Reflection.MethodBase m = trace.GetFrame(0).GetMethod();
+                if (m != null)
+                    where = " (at " + (m.DeclaringType == null ? "" : m.DeclaringType.FullName + ".") + m.Name + ")";
+            }
+            Write("EXCEPTION: " + exception.GetType().FullName + ": " + exception.Message + where);
+        }
+
+        public static void LogException(Exception exception, Object context) { LogException(exception); }
+
+        public static void LogAssertion(object message) { Write("ASSERT: " + Text(message)); }
+
+        public static void Assert(bool condition)
+        {
+            if (!condition)
+                LogAssertion("Assertion failed");
+        }
+
+        public static void Assert(bool condition, object message)
+        {
+            if (!condition)
+                LogAssertion(message);
+        }
+
+        public static void Assert(bool condition, string message)
+        {
+            if (!condition)
+                LogAssertion(message);
+        }
+
+        public static void Assert(bool condition, object message, Object context) { Assert(condition, message); }
+
+        public static void AssertFormat(bool condition, string format, params object[] args)
+        {
+            if (!condition)
+                LogAssertion(string.Format(format, args));
+        }
+
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+        public static void DrawRay(Vector3 start, Vector3 dir) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+        public static void Break() { }
+        public static void ClearDeveloperConsole() { }
+    }
+}

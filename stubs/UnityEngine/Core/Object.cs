@@ -1,0 +1,223 @@
+// Stand-in for Unity's UnityEngine.Object, written for this project to run the game under .NET.
+using System;
+using System.Collections.Generic;
+using UnityStandIn;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Base of everything the engine owns. A destroyed object compares equal to null, as in Unity.
+    /// </summary>
+    public class Object
+    {
+        static int nextInstanceId = 1;
+
+        int instanceId;
+        string objectName;
+        internal bool isDestroyed;
+
+        public Object()
+        {
+            instanceId = nextInstanceId++;
+        }
+
+        public virtual string name
+        {
+            get { return objectName ?? ""; }
+            set { objectName = value; }
+        }
+
+        public HideFlags hideFlags { get; set; }
+
+        public int GetInstanceID()
+        {
+            return instanceId;
+        }
+
+        public override string ToString()
+        {
+            return name + " (" + GetType().FullName + ")";
+        }
+
+        public override bool Equals(object other)
+        {
+            if (other is Object o)
+                return this == o;
+            return other == null && isDestroyed;
+        }
+
+        public override int GetHashCode()
+        {
+            return instanceId;
+        }
+
+        internal Object CloneShallow()
+        {
+            Object copy = (Object)MemberwiseClone();
+            copy.instanceId = nextInstanceId++;
+            return copy;
+        }
+
+        internal static bool IsNull(Object o)
+        {
+            return ReferenceEquals(o, null) || o.isDestroyed;
+        }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool aNull = IsNull(a);
+            bool bNull = IsNull(b);
+            if (aNull || bNull)
+                return aNull && bNull;
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b)
+        {
+            return !(a == b);
+        }
+
+        public static implicit operator bool(Object o)
+        {
+            return !IsNull(o);
+        }
+
+        // ---- destruction ----
+
+        public static void Destroy(Object obj)
+        {
+            Destroy(obj, 0f);
+        }
+
+        public static void Destroy(Object obj, float t)
+        {
+            if (IsNull(obj))
+                return;
+            Engine.ScheduleDestroy(obj, t);
+        }
+
+        public static void DestroyImmediate(Object obj)
+        {
+            DestroyImmediate(obj, false);
+        }
+
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        {
+            if (IsNull(obj))
+                return;
+            Engine.DestroyNow(obj, true);
+        }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+        }
+
+        // ---- cloning ----
+
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return (T)Cloner.Instantiate(original, null, false, null, null);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return (T)Cloner.Instantiate(original, parent, false, null, null);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+        {
+            return (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return (T)Cloner.Instantiate(original, null, true, position, rotation);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            return (T)Cloner.Instantiate(original, parent, true, position, rotation);
+        }
+
+        public static Object Instantiate(Object original)
+        {
+            return Cloner.Instantiate(original, null, false, null, null);
+        }
+
+        public static Object Instantiate(Object original, Transform parent)
+        {
+            return Cloner.Instantiate(original, parent, false, null, null);
+        }
+
+        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
+        {
+            return Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            return Cloner.Instantiate(original, null, true, position, rotation);
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
+        {
+            return Cloner.Instantiate(original, parent, true, position, rotation);
+        }
+
+        // ---- finding ----
+
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            return (T)FindObjectOfType(typeof(T));
+        }
+
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
+        {
+            return (T)FindObjectOfType(typeof(T), includeInactive);
+        }
+
+        public static Object FindObjectOfType(Type type)
+        {
+            return FindObjectOfType(type, false);
+        }
+
+        public static Object FindObjectOfType(Type type, bool includeInactive)
+        {
+            foreach (Object o in Engine.FindObjects(type, includeInactive))
+                return o;
+            return null;
+        }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return FindObjectsOfType<T>(false);
+        }
+
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+        {
+            List<T> result = new List<T>();
+            foreach (Object o in Engine.FindObjects(typeof(T), includeInactive))
+                result.Add((T)o);
+            return result.ToArray();
+        }
+
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            return Engine.FindObjects(type, false).ToArray();
+        }
+    }
+
+    [Flags]
+    public enum HideFlags
+    {
+        None = 0,
+        HideInHierarchy = 1,
+        HideInInspector = 2,
+        DontSaveInEditor = 4,
+        NotEditable = 8,
+        DontSaveInBuild = 16,
+        DontUnloadUnusedAsset = 32,
+        DontSave = 52,
+        HideAndDontSave = 61
+    }
+}

@@ -1,0 +1,149 @@
+// Stand-in for Unity's UnityEngine.PlayerPrefs, written for this project to run the game under .NET.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Key/value settings kept in memory and in the JSON file PlayerPrefs.json under
+    /// Application.persistentDataPath (written on every change and on Save).
+    /// </summary>
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, object> values;
+        static string loadedFrom;
+
+        internal static string FilePath
+        {
+            get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); }
+        }
+
+        static Dictionary<string, object> Values
+        {
+            get
+            {
+                string file = FilePath;
+                if (values == null || loadedFrom != file)
+                {
+                    loadedFrom = file;
+                    values = Load(file);
+                }
+                return values;
+            }
+        }
+
+        static Dictionary<string, object> Load(string file)
+        {
+            Dictionary<string, object> result = new Dictionary<string, object>();
+            if (!File.Exists(file))
+                return result;
+            try
+            {
+                using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
+                {
+                    foreach (JsonProperty section in doc.RootElement.EnumerateObject())
+                    {
+                        foreach (JsonProperty p in section.Value.EnumerateObject())
+                        {
+                            if (section.Name == "ints")
+                                result[p.Name] = p.Value.GetInt32();
+                            else if (section.Name == "floats")
+                                result[p.Name] = p.Value.GetSingle();
+                            else if (section.Name == "strings")
+                                result[p.Name] = p.Value.GetString();
+                        }
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarning("PlayerPrefs: cannot read " + file + ": " + e.Message);
+            }
+            return result;
+        }
+
+        public static void Save()
+        {
+            Dictionary<string, object> all = Values;
+            SortedDictionary<string, int> ints = new SortedDictionary<string, int>(StringComparer.Ordinal);
+            SortedDictionary<string, float> floats = new SortedDictionary<string, float>(StringComparer.Ordinal);
+            SortedDictionary<string, string> strings = new SortedDictionary<string, string>(StringComparer.Ordinal);
+            foreach (KeyValuePair<string, object> kv in all)
+            {
+                if (kv.Value is int i)
+                    ints[kv.Key] = i;
+                else if (kv.Value is float f)
+                    floats[kv.Key] = f;
+                else
+                    strings[kv.Key] = (string)kv.Value;
+            }
+            var doc = new Dictionary<string, object> { { "ints", ints }, { "floats", floats }, { "strings", strings } };
+            string file = FilePath;
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, JsonSerializer.Serialize(doc, new JsonSerializerOptions { WriteIndented = true }));
+        }
+
+        static void Set(string key, object value)
+        {
+            Values[key] = value;
+            Save();
+        }
+
+        public static void SetInt(string key, int value) { Set(key, value); }
+        public static void SetFloat(string key, float value) { Set(key, value); }
+        public static void SetString(string key, string value) { Set(key, value ?? ""); }
+
+        public static int GetInt(string key) { return GetInt(key, 0); }
+        public static float GetFloat(string key) { return GetFloat(key, 0f); }
+        public static string GetString(string key) { return GetString(key, ""); }
+
+        public static int GetInt(string key, int defaultValue)
+        {
+            object v;
+            return Values.TryGetValue(key, out v) && v is int i ? i : defaultValue;
+        }
+
+        public static float GetFloat(string key, float defaultValue)
+        {
+            object v;
+            return Values.TryGetValue(key, out v) && v is float f ? f : defaultValue;
+        }
+
+        public static string GetString(string key, string defaultValue)
+        {
+            object v;
+            return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue;
+        }
+
+        public static bool HasKey(string key)
+        {
+            return Values.ContainsKey(key);
+        }
+
+        public static void DeleteKey(string key)
+        {
+            if (Values.Remove(key))
+                Save();
+        }
+
+        public static void DeleteAll()
+        {
+            Values.Clear();
+            Save();
+        }
+
+        /// <summary>
+        /// Empties the settings and deletes their file (for UnityStandIn.PlayerLoop.Reset).
+        /// </summary>
+        internal static void ResetAll()
+        {
+            values = new Dictionary<string, object>();
+            loadedFrom = FilePath;
+            if (File.Exists(loadedFrom))
+                File.Delete(loadedFrom);
+        }
+    }
+}

@@ -1,0 +1,166 @@
+// Stand-in for Unity's UnityEngine.Resources, written for this project to run the game under .NET.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityStandIn;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Loads from UnityStandIn.PlayerLoop.ResourcesRoot: a GameObject from "path.prefab.json", a
+    /// TextAsset from a text file, and art (Sprite, Texture, AudioClip...) as a blank placeholder named
+    /// after the path, which is never null.
+    /// </summary>
+    public static class Resources
+    {
+        static readonly string[] textExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml" };
+        static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return (T)Load(path, typeof(T));
+        }
+
+        public static Object Load(string path)
+        {
+            return Load(path, typeof(Object));
+        }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            path = Normalize(path);
+            Type type = systemTypeInstance ?? typeof(Object);
+
+            if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject prefab = PrefabLoader.Load(path);
+                if (prefab != null)
+                    return typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : (Object)prefab;
+                if (type != typeof(Object))
+                {
+                    Debug.LogWarning("Resources.Load: no prefab '" + path + "' (looked for " + Path.Combine(PlayerLoop.ResourcesRoot, path + ".prefab.json") + ")");
+                    return null;
+                }
+            }
+            if (typeof(TextAsset).IsAssignableFrom(type) || type == typeof(Object))
+                return LoadText(path);
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+                return PrefabLoader.LoadScriptableObject(path, type);
+            return Placeholder(path, type);
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            List<T> result = new List<T>();
+            foreach (Object o in LoadAll(path, typeof(T)))
+                result.Add((T)o);
+            return result.ToArray();
+        }
+
+        public static Object[] LoadAll(string path)
+        {
+            return LoadAll(path, typeof(Object));
+        }
+
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            List<Object> result = new List<Object>();
+            string folder = Path.Combine(PlayerLoop.ResourcesRoot, Normalize(path));
+            if (!Directory.Exists(folder))
+                return result.ToArray();
+            List<string> files = new List<string>(Directory.GetFiles(folder));
+            files.Sort(StringComparer.Ordinal);
+            foreach (string file in files)
+            {
+                string fileName = Path.GetFileName(file);
+                string element = fileName.EndsWith(".prefab.json") ? fileName.Substring(0, fileName.Length - ".prefab.json".Length) : Path.GetFileNameWithoutExtension(fileName);
+                Object o = Load(Normalize(path) + "/" + element, systemTypeInstance);
+                if (o != null && systemTypeInstance.IsInstanceOfType(o) && !result.Contains(o))
+                    result.Add(o);
+            }
+            return result.ToArray();
+        }
+
+        public static void UnloadAsset(Object assetToUnload)
+        {
+        }
+
+        static string Normalize(string path)
+        {
+            return (path ?? "").Trim().Replace('\\', '/').Trim('/');
+        }
+
+        static TextAsset LoadText(string path)
+        {
+            string key = "text|" + PlayerLoop.ResourcesRoot + "|" + path;
+            Object cached;
+            if (assets.TryGetValue(key, out cached))
+                return (TextAsset)cached;
+            string file = null;
+            string exact = Path.Combine(PlayerLoop.ResourcesRoot, path);
+            if (File.Exists(exact))
+                file = exact;
+            foreach (string ext in textExtensions)
+                if (file == null && File.Exists(exact + ext))
+                    file = exact + ext;
+            if (file == null)
+                return null;
+            byte[] bytes = File.ReadAllBytes(file);
+            string text = new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF');
+            TextAsset asset = new TextAsset(text, bytes) { name = LastSegment(path) };
+            assets[key] = asset;
+            return asset;
+        }
+
+        internal static Object Placeholder(string path, Type type)
+        {
+            string key = type.FullName + "|" + path;
+            Object cached;
+            if (assets.TryGetValue(key, out cached))
+                return cached;
+            string name = LastSegment(path);
+            Object o;
+            if (type == typeof(Sprite))
+                o = Sprite.Blank(name);
+            else if (type == typeof(Texture) || type == typeof(Texture2D))
+                o = new Texture2D(2, 2) { name = name };
+            else if (type == typeof(Material))
+                o = new Material(Shader.Find("Default")) { name = name };
+            else if (type == typeof(Shader))
+                o = Shader.Find(name);
+            else if (type == typeof(Font))
+                o = new Font(name);
+            else if (type == typeof(AudioClip))
+                o = new AudioClip { name = name, length = 1f };
+            else if (type == typeof(Mesh))
+                o = new Mesh { name = name };
+            else
+            {
+                try
+                {
+                    o = (Object)Activator.CreateInstance(type, true);
+                    o.name = name;
+                }
+                catch (Exception)
+                {
+                    Debug.LogWarning("Resources.Load: cannot make a placeholder " + type.Name + " for '" + path + "'");
+                    return null;
+                }
+            }
+            assets[key] = o;
+            return o;
+        }
+
+        static string LastSegment(string path)
+        {
+            int slash = path.LastIndexOf('/');
+            return slash < 0 ? path : path.Substring(slash + 1);
+        }
+
+        internal static void ClearCache()
+        {
+            assets.Clear();
+        }
+    }
+}

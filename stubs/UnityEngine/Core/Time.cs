@@ -1,0 +1,56 @@
+// Stand-in for Unity's UnityEngine.Time, written for this project to run the game under .NET.
+namespace UnityEngine
+{
+    /// <summary>
+    /// The simulated clock; UnityStandIn.PlayerLoop advances it one frame at a time.
+    /// </summary>
+    public static class Time
+    {
+        internal static double timeValue;
+        internal static double unscaledValue;
+        internal static double realtimeValue;
+        internal static float deltaValue;
+        internal static float unscaledDeltaValue;
+        internal static int frameValue;
+        static float scale = 1f;
+
+        public static float time { get { return (float)timeValue; } }
+        public static float timeSinceLevelLoad { get { return (float)timeValue; } }
+        public static float unscaledTime { get { return (float)unscaledValue; } }
+        public static float realtimeSinceStartup { get { return (float)realtimeValue; } }
+        public static float deltaTime { get { return deltaValue; } }
+        public static float unscaledDeltaTime { get { return unscaledDeltaValue; } }
+        public static float smoothDeltaTime { get { return deltaValue; } }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedTime { get { return (float)timeValue; } }
+        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+        public static int frameCount { get { return frameValue; } }
+
+        public static float timeScale
+        {
+            get { return scale; }
+            set { scale = value < 0f ? 0f : value; }
+        }
+
+        internal static void Advance(float seconds)
+        {
+            frameValue++;
+            unscaledDeltaValue = seconds;
+            deltaValue = seconds * scale;
+            timeValue += deltaValue;
+            unscaledValue += seconds;
+            realtimeValue += seconds;
+        }
+
+        internal static void Reset()
+        {
+            timeValue = 0;
+            unscaledValue = 0;
+            realtimeValue = 0;
+            deltaValue = 0;
+            unscaledDeltaValue = 0;
+            frameValue = 0;
+            scale = 1f;
+        }
+    }
+}

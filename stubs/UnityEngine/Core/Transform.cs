@@ -1,0 +1,316 @@
+// Stand-in for Unity's UnityEngine.Transform, written for this project to run the game under .NET.
+using System.Collections;
+using System.Collections.Generic;
+using UnityStandIn;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Position, rotation and scale in a real parent/children hierarchy. World values come from the
+    /// parent chain: position = parent.position + parent.rotation * (parent.lossyScale * localPosition).
+    /// </summary>
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform parentTransform;
+        internal readonly List<Transform> children = new List<Transform>();
+        Vector3 localPos;
+        Quaternion localRot = Quaternion.identity;
+        Vector3 localScl = Vector3.one;
+
+        internal Transform()
+        {
+        }
+
+        public Transform parent
+        {
+            get { return parentTransform; }
+            set { SetParent(value, true); }
+        }
+
+        public Transform root
+        {
+            get
+            {
+                Transform t = this;
+                while (t.parentTransform != null)
+                    t = t.parentTransform;
+                return t;
+            }
+        }
+
+        public int childCount
+        {
+            get { return children.Count; }
+        }
+
+        public bool hasChanged { get; set; }
+
+        // ---- local values ----
+
+        public Vector3 localPosition
+        {
+            get { return localPos; }
+            set { localPos = value; hasChanged = true; }
+        }
+
+        public Quaternion localRotation
+        {
+            get { return localRot; }
+            set { localRot = value; hasChanged = true; }
+        }
+
+        public Vector3 localScale
+        {
+            get { return localScl; }
+            set { localScl = value; hasChanged = true; }
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get { return localRot.eulerAngles; }
+            set { localRotation = Quaternion.Euler(value); }
+        }
+
+        // ---- world values ----
+
+        public Vector3 position
+        {
+            get { return parentTransform == null ? localPos : parentTransform.TransformPoint(localPos); }
+            set { localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return parentTransform == null ? localRot : parentTransform.rotation * localRot; }
+            set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+        }
+
+        public Vector3 eulerAngles
+        {
+            get { return rotation.eulerAngles; }
+            set { rotation = Quaternion.Euler(value); }
+        }
+
+        public Vector3 lossyScale
+        {
+            get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); }
+        }
+
+        public Vector3 right { get { return rotation * Vector3.right; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
+
+        public Vector3 TransformPoint(Vector3 local)
+        {
+            return position + rotation * Vector3.Scale(lossyScale, local);
+        }
+
+        public Vector3 TransformPoint(float x, float y, float z)
+        {
+            return TransformPoint(new Vector3(x, y, z));
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 world)
+        {
+            Vector3 v = Quaternion.Inverse(rotation) * (world - position);
+            Vector3 s = lossyScale;
+            return new Vector3(Divide(v.x, s.x), Divide(v.y, s.y), Divide(v.z, s.z));
+        }
+
+        public Vector3 InverseTransformPoint(float x, float y, float z)
+        {
+            return InverseTransformPoint(new Vector3(x, y, z));
+        }
+
+        public Vector3 TransformDirection(Vector3 direction)
+        {
+            return rotation * direction;
+        }
+
+        public Vector3 InverseTransformDirection(Vector3 direction)
+        {
+            return Quaternion.Inverse(rotation) * direction;
+        }
+
+        public Vector3 TransformVector(Vector3 vector)
+        {
+            return rotation * Vector3.Scale(lossyScale, vector);
+        }
+
+        public Vector3 InverseTransformVector(Vector3 vector)
+        {
+            Vector3 v = Quaternion.Inverse(rotation) * vector;
+            Vector3 s = lossyScale;
+            return new Vector3(Divide(v.x, s.x), Divide(v.y, s.y), Divide(v.z, s.z));
+        }
+
+        static float Divide(float a, float b)
+        {
+            return b == 0f ? 0f : a / b;
+        }
+
+        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
+        {
+            this.position = position;
+            this.rotation = rotation;
+        }
+
+        public void Translate(Vector3 translation)
+        {
+            position += translation;
+        }
+
+        public void Translate(float x, float y, float z)
+        {
+            Translate(new Vector3(x, y, z));
+        }
+
+        public void Rotate(Vector3 eulers)
+        {
+            localRotation = localRot * Quaternion.Euler(eulers);
+        }
+
+        public void Rotate(float xAngle, float yAngle, float zAngle)
+        {
+            Rotate(new Vector3(xAngle, yAngle, zAngle));
+        }
+
+        // ---- hierarchy ----
+
+        public void SetParent(Transform parent)
+        {
+            SetParent(parent, true);
+        }
+
+        public void SetParent(Transform newParent, bool worldPositionStays)
+        {
+            if (isDestroyed || ReferenceEquals(newParent, parentTransform))
+                return;
+            for (Transform t = newParent; t != null; t = t.parentTransform)
+            {
+                if (ReferenceEquals(t, this))
+                {
+                    Debug.LogError("Cannot make '" + name + "' a child of itself or of one of its children.");
+                    return;
+                }
+            }
+            Vector3 worldPos = position;
+            Quaternion worldRot = rotation;
+            Vector3 worldScale = lossyScale;
+            bool wasLive = gameObject.activeInHierarchy;
+
+            if (parentTransform != null)
+                parentTransform.children.Remove(this);
+            else
+                Engine.RemoveRoot(this);
+            parentTransform = newParent;
+            if (newParent != null)
+                newParent.children.Add(this);
+            else
+                Engine.AddRoot(this);
+
+            if (worldPositionStays)
+            {
+                position = worldPos;
+                rotation = worldRot;
+                Vector3 ps = newParent == null ? Vector3.one : newParent.lossyScale;
+                localScale = new Vector3(Divide(worldScale.x, ps.x), Divide(worldScale.y, ps.y), Divide(worldScale.z, ps.z));
+            }
+            Engine.OnActiveChanged(gameObject, wasLive);
+        }
+
+        public Transform GetChild(int index)
+        {
+            if (index < 0 || index >= children.Count)
+                throw new UnityException("Transform child out of bounds");
+            return children[index];
+        }
+
+        /// <summary>
+        /// Finds a descendant by a path of child names separated by '/'; null when absent.
+        /// </summary>
+        public Transform Find(string n)
+        {
+            if (n == null)
+                return null;
+            Transform current = this;
+            foreach (string part in n.Split('/'))
+            {
+                if (part.Length == 0)
+                    continue;
+                Transform next = null;
+                foreach (Transform child in current.children)
+                {
+                    if (child.name == part)
+                    {
+                        next = child;
+                        break;
+                    }
+                }
+                if (next == null)
+                    return null;
+                current = next;
+            }
+            return current;
+        }
+
+        public Transform FindChild(string n)
+        {
+            return Find(n);
+        }
+
+        public bool IsChildOf(Transform parent)
+        {
+            for (Transform t = this; t != null; t = t.parentTransform)
+                if (ReferenceEquals(t, parent))
+                    return true;
+            return false;
+        }
+
+        public void DetachChildren()
+        {
+            foreach (Transform child in children.ToArray())
+                child.SetParent(null, true);
+        }
+
+        public int GetSiblingIndex()
+        {
+            return parentTransform == null ? Engine.RootIndex(this) : parentTransform.children.IndexOf(this);
+        }
+
+        public void SetSiblingIndex(int index)
+        {
+            List<Transform> list = parentTransform == null ? Engine.RootList() : parentTransform.children;
+            if (!list.Remove(this))
+                return;
+            if (index < 0)
+                index = 0;
+            if (index > list.Count)
+                index = list.Count;
+            list.Insert(index, this);
+        }
+
+        public void SetAsFirstSibling()
+        {
+            SetSiblingIndex(0);
+        }
+
+        public void SetAsLastSibling()
+        {
+            SetSiblingIndex(int.MaxValue);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return children.ToArray().GetEnumerator();
+        }
+
+        public void LookAt(Transform target)
+        {
+        }
+
+        public void LookAt(Vector3 worldPosition)
+        {
+        }
+    }
+}

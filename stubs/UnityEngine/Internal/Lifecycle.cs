@@ -1,0 +1,99 @@
+// Part of the stand-in for Unity's engine, written for this project to run the game under .NET:
+// finding and calling script messages (Awake, Start, Update...) by name, as Unity does.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+namespace UnityStandIn
+{
+    internal static class Lifecycle
+    {
+        const BindingFlags Declared = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        static readonly Dictionary<string, MethodInfo> cache = new Dictionary<string, MethodInfo>();
+
+        /// <summary>
+        /// The method of that name and parameter list declared on the most derived type of the chain
+        /// (private ones included), or null.
+        /// </summary>
+        internal static MethodInfo Find(Type type, string name, Type[] parameters)
+        {
+            string key = type.AssemblyQualifiedName + "|" + name + "|" + parameters.Length + (parameters.Length > 0 ? parameters[0].Name : "");
+            MethodInfo found;
+            if (cache.TryGetValue(key, out found))
+                return found;
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+            {
+                found = t.GetMethod(name, Declared, null, parameters, null);
+                if (found != null && !found.IsGenericMethodDefinition)
+                    break;
+                found = null;
+            }
+            cache[key] = found;
+            return found;
+        }
+
+        internal static void Call(MonoBehaviour mb, string name)
+        {
+            MethodInfo m = Find(mb.GetType(), name, Type.EmptyTypes);
+            if (m != null)
+                Invoke(mb, m, null);
+        }
+
+        internal static void Call(MonoBehaviour mb, string name, object arg)
+        {
+            MethodInfo m = Find(mb.GetType(), name, new[] { arg.GetType() });
+            if (m != null)
+                Invoke(mb, m, new[] { arg });
+        }
+
+        /// <summary>
+        /// Calls a method by name as Invoke/SendMessage/StartCoroutine(string) do: without arguments,
+        /// or with the one value given. Logs when there is no such method.
+        /// </summary>
+        internal static object CallByName(MonoBehaviour mb, string name, object value)
+        {
+            MethodInfo m = null;
+            if (value != null)
+                m = FindByNameOneArg(mb.GetType(), name, value.GetType());
+            if (m == null)
+                m = Find(mb.GetType(), name, Type.EmptyTypes);
+            if (m == null)
+            {
+                Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + name + " couldn't be called.");
+                return null;
+            }
+            return Invoke(mb, m, m.GetParameters().Length == 0 ? null : new[] { value });
+        }
+
+        static MethodInfo FindByNameOneArg(Type type, string name, Type argType)
+        {
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+            {
+                foreach (MethodInfo m in t.GetMethods(Declared))
+                {
+                    if (m.Name != name || m.IsGenericMethodDefinition)
+                        continue;
+                    ParameterInfo[] ps = m.GetParameters();
+                    if (ps.Length == 1 && ps[0].ParameterType.IsAssignableFrom(argType))
+                        return m;
+                }
+            }
+            return null;
+        }
+
+        internal static object Invoke(object target, MethodInfo m, object[] args)
+        {
+            try
+            {
+                return m.Invoke(target, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException ?? e, target as UnityEngine.Object);
+                return null;
+            }
+        }
+    }
+}

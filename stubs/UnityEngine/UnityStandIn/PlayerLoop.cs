@@ -1,0 +1,175 @@
+// Driver of the Unity stand-in (not Unity's API), written for this project to run the game under .NET:
+// the host and the tests advance the simulated frames with it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace UnityStandIn
+{
+    /// <summary>
+    /// Runs the engine's frames on a simulated clock. One Tick is: pending Starts, Update, due
+    /// coroutines and Invokes, DOTween, LateUpdate, end-of-frame coroutines, pending Destroys.
+    /// </summary>
+    public static class PlayerLoop
+    {
+        public const float FrameSeconds = 1f / 30f;
+
+        static string resourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
+        internal static readonly List<string> openedUrls = new List<string>();
+
+        /// <summary>
+        /// Where Resources.Load reads prefab files, text files and ProjectSettings.json.
+        /// </summary>
+        public static string ResourcesRoot
+        {
+            get { return resourcesRoot; }
+            set
+            {
+                if (resourcesRoot == value)
+                    return;
+                resourcesRoot = value;
+                PrefabLoader.ClearCache();
+                Resources.ClearCache();
+                Debug.ForgetSettings();
+            }
+        }
+
+        /// <summary>
+        /// Overrides Debug.isDebugBuild when set (null: read ProjectSettings.json).
+        /// </summary>
+        public static bool? IsDebugBuild { get; set; }
+
+        /// <summary>
+        /// Set by Application.Quit (and Quit()).
+        /// </summary>
+        public static bool QuitRequested { get; set; }
+
+        /// <summary>
+        /// Every URL given to Application.OpenURL, in order.
+        /// </summary>
+        public static IReadOnlyList<string> OpenedUrls
+        {
+            get { return openedUrls; }
+        }
+
+        /// <summary>
+        /// The file PlayerPrefs are kept in.
+        /// </summary>
+        public static string PlayerPrefsFile
+        {
+            get { return PlayerPrefs.FilePath; }
+        }
+
+        /// <summary>
+        /// Runs one frame of the given length (scaled by Time.timeScale for the game's clock).
+        /// </summary>
+        public static void Tick(float seconds)
+        {
+            if (Engine.phase != FramePhase.Idle)
+                throw new InvalidOperationException("PlayerLoop.Tick cannot be called from inside a frame.");
+            try
+            {
+                Time.Advance(seconds);
+                Input.BeginFrame();
+                Engine.phase = FramePhase.Start;
+                Engine.RunStarts();
+                Engine.phase = FramePhase.Update;
+                Engine.RunUpdates("Update");
+                Engine.phase = FramePhase.Coroutines;
+                Coroutines.ResumeFrame();
+                Invokes.Run();
+                Engine.phase = FramePhase.Tweens;
+                DG.Tweening.TweenManager.Update(Time.deltaTime, Time.unscaledDeltaTime);
+                Engine.phase = FramePhase.LateUpdate;
+                Engine.RunUpdates("LateUpdate");
+                Engine.phase = FramePhase.EndOfFrame;
+                Coroutines.ResumeEndOfFrame();
+                Engine.phase = FramePhase.Destroy;
+                Engine.ProcessDestroys();
+            }
+            finally
+            {
+                Input.EndFrame();
+                Engine.phase = FramePhase.Idle;
+            }
+        }
+
+        /// <summary>
+        /// Ticks frames of 1/30 s until at least that much simulated time has passed.
+        /// </summary>
+        public static void Run(float seconds)
+        {
+            int frames = (int)Math.Ceiling(seconds / FrameSeconds - 1e-4);
+            for (int i = 0; i < frames; i++)
+                Tick(FrameSeconds);
+        }
+
+        /// <summary>
+        /// The operating system pauses or resumes the app: OnApplicationFocus and OnApplicationPause on
+        /// every component of an active object.
+        /// </summary>
+        public static void SetApplicationPaused(bool paused)
+        {
+            Application.isFocused = !paused;
+            if (paused)
+            {
+                Engine.SendToActive("OnApplicationFocus", false);
+                Engine.SendToActive("OnApplicationPause", true);
+            }
+            else
+            {
+                Engine.SendToActive("OnApplicationPause", false);
+                Engine.SendToActive("OnApplicationFocus", true);
+            }
+        }
+
+        /// <summary>
+        /// The player quits: OnApplicationQuit on every component of an active object.
+        /// </summary>
+        public static void Quit()
+        {
+            Engine.SendToActive("OnApplicationQuit", null);
+            QuitRequested = true;
+        }
+
+        /// <summary>
+        /// An empty scene for the next test: every object gone (without lifecycle calls), time 0,
+        /// no coroutines, Invokes or tweens, PlayerPrefs emptied and their file deleted, no pressed
+        /// keys, no opened URLs, prefab cache cleared. ResourcesRoot and IsDebugBuild are kept.
+        /// </summary>
+        public static void Reset()
+        {
+            Engine.Reset();
+            Coroutines.Clear();
+            Invokes.Clear();
+            DG.Tweening.TweenManager.Clear();
+            Time.Reset();
+            PlayerPrefs.ResetAll();
+            Input.Reset();
+            openedUrls.Clear();
+            QuitRequested = false;
+            Application.isFocused = true;
+            PrefabLoader.ClearCache();
+            Resources.ClearCache();
+            Debug.ForgetSettings();
+            EventSystem.ClearAll();
+        }
+    }
+
+    /// <summary>
+    /// Keys the host presses (Escape is the Android back button).
+    /// </summary>
+    public static class Keyboard
+    {
+        /// <summary>
+        /// The key goes down and up within the next frame: Input.GetKeyDown/GetKeyUp/GetKey are true
+        /// during that Tick only.
+        /// </summary>
+        public static void Press(KeyCode key)
+        {
+            Input.Press(key);
+        }
+    }
+}
