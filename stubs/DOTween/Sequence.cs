@@ -154,7 +154,7 @@ namespace DG.Tweening
                     return;
                 if (item.callback != null)
                 {
-                    if (forward && applyingWithCallbacks && item.time > previous && item.time <= pos)
+                    if (forward && applyingWithCallbacks && item.time > previous + Epsilon && item.time <= pos + Epsilon)
                         Fire(item.callback);
                     continue;
                 }

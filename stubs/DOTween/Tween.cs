@@ -12,6 +12,9 @@ namespace DG.Tweening
     /// </summary>
     public abstract class Tween
     {
+        // Positions within this much of a boundary count as on it (frame times are sums of floats).
+        internal const float Epsilon = 1e-5f;
+
         public object id;
         public string stringId;
         public int intId = -999;
@@ -131,9 +134,9 @@ namespace DG.Tweening
                 Fire(onStart);
             }
             float full = FullDuration;
-            if (to < 0f)
+            if (to < Epsilon)
                 to = 0f;
-            if (to > full)
+            if (to > full - Epsilon)
                 to = full;
             bool forward = to >= FullPosition;
             int previousLoops = completedLoops;
@@ -149,8 +152,12 @@ namespace DG.Tweening
             }
             else
             {
-                newLoops = (int)Math.Floor(to / duration);
-                newPosition = to - newLoops * duration;
+                double q = to / duration;
+                double whole = Math.Round(q);
+                if (Math.Abs(q - whole) * duration < Epsilon)
+                    q = whole;
+                newLoops = (int)Math.Floor(q);
+                newPosition = Math.Max(0f, to - newLoops * duration);
                 if (loops >= 0 && newLoops >= loops)
                 {
                     newLoops = loops;

@@ -11,7 +11,7 @@ namespace UnityStandIn
     {
         const BindingFlags Declared = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-        static readonly Dictionary<string, MethodInfo> cache = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, Type), MethodInfo> cache = new Dictionary<(Type, string, Type), MethodInfo>();
 
         /// <summary>
         /// The method of that name and parameter list declared on the most derived type of the chain
@@ -19,7 +19,7 @@ namespace UnityStandIn
         /// </summary>
         internal static MethodInfo Find(Type type, string name, Type[] parameters)
         {
-            string key = type.AssemblyQualifiedName + "|" + name + "|" + parameters.Length + (parameters.Length > 0 ? parameters[0].Name : "");
+            var key = (type, name, parameters.Length > 0 ? parameters[0] : null);
             MethodInfo found;
             if (cache.TryGetValue(key, out found))
                 return found;
