@@ -119,7 +119,7 @@ namespace UnityStandIn
             {
                 foreach (FieldInfo f in t.GetFields(InstanceFields))
                 {
-                    if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+                    if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
                         continue;
                     object value = f.GetValue(from);
                     object own = f.GetValue(to);

@@ -382,7 +382,7 @@ namespace UnityStandIn
             {
                 foreach (FieldInfo f in t.GetFields(InstanceFields))
                 {
-                    if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+                    if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
                         continue;
                     if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))
                         continue;

@@ -86,7 +86,6 @@ namespace UnityEngine.UI
 
         [NonSerialized] bool isPointerInside;
         [NonSerialized] bool isPointerDown;
-        [NonSerialized] bool hasSelection;
 
         public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
         public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
@@ -225,12 +224,10 @@ namespace UnityEngine.UI
 
         public virtual void OnSelect(BaseEventData eventData)
         {
-            hasSelection = true;
         }
 
         public virtual void OnDeselect(BaseEventData eventData)
         {
-            hasSelection = false;
         }
 
         public virtual void Select()
