@@ -2,8 +2,8 @@ using Jalbelio.Database;
 using UnityEngine;
 using Jalbelio.Events;
 using Jalbelio.Navigation;
-using AlraVex.MHNavigationChannel;
-using Jalbelio.Navigation.NavigationChannel;
+using static AlraVex.MHNavigationChannel;
+using static Jalbelio.Navigation.NavigationChannel;
 
 public class ApplicationRootNode : Jalbelio.Navigation.Node 
 {

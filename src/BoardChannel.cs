@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Jalbelio;
-using Jalbelio.Localization;
 using Jalbelio.Events;
 using AlraVex;
-using MHCurrency;
 using MHIAP;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,7 +1,6 @@
 using Jalbelio.Coins;
 using Jalbelio.Events;
 using Jalbelio.Framework.Modules;
-using Jalbelio.Versioning;
 using System;
 using UnityEngine;
 using UnityEngine.Events;

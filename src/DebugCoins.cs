@@ -5,7 +5,7 @@ using Jalbelio.Base;
 using Jalbelio.Coins;
 using Jalbelio.Navigation;
 using AlraVex;
-using AlraVex.MHNavigationChannel;
+using static AlraVex.MHNavigationChannel;
 
 /// <summary>
 /// Adds debug menu actions for coins, the shop and the daily cooldown; in non-debug builds it

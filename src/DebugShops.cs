@@ -5,13 +5,10 @@ using Jalbelio.Events;
 using Jalbelio.MHResources;
 using Jalbelio.Navigation;
 using MHL;
-using MHLDK;
 using CrossPromo;
 using MHIAP;
 using AlraVex;
 using Jalbelio.Base;
-using Jalbelio.Tournaments;
-using Cards.Bundle;
 using Jalbelio.InGamePurchase;
 
 public class DebugShops : MHBehaviour

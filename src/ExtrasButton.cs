@@ -2,7 +2,7 @@ using UnityEngine;
 using Jalbelio.Currencies;
 using Jalbelio.Events;
 using Jalbelio.Navigation;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.StickyChannel;
 using Jalbelio.Base;
 using Jalbelio.Currencies.Rewards;
 using UnityEngine.EventSystems;

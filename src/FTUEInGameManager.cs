@@ -1,6 +1,5 @@
 using Jalbelio.Events;
 using Jalbelio.Framework.FTUE;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 

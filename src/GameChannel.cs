@@ -1,4 +1,3 @@
-using MHCurrency;
 using AlraVex;
 using Jalbelio;
 using Jalbelio.Events;

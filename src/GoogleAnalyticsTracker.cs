@@ -2,7 +2,6 @@ using Jalbelio.Base;
 using UnityEngine;
 using Jalbelio.Events;
 using Jalbelio.ApplicationChannel;
-using Jalbelio.Events.UiChannel;
 using Jalbelio.Events.TrackingChannel;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using Jalbelio.Debug;
-using Jalbelio.Edit;
 using Jalbelio.Leaderboard;
 using Jalbelio.Events;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Diagnostics;
-using UnityEngine.Profiling;
 using Debug = UnityEngine.Debug;
 using Jalbelio.Base;
 

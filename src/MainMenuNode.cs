@@ -1,6 +1,6 @@
 using Jalbelio.Base;
 using Jalbelio.Events;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.StickyChannel;
 using Jalbelio.Framework.FTUE;
 using Jalbelio.MHResources;
 using Jalbelio.Navigation;
@@ -8,8 +8,6 @@ using Jalbelio.SocialFacebook;
 using AlraVex;
 using UnityEngine.EventSystems;
 using UnityEngine;
-using Jalbelio.Module;
-using Jalbelio.Module.ModuleEntries;
 using System.Collections.Generic;
 
 public class MainMenuNode : Node

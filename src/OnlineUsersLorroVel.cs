@@ -1,7 +1,6 @@
 using System;
 
 using Jalbelio.Framework.Modules;
-using Jalbelio.Runtime;
 using Jalbelio.Base;
 
 [Serializable]

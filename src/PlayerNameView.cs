@@ -1,6 +1,6 @@
 using Jalbelio.Base;
 using Jalbelio.Events;
-using Jalbelio.Events.PrivateChannel;
+using static Jalbelio.Events.PrivateChannel;
 using AlraVex;
 using UnityEngine;
 using UnityEngine.UI;

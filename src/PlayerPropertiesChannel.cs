@@ -1,5 +1,3 @@
-using Jalbelio.Utils;
-using MHCurrency;
 using Jalbelio;
 using Jalbelio.Events;
 

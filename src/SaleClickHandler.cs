@@ -2,7 +2,7 @@ using Jalbelio;
 using UnityEngine;
 using Jalbelio.Events;
 using Jalbelio.Base;
-using Jalbelio.Events.ModalChannel;
+using static Jalbelio.Events.ModalChannel;
 using UnityEngine.UI;
 using CrossPromo;
 

@@ -3,7 +3,7 @@ using Jalbelio;
 using Jalbelio.Navigation;
 using Jalbelio.Events;
 using Jalbelio.InGamePurchase;
-using Jalbelio.Navigation.Manager;
+using static Jalbelio.Navigation.Manager;
 using MHIAP;
 using CrossPromo;
 

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Jalbelio.Base;
 using Jalbelio.Events;
-using Jalbelio.Events.ModalChannel;
+using static Jalbelio.Events.ModalChannel;
 using Jalbelio.Currencies;
 using MHIAP;
 using AlraVex;

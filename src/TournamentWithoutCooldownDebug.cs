@@ -1,9 +1,9 @@
 using Jalbelio.Events;
-using Jalbelio.Events.DebugChannel;
+using static Jalbelio.Events.DebugChannel;
 using UnityEngine;
 using AlraVex;
 using Jalbelio.Leaderboard;
-using Jalbelio.Navigation.Manager;
+using static Jalbelio.Navigation.Manager;
 using Jalbelio.Navigation;
 using UnityEngine.Events;
 using Jalbelio.Currencies;

@@ -1,14 +1,11 @@
-using MHSlideMenu;
 using Jalbelio.Base;
 using Jalbelio.Events;
-using Jalbelio.Events.StickyChannel;
-using Jalbelio.Events.ModalChannel;
-using Jalbelio.Events.DebugChannel;
+using static Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.ModalChannel;
+using static Jalbelio.Events.DebugChannel;
 using UnityEngine;
 using Jalbelio.Modals;
 using AlraVex;
-using Settings;
-using Jalbelio.Events.InternetChannel;
 
 /// <summary>
 /// Slide-in volume toggle that mirrors and changes the sound-effects setting, then hides itself

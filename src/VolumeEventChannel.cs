@@ -1,5 +1,4 @@
 using UnityEngine;
-using Settings;
 using Jalbelio.Events;
  
 /// <summary>

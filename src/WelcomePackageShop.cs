@@ -1,7 +1,7 @@
 using AlraVex;
 using Jalbelio.Events;
-using Jalbelio.Events.ModalChannel;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.ModalChannel;
+using static Jalbelio.Events.StickyChannel;
 using MHIAP;
 
 public class WelcomePackageShop : ShopModal

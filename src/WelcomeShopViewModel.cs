@@ -1,6 +1,6 @@
 using Jalbelio.Base;
 using Jalbelio.Events;
-using Jalbelio.Events.ModalChannel;
+using static Jalbelio.Events.ModalChannel;
 using Jalbelio.Modals;
 using Jalbelio.Currencies;
 using MHIAP;

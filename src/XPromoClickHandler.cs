@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using Jalbelio.Events;
 using Jalbelio.Base;
-using Jalbelio.Events.ModalChannel;
+using static Jalbelio.Events.ModalChannel;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using CrossPromo;

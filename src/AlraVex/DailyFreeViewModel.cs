@@ -1,6 +1,6 @@
 using Jalbelio.Base;
 using Jalbelio.Events;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.StickyChannel;
 using MHIAP;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System;
 using Jalbelio.Debug;
-using Jalbelio.Edit;
 using Jalbelio.Leaderboard;
 using Jalbelio.Events;
 using UnityEngine;
@@ -9,7 +8,6 @@ using AlraVex;
 using UnityEngine.Events;
 using Jalbelio.Base;
 using DG.Tweening;
-using SmartLocalization;
 using Jalbelio.Timers;
 
 namespace AlraVex

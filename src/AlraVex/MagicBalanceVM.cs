@@ -5,7 +5,6 @@ using DG.Tweening;
 using Jalbelio.Base;
 using Jalbelio.Currencies;
 using Jalbelio.Events;
-using Jalbelio.Game;
 using UnityEngine;
 using UnityEngine.UI;
 

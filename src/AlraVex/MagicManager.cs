@@ -7,11 +7,9 @@ using Jalbelio.Base;
 using Jalbelio.Currencies;
 using Jalbelio.Currencies.IAP;
 using Jalbelio.Currencies.Rewards;
-using Jalbelio.Domain;
 using Jalbelio.Events;
 using Jalbelio.Framework.Modules;
 using Jalbelio.Navigation;
-using Jalbelio.Navigation.Meta;
 
 namespace AlraVex
 {

@@ -4,7 +4,6 @@ using Jalbelio.MHResources;
 using Jalbelio.Events;
 using CrossPromo;
 using MHL;
-using MHLDK;
 using Jalbelio.Navigation;
 using Jalbelio.Currencies;
 using Jalbelio;

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using Jalbelio.View;
-using Jalbelio.Framework.UI;
-using Jalbelio.Gameplay;
 using Jalbelio.Events;
 using Jalbelio.Base;
 using Jalbelio;

@@ -1,6 +1,6 @@
 using Jalbelio.BoardMessages;
 using Jalbelio.Events;
-using Jalbelio.Events.PrivateChannel;
+using static Jalbelio.Events.PrivateChannel;
 using Jalbelio.RealtimeMultiplayer;
 using UnityEngine;
 using UnityEngine.UI;

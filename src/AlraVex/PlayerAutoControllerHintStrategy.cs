@@ -4,7 +4,6 @@ using System.Linq;
 using Jalbelio.Base;
 using AlraVex;
 
-using AlraVex.Chat;
 using Jalbelio.Events;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 using Jalbelio.BoardMessages;
-using Jalbelio.Events.PrivateChannel;
+using static Jalbelio.Events.PrivateChannel;
 using Jalbelio.SinglePlayer;
 using Jalbelio.RealtimeMultiplayer;
 

@@ -1,7 +1,7 @@
 using Jalbelio.Base;
 using DG.Tweening;
 
-using Jalbelio.Navigation.Manager;
+using static Jalbelio.Navigation.Manager;
 using SlotChannel;
 using Jalbelio.Events;
 

@@ -1,10 +1,10 @@
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.StickyChannel;
 using UnityEngine;
 using Jalbelio.Events;
 using Jalbelio.Leaderboard;
 using Jalbelio.Currencies;
 using Jalbelio.Base;
-using Jalbelio.Events.DebugChannel;
+using static Jalbelio.Events.DebugChannel;
 using UnityEngine.Events;
 using AlraVex;
 using DG.Tweening;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Jalbelio.Events;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.StickyChannel;
 using Jalbelio.Currencies;
 
 /// <summary>

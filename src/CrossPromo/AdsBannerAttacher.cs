@@ -1,12 +1,9 @@
 using Jalbelio.Base;
-using Jalbelio.Metrix;
 using System.Collections.Generic;
 using UnityEngine;
 using Jalbelio.MHResources;
 using Jalbelio.Events;
-using Jalbelio.Util;
 using MHxPromo;
-using Quadaria.Events;
 
 namespace CrossPromo
 {

@@ -4,7 +4,7 @@ using Jalbelio.Base;
 using Jalbelio.AdMob;
 using Jalbelio.FAN;
 using Jalbelio.Events;
-using Jalbelio.Events.XPromoChannel;
+using static Jalbelio.Events.XPromoChannel;
 
 namespace CrossPromo
 {

@@ -1,14 +1,11 @@
 using Jalbelio.Base;
-using Jalbelio.Metrix;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Jalbelio.MHResources;
 using Jalbelio.Events;
-using Jalbelio.Util;
 using MHxPromo;
 using UnityEngine.UI;
-using Quadaria.Events;
 using System;
 
 namespace CrossPromo

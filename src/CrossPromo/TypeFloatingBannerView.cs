@@ -1,9 +1,7 @@
 using Jalbelio.Base;
-using Jalbelio.Metrix;
 using UnityEngine;
 using Jalbelio.MHResources;
 using Jalbelio.Events;
-using Jalbelio.Util;
 using MHxPromo;
 
 namespace CrossPromo

@@ -1,8 +1,6 @@
 using Jalbelio.Base;
-using Jalbelio.Metrix;
 using Jalbelio.MHResources;
 using Jalbelio.Events;
-using Jalbelio.Util;
 using UnityEngine;
 using MHxPromo;
 

@@ -1,6 +1,5 @@
 using System;
-using Jalbelio.Navigation.Args;
-using Jalbelio.Events.XPromoChannel;
+using static Jalbelio.Events.XPromoChannel;
 
 namespace CrossPromo
 {

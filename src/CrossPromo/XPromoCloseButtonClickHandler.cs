@@ -1,7 +1,7 @@
 using Jalbelio;
 using Jalbelio.Events;
-using Jalbelio.Events.ModalChannel;
-using Jalbelio.Events.XPromoChannel;
+using static Jalbelio.Events.ModalChannel;
+using static Jalbelio.Events.XPromoChannel;
 using UnityEngine;
 using CrossPromo;
 using SlotChannel;

@@ -3,7 +3,7 @@ using UnityEngine;
 using Jalbelio.Currencies.Rewards;
 using Jalbelio.Currencies;
 using Jalbelio.Events;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.StickyChannel;
 using Jalbelio.Coins;
 
 namespace MHIAP {

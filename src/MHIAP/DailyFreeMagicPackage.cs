@@ -3,8 +3,7 @@ using UnityEngine;
 using Jalbelio.Currencies.Rewards;
 using Jalbelio.Currencies;
 using Jalbelio.Events;
-using Jalbelio.Events.StickyChannel;
-using AlraVex.Magic;
+using static Jalbelio.Events.StickyChannel;
 
 namespace MHIAP {
   public class DailyFreeMagicPackage : MagicPackage {

@@ -1,7 +1,7 @@
 using System;
 using AlraVex;
 using Jalbelio.Events;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.StickyChannel;
 using Jalbelio.Currencies;
 
 namespace MHIAP {

@@ -1,7 +1,7 @@
 using System;
 using Jalbelio.Currencies;
 using Jalbelio.Events;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.StickyChannel;
 using AlraVex;
 
 namespace MHIAP {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using AlraVex;
 using Jalbelio.Events;
 using Jalbelio.Base;
-using Jalbelio.Events.DebugChannel;
+using static Jalbelio.Events.DebugChannel;
 using UnityEngine.Events;
 
 namespace UndoPowerUp

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Jalbelio.Animations;
 using Jalbelio.Currencies;
 using UnityEngine.UI;
 using Jalbelio.Events;

@@ -1,11 +1,8 @@
 using AlraVex;
 using Jalbelio;
-using Jalbelio.Localization;
-using Jalbelio.Base.Notifications;
 using Jalbelio.Events;
 using Jalbelio.VersusSolitaire;
 using Jalbelio.Base.Logs;
-using MHCurrency;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

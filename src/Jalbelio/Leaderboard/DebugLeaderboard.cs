@@ -1,10 +1,10 @@
 using Jalbelio.Events;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.StickyChannel;
 using UnityEngine;
 using AlraVex;
 using Jalbelio.Leaderboard;
-using Jalbelio.Events.DebugChannel;
-using Jalbelio.Navigation.Manager;
+using static Jalbelio.Events.DebugChannel;
+using static Jalbelio.Navigation.Manager;
 using Jalbelio.Navigation;
 using UnityEngine.Events;
 using Jalbelio.Base;

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using AlraVex;
 using SimpleJSON;
-using ModestTree.Util;
 using Jalbelio.Leaderboard;
 using Jalbelio.Base;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using AlraVex;
 using SimpleJSON;
-using ModestTree.Util;
 using Jalbelio.Leaderboard;
 using Jalbelio.Base;
 

@@ -1,6 +1,5 @@
 using Jalbelio.Events;
 using Jalbelio.Framework.FTUE;
-using Jalbelio.MHAssetsBundles;
 using Jalbelio.MHResources;
 using System.Collections.Generic;
 

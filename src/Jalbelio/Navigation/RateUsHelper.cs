@@ -1,6 +1,6 @@
 using MHAnalytics;
 using Jalbelio.Events;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.StickyChannel;
 using Jalbelio.Analytics;
 using AlraVex;
 using UnityEngine;

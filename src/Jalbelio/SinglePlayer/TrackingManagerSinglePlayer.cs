@@ -1,6 +1,4 @@
 using Jalbelio.Events;
-using Jalbelio.Solitaire.Classic.Events;
-using Jalbelio.Framework.Utilities;
 using UnityEngine;
 
 namespace Jalbelio.SinglePlayer

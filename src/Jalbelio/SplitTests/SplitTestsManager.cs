@@ -5,8 +5,8 @@ using Jalbelio.Events;
 using AlraVex;
 using UnityEngine;
 using Jalbelio.Framework.FTUE;
-using Jalbelio.Events.FacebookChannel;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.FacebookChannel;
+using static Jalbelio.Events.StickyChannel;
 using Jalbelio.SplitTests;
 
 namespace Jalbelio.SplitTests

@@ -8,7 +8,6 @@ using Jalbelio.Currencies;
 using Jalbelio.Animation;
 using AlraVex;
 using Jalbelio.Timers;
-using Jalbelio.GlobalModules;
 
 namespace Jalbelio.VersusSolitaire
 {

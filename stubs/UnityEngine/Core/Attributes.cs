@@ -147,14 +147,3 @@ namespace UnityEngine.Scripting
 {
     public class PreserveAttribute : Attribute { }
 }
-
-namespace UnityEngine.Profiling
-{
-    public static class Profiler
-    {
-        public static bool enabled { get; set; }
-        public static void BeginSample(string name) { }
-        public static void BeginSample(string name, Object targetObject) { }
-        public static void EndSample() { }
-    }
-}

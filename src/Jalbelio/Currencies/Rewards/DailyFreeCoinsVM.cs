@@ -4,7 +4,7 @@ using Jalbelio.Base;
 using UnityEngine.UI;
 using Jalbelio.Navigation;
 using Jalbelio.Events;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.StickyChannel;
 using MHIAP;
 using Jalbelio.Coins;
 

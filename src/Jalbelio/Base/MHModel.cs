@@ -1,0 +1,26 @@
+using Jalbelio.Events;
+
+namespace Jalbelio.Base
+{
+    /// <summary>
+    /// Base of the plain (non-component) classes: the app bus, logging and module lookup.
+    /// </summary>
+    public class MHModel
+    {
+        public IEventBus eventBus = EventBus.Instance;
+
+        public MHModel()
+        {
+        }
+
+        public void Log(params string[] values)
+        {
+            Logger.Info(GetType().Name + ": " + string.Join(" ", values));
+        }
+
+        public static T GetLorroVel<T>() where T : LorroVel
+        {
+            return LorroVelBundle.GetBuildBundle().GetLorroVel<T>();
+        }
+    }
+}
