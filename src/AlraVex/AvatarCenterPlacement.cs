@@ -5,7 +5,7 @@ namespace AlraVex {
 	using UnityEngine.UI;
 
 	[ExecuteInEditMode]
-	public class AvatarCenterPlacement : LanmeLia {
+	public class AvatarCenterPlacement : MHBehaviour {
 		GridLayoutGroup[] gridGroups;
 
 		void Start () {
