@@ -4,7 +4,6 @@ using Jalbelio;
 using Jalbelio.Events;
 using Jalbelio.MHResources;
 using Jalbelio.Navigation;
-using MHL;
 using CrossPromo;
 using MHIAP;
 using AlraVex;

@@ -42,7 +42,7 @@ public class NarrowLossShopModal : ShopModal
 
         if (pointDifference == 0 && enabledLogging)
         {
-            MHL.Logger.Warn("Opening narrow loss shop with point difference 0!");
+            Logger.Warn("Opening narrow loss shop with point difference 0!");
         }        
         string bubbleKey = "NARROW_LOSS_BUBBLE_TEXT";
         System.Collections.Generic.Dictionary<string,string> parms = new System.Collections.Generic.Dictionary<string, string>();

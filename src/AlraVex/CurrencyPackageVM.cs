@@ -225,7 +225,7 @@ namespace AlraVex
 
             if (clickLock.Length > 0)
             {
-                MHL.Logger.Info("Ignore click on buy - because we have lock " + clickLock);
+                Logger.Info("Ignore click on buy - because we have lock " + clickLock);
                 return;
             }
 

@@ -3,7 +3,6 @@ using Jalbelio.Base;
 using Jalbelio.MHResources;
 using Jalbelio.Events;
 using CrossPromo;
-using MHL;
 using Jalbelio.Navigation;
 using Jalbelio.Currencies;
 using Jalbelio;

@@ -42,7 +42,7 @@ namespace Jalbelio.Navigation
                 // failing.
                 if (shopManager == null)
                 {
-                    MHL.Logger.Error("MagicShopNode - ShopManager NOT received");
+                    Logger.Error("MagicShopNode - ShopManager NOT received");
                 }
                 else 
                 {
@@ -56,11 +56,11 @@ namespace Jalbelio.Navigation
                     // Unboxing through int accepts an int or a boxed ShopType enum; any other type
                     // throws, gets logged, and leaves defaultShop in place.
                     shopType = (ShopType)(int)args;
-                    MHL.Logger.Info("MagicShopNode : force open " + shopType.ToString() );
+                    Logger.Info("MagicShopNode : force open " + shopType.ToString() );
                 }
                 catch (System.Exception e)
                 {
-                    MHL.Logger.Warn("Magic shop node args was not null but could not cast to ShopType! " + e.Message);
+                    Logger.Warn("Magic shop node args was not null but could not cast to ShopType! " + e.Message);
                 }
             }
 

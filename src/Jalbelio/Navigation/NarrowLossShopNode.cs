@@ -1,5 +1,4 @@
 using UnityEngine;
-using MHL;
 using Jalbelio.MHResources;
 using Jalbelio.Events;
 using Jalbelio.Currencies;
@@ -65,7 +64,7 @@ namespace Jalbelio.Navigation
                 EndGameResult egr = (EndGameResult)tm.GetGameResult();
                 if (egr == null)
                 {
-                    MHL.Logger.Warn("Trying to shop narrow loss shop from outside a tournament!");
+                    Logger.Warn("Trying to shop narrow loss shop from outside a tournament!");
                     toReturn = false;
                 }
                 else if (egr.GetResult() == ResultType.Lost && egr.GetLossPointDifference() <= maxPointDifference)
@@ -74,7 +73,7 @@ namespace Jalbelio.Navigation
                 }
             }
 
-            MHL.Logger.Info("NLS : Should open narrow loss shop " + toReturn);
+            Logger.Info("NLS : Should open narrow loss shop " + toReturn);
             return toReturn;
         }
 
