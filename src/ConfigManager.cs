@@ -41,6 +41,7 @@ public static class ConfigManager
     public class UrlsSection
     {
         public string Mhapi_base;
+        public string Analytics_url;
         public BaseUrls configBaseUrls = new BaseUrls();
     }
 
@@ -60,12 +61,18 @@ public static class ConfigManager
         }
     }
 
+    public class GoogleAnalyticsSection
+    {
+        public string Tracking_code;
+    }
+
     class Settings
     {
         public MainSection ConfigMain = new MainSection();
         public StoreSection ConfigStore = new StoreSection();
         public UrlsSection ConfigUrls = new UrlsSection();
         public VersionSection ConfigVersion = new VersionSection();
+        public GoogleAnalyticsSection ConfigGoogleAnalytics = new GoogleAnalyticsSection();
     }
 
     static Settings settings;
@@ -74,6 +81,17 @@ public static class ConfigManager
     public static StoreSection ConfigStore { get { return Load().ConfigStore; } }
     public static UrlsSection ConfigUrls { get { return Load().ConfigUrls; } }
     public static VersionSection ConfigVersion { get { return Load().ConfigVersion; } }
+
+    /// <summary>
+    /// Gives the Google Analytics component this project's tracking code, app name, bundle and version.
+    /// </summary>
+    public static void LoadGoogleAnalyticsSettingsForCurrentProject(GoogleAnalyticsV4 googleAnalytics)
+    {
+        googleAnalytics.trackingCode = Load().ConfigGoogleAnalytics.Tracking_code;
+        googleAnalytics.productName = ConfigMain.App_name;
+        googleAnalytics.bundleIdentifier = ConfigMain.Bundle_identifier;
+        googleAnalytics.bundleVersion = ConfigVersion.version;
+    }
 
     static Settings Load()
     {
