@@ -5,7 +5,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 using Jalbelio.Base;
 using Jalbelio.Currencies;
-using Jalbelio.Currencies.IAP;
 using Jalbelio.Currencies.Rewards;
 using Jalbelio.Events;
 using Jalbelio.Framework.Modules;

@@ -11,6 +11,11 @@ namespace MHIAP {
     protected FreeCoinsCooldown daily;
     protected CoinProduct product;
 
+    public DailyFreeCoinPackage(string sku, PayingStatus target, OfferType type, System.Collections.Generic.List<ShopType> list, bool isFree = true, System.Collections.Generic.IEnumerable<TagType> tags = null)
+    :   base(sku, target, type, list, isFree, tags) {
+      EventBus.Instance.AddListener<ProviderRequestAsync<CoinManager>>(this, AtDailyFreeProvider);
+    }
+
     public override bool IsValid() {
       return true;
     }

@@ -10,6 +10,12 @@ namespace MHIAP {
     protected FreeMagicCooldown daily;
     protected MagicProduct product;
 
+    public DailyFreeMagicPackage(string sku, PayingStatus target, OfferType type, System.Collections.Generic.List<ShopType> list, bool isFree = true, System.Collections.Generic.IEnumerable<TagType> tags = null)
+    :   base(sku, target, type, list, isFree, tags) {
+      this.product = GetProduct<MagicProduct>();
+      EventBus.Instance.AddListener<ProviderRequestAsync<MagicManager>>(this, AtDailyFreeProvider);
+    }
+
     public override bool IsValid() {
       return daily != null && daily.CanBeClaimed();
     }

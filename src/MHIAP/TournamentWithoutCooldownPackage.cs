@@ -10,6 +10,11 @@ namespace MHIAP
     public const int SKU_INDEX_QUANTITY = 0;
     public const char SKU_SEPARATOR = '_';
 
+    public TournamentWithoutCooldownPackage(string sku, PayingStatus target, OfferType type, System.Collections.Generic.List<ShopType> list, bool isFree = false, System.Collections.Generic.IEnumerable<TagType> tags = null)
+    :   base(sku, target, type, list, isFree, tags) {
+      this.currencyType = Jalbelio.Currencies.CurrencyName.TournamentWithoutCooldown;
+    }
+
     /// <summary>
     /// Parses the SKU. This method is called by the constructor.
     /// </summary>
