@@ -1,4 +1,3 @@
-using Jalbelio.Debug;
 using Jalbelio.Leaderboard;
 using Jalbelio.Events;
 using UnityEngine;

@@ -2,19 +2,21 @@ using System;
 using Jalbelio.Base;
 
 /// <summary>
-/// The id of this run of the app, and how many days the user has had the app (from the first
-/// launch, kept in the prefs).
+/// The id of this install of the app (made at the first launch and kept in the prefs; the web API
+/// knows the player by it), and how many days the user has had the app.
 /// </summary>
 public static class MHSessionID
 {
+    const string SessionKey = "MHSessionID";
     const string FirstLaunchKey = "MHSessionID_first_launch";
-    static string sessionId;
 
     public static string Get()
     {
+        string sessionId = (string)MHPlayerPrefs.GetPref(PrefType.STRING, SessionKey, null);
         if (sessionId == null)
         {
             sessionId = Guid.NewGuid().ToString("N");
+            MHPlayerPrefs.SetPref(PrefType.STRING, SessionKey, sessionId);
         }
         return sessionId;
     }

@@ -1,5 +1,4 @@
 using System;
-using Jalbelio.Debug;
 using Jalbelio.Leaderboard;
 using Jalbelio.Events;
 using UnityEngine;

@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Jalbelio.SplitTests;
+using SimpleJSON;
+using UnityStandIn;
+using Xunit;
+
+/// <summary>
+/// The game's web client against the web API stand-in, started here on a free port that the
+/// settings point at.
+/// </summary>
+public class WebApiTests : IDisposable
+{
+    readonly Server.WebApi server = new Server.WebApi();
+
+    public WebApiTests()
+    {
+        PlayerLoop.Reset();
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        server.Start(port);
+        ConfigManager.ConfigUrls.Mhapi_base = "http://127.0.0.1:" + port;
+    }
+
+    public void Dispose()
+    {
+        server.Stop();
+    }
+
+    /// <summary>
+    /// Executes the request, checks that nothing answers before a frame runs, then ticks frames
+    /// until the callback arrives on this thread.
+    /// </summary>
+    static WebRequest.Result Post(string path, Dictionary<string, string> parameters, Dictionary<string, string> headers = null)
+    {
+        WebRequest.Result got = null;
+        bool succeeded = false;
+        int thread = Environment.CurrentManagedThreadId;
+        new WebRequest().Execute(ConfigManager.ConfigUrls.Mhapi_base + path, parameters, new WebRequest.WebRequestCallback(
+            r => { Assert.Equal(thread, Environment.CurrentManagedThreadId); got = r; succeeded = true; },
+            r => { Assert.Equal(thread, Environment.CurrentManagedThreadId); got = r; }), headers);
+        parameters["points"] = "100";
+        Thread.Sleep(50);
+        Assert.Null(got);
+        Stopwatch clock = Stopwatch.StartNew();
+        while (got == null && clock.Elapsed.TotalSeconds < 30)
+        {
+            PlayerLoop.Tick(PlayerLoop.FrameSeconds);
+            Thread.Sleep(1);
+        }
+        Assert.NotNull(got);
+        Assert.Equal(got.statusCode >= 200 && got.statusCode < 300, succeeded);
+        return got;
+    }
+
+    static Dictionary<string, string> Form(params string[] pairs)
+    {
+        Dictionary<string, string> form = new Dictionary<string, string>();
+        for (int i = 0; i < pairs.Length; i += 2)
+        {
+            form[pairs[i]] = pairs[i + 1];
+        }
+        return form;
+    }
+
+    [Fact]
+    public void WinsSentUnderEachSessionComeBackRankedWithTheCallersRow()
+    {
+        Dictionary<string, string> rival = new Dictionary<string, string> { { "client_session", "rival" } };
+        Assert.Equal(200, Post("/leaderboard/v1/UserData", Form("game", "editor", "name", "Me", "fbid", "1", "country", "44")).statusCode);
+        Post("/leaderboard/v1/UserData", Form("game", "editor", "name", "Rival", "fbid", "2"), rival);
+
+        JSONNode mine = Post("/leaderboard/v1/Ranks", Form("game", "editor", "type", "global_weekly", "points", "1")).GetResponseAsJSON();
+        List<JSONNode> rows = new List<JSONNode>(mine["data"]["players"].AsArray);
+        Assert.Single(rows);
+        Assert.Equal(1, rows[0]["rank"].AsInt);
+        Assert.Equal(1, rows[0]["points"].AsInt);
+        Assert.True(rows[0]["isMe"].AsBool);
+        Assert.Equal(44, rows[0]["country"].AsInt);
+        Assert.True(mine["data"]["version_payload"]["reset_at"].AsInt > 0);
+
+        Post("/leaderboard/v1/Ranks", Form("game", "editor", "type", "global_weekly", "points", "2"), rival);
+        rows = new List<JSONNode>(Post("/leaderboard/v1/Ranks", Form("game", "editor", "type", "global_weekly", "points", "0")).GetResponseAsJSON()["data"]["players"]);
+        Assert.Equal(new[] { "Rival", "Me" }, rows.ConvertAll(r => (string)r["name"]));
+        Assert.Equal(new[] { false, true }, rows.ConvertAll(r => r["isMe"].AsBool));
+        Assert.Equal(2, rows[1]["rank"].AsInt);
+        Assert.Equal(1, rows[1]["oldRank"].AsInt);
+
+        Post("/leaderboard/v1/DeleteUser", Form("game", "editor"), rival);
+        rows = new List<JSONNode>(Post("/leaderboard/v1/Ranks", Form("game", "editor", "type", "global_weekly", "points", "0")).GetResponseAsJSON()["data"]["players"]);
+        Assert.Single(rows);
+        Assert.Equal(1, rows[0]["rank"].AsInt);
+    }
+
+    [Fact]
+    public void WithTheServerStoppedTheFailCallbackGetsNoAnswer()
+    {
+        server.Stop();
+        WebRequest.Result result = Post("/leaderboard/v1/Ranks", Form("game", "editor", "type", "global_weekly", "points", "1"));
+        Assert.Equal(-1, result.statusCode);
+    }
+
+    [Fact]
+    public void SplitTestDataKeepsTheUsersVariantsAndValuesAndAges()
+    {
+        JSONNode json = Post("/solitaire/v1/AbTests", Form("fbid", "0", "level", "1")).GetResponseAsJSON();
+        SplitTestServerData data = new SplitTestServerData(json);
+
+        Assert.Single(data.allReferences);
+        int min = data.GetValueFor("min_online_users", "0").AsInt;
+        Assert.Equal(data.allReferences[0] == "online_users_A" ? 1300 : 900, min);
+        Assert.Equal(7, data.GetValueFor("absent", "7").AsInt);
+        Assert.Equal(data.allReferences, new SplitTestServerData(Post("/solitaire/v1/AbTests", Form("fbid", "0")).GetResponseAsJSON()).allReferences);
+
+        Assert.Equal(0, data.GetDataAgeSeconds());
+        PlayerLoop.Tick(16 * 60);
+        Assert.Equal(16 * 60, data.GetDataAgeSeconds());
+    }
+}
