@@ -41,10 +41,10 @@ public class WebApiTests : IDisposable
     {
         WebRequest.Result got = null;
         bool succeeded = false;
-        int thread = Environment.CurrentManagedThreadId;
+        int thread = 0;
         new WebRequest().Execute(ConfigManager.ConfigUrls.Mhapi_base + path, parameters, new WebRequest.WebRequestCallback(
-            r => { Assert.Equal(thread, Environment.CurrentManagedThreadId); got = r; succeeded = true; },
-            r => { Assert.Equal(thread, Environment.CurrentManagedThreadId); got = r; }), headers);
+            r => { thread = Environment.CurrentManagedThreadId; got = r; succeeded = true; },
+            r => { thread = Environment.CurrentManagedThreadId; got = r; }), headers);
         parameters["points"] = "100";
         Thread.Sleep(50);
         Assert.Null(got);
@@ -55,6 +55,7 @@ public class WebApiTests : IDisposable
             Thread.Sleep(1);
         }
         Assert.NotNull(got);
+        Assert.Equal(Environment.CurrentManagedThreadId, thread);
         Assert.Equal(got.statusCode >= 200 && got.statusCode < 300, succeeded);
         return got;
     }
