@@ -9,7 +9,7 @@ namespace Jalbelio.Base
     public class MHBehaviour : MonoBehaviour
     {
         public IEventBus eventBus = EventBus.Instance;
-        public bool enabledLogging = true;
+        public bool enabledLogging;
 
         protected void Start()
         {

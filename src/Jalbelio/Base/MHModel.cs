@@ -8,6 +8,7 @@ namespace Jalbelio.Base
     public class MHModel
     {
         public IEventBus eventBus = EventBus.Instance;
+        public bool enabledLogging;
 
         public MHModel()
         {
@@ -15,7 +16,10 @@ namespace Jalbelio.Base
 
         public void Log(params string[] values)
         {
-            Logger.Info(GetType().Name + ": " + string.Join(" ", values));
+            if (enabledLogging)
+            {
+                Logger.Info(GetType().Name + ": " + string.Join(" ", values));
+            }
         }
 
         public static T GetLorroVel<T>() where T : LorroVel
