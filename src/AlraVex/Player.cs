@@ -1,7 +1,6 @@
 using Jalbelio.BoardMessages;
 using Jalbelio.Events;
 using static Jalbelio.Events.PrivateChannel;
-using Jalbelio.RealtimeMultiplayer;
 using UnityEngine;
 using UnityEngine.UI;
 

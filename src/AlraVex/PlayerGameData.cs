@@ -1,11 +1,9 @@
 using Jalbelio.BoardMessages;
 using static Jalbelio.Events.PrivateChannel;
 using Jalbelio.SinglePlayer;
-using Jalbelio.RealtimeMultiplayer;
 
 using UnityEngine;
 
-using BoardChannel= Jalbelio.BoardMessages.BoardChannel;
 
 namespace AlraVex
 {

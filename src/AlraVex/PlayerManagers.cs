@@ -1,5 +1,4 @@
 using Jalbelio.Base;
-using Jalbelio.RealtimeMultiplayer;
 
 namespace AlraVex
 {

@@ -1,4 +1,5 @@
 using Jalbelio.Events;
+using UnityEngine;
 
 namespace Jalbelio.Base
 {
@@ -7,6 +8,11 @@ namespace Jalbelio.Base
     /// </summary>
     public class MHModel
     {
+        /// <summary>
+        /// The component that runs the models' coroutines.
+        /// </summary>
+        public static MonoBehaviour mono;
+
         public IEventBus eventBus = EventBus.Instance;
 
         public MHModel()
@@ -16,6 +22,11 @@ namespace Jalbelio.Base
         public void Log(params string[] values)
         {
             Logger.Info(GetType().Name + ": " + string.Join(" ", values));
+        }
+
+        public void Log<T>(string tag, T message)
+        {
+            Log(new[] { tag, message.ToString() });
         }
 
         public static T GetLorroVel<T>() where T : LorroVel

@@ -5,7 +5,6 @@ using Jalbelio;
 
 namespace Jalbelio.Events
 {
-    using Jalbelio.Base.Logs;
     using UnityEngine;
 
     public class PilesChannel : GameEvent

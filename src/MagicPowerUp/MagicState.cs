@@ -1,0 +1,8 @@
+namespace MagicPowerUp
+{
+	public enum MagicState
+	{
+		Enabled,
+		Disabled
+	}
+}
