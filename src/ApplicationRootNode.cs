@@ -1,4 +1,3 @@
-using Jalbelio.Database;
 using UnityEngine;
 using Jalbelio.Events;
 using Jalbelio.Navigation;

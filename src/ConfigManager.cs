@@ -21,6 +21,10 @@ public static class ConfigManager
         public string configBundle;
         public string Leaderboard_game;
         public string projectCode;
+        /// <summary>
+        /// The IScreenFlow class the navigation Manager builds (a type name Type.GetType finds).
+        /// </summary>
+        public string Screen_flow;
     }
 
     public class StoreSection

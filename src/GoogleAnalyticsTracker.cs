@@ -1,7 +1,6 @@
 using Jalbelio.Base;
 using UnityEngine;
 using Jalbelio.Events;
-using Jalbelio.ApplicationChannel;
 using Jalbelio.Events.TrackingChannel;
 
 /// <summary>

@@ -4,7 +4,6 @@ using static Jalbelio.Events.StickyChannel;
 using Jalbelio.Framework.FTUE;
 using Jalbelio.MHResources;
 using Jalbelio.Navigation;
-using Jalbelio.SocialFacebook;
 using AlraVex;
 using UnityEngine.EventSystems;
 using UnityEngine;

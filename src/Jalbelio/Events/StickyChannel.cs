@@ -1,3 +1,5 @@
+using Jalbelio.Navigation;
+
 namespace Jalbelio.Events
 {
     /// <summary>
@@ -19,6 +21,22 @@ namespace Jalbelio.Events
             public ProviderRequestAsync(T instance)
             {
                 this.instance = instance;
+            }
+        }
+
+        /// <summary>
+        /// Registers the node behind the screen of that type name (null for a meta screen that only
+        /// groups others). The Manager listens before the flow registers its nodes.
+        /// </summary>
+        public class RegisterNode : StickyChannel
+        {
+            public string name;
+            public Node node;
+
+            public RegisterNode(string name, Node node)
+            {
+                this.name = name;
+                this.node = node;
             }
         }
     }

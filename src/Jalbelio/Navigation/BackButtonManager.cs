@@ -3,6 +3,7 @@ using Jalbelio.Events;
 using static Jalbelio.Events.ModalChannel;
 using Jalbelio.Modals;
 using Jalbelio.Navigation;
+using SplashScreenLoaderChannel = MHSplashScreenLoader.MHSplashScreenLoaderChannel;
 using AlraVex;
 using UnityEngine;
 

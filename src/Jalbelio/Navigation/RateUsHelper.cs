@@ -1,4 +1,3 @@
-using MHAnalytics;
 using Jalbelio.Events;
 using static Jalbelio.Events.StickyChannel;
 using Jalbelio.Analytics;

@@ -256,7 +256,7 @@ namespace Jalbelio.SplitTests
                 serverParams["fbid"] = "0";
             });
             // update at resume
-            Jalbelio.Events.EventBus.Instance.AddListener<Jalbelio.ApplicationChannel.ApplicationResumed>(this, AtResumeGame);
+            Jalbelio.Events.EventBus.Instance.AddListener<ApplicationChannel.ApplicationResumed>(this, AtResumeGame);
         }
 
         protected void SetDefaultParams(){
@@ -289,7 +289,7 @@ namespace Jalbelio.SplitTests
         /// Checks for refresh data when the game is resumed from background.
         /// </summary>
         /// <param name="e">E.</param>
-        protected void AtResumeGame(Jalbelio.ApplicationChannel.ApplicationResumed e)
+        protected void AtResumeGame(ApplicationChannel.ApplicationResumed e)
         {
             if(!HasData()){ // there is no critical data to refresh
                 return;

@@ -1,0 +1,20 @@
+namespace Jalbelio.Events
+{
+    public class TournamentChannel : GameEvent
+    {
+        public string channelName = "TournamentChannel";
+
+        /// <summary>
+        /// Moves the start of the tournament cooldown to the given unix time in seconds.
+        /// </summary>
+        public class SetCooldownStartTime : TournamentChannel
+        {
+            public int startTime;
+
+            public SetCooldownStartTime(int startTime)
+            {
+                this.startTime = startTime;
+            }
+        }
+    }
+}

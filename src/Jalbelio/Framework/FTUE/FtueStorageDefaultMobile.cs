@@ -1,0 +1,32 @@
+namespace Jalbelio.Framework.FTUE
+{
+    /// <summary>
+    /// Keeps each FTUE's step and whether it has finished in the device prefs.
+    /// </summary>
+    public class FtueStorageDefaultMobile : IFtueStorage
+    {
+        public bool HasFinished(string ftue)
+        {
+            return (bool)MHPlayerPrefs.GetPref(PrefType.BOOL, "ftue_finished_" + ftue, false);
+        }
+
+        public int GetStepFor(string ftue)
+        {
+            return (int)MHPlayerPrefs.GetPref(PrefType.INT, "ftue_step_" + ftue, 0);
+        }
+
+        public void Reset(string ftue)
+        {
+            MHPlayerPrefs.SetPref(PrefType.BOOL, "ftue_finished_" + ftue, false);
+            MHPlayerPrefs.SetPref(PrefType.INT, "ftue_step_" + ftue, 0);
+        }
+
+        /// <summary>
+        /// The tutorial's assets are needed while the main FTUE is not finished.
+        /// </summary>
+        public bool ShouldLoadFTUE()
+        {
+            return !HasFinished("main");
+        }
+    }
+}
