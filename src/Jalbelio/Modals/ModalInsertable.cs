@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace Jalbelio.Modals
 {
     /// <summary>
@@ -5,6 +7,6 @@ namespace Jalbelio.Modals
     /// </summary>
     public class ModalInsertable : Insertable
     {
-        public ModalViewModel modalView;
+        [HideInInspector] public ModalViewModel modalView;
     }
 }

@@ -1,0 +1,85 @@
+using System;
+using UnityEngine;
+using UnityStandIn;
+
+namespace Host
+{
+    /// <summary>
+    /// Boots the game, then plays typed commands, one a line, letting the game run a short while
+    /// after each: tap PATH, drag PATH TO_PATH, wait SECONDS, pause, resume, back, show [PATH], quit.
+    /// The first argument names the module bundle.
+    /// </summary>
+    public static class Program
+    {
+        const float SettleSeconds = 0.5f;
+
+        public static void Main(string[] args)
+        {
+            Boot.Start(args.Length > 0 ? args[0] : null);
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0)
+                {
+                    continue;
+                }
+                if (words[0] == "quit")
+                {
+                    PlayerLoop.Quit();
+                    return;
+                }
+                Play(words);
+                PlayerLoop.Run(SettleSeconds);
+            }
+        }
+
+        static void Play(string[] words)
+        {
+            switch (words[0] + "/" + words.Length)
+            {
+                case "tap/2":
+                    Pointer.Tap(Find(words[1]));
+                    break;
+                case "drag/3":
+                    Pointer.Drag(Find(words[1]), Find(words[2]));
+                    break;
+                case "wait/2":
+                    float seconds;
+                    if (float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+                    {
+                        PlayerLoop.Run(seconds);
+                    }
+                    break;
+                case "pause/1":
+                    PlayerLoop.SetApplicationPaused(true);
+                    break;
+                case "resume/1":
+                    PlayerLoop.SetApplicationPaused(false);
+                    break;
+                case "back/1":
+                    Keyboard.Press(KeyCode.Escape);
+                    break;
+                case "show/1":
+                    SceneDump.Write(Console.Out);
+                    break;
+                case "show/2":
+                    SceneDump.Write(Console.Out, Find(words[1]));
+                    break;
+                default:
+                    Console.WriteLine("commands: tap PATH | drag PATH TO_PATH | wait SECONDS | pause | resume | back | show [PATH] | quit");
+                    break;
+            }
+        }
+
+        static GameObject Find(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go == null)
+            {
+                Console.WriteLine("no object " + path);
+            }
+            return go;
+        }
+    }
+}
