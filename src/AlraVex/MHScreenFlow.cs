@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Jalbelio.Navigation;
 using Jalbelio.Events;
-using Jalbelio.Framework.Config;
 using UnityEngine;
 using StickyChannel = Jalbelio.Events.StickyChannel;
 

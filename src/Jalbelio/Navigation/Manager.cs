@@ -176,10 +176,6 @@ namespace Jalbelio.Navigation
             int index = stack.FindLastIndex(e => e.screen == screen);
             if (index < 0)
             {
-                index = stack.FindLastIndex(e => e.screen.GetType() == screen.GetType());
-            }
-            if (index < 0)
-            {
                 Log("nothing open to close for " + screen.GetType().Name);
                 return;
             }
