@@ -1,0 +1,6 @@
+namespace CrossPromo
+{
+    public class AppLovinBanner : AdBanner
+    {
+    }
+}

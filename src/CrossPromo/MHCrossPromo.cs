@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using Jalbelio.Base;
+
+namespace CrossPromo
+{
+    /// <summary>
+    /// The cross-promotion service: which banners each placement and slot may show. Enabled, and its
+    /// catalogue loaded, by the cross-promotion module at app start; until then it has no banner.
+    /// </summary>
+    public class MHCrossPromo : MHModel
+    {
+        public static bool isEnabled;
+
+        static MHCrossPromo instance;
+
+        public BannerManager bannerManager = new BannerManager();
+
+        public static MHCrossPromo GetInstance()
+        {
+            if (instance == null)
+            {
+                instance = new MHCrossPromo();
+            }
+            return instance;
+        }
+
+        public bool HasAnyValidInterstitials(global::MHxPromo.PlacementZone placementZone)
+        {
+            return bannerManager.GetValidBanners(placementZone, t => t.IsInterstitial()).Count > 0;
+        }
+
+        /// <summary>
+        /// The type of a valid interstitial picked by chance; null when the zone has none.
+        /// </summary>
+        public MHxPromo.Type GetRandomInterstitialTypeForPlacement(global::MHxPromo.PlacementZone placementZone)
+        {
+            Banner banner = BannerManager.PickWeighted(bannerManager.GetValidBanners(placementZone, t => t.IsInterstitial()));
+            return banner == null ? null : banner.type;
+        }
+
+        /// <summary>
+        /// The banners a slot of the type shows in the zone, picked by chance: three different ones
+        /// for a triple interstitial, else one; none when the zone has none valid.
+        /// </summary>
+        public List<Banner> GetBannersForSlot(MHxPromo.Type type, global::MHxPromo.PlacementZone placementZone)
+        {
+            List<Banner> candidates = bannerManager.GetValidBanners(placementZone, t => t == type);
+            List<Banner> picked = new List<Banner>();
+            int count = type == MHxPromo.Type.TRIPPLE_INTERSTITIAL ? 3 : 1;
+            while (picked.Count < count && candidates.Count > 0)
+            {
+                Banner banner = BannerManager.PickWeighted(candidates);
+                picked.Add(banner);
+                candidates.Remove(banner);
+            }
+            return picked;
+        }
+    }
+}

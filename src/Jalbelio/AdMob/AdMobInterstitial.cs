@@ -1,0 +1,6 @@
+namespace Jalbelio.AdMob
+{
+    public class AdMobInterstitial : CrossPromo.AdBanner
+    {
+    }
+}
