@@ -14,7 +14,6 @@ using FTUEChannel = Jalbelio.Framework.FTUE.FTUEChannel;
 using Jalbelio.Framework.FTUE;
 using Jalbelio.Base;
 using MHIAP;
-using VolumeEventChannel = MHSettings.VolumeEventChannel;
 using SplashScreenLoaderChannel = MHSplashScreenLoader.MHSplashScreenLoaderChannel;
 
 public class TrackingManager : MHModel {
@@ -885,7 +884,7 @@ public class TrackingManager : MHModel {
     }
 
     protected void AtSoundButtonPressed(VolumeEventChannel.SoundButtonPressed ev) {
-        if (ev.soundActionType == VolumeEventChannel.SoundAction.off) {
+        if (ev.soundActionType == VolumeEventChannel.SoundButtonAction.soundOn) {
             LogEvent("Settings", "Sound", "On");
         } else {
             LogEvent("Settings", "Sound", "Off");
