@@ -45,11 +45,6 @@ public static class OpponentsDBHelper
 
 namespace AlraVex
 {
-	public class UserManager
-	{
-		public Player userPlayer;
-	}
-
 	public class CardViewModel : UnityEngine.MonoBehaviour
 	{
 	}
