@@ -35,7 +35,7 @@ namespace Host
         {
             GameObject managers = new GameObject("Managers");
             managers.AddComponent<UIConfig>();
-            managers.AddComponent<ManagerStarter>();
+            Jalbelio.Base.MHModel.mono = managers.AddComponent<ManagerStarter>();
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
 

@@ -2,8 +2,9 @@
 // board builds on its own. Each goes when its owner's version lands: MHIAP and Jalbelio.Currencies
 // (currencies and shops), Opponents and OpponentsDBHelper (local opponents database), UserManager
 // (the first commit's AlraVex/UserManager.cs), GameVersusChannel (versus match), CardViewModel and
-// CardPileViewModel (board views).
+// CardPileViewModel (board views), ShopModel (the first commit's ShopModel.cs; here no package).
 using System;
+using System.Collections.Generic;
 using AlraVex;
 
 namespace Jalbelio.VersusSolitaire
@@ -51,5 +52,17 @@ namespace AlraVex
 
 	public class CardPileViewModel : UnityEngine.MonoBehaviour
 	{
+	}
+}
+
+public class ShopModel
+{
+	public ShopModel(MHIAP.ShopType type, MHIAP.OfferType offerType, MHIAP.PayingStatus status)
+	{
+	}
+
+	public List<MHIAP.CurrencyPackage> GetPackages()
+	{
+		return new List<MHIAP.CurrencyPackage>();
 	}
 }

@@ -1,5 +1,8 @@
+using System.Collections;
 using System.Collections.Generic;
 using Jalbelio.Base;
+using Jalbelio.Events;
+using Jalbelio.Navigation;
 
 namespace CrossPromo
 {
@@ -54,6 +57,37 @@ namespace CrossPromo
                 candidates.Remove(banner);
             }
             return picked;
+        }
+    
+        /// <summary>
+        /// Opens an interstitial for the zone outside the screen flow, of a type picked by chance.
+        /// </summary>
+        public void ShowAnyInterstitialType(global::MHxPromo.PlacementZone placementZone)
+        {
+            XPromoArgs args = new XPromoArgs { placementZone = (MHxPromo.PlacementZone)placementZone, fromFlow = false };
+            eventBus.Publish(new NavigationChannel.Open(new XPromoInterstitialScreen(Manager.ScreenType.Modal, args)));
+        }
+
+        /// <summary>
+        /// Answers a frame later with an interstitial banner for no zone in particular (AtSuccess),
+        /// or AtFailed when there is none.
+        /// </summary>
+        public void RequestInterstitialBanner()
+        {
+            mono.StartCoroutine(AnswerInterstitialBanner());
+        }
+
+        IEnumerator AnswerInterstitialBanner()
+        {
+            yield return null;
+            List<Banner> banners = GetBannersForSlot(MHxPromo.Type.INTERSTITIAL, MHxPromo.PlacementZone.UNKNOWN);
+            MHBanner banner = banners.Count > 0 ? banners[0] as MHBanner : null;
+            if (banner == null)
+            {
+                eventBus.Publish(new XPromoChannel.AtFailed());
+                yield break;
+            }
+            eventBus.Publish(new XPromoChannel.AtSuccess { banner = banner, bannerVersion = banner.GetRandomVersion(BannerManager.GetOrientation()) });
         }
     }
 }

@@ -15,7 +15,20 @@ namespace CrossPromo
         /// </summary>
         public static string GetDefaultLabel(MHxPromo.Type type, global::MHxPromo.PlacementZone placementZone)
         {
-            return "xpromo_" + type.Name + "_" + placementZone.Name;
+            return GetDefaultLabel(type.Name, placementZone.Name);
+        }
+
+        /// <summary>
+        /// The label of the slot's type and zone, the same as for the type and zone themselves.
+        /// </summary>
+        public static string GetDefaultLabel(XPromoSlot slot)
+        {
+            return GetDefaultLabel(slot.typeString, slot.placementZoneString);
+        }
+
+        static string GetDefaultLabel(string type, string placementZone)
+        {
+            return "xpromo_" + type + "_" + placementZone;
         }
     }
 }
