@@ -1,8 +1,7 @@
 // Placeholders for types that other areas own, holding only what the board's files use, so the
 // board builds on its own. Each goes when its owner's version lands: MHIAP and Jalbelio.Currencies
 // (currencies and shops), Opponents and OpponentsDBHelper (local opponents database), UserManager
-// (the first commit's AlraVex/UserManager.cs), GameVersusChannel (versus match), CardViewModel and
-// CardPileViewModel (board views).
+// (the first commit's AlraVex/UserManager.cs), GameVersusChannel (versus match).
 using System;
 using AlraVex;
 
@@ -40,16 +39,5 @@ public static class OpponentsDBHelper
 	public static string TryToGetFirstName(string name)
 	{
 		return name;
-	}
-}
-
-namespace AlraVex
-{
-	public class CardViewModel : UnityEngine.MonoBehaviour
-	{
-	}
-
-	public class CardPileViewModel : UnityEngine.MonoBehaviour
-	{
 	}
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Jalbelio.Base;
-using Jalbelio.View;
 using Jalbelio.Events;
 
 namespace AlraVex

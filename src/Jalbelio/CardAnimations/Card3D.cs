@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using MH;
 using AlraVex;
 using Jalbelio.Events;
 
