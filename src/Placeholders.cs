@@ -1,8 +1,6 @@
-// Placeholders for types that other areas own, holding only what the board's files use, so the
-// board builds on its own. Each goes when its owner's version lands: MHIAP and Jalbelio.Currencies
-// (currencies and shops), Opponents and OpponentsDBHelper (local opponents database), UserManager
-// (the first commit's AlraVex/UserManager.cs), GameVersusChannel (versus match), CardViewModel and
-// CardPileViewModel (board views), ShopModel (the first commit's ShopModel.cs; here no package).
+// Placeholders for types that other areas own, holding only what other files use until the owner's
+// version lands: GameVersusChannel (versus match), Opponents and OpponentsDBHelper (the opponents'
+// data), ShopModel (the first commit's ShopModel.cs; here no package).
 using System;
 using System.Collections.Generic;
 using AlraVex;
@@ -41,17 +39,6 @@ public static class OpponentsDBHelper
 	public static string TryToGetFirstName(string name)
 	{
 		return name;
-	}
-}
-
-namespace AlraVex
-{
-	public class CardViewModel : UnityEngine.MonoBehaviour
-	{
-	}
-
-	public class CardPileViewModel : UnityEngine.MonoBehaviour
-	{
 	}
 }
 
