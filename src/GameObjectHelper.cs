@@ -9,7 +9,7 @@ public static class GameObjectHelper
     /// Puts the object at its parent's origin, unscaled and unrotated; with includeRect also with no
     /// offset and no size of its own (a UI element).
     /// </summary>
-    public static void ResetLocalPositionScaleRotation(GameObject gameObject, bool includeRect = false)
+    public static void ResetLocalPositionScaleRotation(this GameObject gameObject, bool includeRect = false)
     {
         Transform transform = gameObject.transform;
         transform.localPosition = Vector3.zero;
@@ -33,5 +33,23 @@ public static class GameObjectHelper
         rect.anchorMax = Vector2.one;
         rect.offsetMin = Vector2.zero;
         rect.offsetMax = Vector2.zero;
+    }
+
+    /// <summary>
+    /// Destroys the children: at once when immediate, else at the end of the frame.
+    /// </summary>
+    public static void ClearChildren(this Transform transform, bool immediate)
+    {
+        for (int i = transform.childCount - 1; i >= 0; i--)
+        {
+            if (immediate)
+            {
+                Object.DestroyImmediate(transform.GetChild(i).gameObject);
+            }
+            else
+            {
+                Object.Destroy(transform.GetChild(i).gameObject);
+            }
+        }
     }
 }

@@ -2,9 +2,9 @@ using Jalbelio.Base;
 using MHIAP;
 
 /// <summary>
-/// Marker type for shop list view models; it has no members.
+/// A shop list view model: it shows the packages of a shop model.
 /// </summary>
 public interface IShopListVM
 {
-
+	void AttachModel(ShopModel model);
 }

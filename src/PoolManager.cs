@@ -42,7 +42,16 @@ public class PoolManager : Singleton<PoolManager>
     public static GameObject SpawnObject(GameObject prefab)
     {
         Stack<GameObject> waiting = Instance.Free(prefab);
-        GameObject go = waiting.Count > 0 ? waiting.Pop() : Instance.Make(prefab);
+        GameObject go = null;
+        // One destroyed with the view it was released from is dropped.
+        while (go == null && waiting.Count > 0)
+        {
+            go = waiting.Pop();
+        }
+        if (go == null)
+        {
+            go = Instance.Make(prefab);
+        }
         go.SetActive(true);
         return go;
     }

@@ -12,7 +12,7 @@ using Jalbelio.Currencies;
 /// Shop dialog driven by modal lifecycle events; the close button is ignored until the slots are
 /// attached and canClose is set.
 /// </summary>
-public class ShopModal : MHBehaviour, IModalEventListener {
+public partial class ShopModal : MHBehaviour, IModalEventListener {
 	[HideInInspector] public ModalViewModel myModalView;
 
 	public MHIAP.ShopType shopType;
@@ -100,7 +100,7 @@ public class ShopModal : MHBehaviour, IModalEventListener {
 		}
 
 		//shop modal opened event
-		EventBus.Instance.Publish(new ShopChannel.ShopModalOpened(this.shopType));
+		EventBus.Instance.Publish(new ShopChannel.ShopModalOpened(this.shopType, transform.parent));
 
 		//set if the user can close this modal
 		AfterModalShowIsDone();

@@ -11,43 +11,10 @@ using CrossPromo;
 /// Base for shop modals: once the open animation ends it reports the shop as opened, allows closing
 /// and runs subclass setup.
 /// </summary>
-public class ShopModal : NavigableModal
+public partial class ShopModal
 {
     void Awake()
     {
         enabledLogging = true;
-    }
-
-    public override void AtModalAttach(Jalbelio.Events.ModalChannel.AtModalAttach e)
-    {
-        base.AtModalAttach(e);
-    }
-
-    public override void AtModalInAnimationFinished(ModalChannel.AtModalInAnimationFinished e)
-    {
-        // Always reports defaultShop; subclasses that need their own type, such as
-        // NarrowLossShopModal, override this method.
-        eventBus.Publish<ShopChannel.ShopModalOpened>(new ShopChannel.ShopModalOpened(ShopType.defaultShop, transform.parent));
-
-        if (myModalView != null)
-        {
-            myModalView.MoveCloseButtonToPosition(transform.Find("CloseButtonPosition").position);
-        }
-        else
-        {
-            this.LogError("There is no myModalView!");
-        }
-
-        this.Log("finished opening!");
-        canClose = true;
-        // Subclass setup runs after closing is enabled and before the loading screen is finished.
-        AfterModalShowIsDone();
-
-        FinishedLoadingScreen();
-    }
-
-    protected virtual void AfterModalShowIsDone()
-    {
-
     }
 }

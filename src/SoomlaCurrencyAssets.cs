@@ -72,6 +72,7 @@ public class SoomlaCurrencyAssets : MHModel, IProductProvider, IStoreAssets
 
     int count =0;
     foreach (CurrencyPackage cp in packages) {
+      if (cp.IsFree()) continue;
       if (cp is MagicPackage) {
         virtualCurrencyPackArray[count++] = new VirtualCurrencyPack(
           "magic", 
@@ -99,6 +100,7 @@ public class SoomlaCurrencyAssets : MHModel, IProductProvider, IStoreAssets
         );
       }
     }
+    System.Array.Resize(ref virtualCurrencyPackArray, count);
   }
 
   private const string VERSION_CACHED_PACKAGES_KEY = "version_cached_packages";

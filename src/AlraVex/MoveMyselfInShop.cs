@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Jalbelio.View;
 using Jalbelio.Events;
 using Jalbelio.Base;
 using Jalbelio;

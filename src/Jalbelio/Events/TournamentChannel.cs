@@ -16,5 +16,15 @@ namespace Jalbelio.Events
                 this.startTime = startTime;
             }
         }
+
+        public class ShopHelpBubbleClicked : TournamentChannel
+        {
+            public bool opened;
+
+            public ShopHelpBubbleClicked(bool opened)
+            {
+                this.opened = opened;
+            }
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using Jalbelio.Base;
 using Jalbelio.Events;
+using Jalbelio.Timers;
 using MHIAP;
 
 namespace Jalbelio.Currencies.Rewards
@@ -22,6 +23,7 @@ namespace Jalbelio.Currencies.Rewards
 		private int intervalSeconds;
 		private int coinsPerInterval;
 		private int maxIntervals;
+		private SmarterCountdown timer;
 
 		public FreeCoinsCooldown()
 		{
@@ -33,8 +35,32 @@ namespace Jalbelio.Currencies.Rewards
 
 		public int GetAvailableIntervals()
 		{
-			int elapsed = DateTimeUtil.GetUnixTimestamp() - (int)MHPlayerPrefs.GetPref(PrefType.INT, lastClaimKey, 0);
-			return Math.Min(maxIntervals, Math.Max(0, elapsed) / intervalSeconds);
+			return Math.Min(maxIntervals, GetElapsed() / intervalSeconds);
+		}
+
+		private int GetElapsed()
+		{
+			return Math.Max(0, DateTimeUtil.GetUnixTimestamp() - (int)MHPlayerPrefs.GetPref(PrefType.INT, lastClaimKey, 0));
+		}
+
+		/// <summary>
+		/// Counts down to the end of the running interval; restarted by every new last claim.
+		/// </summary>
+		public SmarterCountdown GetTimer()
+		{
+			if (timer == null)
+			{
+				timer = new SmarterCountdown("FreeCoins");
+				RestartTimer(GetElapsed());
+			}
+			return timer;
+		}
+
+		private void RestartTimer(int elapsed)
+		{
+			timer.PauseCount();
+			timer.countToSeconds = intervalSeconds - elapsed % intervalSeconds;
+			timer.StartCount();
 		}
 
 		/// <summary>
@@ -53,6 +79,10 @@ namespace Jalbelio.Currencies.Rewards
 		public void SetLastClaim(int secondsAgo)
 		{
 			MHPlayerPrefs.SetPref(PrefType.INT, lastClaimKey, DateTimeUtil.GetUnixTimestamp() - secondsAgo);
+			if (timer != null)
+			{
+				RestartTimer(secondsAgo);
+			}
 		}
 
 		public void AtClaim(CurrencyPackage claimed)
