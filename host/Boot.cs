@@ -36,6 +36,7 @@ namespace Host
             GameObject managers = new GameObject("Managers");
             managers.AddComponent<UIConfig>();
             managers.AddComponent<ManagerStarter>();
+            managers.AddComponent<Jalbelio.Leaderboard.DebugLeaderboard>();
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
 

@@ -16,5 +16,18 @@ namespace Jalbelio.Events
                 this.startTime = startTime;
             }
         }
+
+        /// <summary>
+        /// A tournament is over, won by the user or not.
+        /// </summary>
+        public class TournamentEnded : TournamentChannel
+        {
+            public bool userWon;
+
+            public TournamentEnded(bool userWon)
+            {
+                this.userWon = userWon;
+            }
+        }
     }
 }
