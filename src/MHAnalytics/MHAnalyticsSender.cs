@@ -3,10 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using System.Text.Json;
-using System.Threading.Tasks;
 using Jalbelio.Analytics;
 using Jalbelio.Base;
 using Jalbelio.Events;
@@ -18,13 +15,13 @@ namespace MHAnalytics
     /// <summary>
     /// Queues every tracked LogEvent in the analytics table (a file under persistentDataPath, or
     /// memory when the file cannot be opened) and hands the queue on to the tracking service in
-    /// batches: a handed-on batch is deleted, a failed one is put back. Rows handed out but not
-    /// handed on before a restart are put back at the next start.
+    /// batches, each a JSON array in the form parameter "events": a handed-on batch is deleted, a
+    /// failed one is put back. Rows handed out but not handed on before a restart are put back at
+    /// the next start.
     /// </summary>
     public class MHAnalyticsSender : MHBehaviour
     {
         public const string DatabaseFile = "analytics.sqlite";
-        static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
         public int batchSize = 20;
         public float sendInterval = 30f;
@@ -93,14 +90,15 @@ namespace MHAnalytics
                 List<MHAnalyticsSchema> batch;
                 while ((batch = storage.GetEvents(batchSize)) != null && batch.Count > 0)
                 {
-                    string body = "[" + string.Join(",", batch.Select(row => row.Data)) + "]";
-                    Task<HttpResponseMessage> post = http.PostAsync(ConfigManager.ConfigUrls.Analytics_url,
-                        new StringContent(body, Encoding.UTF8, "application/json"));
-                    while (!post.IsCompleted)
+                    bool? handedOn = null;
+                    new WebRequest().Execute(ConfigManager.ConfigUrls.Analytics_url,
+                        new Dictionary<string, string> { { "events", "[" + string.Join(",", batch.Select(row => row.Data)) + "]" } },
+                        new WebRequest.WebRequestCallback(result => handedOn = true, result => handedOn = false));
+                    while (handedOn == null)
                     {
                         yield return null;
                     }
-                    if (post.Status == TaskStatus.RanToCompletion && post.Result.IsSuccessStatusCode)
+                    if (handedOn.Value)
                     {
                         storage.DeleteQueuedEvents();
                     }

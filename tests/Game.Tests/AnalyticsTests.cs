@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text.Json;
 using System.Threading;
+using System.Web;
 using Jalbelio.Analytics;
 using Jalbelio.Events;
 using Jalbelio.Events.TrackingChannel;
@@ -52,7 +53,7 @@ public class AnalyticsTests : IDisposable
             while (true)
             {
                 HttpListenerContext context = collector.GetContext();
-                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                string body = HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd())["events"];
                 string[] labels = JsonDocument.Parse(body).RootElement.EnumerateArray().Select(e => e.GetProperty("label").GetString()).ToArray();
                 lock (batches) batches.Add(labels);
                 context.Response.StatusCode = answer;
