@@ -17,6 +17,19 @@ namespace Jalbelio.Events
             }
         }
 
+        /// <summary>
+        /// A tournament is over, won by the user or not.
+        /// </summary>
+        public class TournamentEnded : TournamentChannel
+        {
+            public bool userWon;
+
+            public TournamentEnded(bool userWon)
+            {
+                this.userWon = userWon;
+            }
+        }
+
         public class ShopHelpBubbleClicked : TournamentChannel
         {
             public bool opened;
