@@ -37,6 +37,10 @@ namespace Host
             managers.AddComponent<UIConfig>();
             Jalbelio.Base.MHModel.mono = managers.AddComponent<ManagerStarter>();
             managers.AddComponent<Jalbelio.Leaderboard.DebugLeaderboard>();
+            GameObject debugMenus = new GameObject("DebugMenus");
+            debugMenus.AddComponent<DebugMagic>();
+            debugMenus.AddComponent<DebugCoins>();
+            debugMenus.AddComponent<TournamentWithoutCooldownDebug>();
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
 

@@ -216,7 +216,7 @@ public class LeaderboardTests : IDisposable
     public void TheDebugMenuOpensTheScreensMakesFakeUsersAndDeletesTheUser()
     {
         Boot();
-        Assert.Equal(new[] { "LDB +2", "LDB fake 5 users", "LDB purge", "LDB refresh", "Open LDB Reward", "Open LDB lose", "Open LDB win" }, debugActions.Keys.OrderBy(k => k, StringComparer.Ordinal));
+        Assert.Equal(new[] { "LDB +2", "LDB fake 5 users", "LDB purge", "LDB refresh", "Open LDB Reward", "Open LDB lose", "Open LDB win" }, debugActions.Keys.Where(k => k.Contains("LDB")).OrderBy(k => k, StringComparer.Ordinal));
 
         debugActions["LDB fake 5 users"]();
         TickFor(1.5);

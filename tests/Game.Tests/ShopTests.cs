@@ -25,6 +25,7 @@ public class ShopTests
     {
         public void Setup(Manager nav, IEventBus bus)
         {
+            bus.AddListener<DebugChannel.AddDebugFunction>(this, e => debugMenu[e.name] = e.function);
             Register(bus, "ApplicationRoot", new ApplicationRootNode());
             Register(bus, "ApplicationStartMetaScreen", null);
             Register(bus, "TournamentBeforeMetaScreen", null);
@@ -56,6 +57,7 @@ public class ShopTests
     const string Modals = "RootScreenContainer/MainCanvasContainerOverlay/";
     const string MainMenu = "RootScreenContainer/Container/MainMenuScreen/Content/MainMenuPrefab/";
 
+    static readonly Dictionary<string, UnityAction> debugMenu = new Dictionary<string, UnityAction>();
     List<object> heard = new List<object>();
 
     /// <summary>
@@ -64,6 +66,7 @@ public class ShopTests
     void Boot(System.Action prefs = null)
     {
         PlayerLoop.Reset();
+        debugMenu.Clear();
         SoomlaStore.PaysForTest = false;
         prefs?.Invoke();
         ConfigManager.ConfigMain.Screen_flow = typeof(ShopFlow).AssemblyQualifiedName;
@@ -213,13 +216,7 @@ public class ShopTests
     public void TheDebugMenusActionsChangeTheBalancesTheCooldownsAndOpenTheShop()
     {
         Boot();
-        Dictionary<string, UnityAction> menu = new Dictionary<string, UnityAction>();
-        EventBus.Instance.AddListener<DebugChannel.AddDebugFunction>(this, e => menu[e.name] = e.function);
-        GameObject console = new GameObject("DebugConsole");
-        console.AddComponent<DebugMagic>();
-        console.AddComponent<DebugCoins>();
-        console.AddComponent<TournamentWithoutCooldownDebug>();
-        PlayerLoop.Run(0.1f);
+        Dictionary<string, UnityAction> menu = debugMenu;
         MagicManager magic = Provided<MagicManager>();
         CoinManager coins = Provided<CoinManager>();
         TournamentWithoutCooldownManager tournaments = TournamentsWithoutCooldown();
