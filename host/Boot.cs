@@ -1,4 +1,6 @@
 using System;
+using AlraVex;
+using Jalbelio.Base;
 using Jalbelio.Events;
 using Jalbelio.Navigation;
 using UnityEngine;
@@ -36,6 +38,12 @@ namespace Host
             GameObject managers = new GameObject("Managers");
             managers.AddComponent<UIConfig>();
             managers.AddComponent<ManagerStarter>();
+            MHModel.mono = managers.AddComponent<ApplicationManager>();
+            managers.AddComponent<ApplicationPause>();
+            managers.AddComponent<BackButtonManager>();
+            managers.AddComponent<TournamentWithoutCooldownManager>();
+            managers.AddComponent<DebugGame>();
+            managers.AddComponent<DebugUserManager>();
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
 

@@ -1,8 +1,7 @@
-// Placeholders for types that other areas own, holding only what the board's files use, so the
-// board builds on its own. Each goes when its owner's version lands: MHIAP and Jalbelio.Currencies
-// (currencies and shops), Opponents and OpponentsDBHelper (local opponents database), UserManager
-// (the first commit's AlraVex/UserManager.cs), GameVersusChannel (versus match), CardViewModel and
-// CardPileViewModel (board views).
+// Placeholders for types that other areas own, holding only what the board's and the round's files
+// use, so they build on their own. Each goes when its owner's version lands: MHIAP and Jalbelio.Currencies
+// (currencies and shops), UserManager (the first commit's AlraVex/UserManager.cs), GameVersusChannel
+// (versus match), CardViewModel, CardPileViewModel and SolitaireBoardKlondikeVM (board views).
 using System;
 using AlraVex;
 
@@ -24,25 +23,6 @@ namespace Jalbelio.VersusSolitaire
 	}
 }
 
-public class Opponents
-{
-	public string Name;
-	public int Country;
-	public string FacebookId;
-	public int UseCount;
-	public int HasAvatar;
-	public int Gender;
-	public int Bundle;
-}
-
-public static class OpponentsDBHelper
-{
-	public static string TryToGetFirstName(string name)
-	{
-		return name;
-	}
-}
-
 namespace AlraVex
 {
 	public class CardViewModel : UnityEngine.MonoBehaviour
@@ -51,5 +31,12 @@ namespace AlraVex
 
 	public class CardPileViewModel : UnityEngine.MonoBehaviour
 	{
+	}
+
+	public class SolitaireBoardKlondikeVM : UnityEngine.MonoBehaviour
+	{
+		public void AttachModel(SolitaireBoardModel board)
+		{
+		}
 	}
 }

@@ -186,6 +186,8 @@ namespace AlraVex
             // transition can behave differently.
             bus.Publish(new StickyChannel.RegisterNode(typeof(MHNavigationChannel.TournamentTreeEndTransitionScreen).Name, new TournamentTreeNode(true)));
             bus.Publish(new StickyChannel.RegisterNode(typeof(MHNavigationChannel.TournamentWinTransitionScreen).Name, new TournamentWinTransitionNode()));
+            bus.Publish(new StickyChannel.RegisterNode(typeof(MHNavigationChannel.TournamentWinScreen).Name, new TournamentWinNode()));
+            bus.Publish(new StickyChannel.RegisterNode(typeof(MHNavigationChannel.TournamentCooldownScreen).Name, new TournamentCooldownNode()));
             bus.Publish(new StickyChannel.RegisterNode(typeof(MHNavigationChannel.LeaderboardWinScreen).Name, new LeaderboardWinNode()));
             bus.Publish(new StickyChannel.RegisterNode(typeof(MHNavigationChannel.LeaderboardLoseScreen).Name, new LeaderboardLoseNode()));
             bus.Publish(new StickyChannel.RegisterNode(typeof(MHNavigationChannel.XpromoScreen).Name, new XpromoNode()));

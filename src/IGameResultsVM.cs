@@ -1,0 +1,7 @@
+/// <summary>
+/// The view of the results modal, started when the modal shows.
+/// </summary>
+public interface IGameResultsVM
+{
+	void Init();
+}
