@@ -1,4 +1,6 @@
 using System;
+using AlraVex;
+using Jalbelio.Base;
 using Jalbelio.Events;
 using Jalbelio.Navigation;
 using UnityEngine;
@@ -35,7 +37,13 @@ namespace Host
         {
             GameObject managers = new GameObject("Managers");
             managers.AddComponent<UIConfig>();
-            Jalbelio.Base.MHModel.mono = managers.AddComponent<ManagerStarter>();
+            managers.AddComponent<ManagerStarter>();
+            MHModel.mono = managers.AddComponent<ApplicationManager>();
+            managers.AddComponent<ApplicationPause>();
+            managers.AddComponent<BackButtonManager>();
+            managers.AddComponent<TournamentWithoutCooldownManager>();
+            managers.AddComponent<DebugGame>();
+            managers.AddComponent<DebugUserManager>();
             managers.AddComponent<Jalbelio.Leaderboard.DebugLeaderboard>();
             GameObject debugMenus = new GameObject("DebugMenus");
             debugMenus.AddComponent<DebugMagic>();

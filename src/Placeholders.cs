@@ -1,6 +1,5 @@
 // Placeholders for types that other areas own, holding only what other files use until the owner's
-// version lands: GameVersusChannel (versus match), Opponents and OpponentsDBHelper (the opponents'
-// data), ShopModel (the first commit's ShopModel.cs; here no package).
+// version lands: GameVersusChannel (versus match), ShopModel (the first commit's ShopModel.cs; here no package).
 using System;
 using System.Collections.Generic;
 using AlraVex;
@@ -20,25 +19,6 @@ namespace Jalbelio.VersusSolitaire
 				this.player2 = player2;
 			}
 		}
-	}
-}
-
-public class Opponents
-{
-	public string Name;
-	public int Country;
-	public string FacebookId;
-	public int UseCount;
-	public int HasAvatar;
-	public int Gender;
-	public int Bundle;
-}
-
-public static class OpponentsDBHelper
-{
-	public static string TryToGetFirstName(string name)
-	{
-		return name;
 	}
 }
 
