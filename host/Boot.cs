@@ -49,6 +49,7 @@ namespace Host
             debugMenus.AddComponent<DebugMagic>();
             debugMenus.AddComponent<DebugCoins>();
             debugMenus.AddComponent<TournamentWithoutCooldownDebug>();
+            debugMenus.AddComponent<DebugShops>();
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
 

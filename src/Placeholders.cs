@@ -1,7 +1,6 @@
 // Placeholders for types that other areas own, holding only what other files use until the owner's
-// version lands: GameVersusChannel (versus match), ShopModel (the first commit's ShopModel.cs; here no package).
+// version lands: GameVersusChannel (versus match).
 using System;
-using System.Collections.Generic;
 using AlraVex;
 
 namespace Jalbelio.VersusSolitaire
@@ -19,17 +18,5 @@ namespace Jalbelio.VersusSolitaire
 				this.player2 = player2;
 			}
 		}
-	}
-}
-
-public class ShopModel
-{
-	public ShopModel(MHIAP.ShopType type, MHIAP.OfferType offerType, MHIAP.PayingStatus status)
-	{
-	}
-
-	public List<MHIAP.CurrencyPackage> GetPackages()
-	{
-		return new List<MHIAP.CurrencyPackage>();
 	}
 }

@@ -47,14 +47,7 @@ namespace MHIAP
 
     public static DefaultCoinsPackages Instance
     {
-      get
-      {
-        if (instance == null)
-        {
-          instance = new DefaultCoinsPackages();
-        }
-        return instance;
-      }
+      get { return instance ?? (instance = new DefaultCoinsPackages()); }
     }
 
     DefaultCoinsPackages()

@@ -17,7 +17,7 @@ using Xunit;
 /// <summary>
 /// The shops as the game opens them, on the start flow with the shop screens:
 /// ApplicationStartMeta = [SplashScreenLoader, TournamentBeforeMeta = [Nagging, MainMenuMeta]],
-/// MagicShopMeta = [MagicShop].
+/// MagicShopMeta = [MagicShop], NarrowLossShop.
 /// </summary>
 public class ShopTests
 {
@@ -35,6 +35,7 @@ public class ShopTests
             Register(bus, "NaggingScreen", new NaggingScreenNode());
             Register(bus, "MainMenuScreen", new MainMenuNode());
             Register(bus, "MagicShopScreen", new MagicShopNode());
+            Register(bus, "NarrowLossShopScreen", new NarrowLossShopNode());
         }
 
         static void Register(IEventBus bus, string name, Node node)
@@ -49,7 +50,8 @@ public class ShopTests
                 { "ApplicationStartMetaScreen", new MHScreen[] { new MHNavigationChannel.SplashScreenLoaderScreen(), new MHNavigationChannel.TournamentBeforeMetaScreen() } },
                 { "TournamentBeforeMetaScreen", new MHScreen[] { new MHNavigationChannel.NaggingScreen(Manager.ScreenType.Modal), new MHNavigationChannel.MainMenuMetaScreen() } },
                 { "MainMenuMetaScreen", new MHScreen[] { new MHNavigationChannel.MainMenuScreen(Manager.ScreenType.Screen) } },
-                { "MagicShopMetaScreen", new MHScreen[] { new MHNavigationChannel.MagicShopScreen(Manager.ScreenType.Modal) } }
+                { "MagicShopMetaScreen", new MHScreen[] { new MHNavigationChannel.MagicShopScreen(Manager.ScreenType.Modal) } },
+                { "NarrowLossShopScreen", new MHScreen[] { new MHNavigationChannel.NarrowLossShopScreen(Manager.ScreenType.Modal) } }
             };
         }
     }
@@ -100,31 +102,92 @@ public class ShopTests
         return root.transform.Find(path).GetComponent<Text>().text;
     }
 
+    static List<CurrencyPackageVM> Rows()
+    {
+        return Object.FindObjectOfType<ShopViewModel>().GetComponentsInChildren<CurrencyPackageVM>().ToList();
+    }
+
     static GameObject Shop(string prefab)
     {
         return GameObject.Find(Modals + "MagicShopScreen/Content/" + prefab);
     }
 
     [Fact]
-    public void TheMagicShopOpensFromTheExtrasButtonAndWhenMagicRunsOutWithTheBalance()
+    public void TheMagicShopOpensFromTheExtrasButtonWithItsPacksPricedAndAnUnpaidPurchaseGrantsNothing()
     {
         Boot();
-        Assert.True(GameObject.Find(MainMenu + "ExtrasBtn/DailyFreeIcon").activeSelf);
         Tap(MainMenu + "ExtrasBtn");
+
         GameObject shop = Shop("DefaultMagicShop");
-        Assert.Equal("Get magic", Text(shop, "TitleRibbon/RibbonText"));
+        Assert.NotNull(shop);
         Assert.Equal("5", shop.GetComponentInChildren<MagicBalanceVM>().amount.text);
-        Assert.NotNull(shop.GetComponentInChildren<InfoBubbleClickHandler>());
+        Assert.Equal(new[] { "$0.99 5", "$1.99 15", "$4.99 40" }, Rows().Select(r => Text(r.gameObject, "Price") + " " + Text(r.gameObject, "TextQuantity")));
+        Assert.NotNull(shop.GetComponentInChildren<DailyFreeViewModel>());
+
+        Tap(Rows()[1].transform.Find("Button").gameObject);
+        IAPChannel.PurchaseEnd end = Assert.IsType<IAPChannel.PurchaseEnd>(Assert.Single(heard));
+        Assert.Equal(PurchaseResult.canceled, end.result);
+        Assert.Equal(5, Provided<MagicManager>().GetAvailableMagic());
+        Assert.Equal(PayingStatus.nonPayer, Provided<UserManager>().UserPayingStatus);
+
+        Tap(Rows()[0].transform.Find("ClickableArea").gameObject);
+        Assert.Equal(2, heard.Count);
+
         Tap(Modals + "MagicShopScreen/CloseButton");
         Assert.Null(Shop("DefaultMagicShop"));
-        Assert.False(((ShopChannel.ShopModalFinished)heard[0]).userPurchased);
+        ShopChannel.ShopModalFinished finished = Assert.IsType<ShopChannel.ShopModalFinished>(heard[2]);
+        Assert.False(finished.userPurchased);
+    }
 
-        EventBus.Instance.Publish(new CurrenciesChannel.UpdateCurrencyQuantity<Currency.Magic>(-5, CurrencyUpdateSource.InGame));
-        bool hasMagic = true;
-        EventBus.Instance.Publish(new CurrenciesChannel.CheckAvailableCurrency<Currency.Magic>(has => hasMagic = has));
-        PlayerLoop.Run(1f);
-        Assert.False(hasMagic);
-        Assert.Equal("0", Shop("DefaultMagicShop").GetComponentInChildren<MagicBalanceVM>().amount.text);
+    [Fact]
+    public void APaidPurchaseGrantsThePackCountsTheBalanceUpRaisesThePayingStatusAndClosesTheShop()
+    {
+        Boot();
+        Tap(MainMenu + "ExtrasBtn");
+        SoomlaStore.PaysForTest = true;
+        MagicBalanceVM balance = Shop("DefaultMagicShop").GetComponentInChildren<MagicBalanceVM>();
+
+        Pointer.Tap(Rows()[1].transform.Find("Button").gameObject);
+        PlayerLoop.Run(0.3f);
+        Assert.Equal(PurchaseResult.success, ((IAPChannel.PurchaseEnd)heard[0]).result);
+        Assert.Equal(20, Provided<MagicManager>().GetAvailableMagic());
+        Assert.Equal(PayingStatus.dolphin, Provided<UserManager>().UserPayingStatus);
+        int shown = int.Parse(balance.amount.text);
+        Assert.InRange(shown, 6, 19);
+        Assert.NotNull(Shop("DefaultMagicShop"));
+
+        PlayerLoop.Run(3f);
+        Assert.Null(Shop("DefaultMagicShop"));
+        Assert.True(((ShopChannel.ShopModalFinished)heard[1]).userPurchased);
+
+        Tap(MainMenu + "ExtrasBtn");
+        Assert.Equal("20", Shop("DefaultMagicShop").GetComponentInChildren<MagicBalanceVM>().amount.text);
+        Assert.Equal(new[] { "400", "150", "70" }, Rows().Select(r => Text(r.gameObject, "TextQuantity")));
+    }
+
+    [Fact]
+    public void TheDailyFreeMagicIsClaimedInTheShopWithoutTheStoreThenCountsDownToTheNextDay()
+    {
+        Boot();
+        GameObject freeIcon = GameObject.Find(MainMenu + "ExtrasBtn/DailyFreeIcon");
+        Assert.True(freeIcon.activeSelf);
+        Tap(MainMenu + "ExtrasBtn");
+        DailyFreeViewModel daily = Shop("DefaultMagicShop").GetComponentInChildren<DailyFreeViewModel>();
+
+        Tap(daily.transform.Find("Button").gameObject);
+        PlayerLoop.Run(3f);
+        Assert.Equal(PurchaseResult.skippedFlow, ((IAPChannel.PurchaseEnd)heard[0]).result);
+        Assert.Equal(6, Provided<MagicManager>().GetAvailableMagic());
+        Assert.Equal(PayingStatus.nonPayer, Provided<UserManager>().UserPayingStatus);
+        Assert.Equal("6", Shop("DefaultMagicShop").GetComponentInChildren<MagicBalanceVM>().amount.text);
+        Assert.Null(Shop("DefaultMagicShop").GetComponentInChildren<DailyFreeViewModel>());
+        Assert.False(freeIcon.activeSelf);
+        Assert.InRange(Provided<MagicManager>().GetDailyCooldown().GetRemainingSeconds(), 86390, 86400);
+
+        Tap(Modals + "MagicShopScreen/CloseButton");
+        Tap(MainMenu + "ExtrasBtn");
+        Assert.Null(Shop("DefaultMagicShop").GetComponentInChildren<DailyFreeViewModel>());
+        Assert.Equal(3, Rows().Count);
     }
 
     static T Child<T>(GameObject parent, string name) where T : Component
@@ -132,6 +195,42 @@ public class ShopTests
         GameObject child = new GameObject(name);
         child.transform.SetParent(parent.transform, false);
         return child.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// No screen of the build shows the daily free coins: the button is put on the main menu here.
+    /// </summary>
+    [Fact]
+    public void TheDailyFreeCoinsAreClaimedWithoutTheStoreThenCountDownToTheNextShare()
+    {
+        Boot();
+        GameObject go = new GameObject("DailyFreeCoins");
+        go.transform.SetParent(GameObject.Find(MainMenu).transform, false);
+        DailyFreeCoinsVM coins = go.AddComponent<DailyFreeCoinsVM>();
+        coins.quantity = Child<Text>(go, "Quantity");
+        coins.myButt = Child<Button>(go, "Button");
+        coins.clickableArea = Child<Button>(go, "ClickableArea");
+        coins.countdownText = Child<Text>(go, "Countdown");
+        coins.packImage = Child<RawImage>(go, "PackImage");
+        coins.buyElementsParent = new[] { coins.myButt.gameObject };
+        coins.cooldownElementsParent = new[] { coins.countdownText.gameObject };
+        coins.intervalImages = Enumerable.Range(0, 4).Select(i => Resources.Load<Texture>("DailyFreeCoins/Interval" + i)).ToArray();
+        coins.AttachPackage((DailyFreeCoinPackage)DefaultCoinsPackages.Instance.GetPackage("free_coins"));
+        Assert.Equal("15", coins.quantity.text);
+        Assert.False(coins.countdownText.gameObject.activeSelf);
+
+        Tap(coins.myButt.gameObject);
+        Assert.Equal(PurchaseResult.skippedFlow, ((IAPChannel.PurchaseEnd)heard[0]).result);
+        Assert.Equal(35, Provided<CoinManager>().GetAvailableCoins());
+        Assert.Equal(PayingStatus.nonPayer, Provided<UserManager>().UserPayingStatus);
+        Assert.False(coins.myButt.gameObject.activeSelf);
+        Assert.Equal("5", coins.quantity.text);
+        Assert.Equal("3:59:59", coins.countdownText.text);
+
+        Provided<CoinManager>().GetDailyCooldown().SetLastClaim(14340);
+        PlayerLoop.Run(61f);
+        Assert.True(coins.myButt.gameObject.activeSelf);
+        Assert.Equal("5", coins.quantity.text);
     }
 
     /// <summary>
@@ -181,7 +280,6 @@ public class ShopTests
     public void TournamentsWithoutCooldownAreCountedUpWhenGivenAndSpentOneAtATime()
     {
         Boot();
-        TournamentsWithoutCooldown();
         TournamentsWNCDBalanceVM view = Balance<TournamentsWNCDBalanceVM>();
         view.gameObject.SetActive(true);
         PlayerLoop.Run(0.1f);
@@ -198,28 +296,41 @@ public class ShopTests
         Assert.Equal("0", view.amount.text);
     }
 
-    /// <summary>
-    /// The scene's manager of tournaments without cooldown (put there if the boot scene has none).
-    /// </summary>
-    static TournamentWithoutCooldownManager TournamentsWithoutCooldown()
+    static List<string> Quantities()
     {
-        TournamentWithoutCooldownManager manager = Object.FindObjectOfType<TournamentWithoutCooldownManager>();
-        if (manager == null)
-        {
-            manager = new GameObject("TournamentsWithoutCooldown").AddComponent<TournamentWithoutCooldownManager>();
-            PlayerLoop.Tick(0f);
-        }
-        return manager;
+        return Rows().Select(r => Text(r.gameObject, "TextQuantity")).ToList();
     }
 
     [Fact]
-    public void TheDebugMenusActionsChangeTheBalancesTheCooldownsAndOpenTheShop()
+    public void OutOfMagicTheWelcomeOfferOpensOnceThenTheZeroMagicShopWithOnePackHiddenUntilTheDailyFree()
+    {
+        Boot(() => MHPlayerPrefs.SetPref(PrefType.INT, "ppKeyMagicQuantity", 0));
+        bool hasMagic = true;
+        EventBus.Instance.Publish(new CurrenciesChannel.CheckAvailableCurrency<Currency.Magic>(has => hasMagic = has));
+        PlayerLoop.Run(1f);
+        Assert.False(hasMagic);
+        GameObject welcome = Shop("WelcomePackagePrefab");
+        Assert.Equal("$0.99", Text(welcome, "Offer/BuyBtn/Price"));
+        Assert.Equal("20", Text(welcome, "Offer/WelcomePackageImage/MagicPackage/MagicQty"));
+        Assert.True(WelcomePackageShop.WasWelcomeShopModalShown());
+        Tap(welcome.transform.Find("Offer/MissOutBtn").gameObject);
+        Assert.Null(Shop("WelcomePackagePrefab"));
+
+        EventBus.Instance.Publish(new CurrenciesChannel.CheckAvailableCurrency<Currency.Magic>(null));
+        PlayerLoop.Run(1f);
+        Assert.Equal(new[] { "15", "40" }, Quantities());
+        Tap(Shop("ZeroMagicShopPrefab").GetComponentInChildren<DailyFreeViewModel>().transform.Find("ClickableArea").gameObject);
+        Assert.Equal(new[] { "5", "15", "40" }, Quantities());
+    }
+
+    [Fact]
+    public void TheDebugMenusActionsChangeTheBalancesTheCooldownsAndOpenTheShops()
     {
         Boot();
         Dictionary<string, UnityAction> menu = debugMenu;
         MagicManager magic = Provided<MagicManager>();
         CoinManager coins = Provided<CoinManager>();
-        TournamentWithoutCooldownManager tournaments = TournamentsWithoutCooldown();
+        TournamentWithoutCooldownManager tournaments = Object.FindObjectOfType<TournamentWithoutCooldownManager>();
 
         menu["Magic +10"]();
         Assert.Equal(15, magic.GetAvailableMagic());
@@ -242,8 +353,131 @@ public class ShopTests
         menu["Clear TWNCD"]();
         Assert.Equal(0, tournaments.GetAvailableFreeTournaments());
 
-        menu["Shop-default"]();
+        WelcomePackageShop.SetWelcomeShopModalShown(true);
+        menu["Set WelcomeShop Not Shown"]();
+        Assert.False(WelcomePackageShop.WasWelcomeShopModalShown());
+        menu["Open welcome shop"]();
         PlayerLoop.Run(1f);
-        Assert.NotNull(Shop("DefaultMagicShop"));
+        Assert.NotNull(Shop("WelcomePackagePrefab"));
+        menu["Open narrow loss shop"]();
+        PlayerLoop.Run(1f);
+        Assert.NotNull(Object.FindObjectOfType<NarrowLossShopModal>());
+    }
+
+    static List<string> Skus(ShopType shop, PayingStatus status)
+    {
+        return SoomlaCurrencyAssets.Instance.GetValidPackages(shop, status, OfferType.none).Select(p => p.GetSku()).ToList();
+    }
+
+    [Fact]
+    public void AShopOffersThePacksOfItsTypeForThePlayersTierAndTheDailyFreeOnlyWhileClaimable()
+    {
+        Boot();
+        Assert.Equal(new[] { "1_magic_0_free", "5_magic_0.99", "15_magic_1.99", "40_magic_4.99" }, Skus(ShopType.defaultShop, PayingStatus.nonPayer));
+        Assert.Equal(new[] { "1_magic_0_free", "70_magic_4.99", "150_magic_9.99", "400_magic_19.99" }, Skus(ShopType.zeroMagic, PayingStatus.dolphin));
+        Assert.Equal(new[] { "20_magic_0.99" }, Skus(ShopType.welcomeShop, PayingStatus.nonPayer));
+        Assert.Empty(Skus(ShopType.welcomeShop, PayingStatus.regular));
+        Assert.Equal(new[] { "3_magic_0.99_time_2" }, Skus(ShopType.narrowLoss, PayingStatus.dolphin));
+        Assert.Equal(10, Skus(ShopType.defaultShop, PayingStatus.any).Count);
+
+        Provided<MagicManager>().GetDailyCooldown().AtClaim(null);
+        Assert.DoesNotContain("1_magic_0_free", Skus(ShopType.defaultShop, PayingStatus.nonPayer));
+        Provided<MagicManager>().GetDailyCooldown().SetLastClaim(86400);
+        Assert.Contains("1_magic_0_free", Skus(ShopType.defaultShop, PayingStatus.nonPayer));
+    }
+
+    [Fact]
+    public void AStoreErrorEndsThePurchaseAsFailedWithNothingGrantedAndASecondStartWaitsForTheFirstToEnd()
+    {
+        Boot();
+        SoomlaStore.PaysForTest = true;
+        List<int> granted = new List<int>();
+        EventBus.Instance.AddListener<CurrenciesChannel.UpdateCurrencyQuantity<Currency.TournamentWithoutCooldown>>(this, e => granted.Add(e.quantity));
+        CurrencyPackage unsold = new TournamentWithoutCooldownPackage("3_tournaments", PayingStatus.any, OfferType.none, new List<ShopType> { ShopType.defaultShop });
+
+        EventBus.Instance.Publish(new IAPChannel.PurchaseStart(unsold));
+        EventBus.Instance.Publish(new IAPChannel.PurchaseStart(SoomlaCurrencyAssets.Instance.GetPackage("5_magic_0.99")));
+        PlayerLoop.Run(0.1f);
+
+        IAPChannel.PurchaseEnd end = (IAPChannel.PurchaseEnd)Assert.Single(heard);
+        Assert.Same(unsold, end.package);
+        Assert.Equal(PurchaseResult.failed, end.result);
+        Assert.Empty(granted);
+        Assert.Equal(5, Provided<MagicManager>().GetAvailableMagic());
+    }
+
+    /// <summary>
+    /// The tournament's flow with the narrow-loss offer.
+    /// </summary>
+    public class TournamentFlow : IScreenFlow
+    {
+        readonly TournamentTests.TournamentFlow tournament = new TournamentTests.TournamentFlow();
+
+        public void Setup(Manager nav, IEventBus bus)
+        {
+            tournament.Setup(nav, bus);
+            bus.Publish(new StickyChannel.RegisterNode("NarrowLossShopScreen", new NarrowLossShopNode()));
+        }
+
+        public Dictionary<string, MHScreen[]> GetScreens()
+        {
+            Dictionary<string, MHScreen[]> screens = tournament.GetScreens();
+            screens["NarrowLossShopScreen"] = new MHScreen[] { new MHNavigationChannel.NarrowLossShopScreen(Manager.ScreenType.Modal) };
+            return screens;
+        }
+    }
+
+    /// <summary>
+    /// Plays a round with no magic left and loses it by two points: the narrow-loss offer opens.
+    /// </summary>
+    NarrowLossShopModal LoseNarrowly()
+    {
+        PlayerLoop.Reset();
+        SoomlaStore.PaysForTest = false;
+        MHPlayerPrefs.SetPref(PrefType.BOOL, "ppKeyPracticeGamePlayed", true);
+        MHPlayerPrefs.SetPref(PrefType.INT, "ppKeyMagicQuantity", 0);
+        ConfigManager.ConfigMain.Screen_flow = typeof(TournamentFlow).AssemblyQualifiedName;
+        Host.Boot.Start();
+        List<Player> players = null;
+        EventBus.Instance.AddListener<GameChannel.StartGame>(this, e => players = e.players);
+        EventBus.Instance.AddListener<GameChannel.TheGameHasFinished>(this, e => heard.Add(e.gameResult.GetResult()));
+        EventBus.Instance.AddListener<ShopChannel.ShopModalFinished>(this, e => heard.Add(e));
+        Tap("RootScreenContainer/Container/MainMenuScreen/Content/MainMenuPrefab/PlayButton");
+        Tap(Modals + "TournamentTreeScreen/Content/TournamentTree/playButton");
+        Tap(Modals + "GameStartScreen/CloseButton");
+        players[0].gameData.SetPlayerScore(10);
+        players[1].gameData.SetPlayerScore(12);
+        players[0].gameData.SetStuck(true);
+        PlayerLoop.Run(2f);
+        NarrowLossShopModal offer = Object.FindObjectOfType<NarrowLossShopModal>();
+        Assert.Equal("You lost by only 2 points!", offer.bubbleText.text);
+        Assert.Equal(new[] { "3 magic", "2 minutes", "$0.99" }, new[] { offer.magicText.text, offer.timeText.text, offer.priceText.text });
+        Assert.Empty(heard);
+        return offer;
+    }
+
+    [Fact]
+    public void ANarrowLossOfferDeclinedLetsTheRoundEndAsLost()
+    {
+        Tap(LoseNarrowly().buyButton);
+        PlayerLoop.Run(2f);
+        Assert.Null(Object.FindObjectOfType<NarrowLossShopModal>());
+        Assert.False(((ShopChannel.ShopModalFinished)heard[0]).userPurchased);
+        Assert.Equal(ResultType.Lost, heard[1]);
+    }
+
+    [Fact]
+    public void ANarrowLossOfferBoughtGivesItsMagicAndMinutesAndTheRoundGoesOn()
+    {
+        NarrowLossShopModal offer = LoseNarrowly();
+        SoomlaStore.PaysForTest = true;
+        Tap(offer.buyButton);
+        Assert.Null(Object.FindObjectOfType<NarrowLossShopModal>());
+        Assert.True(((ShopChannel.ShopModalFinished)Assert.Single(heard)).userPurchased);
+        Assert.Equal(3, Provided<MagicManager>().GetAvailableMagic());
+        Text timer = GameObject.Find("RootScreenContainer/Container/TournamentRoundScreen/Content/GameModalKlondike/EndGameTimer/endGameTimerText").GetComponent<Text>();
+        Assert.Matches("^(2:00|1:5[0-9])$", timer.text);
+        PlayerLoop.Run(2f);
+        Assert.Single(heard);
     }
 }
