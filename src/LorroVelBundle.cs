@@ -9,13 +9,15 @@ using UnityEngine;
 /// <summary>
 /// The build's modules, read from the settings file Config/LorroVelBundle (or
 /// Config/LorroVelBundle.&lt;slug&gt; for another build): the slug, then each LorroVel class of
-/// the build with the property values, by key, that differ from the defaults in its code.
+/// the build with the property values, by key, that differ from the defaults in its code, and the
+/// build's own screen flow (Screen_flow) where it has one.
 /// </summary>
 public class LorroVelBundle
 {
     static LorroVelBundle buildBundle;
 
     public string BundleSlug;
+    public string Screen_flow;
     public List<LorroVel> lorroVels = new List<LorroVel>();
 
     public static LorroVelBundle GetBuildBundle()
@@ -49,6 +51,11 @@ public class LorroVelBundle
         {
             JsonElement root = document.RootElement;
             bundle.BundleSlug = root.GetProperty("BundleSlug").GetString();
+            JsonElement flow;
+            if (root.TryGetProperty("Screen_flow", out flow))
+            {
+                bundle.Screen_flow = flow.GetString();
+            }
             foreach (JsonProperty module in root.GetProperty("modules").EnumerateObject())
             {
                 Type type = typeof(LorroVelBundle).Assembly.GetType(module.Name);

@@ -2,17 +2,20 @@ using System;
 using Jalbelio.Framework.Modules;
 
 /// <summary>
-/// The tournament game: its manager, made at app start, and the cooldown after a lost tournament.
+/// The tournament game: its statistics and its manager, made at app start, and the cooldown after a
+/// lost tournament.
 /// </summary>
 [Serializable]
 public class TournamentLorroVel : LorroVel
 {
 	public LorroVelProperty cooldown_seconds = new LorroVelProperty("cooldown_seconds", 900);
 
+	AlraVex.StatsManager statsManager;
 	AlraVex.TournamentManager tournamentManager;
 
 	public override void AtStartApp()
 	{
+		statsManager = new AlraVex.StatsManager();
 		tournamentManager = new AlraVex.TournamentManager();
 	}
 }

@@ -10,8 +10,8 @@ namespace Jalbelio.Navigation
     /// The navigation stack. An opened meta screen is replaced by its flow's screens in order; a
     /// screen whose node is not valid is skipped (its callback told false); the next one opens only
     /// when the open one closes, after any screen queued by Continue. When the stack unwinds to the
-    /// root, the root node is resumed. The flow is the IScreenFlow class named by the setting
-    /// Screen_flow (the MH_SCREEN_FLOW Navflow).
+    /// root, the root node is resumed. The flow is the IScreenFlow class named by the build's module
+    /// bundle, else by the setting Screen_flow (the MH_SCREEN_FLOW Navflow).
     /// </summary>
     public class Manager : MHModel
     {
@@ -64,10 +64,11 @@ namespace Jalbelio.Navigation
             eventBus.RemoveAllListeners(this);
             stack.Clear();
             continued.Clear();
-            Type flowType = Type.GetType(ConfigManager.ConfigMain.Screen_flow);
+            string flowName = LorroVelBundle.GetBuildBundle().Screen_flow ?? ConfigManager.ConfigMain.Screen_flow;
+            Type flowType = Type.GetType(flowName);
             if (flowType == null)
             {
-                Logger.Error("Navigation: no screen flow " + ConfigManager.ConfigMain.Screen_flow);
+                Logger.Error("Navigation: no screen flow " + flowName);
                 return;
             }
             IScreenFlow flow = (IScreenFlow)Activator.CreateInstance(flowType);

@@ -1,0 +1,54 @@
+using Jalbelio.Base;
+using Jalbelio.Events;
+using static Jalbelio.Events.PrivateChannel;
+
+namespace AlraVex
+{
+	/// <summary>
+	/// The user's game statistics, kept in prefs: the games played and the tournaments won. Each
+	/// change is told on myBus as a PropertyUpdate ("numPlayedGames", "tourney_wins"). Announced as
+	/// the sticky provider of StatsManager.
+	/// </summary>
+	public class StatsManager : MHModel
+	{
+		const string PLAYED_GAMES_KEY = "ppKeyStatsPlayedGames";
+		const string TOURNAMENT_WINS_KEY = "ppKeyStatsTournamentWins";
+
+		public IEventBus myBus = EventBus.BusFactory();
+
+		public StatsManager()
+		{
+			eventBus.AddListener<GameChannel.TheGameHasFinished>(this, AtTheGameHasFinished);
+			eventBus.AddListener<TournamentChannel.TournamentEnded>(this, e =>
+			{
+				if (e.userWon)
+				{
+					Increase(TOURNAMENT_WINS_KEY, "tourney_wins");
+				}
+			});
+			eventBus.Publish(new StickyChannel.ProviderRequestAsync<StatsManager>(this));
+		}
+
+		public int GetNumPlayedGames()
+		{
+			return (int)MHPlayerPrefs.GetPref(PrefType.INT, PLAYED_GAMES_KEY, 0);
+		}
+
+		public int GetTournamentWins()
+		{
+			return (int)MHPlayerPrefs.GetPref(PrefType.INT, TOURNAMENT_WINS_KEY, 0);
+		}
+
+		protected virtual void AtTheGameHasFinished(GameChannel.TheGameHasFinished e)
+		{
+			Increase(PLAYED_GAMES_KEY, "numPlayedGames");
+		}
+
+		void Increase(string key, string name)
+		{
+			int old = (int)MHPlayerPrefs.GetPref(PrefType.INT, key, 0);
+			MHPlayerPrefs.SetPref(PrefType.INT, key, old + 1);
+			myBus.Publish(new PropertyUpdate<int> { oldValue = old, newValue = old + 1, name = name });
+		}
+	}
+}
