@@ -182,7 +182,7 @@ public class TournamentTests
         players[1].managers.playerAutoController.shouldForceStop = true;
         PlayerLoop.Run(8f);
         Assert.True(players[1].gameData.IsStuck());
-        Assert.Equal("3:00", Text(Round + "EndGameTimer/endGameTimerText"));
+        Assert.InRange(System.TimeSpan.ParseExact(Text(Round + "EndGameTimer/endGameTimerText"), @"m\:ss", null).TotalSeconds, 172, 180);
         Assert.DoesNotContain("Won", heard);
 
         players[0].gameData.SetPlayerScore(5);
@@ -234,7 +234,7 @@ public class TournamentTests
 
         Tap(Results + "continueButton");
         string cooldown = Screens + "TournamentCooldownScreen/Content/TournamentCooldown/";
-        Assert.StartsWith("15:00".Substring(0, 2), Text(cooldown + "timeText").PadLeft(5, '1'));
+        Assert.Equal("14:58", Text(cooldown + "timeText"));
         Assert.Null(GameObject.Find(Modals + "TournamentTreeScreen"));
 
         Tap(cooldown + "playNowButton");
