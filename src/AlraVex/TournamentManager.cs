@@ -122,15 +122,20 @@ namespace AlraVex
 		/// <summary>
 		/// Starts a new tournament unless one is still being played.
 		/// </summary>
-		public void StartTournament()
+		public virtual void StartTournament()
 		{
 			practiceGame = null;
 			if (currentTournament != null && !currentTournament.IsOver())
 			{
 				return;
 			}
-			currentTournament = new Tournament(TournamentType.TOURNAMENT, GetLocalPlayer(), OpponentsDBHelper.GetRandomOpponents(Tournament.ROUNDS));
+			currentTournament = NewTournament(OpponentsDBHelper.GetRandomOpponents(Tournament.ROUNDS));
 			eventBus.Publish(new TournamentChannel.TournamentStarted());
+		}
+
+		protected virtual Tournament NewTournament(List<Player> opponents)
+		{
+			return new Tournament(TournamentType.TOURNAMENT, GetLocalPlayer(), opponents);
 		}
 
 		protected override void AtTheGameHasFinished(GameChannel.TheGameHasFinished e)

@@ -99,7 +99,7 @@ public class TournamentTests
         EventBus.Instance.AddListener<TournamentChannel.TournamentOriginChanged>(this, e => heard.Add("origin " + e.origin));
     }
 
-    static void Tap(string path)
+    internal static void Tap(string path)
     {
         GameObject target = GameObject.Find(path);
         Assert.True(target != null, "no " + path);
@@ -107,12 +107,12 @@ public class TournamentTests
         PlayerLoop.Run(1f);
     }
 
-    static string Text(string path)
+    internal static string Text(string path)
     {
         return GameObject.Find(path).GetComponent<Text>().text;
     }
 
-    static string Layout(SolitaireBoardModel board)
+    internal static string Layout(SolitaireBoardModel board)
     {
         return string.Join("|", board.pilesTableau.Concat(new[] { board.pileDraw, board.pileDiscard }).Select(p => string.Join(",", p.cards.Select(c => c + (c.IsFaceUp() ? "+" : "")))));
     }

@@ -2,7 +2,6 @@ using AlraVex;
 using Jalbelio;
 using Jalbelio.Events;
 using Jalbelio.VersusSolitaire;
-using Jalbelio.Base.Logs;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

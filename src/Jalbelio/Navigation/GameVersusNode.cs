@@ -46,7 +46,8 @@ namespace Jalbelio.Navigation
 
 		public override void Deattach(MHScreen screen, object args)
 		{
-
+			EventBus.Instance.RemoveListener<GameChannel.TheGameHasFinished>(this, AtGameFinished);
+			EventBus.Instance.RemoveListener<GameChannel.BeforeStopGame>(this, AtBeforeStopGame);
 		}
 
 		protected void AtGameFinished(GameChannel.TheGameHasFinished e)

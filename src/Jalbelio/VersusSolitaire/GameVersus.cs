@@ -5,7 +5,6 @@ using DG.Tweening;
 using Jalbelio.Base;
 using Jalbelio.Events;
 using Jalbelio.Currencies;
-using Jalbelio.Animation;
 using AlraVex;
 using Jalbelio.Timers;
 
@@ -96,6 +95,7 @@ namespace Jalbelio.VersusSolitaire
 			AttachScoreManagerToPlayers();
 
 			playersInitialized = true;
+			CheckIfCanStart();
 		}
 
 		protected void AtBoardGeneratedCards(BoardChannel.BoardGeneratedCards ev)

@@ -1,5 +1,4 @@
 using Jalbelio.Base;
-using Jalbelio.Animation;
 using Jalbelio.Events;
 using AlraVex;
 using UnityEngine;

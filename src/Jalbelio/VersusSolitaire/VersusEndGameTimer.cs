@@ -5,7 +5,6 @@ using Jalbelio.Navigation;
 using UnityEngine;
 using UnityEngine.UI;
 using Jalbelio.Timers;
-using Jalbelio.Animation;
 using AlraVex;
 using System.Collections.Generic;
 
@@ -67,6 +66,8 @@ namespace Jalbelio.VersusSolitaire
 
 		private void AtCounterNewState(SmarterCountdown.Status newStatus)
 		{
+			if (countdown == null)
+				return;
 			AtUpdateEndGameTimer(countdown);
 			Log("AtCounterNewState " + countdown.ToString());
 

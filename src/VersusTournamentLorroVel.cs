@@ -1,0 +1,15 @@
+using System;
+
+/// <summary>
+/// The tournament game of the versus build: its tournaments are played as versus matches.
+/// </summary>
+[Serializable]
+public class VersusTournamentLorroVel : TournamentLorroVel
+{
+	Jalbelio.VersusSolitaire.VersusTournamentManager versusTournamentManager;
+
+	public override void AtStartApp()
+	{
+		versusTournamentManager = new Jalbelio.VersusSolitaire.VersusTournamentManager();
+	}
+}
