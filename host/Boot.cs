@@ -30,7 +30,7 @@ namespace Host
         }
 
         /// <summary>
-        /// The scene-level managers, an EventSystem, and the UI root (RootScreenContainer) with the
+        /// The scene-level managers, an EventSystem, the debug menu, and the UI root (RootScreenContainer) with the
         /// container of each screen type.
         /// </summary>
         static void BuildScene()
@@ -41,12 +41,15 @@ namespace Host
             MHModel.mono = managers.AddComponent<ApplicationManager>();
             managers.AddComponent<ApplicationPause>();
             managers.AddComponent<BackButtonManager>();
+            managers.AddComponent<SoundManager>();
+            managers.AddComponent<NotificationsManager>();
             managers.AddComponent<TournamentWithoutCooldownManager>();
             managers.AddComponent<DebugGame>();
             managers.AddComponent<DebugUserManager>();
             managers.AddComponent<Jalbelio.Leaderboard.DebugLeaderboard>();
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("DebugModal/Modal")).name = "DebugMenu";
 
             GameObject root = new GameObject("RootScreenContainer");
             root.AddComponent<Canvas>();

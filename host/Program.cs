@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Threading;
 using UnityEngine;
 using UnityStandIn;
 
@@ -7,6 +9,7 @@ namespace Host
     /// <summary>
     /// Boots the game, then plays typed commands, one a line, letting the game run a short while
     /// after each: tap PATH, drag PATH TO_PATH, wait SECONDS, pause, resume, back, show [PATH], quit.
+    /// The game runs at the wall clock's pace, so that web answers come in while it waits.
     /// The first argument names the module bundle.
     /// </summary>
     public static class Program
@@ -30,12 +33,17 @@ namespace Host
                     return;
                 }
                 Play(words);
-                PlayerLoop.Run(SettleSeconds);
+                Run(SettleSeconds);
             }
         }
 
         static void Play(string[] words)
         {
+            if ((words[0] == "tap" || words[0] == "show") && words.Length > 2)
+            {
+                // A path may hold names with spaces (the debug menu's buttons).
+                words = new[] { words[0], string.Join(" ", words, 1, words.Length - 1) };
+            }
             switch (words[0] + "/" + words.Length)
             {
                 case "tap/2":
@@ -48,7 +56,7 @@ namespace Host
                     float seconds;
                     if (float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
                     {
-                        PlayerLoop.Run(seconds);
+                        Run(seconds);
                     }
                     break;
                 case "pause/1":
@@ -69,6 +77,23 @@ namespace Host
                 default:
                     Console.WriteLine("commands: tap PATH | drag PATH TO_PATH | wait SECONDS | pause | resume | back | show [PATH] | quit");
                     break;
+            }
+        }
+
+        /// <summary>
+        /// Plays that many seconds of frames, each no sooner than its time on the wall clock.
+        /// </summary>
+        static void Run(float seconds)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            for (int frame = 1; frame <= (int)Math.Ceiling(seconds / PlayerLoop.FrameSeconds - 1e-4); frame++)
+            {
+                PlayerLoop.Tick(PlayerLoop.FrameSeconds);
+                int ahead = (int)(frame * PlayerLoop.FrameSeconds * 1000 - clock.ElapsedMilliseconds);
+                if (ahead > 0)
+                {
+                    Thread.Sleep(ahead);
+                }
             }
         }
 

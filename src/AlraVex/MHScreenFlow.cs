@@ -213,6 +213,7 @@ namespace AlraVex
             // opened directly.
             bus.Publish(new StickyChannel.RegisterNode(typeof(MHNavigationChannel.QuitScreen).Name, new QuitScreenNode()));
             bus.Publish(new StickyChannel.RegisterNode(typeof(MHNavigationChannel.QuitMenuScreen).Name, new QuitMenuNode()));
+            bus.Publish(new StickyChannel.RegisterNode(typeof(MHNavigationChannel.FacebookExampleScreen).Name, new FacebookExampleNode()));
            
         }
 

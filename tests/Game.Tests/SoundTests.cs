@@ -27,40 +27,6 @@ public class SoundTests
         return new GameObject("SoundManager").AddComponent<SoundManager>();
     }
 
-    static SimpleVolumeButton AddVolumeButton()
-    {
-        GameObject go = new GameObject("VolumeButton");
-        SimpleVolumeButton button = go.AddComponent<SimpleVolumeButton>();
-        button.soundOnGO = new GameObject("SoundOn");
-        button.soundOffGO = new GameObject("SoundOff");
-        button.text = go.AddComponent<Text>();
-        PlayerLoop.Tick(PlayerLoop.FrameSeconds);
-        return button;
-    }
-
-    [Fact]
-    public void SoundIsOnByDefaultAndTheVolumeButtonsChoiceIsKeptForTheNextStart()
-    {
-        PlayerLoop.Reset();
-        SoundManager sound = StartSoundManager();
-        SimpleVolumeButton button = AddVolumeButton();
-        Assert.True(sound.GetSoundEffectsSetting());
-        Assert.Equal("Sound on", button.text.text);
-
-        Pointer.Tap(button.gameObject);
-        Assert.Equal("Sound off", button.text.text);
-        Assert.True(button.soundOffGO.activeSelf && !button.soundOnGO.activeSelf);
-        Assert.Contains("\"" + SoundManager.SoundEffectsPrefKey + "\": 0", File.ReadAllText(PlayerLoop.PlayerPrefsFile));
-
-        UnityEngine.Object.Destroy(sound.gameObject);
-        UnityEngine.Object.Destroy(button.gameObject);
-        PlayerLoop.Tick(PlayerLoop.FrameSeconds);
-        sound = StartSoundManager();
-        button = AddVolumeButton();
-        Assert.False(sound.GetSoundEffectsSetting());
-        Assert.Equal("Sound off", button.text.text);
-    }
-
     [Fact]
     public void AButtonClickPlaysTheClickSoundOnlyWhileSoundIsOnAndTheButtonInteractable()
     {

@@ -8,49 +8,33 @@ using UnityStandIn;
 using Xunit;
 
 /// <summary>
-/// The game started as the host starts it, on the start part of the app's flow with the nodes
-/// that exist: ApplicationStartMeta = [SplashScreenLoader, TournamentBeforeMeta];
-/// TournamentBeforeMeta = [Nagging, MainMenuMeta = [MainMenu], Quests, FTUE].
+/// The game started as the host starts it, on the app's own flow (MHScreenFlow).
 /// </summary>
 public class StartTests
 {
-    public static List<string> heard = new List<string>();
+    public const string Screens = "RootScreenContainer/Container/";
+    public const string Modals = "RootScreenContainer/MainCanvasContainerOverlay/";
+    public const string DebugActions = "DebugMenu/ScrollView/Content/Functions/";
 
-    public class StartFlow : IScreenFlow
+    public static readonly List<string> heard = new List<string>();
+
+    /// <summary>
+    /// Hears the start from its first frame (its Start runs before ManagerStarter's).
+    /// </summary>
+    class Recorder : MonoBehaviour
     {
-        public void Setup(Manager nav, IEventBus bus)
+        void Start()
         {
+            IEventBus bus = EventBus.Instance;
             bus.AddListener<NavigationChannelTournament.FirstAppOpenTracking>(this, e => heard.Add("first open"));
             bus.AddListener<MHSplashScreenLoaderChannel.SplashScreenLoaderFinished>(this, e => heard.Add("splash finished"));
             bus.AddListener<NavigationChannel.AutoOpen>(this, e => heard.Add("open " + e.screen.GetType().Name));
             bus.AddListener<NavigationChannel.AutoClose>(this, e => heard.Add("close " + e.sender.GetType().Name));
-            Register(bus, "ApplicationRoot", new ApplicationRootNode());
-            Register(bus, "ApplicationStartMetaScreen", null);
-            Register(bus, "TournamentBeforeMetaScreen", null);
-            Register(bus, "MainMenuMetaScreen", null);
-            Register(bus, "SplashScreenLoaderScreen", new SplashScreenLoaderNode());
-            Register(bus, "NaggingScreen", new NaggingScreenNode());
-            Register(bus, "MainMenuScreen", new MainMenuNode());
-            Register(bus, "QuestsScreen", new QuestsNode());
-            Register(bus, "FTUEScreen", new FTUENode());
-            Register(bus, "GameResultsScreen", new GameResultsNode());
-            Register(bus, "ProbeScreen", new ProbeNode());
-        }
-
-        static void Register(IEventBus bus, string name, Node node)
-        {
-            bus.Publish(new StickyChannel.RegisterNode(name, node));
-        }
-
-        public Dictionary<string, MHScreen[]> GetScreens()
-        {
-            return new Dictionary<string, MHScreen[]>
-            {
-                { "ApplicationStartMetaScreen", new MHScreen[] { new MHNavigationChannel.SplashScreenLoaderScreen(), new MHNavigationChannel.TournamentBeforeMetaScreen() } },
-                { "TournamentBeforeMetaScreen", new MHScreen[] { new MHNavigationChannel.NaggingScreen(Manager.ScreenType.Modal), new MHNavigationChannel.MainMenuMetaScreen(),
-                    new MHNavigationChannel.QuestsScreen(Manager.ScreenType.Modal), new MHNavigationChannel.FTUEScreen(Manager.ScreenType.Modal) } },
-                { "MainMenuMetaScreen", new MHScreen[] { new MHNavigationChannel.MainMenuScreen(Manager.ScreenType.Screen) } }
-            };
+            bus.AddListener<ApplicationChannel.ApplicationPaused>(this, e => heard.Add("app paused"));
+            bus.AddListener<ApplicationChannel.ApplicationResumed>(this, e => heard.Add("app resumed after " + (e.secondsPaused >= 1000 ? "1000+" : "<1000") + " s"));
+            bus.AddListener<GameChannel.PauseGame>(this, e => heard.Add("game paused"));
+            bus.AddListener<GameChannel.ResumeGame>(this, e => heard.Add("game resumed"));
+            bus.AddListener<GameChannel.StopGame>(this, e => heard.Add("game stopped"));
         }
     }
 
@@ -86,60 +70,108 @@ public class StartTests
         public void AtModalOutAnimationFinished(ModalChannel.AtModalOutAnimationFinished e) { heard.Add("OutAnimationFinished"); }
     }
 
-    const string Screens = "RootScreenContainer/Container/";
-    const string Modals = "RootScreenContainer/MainCanvasContainerOverlay/";
-
-    static void Start()
+    /// <summary>
+    /// Starts the game on fresh prefs (or on those of the last start, in an emptied scene), with
+    /// the first screen of that number in the settings (-1: the inspector's, the tournament).
+    /// </summary>
+    public static void Start(bool keepPrefs = false, int firstScreen = -1)
     {
+        if (keepPrefs)
+        {
+            foreach (GameObject go in Object.FindObjectsOfType<GameObject>(true))
+                if (go.transform.parent == null)
+                    Object.DestroyImmediate(go);
+        }
+        else
+        {
+            PlayerLoop.Reset();
+        }
         heard.Clear();
-        ConfigManager.ConfigMain.Screen_flow = typeof(StartFlow).AssemblyQualifiedName;
-        Host.Boot.Start();
+        new GameObject("Recorder").AddComponent<Recorder>();
+        ConfigManager.ConfigMain.Screen_flow = typeof(MHScreenFlow).AssemblyQualifiedName;
+        ConfigManager.ConfigMain.Default_screen_to_start = firstScreen;
+        try
+        {
+            Host.Boot.Start();
+        }
+        finally
+        {
+            ConfigManager.ConfigMain.Default_screen_to_start = -1;
+        }
     }
 
-    static void Tap(string path)
+    /// <summary>
+    /// From the start to the main menu, past the interstitial and the nagging screen.
+    /// </summary>
+    public static void ToTheMainMenu()
     {
-        Pointer.Tap(GameObject.Find(path));
+        Start();
+        Tap(Modals + "XPromoInterstitialScreen/CloseButton");
+        Tap(Modals + "NaggingScreen/CloseButton");
+    }
+
+    public static void Tap(string path)
+    {
+        GameObject target = GameObject.Find(path);
+        Assert.True(target != null, "no " + path);
+        Pointer.Tap(target);
+        PlayerLoop.Run(1f);
+    }
+
+    public static void Back()
+    {
+        Keyboard.Press(KeyCode.Escape);
         PlayerLoop.Run(1f);
     }
 
     [Fact]
-    public void TheGameBootsThroughTheSplashToTheFirstScreensOfTheStartFlow()
+    public void TheGameBootsThroughTheSplashAndTheStartFlowsScreensOneAfterAnotherToTheMainMenu()
     {
-        PlayerLoop.Reset();
         Start();
-
         Assert.Equal(new[] { "first open", "open SplashScreenLoaderScreen", "open ApplicationRoot", "splash finished",
-            "close SplashScreenLoaderScreen", "open NaggingScreen" }, heard);
-        Assert.NotNull(GameObject.Find(Modals + "NaggingScreen/Content/Nagging"));
-        Assert.Null(GameObject.Find("RootScreenContainer/Container/SplashScreenLoaderScreen"));
+            "close SplashScreenLoaderScreen", "open XPromoInterstitialScreen" }, heard);
+        Assert.Null(GameObject.Find(Screens + "SplashScreenLoaderScreen"));
 
+        heard.Clear();
+        Tap(Modals + "XPromoInterstitialScreen/CloseButton");
         Tap(Modals + "NaggingScreen/CloseButton");
+        Assert.Equal(new[] { "close XPromoInterstitialScreen", "open NaggingScreen", "close NaggingScreen", "open MainMenuScreen" }, heard);
+        Assert.NotNull(GameObject.Find(Screens + "MainMenuScreen/Content/MainMenuPrefab/PlayButton"));
         Assert.Null(GameObject.Find(Modals + "NaggingScreen"));
-        Assert.NotNull(GameObject.Find(Screens + "MainMenuScreen/Content/MainMenuPrefab"));
-        Assert.Equal("open MainMenuScreen", heard[heard.Count - 1]);
     }
 
     [Fact]
     public void TheFirstOpenIsTrackedOnceForTheSamePrefs()
     {
-        PlayerLoop.Reset();
         Start();
-        foreach (Transform t in Object.FindObjectsOfType<Transform>())
-            if (t.parent == null)
-                Object.DestroyImmediate(t.gameObject);
-
-        Start();
+        Start(keepPrefs: true);
 
         Assert.DoesNotContain("first open", heard);
         Assert.Equal(1, (int)MHPlayerPrefs.GetPref(PrefType.INT, "FIRST_APP_OPEN_PREFS_KEY", 0));
     }
 
     [Fact]
-    public void ResetStackBringsTheStartScreenBack()
+    public void BackClosesTheTopModalOnceTheSplashHasFinishedOnePressPerHalfSecond()
     {
-        PlayerLoop.Reset();
+        Start(firstScreen: (int)MainScreen.TournamentWinModal);
+        Back();
+        Assert.NotNull(GameObject.Find(Modals + "TournamentWinScreen"));
+
         Start();
-        Tap(Modals + "NaggingScreen/CloseButton");
+        Back();
+        Assert.NotNull(GameObject.Find(Modals + "NaggingScreen"));
+        Keyboard.Press(KeyCode.Escape);
+        PlayerLoop.Run(0.3f);
+        Keyboard.Press(KeyCode.Escape);
+        PlayerLoop.Run(1f);
+        Assert.Equal(new[] { "close XPromoInterstitialScreen", "open NaggingScreen", "close NaggingScreen", "open MainMenuScreen" },
+            heard.GetRange(heard.Count - 4, 4));
+    }
+
+    [Fact]
+    public void ResetStackBringsTheStartFlowBack()
+    {
+        ToTheMainMenu();
         heard.Clear();
 
         EventBus.Instance.Publish(new NavigationChannel.ResetStack());
@@ -150,27 +182,56 @@ public class StartTests
     }
 
     [Fact]
-    public void TheScreenSetInTheSettingsIsTheFirstToOpen()
+    public void EachFirstScreenSetInTheSettingsOpens()
     {
-        PlayerLoop.Reset();
-        ConfigManager.ConfigMain.Default_screen_to_start = (int)MainScreen.GameResultsModal;
-        try
+        var firstScreens = new Dictionary<MainScreen, string>
         {
-            Start();
-        }
-        finally
+            { MainScreen.Tournament, "ApplicationRoot" },
+            { MainScreen.TournamentCooldownModal, "TournamentCooldownScreen" },
+            { MainScreen.TournamentWinModal, "TournamentWinScreen" },
+            { MainScreen.FacebookExampleModal, "FacebookExampleScreen" },
+            { MainScreen.GameResultsModal, "GameResultsScreen" },
+            { MainScreen.TournamentNoTree, "TournamentRoundScreen" },
+            { MainScreen.PracticeGame, "PracticeGameScreen" }
+        };
+        foreach (KeyValuePair<MainScreen, string> first in firstScreens)
         {
-            ConfigManager.ConfigMain.Default_screen_to_start = -1;
+            Start(firstScreen: (int)first.Key);
+            Assert.Contains("open " + first.Value, heard);
+            Assert.DoesNotContain("splash finished", heard.GetRange(0, heard.IndexOf("open " + first.Value)));
         }
+    }
 
-        Assert.Equal(new[] { "open GameResultsScreen" }, heard);
+    [Fact]
+    public void PauseAndResumeAreToldAndALongBackgroundDuringARoundResetsTheStack()
+    {
+        ToTheMainMenu();
+        PlayerLoop.SetApplicationPaused(true);
+        PlayerLoop.SetApplicationPaused(false);
+        Assert.Equal(new[] { "game paused", "app paused", "game resumed", "app resumed after <1000 s" }, heard.GetRange(heard.Count - 4, 4));
+
+        Tap(Screens + "MainMenuScreen/Content/MainMenuPrefab/PlayButton");
+        Tap(Modals + "QuestsScreen/CloseButton");
+        Tap(Modals + "GameStartScreen/CloseButton");
+        PlayerLoop.SetApplicationPaused(true);
+        ApplicationManager manager = Object.FindObjectOfType<ApplicationManager>();
+        System.Reflection.FieldInfo wentToBackground = typeof(ApplicationManager).GetField("timeAppWentToBg", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        wentToBackground.SetValue(manager, (int)wentToBackground.GetValue(manager) - 1000);
+        heard.Clear();
+        PlayerLoop.SetApplicationPaused(false);
+        PlayerLoop.Run(1f);
+
+        Assert.Equal(new[] { "game resumed", "game stopped" }, heard.GetRange(0, 2));
+        Assert.Contains("close PracticeGameScreen", heard);
+        Assert.Equal("open MainMenuScreen", heard[heard.Count - 1]);
+        Assert.Null(GameObject.Find(Screens + "PracticeGameScreen"));
     }
 
     [Fact]
     public void AModalsListenersHearItsLifeInOrderAndTransitionsHoldWaitingCallbacks()
     {
-        PlayerLoop.Reset();
         Start();
+        EventBus.Instance.Publish(new StickyChannel.RegisterNode("ProbeScreen", new ProbeNode()));
         heard.Clear();
         NodeTransitionsViewModel transitions = GameObject.Find("RootScreenContainer").GetComponent<NodeTransitionsViewModel>();
 
@@ -191,7 +252,6 @@ public class StartTests
     [Fact]
     public void SlotsTakePrefabsAndObjectsBeforeThePublishReturns()
     {
-        PlayerLoop.Reset();
         Start();
         GameObject owner = new GameObject("Owner");
         new GameObject("slot_a").transform.SetParent(owner.transform, false);

@@ -10,41 +10,28 @@ using UnityStandIn;
 using Xunit;
 
 /// <summary>
-/// The promotion screens as the game opens them: the start flow with the interstitial before the
-/// nagging screen (as MHScreenFlow has it), the interstitial a closed shop asks for, and banner slots.
+/// The promotion screens as the game opens them: the start flow's interstitial before the nagging
+/// screen, the interstitial a closed shop asks for, and banner slots.
 /// </summary>
 public class XPromoScreensTests
 {
     static readonly List<string> heard = new List<string>();
     static Action atSetup;
 
-    public class XPromoFlow : IScreenFlow
+    /// <summary>
+    /// The app's flow, heard from its setup on.
+    /// </summary>
+    public class XPromoFlow : MHScreenFlow, IScreenFlow
     {
-        readonly StartTests.StartFlow start = new StartTests.StartFlow();
-
-        public void Setup(Manager nav, IEventBus bus)
+        public new void Setup(Manager nav, IEventBus bus)
         {
-            start.Setup(nav, bus);
+            base.Setup(nav, bus);
             bus.AddListener<NavigationChannel.AutoOpen>(this, e => heard.Add("open " + e.screen.GetType().Name));
             bus.AddListener<XPromoChannel.XPromoOpened>(this, e => heard.Add("opened"));
             bus.AddListener<XPromoChannel.XPromoClosed>(this, e => heard.Add("closed " + e.banner.slug));
             bus.AddListener<XPromoChannel.LogEvent>(this, e => heard.Add((e.eventType.Name + " " + e.banner + " " + e.placementZone.Name + " " + e.target + " " + e.zoneTextPressed).TrimEnd()));
             if (atSetup != null)
                 atSetup();
-        }
-
-        public Dictionary<string, MHScreen[]> GetScreens()
-        {
-            Dictionary<string, MHScreen[]> screens = start.GetScreens();
-            List<MHScreen> before = new List<MHScreen>(screens["TournamentBeforeMetaScreen"]);
-            before.Insert(0, new XPromoInterstitialScreen(Manager.ScreenType.Modal, new XPromoArgs
-            {
-                type = CrossPromo.MHxPromo.Type.INTERSTITIAL,
-                placementZone = CrossPromo.MHxPromo.PlacementZone.INTERSTITIAL_BEFORE_NAGGING,
-                fromFlow = true
-            }));
-            screens["TournamentBeforeMetaScreen"] = before.ToArray();
-            return screens;
         }
     }
 
