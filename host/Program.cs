@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using UnityStandIn;
@@ -8,7 +10,8 @@ namespace Host
 {
     /// <summary>
     /// Boots the game, then plays typed commands, one a line, letting the game run a short while
-    /// after each: tap PATH, drag PATH TO_PATH, wait SECONDS, pause, resume, back, show [PATH], quit.
+    /// after each: tap PATH, drag PATH TO_PATH, wait SECONDS, pause, resume, back, show [PATH], quit
+    /// (a PATH with spaces in double quotes).
     /// The game runs at the wall clock's pace, so that web answers come in while it waits.
     /// The first argument names the module bundle.
     /// </summary>
@@ -22,7 +25,8 @@ namespace Host
             string line;
             while ((line = Console.ReadLine()) != null)
             {
-                string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                // A path with spaces is written in double quotes.
+                string[] words = Regex.Matches(line, "\"([^\"]*)\"|\\S+").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToArray();
                 if (words.Length == 0)
                 {
                     continue;
@@ -39,11 +43,6 @@ namespace Host
 
         static void Play(string[] words)
         {
-            if ((words[0] == "tap" || words[0] == "show") && words.Length > 2)
-            {
-                // A path may hold names with spaces (the debug menu's buttons).
-                words = new[] { words[0], string.Join(" ", words, 1, words.Length - 1) };
-            }
             switch (words[0] + "/" + words.Length)
             {
                 case "tap/2":

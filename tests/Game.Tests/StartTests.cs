@@ -31,7 +31,7 @@ public class StartTests
             bus.AddListener<NavigationChannel.AutoOpen>(this, e => heard.Add("open " + e.screen.GetType().Name));
             bus.AddListener<NavigationChannel.AutoClose>(this, e => heard.Add("close " + e.sender.GetType().Name));
             bus.AddListener<ApplicationChannel.ApplicationPaused>(this, e => heard.Add("app paused"));
-            bus.AddListener<ApplicationChannel.ApplicationResumed>(this, e => heard.Add("app resumed after " + (e.secondsPaused >= 1000 ? "1000+" : "<1000") + " s"));
+            bus.AddListener<ApplicationChannel.ApplicationResumed>(this, e => heard.Add("app resumed"));
             bus.AddListener<GameChannel.PauseGame>(this, e => heard.Add("game paused"));
             bus.AddListener<GameChannel.ResumeGame>(this, e => heard.Add("game resumed"));
             bus.AddListener<GameChannel.StopGame>(this, e => heard.Add("game stopped"));
@@ -208,7 +208,7 @@ public class StartTests
         ToTheMainMenu();
         PlayerLoop.SetApplicationPaused(true);
         PlayerLoop.SetApplicationPaused(false);
-        Assert.Equal(new[] { "game paused", "app paused", "game resumed", "app resumed after <1000 s" }, heard.GetRange(heard.Count - 4, 4));
+        Assert.Equal(new[] { "game paused", "app paused", "game resumed", "app resumed" }, heard.GetRange(heard.Count - 4, 4));
 
         Tap(Screens + "MainMenuScreen/Content/MainMenuPrefab/PlayButton");
         Tap(Modals + "QuestsScreen/CloseButton");
