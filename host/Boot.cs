@@ -30,7 +30,7 @@ namespace Host
         }
 
         /// <summary>
-        /// The scene-level managers, an EventSystem, and the UI root (RootScreenContainer) with the
+        /// The scene-level managers, an EventSystem, the debug menu, and the UI root (RootScreenContainer) with the
         /// container of each screen type.
         /// </summary>
         static void BuildScene()
@@ -41,6 +41,8 @@ namespace Host
             MHModel.mono = managers.AddComponent<ApplicationManager>();
             managers.AddComponent<ApplicationPause>();
             managers.AddComponent<BackButtonManager>();
+            managers.AddComponent<SoundManager>();
+            managers.AddComponent<NotificationsManager>();
             managers.AddComponent<TournamentWithoutCooldownManager>();
             managers.AddComponent<DebugGame>();
             managers.AddComponent<DebugUserManager>();
@@ -52,6 +54,7 @@ namespace Host
             debugMenus.AddComponent<DebugShops>();
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("DebugModal/Modal")).name = "DebugMenu";
 
             GameObject root = new GameObject("RootScreenContainer");
             root.AddComponent<Canvas>();

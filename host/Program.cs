@@ -1,4 +1,8 @@
 using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
 using UnityEngine;
 using UnityStandIn;
 
@@ -6,7 +10,9 @@ namespace Host
 {
     /// <summary>
     /// Boots the game, then plays typed commands, one a line, letting the game run a short while
-    /// after each: tap PATH, drag PATH TO_PATH, wait SECONDS, pause, resume, back, show [PATH], quit.
+    /// after each: tap PATH, drag PATH TO_PATH, wait SECONDS, pause, resume, back, show [PATH], quit
+    /// (a PATH with spaces in double quotes).
+    /// The game runs at the wall clock's pace, so that web answers come in while it waits.
     /// The first argument names the module bundle.
     /// </summary>
     public static class Program
@@ -19,7 +25,8 @@ namespace Host
             string line;
             while ((line = Console.ReadLine()) != null)
             {
-                string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                // A path with spaces is written in double quotes.
+                string[] words = Regex.Matches(line, "\"([^\"]*)\"|\\S+").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToArray();
                 if (words.Length == 0)
                 {
                     continue;
@@ -30,7 +37,7 @@ namespace Host
                     return;
                 }
                 Play(words);
-                PlayerLoop.Run(SettleSeconds);
+                Run(SettleSeconds);
             }
         }
 
@@ -48,7 +55,7 @@ namespace Host
                     float seconds;
                     if (float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
                     {
-                        PlayerLoop.Run(seconds);
+                        Run(seconds);
                     }
                     break;
                 case "pause/1":
@@ -69,6 +76,23 @@ namespace Host
                 default:
                     Console.WriteLine("commands: tap PATH | drag PATH TO_PATH | wait SECONDS | pause | resume | back | show [PATH] | quit");
                     break;
+            }
+        }
+
+        /// <summary>
+        /// Plays that many seconds of frames, each no sooner than its time on the wall clock.
+        /// </summary>
+        static void Run(float seconds)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            for (int frame = 1; frame <= (int)Math.Ceiling(seconds / PlayerLoop.FrameSeconds - 1e-4); frame++)
+            {
+                PlayerLoop.Tick(PlayerLoop.FrameSeconds);
+                int ahead = (int)(frame * PlayerLoop.FrameSeconds * 1000 - clock.ElapsedMilliseconds);
+                if (ahead > 0)
+                {
+                    Thread.Sleep(ahead);
+                }
             }
         }
 
