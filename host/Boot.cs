@@ -24,7 +24,17 @@ namespace Host
         {
             EventBus.Instance.ClearAllEventListeners();
             LorroVelBundle bundle = LorroVelBundle.Load(bundleSlug);
+            // The trackers run their first frame before anything else starts, so that they hear the
+            // start-up events.
+            GameObject tracking = new GameObject("Tracking");
+            tracking.AddComponent<GoogleAnalyticsFather>();
+            tracking.AddComponent<MHAnalytics.MHAnalyticsSender>();
+            tracking.AddComponent<BugsnagSessionInfo>();
+            PlayerLoop.Tick(PlayerLoop.FrameSeconds);
             BuildScene();
+            // The default tracker, until its module (TrackingManagerLorroVel, first in the bundle)
+            // is in the build.
+            new TrackingManager();
             bundle.StartApp();
             PlayerLoop.Run(1f);
         }

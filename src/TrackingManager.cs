@@ -10,7 +10,7 @@ using Jalbelio.Navigation;
 using AlraVex;
 using AlraVex.MHSerializationChannel;
 using static AlraVex.MHNavigationChannel;
-using FTUEChannel = Jalbelio.Framework.FTUE.FTUEChannel;
+using FTUEChannel = Jalbelio.Framework.FTUE.FtueChannel;
 using Jalbelio.Framework.FTUE;
 using Jalbelio.Base;
 using MHIAP;

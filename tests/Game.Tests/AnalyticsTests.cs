@@ -126,6 +126,19 @@ public class AnalyticsTests : IDisposable
     }
 
     [Fact]
+    public void TheGamesEventsFromTheStartAreStoredAndHandedOnByTheBootScenesSender()
+    {
+        ConfigManager.ConfigMain.Screen_flow = typeof(AlraVex.MHScreenFlow).FullName;
+        Host.Boot.Start();
+        string[] started = { "No FB Connect", "new_uuid", "Splash Screen", "interstitial_before_nagging" };
+        Assert.Equal(started, Rows().Select(r => JsonDocument.Parse(r.Data).RootElement.GetProperty("label").GetString()));
+
+        PlayerLoop.Run(30f);
+        TickUntil(() => Rows().Count == 0);
+        Assert.Equal(new[] { started }, batches);
+    }
+
+    [Fact]
     public void ARestartHandsOnWhatWasNotHandedOnBefore()
     {
         MHAnalyticsSender first = StartSender(1000f);

@@ -28,5 +28,13 @@ namespace Jalbelio.Framework.FTUE
         {
             return !HasFinished("main");
         }
+
+        /// <summary>
+        /// A game played while the main FTUE has not finished is one of the FTUE games.
+        /// </summary>
+        public bool IsFTUEGame()
+        {
+            return !HasFinished("main");
+        }
     }
 }
