@@ -32,9 +32,6 @@ namespace Host
             tracking.AddComponent<BugsnagSessionInfo>();
             PlayerLoop.Tick(PlayerLoop.FrameSeconds);
             BuildScene();
-            // The default tracker, until its module (TrackingManagerLorroVel, first in the bundle)
-            // is in the build.
-            new TrackingManager();
             bundle.StartApp();
             PlayerLoop.Run(1f);
         }

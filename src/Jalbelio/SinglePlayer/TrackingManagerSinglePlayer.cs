@@ -1,5 +1,6 @@
 using Jalbelio.Events;
 using UnityEngine;
+using SplashScreenLoaderChannel = MHSplashScreenLoader.MHSplashScreenLoaderChannel;
 
 namespace Jalbelio.SinglePlayer
 {
