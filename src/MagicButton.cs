@@ -10,7 +10,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System;
 using DG.Tweening;
-using SimpleLocalizationDemo;
 
 /// <summary>
 /// Drives the magic power-up button: publishes the magic action, flies a star to the chosen card,

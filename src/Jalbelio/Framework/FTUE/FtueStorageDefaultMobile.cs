@@ -36,5 +36,13 @@ namespace Jalbelio.Framework.FTUE
         {
             return !HasFinished("main");
         }
+
+        /// <summary>
+        /// The in-game button that reopens the tutorial shows during the FTUE games.
+        /// </summary>
+        public bool ShoudlShowFTUEButton()
+        {
+            return IsFTUEGame();
+        }
     }
 }
