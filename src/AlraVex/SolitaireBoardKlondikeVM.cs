@@ -61,7 +61,8 @@ namespace AlraVex
 		}
 
 		/// <summary>
-		/// Hint, undo (its uses counted on the button), new game, auto-end and magic on the board.
+		/// Hint, undo (its uses counted on the button), new game, auto-end and magic on the board (its
+		/// button on the user's board in a build with magic).
 		/// </summary>
 		protected virtual void AttachPowerUps(PlayerManagers managers)
 		{
@@ -77,6 +78,10 @@ namespace AlraVex
 			});
 			Attach("NewGameButton", "NewGameButton", "slot_new_game", go => go.GetComponent<NewGameButton>().AttachToBoard(board));
 			managers.autoEndManager = new AutoEndManager(board.player);
+			if (board.player.isLocalPlayer && GetLorroVel<MagicLorroVel>() != null)
+			{
+				Attach("MagicButton", "ButtonMagicUse", "slot_magic", go => go.GetComponent<MagicButton>().AttachToBoardBus(this));
+			}
 			managers.magicManager = new UserBoardMagicManager();
 			managers.magicManager.AttachToBoard(board);
 		}

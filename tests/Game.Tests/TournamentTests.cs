@@ -80,14 +80,14 @@ public class TournamentTests
     List<Player> players;
     readonly List<string> heard = new List<string>();
 
-    void Start(bool newPlayer = false, bool keepPrefs = false)
+    void Start(bool newPlayer = false, bool keepPrefs = false, System.Type flow = null)
     {
         if (!keepPrefs)
         {
             PlayerLoop.Reset();
         }
         MHPlayerPrefs.SetPref(PrefType.BOOL, "ppKeyPracticeGamePlayed", !newPlayer);
-        ConfigManager.ConfigMain.Screen_flow = typeof(TournamentFlow).AssemblyQualifiedName;
+        ConfigManager.ConfigMain.Screen_flow = (flow ?? typeof(TournamentFlow)).AssemblyQualifiedName;
         Host.Boot.Start();
         EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<BaseTournamentManager>>(this, e => tm = (TournamentManager)e.instance);
         EventBus.Instance.AddListener<NavigationChannel.AutoOpen>(this, e => heard.Add(e.screen.GetType().Name));
@@ -266,6 +266,40 @@ public class TournamentTests
         EventBus.Instance.Publish(new TournamentChannel.SetCooldownStartTime(now - 900));
         Assert.Equal(0, tm.GetCooldownSecondsRemained());
         Assert.Equal(new[] { "cooldown finished", "origin TournamentCooldown" }, heard.Skip(heard.IndexOf("cooldown finished")));
+    }
+
+    [Fact]
+    public void TheMagicButtonSendsAFaceDownCardOnForOneMagicAndWithNoneLeftOpensTheShop()
+    {
+        PlayerLoop.Reset();
+        MHPlayerPrefs.SetPref(PrefType.BOOL, "ftue_finished_main", true);
+        Start(keepPrefs: true, flow: typeof(MHScreenFlow));
+        Tap(Modals + "XPromoInterstitialScreen/CloseButton");
+        Tap(Modals + "NaggingScreen/CloseButton");
+        Tap(Screens + "MainMenuScreen/Content/MainMenuPrefab/PlayButton");
+        Tap(Modals + "QuestsScreen/CloseButton");
+        PlayRound();
+        SolitaireBoardModel board = players[0].gameData.board;
+        SolitaireBoardKlondikeVM view = GameObject.Find(Round + "user_board/SolitaireBoard").GetComponent<SolitaireBoardKlondikeVM>();
+        string magic = Round + "user_board/SolitaireBoard/slot_magic/ButtonMagicUse";
+        Card card = players[0].managers.magicManager.GetNextCardForMagic();
+        Assert.True(card.IsFaceDown());
+        Assert.Equal("5", GameObject.Find(magic).GetComponentInChildren<Text>().text);
+
+        Tap(magic);
+        PlayerLoop.Run(2f);
+        CardPileModel to = board.cardModelToPileModel[card];
+        Assert.True(card.IsFaceUp());
+        Assert.Contains(to, new[] { board.pileFoundations[card.Suit], board.pileDiscard });
+        Assert.Same(view.pileModelToViewModel[to].container, view.cardModelToViewModel[card].transform.parent);
+        Assert.Equal("4", GameObject.Find(magic).GetComponentInChildren<Text>().text);
+
+        EventBus.Instance.Publish(new CurrenciesChannel.UpdateCurrencyQuantity<Currency.Magic>(-4, CurrencyUpdateSource.Debug));
+        string layout = Layout(board);
+        Tap(magic);
+        Assert.Equal(layout, Layout(board));
+        Assert.NotNull(GameObject.Find(Modals + "MagicShopScreen"));
+        Assert.Equal("0", GameObject.Find(magic).GetComponentInChildren<Text>().text);
     }
 
     [Fact]
