@@ -60,11 +60,18 @@ namespace CrossPromo
         }
     
         /// <summary>
-        /// Opens an interstitial for the zone outside the screen flow, of a type picked by chance.
+        /// Opens an interstitial for the zone outside the screen flow, of a type picked by chance, a
+        /// frame later: a modal that closes as it asks (the shop after the daily free magic) does not
+        /// take it along.
         /// </summary>
         public void ShowAnyInterstitialType(global::MHxPromo.PlacementZone placementZone)
         {
-            XPromoArgs args = new XPromoArgs { placementZone = (MHxPromo.PlacementZone)placementZone, fromFlow = false };
+            mono.StartCoroutine(ShowInterstitial(new XPromoArgs { placementZone = (MHxPromo.PlacementZone)placementZone, fromFlow = false }));
+        }
+
+        IEnumerator ShowInterstitial(XPromoArgs args)
+        {
+            yield return null;
             eventBus.Publish(new NavigationChannel.Open(new XPromoInterstitialScreen(Manager.ScreenType.Modal, args)));
         }
 

@@ -46,7 +46,7 @@ public class CrossPromoTests
         Assert.True(promo.HasAnyValidInterstitials(Zone.INTERSTITIAL_BEFORE_NAGGING));
         Assert.True(promo.HasAnyValidInterstitials(MHxPromo.PlacementZone.INTERSTITIAL_AFTER_SHOP_CLOSED));
         Assert.Same(PromoType.INTERSTITIAL, promo.GetRandomInterstitialTypeForPlacement(Zone.INTERSTITIAL_BEFORE_NAGGING));
-        Assert.False(promo.HasAnyValidInterstitials(Zone.INTERSTITIAL_AFTER_MAGIC_FREE));
+        Assert.Same(PromoType.MOBILE_SALE, promo.GetRandomInterstitialTypeForPlacement(Zone.INTERSTITIAL_AFTER_MAGIC_FREE));
 
         XPromoChannel.LogEvent install = Assert.Single(logged);
         Assert.Same(CrossPromo.EventType.INSTALL, install.eventType);

@@ -179,12 +179,10 @@ public class ShopTests
         Assert.Equal(PurchaseResult.skippedFlow, ((IAPChannel.PurchaseEnd)heard[0]).result);
         Assert.Equal(6, Provided<MagicManager>().GetAvailableMagic());
         Assert.Equal(PayingStatus.nonPayer, Provided<UserManager>().UserPayingStatus);
-        Assert.Equal("6", Shop("DefaultMagicShop").GetComponentInChildren<MagicBalanceVM>().amount.text);
-        Assert.Null(Shop("DefaultMagicShop").GetComponentInChildren<DailyFreeViewModel>());
+        Assert.Null(Shop("DefaultMagicShop"));
         Assert.False(freeIcon.activeSelf);
         Assert.InRange(Provided<MagicManager>().GetDailyCooldown().GetRemainingSeconds(), 86390, 86400);
 
-        Tap(Modals + "MagicShopScreen/CloseButton");
         Tap(MainMenu + "ExtrasBtn");
         Assert.Null(Shop("DefaultMagicShop").GetComponentInChildren<DailyFreeViewModel>());
         Assert.Equal(3, Rows().Count);

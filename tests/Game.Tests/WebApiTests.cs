@@ -117,10 +117,10 @@ public class WebApiTests : IDisposable
         int min = data.GetValueFor("min_online_users", "0").AsInt;
         Assert.Equal(data.allReferences[0] == "online_users_A" ? 1300 : 900, min);
         Assert.Equal(7, data.GetValueFor("absent", "7").AsInt);
-        Assert.Equal(data.allReferences, new SplitTestServerData(Post("/solitaire/v1/AbTests", Form("fbid", "0")).GetResponseAsJSON()).allReferences);
-
         Assert.Equal(0, data.GetDataAgeSeconds());
         PlayerLoop.Tick(16 * 60);
         Assert.Equal(16 * 60, data.GetDataAgeSeconds());
+
+        Assert.Equal(data.allReferences, new SplitTestServerData(Post("/solitaire/v1/AbTests", Form("fbid", "0")).GetResponseAsJSON()).allReferences);
     }
 }

@@ -41,6 +41,7 @@ public class XPromoScreensTests
     static void Start(Action setup = null)
     {
         PlayerLoop.Reset();
+        MHPlayerPrefs.SetPref(PrefType.BOOL, "ftue_finished_main", true);
         heard.Clear();
         atSetup = setup;
         ConfigManager.ConfigMain.Screen_flow = typeof(XPromoFlow).AssemblyQualifiedName;
@@ -103,6 +104,36 @@ public class XPromoScreensTests
         EventBus.Instance.Publish(new NavigationChannel.ResetStack(new MHNavigationChannel.TournamentBeforeMetaScreen()));
         PlayerLoop.Run(1f);
         Assert.DoesNotContain("opened", heard);
+    }
+
+    [Fact]
+    public void TheSaleAfterTheDailyFreeMagicBuysItsPackThroughTheStoreAndClosesOncePaid()
+    {
+        Soomla.Store.SoomlaStore.PaysForTest = false;
+        Start();
+        Tap(Interstitial + "CloseButton");
+        Tap(Modals + "NaggingScreen/CloseButton");
+        Tap("RootScreenContainer/Container/MainMenuScreen/Content/MainMenuPrefab/ExtrasBtn");
+        Pointer.Tap(UnityEngine.Object.FindObjectOfType<DailyFreeViewModel>().transform.Find("Button").gameObject);
+        PlayerLoop.Run(3f);
+        Assert.Null(GameObject.Find(Modals + "MagicShopScreen"));
+        string buy = Interstitial + "Content/XPromoInterstitialPrefab/xpromo_mobile_sale_interstitial_after_magic_free/XPromoBannerGroup/XPromoInterstitialBackgroundContainer/XPromoBannerZone/XPromoBannerButton";
+        Assert.Equal("BUY", GameObject.Find(buy + "/XPromoBannerText").GetComponent<Text>().text);
+        EventBus.Instance.AddListener<IAPChannel.PurchaseEnd>(heard, e => heard.Add(e.package.GetSku() + " " + e.result));
+        Func<object> magic = () => MHPlayerPrefs.GetPref(PrefType.INT, "ppKeyMagicQuantity", -1);
+
+        Tap(buy);
+        Assert.Contains("50_magic_2.99 canceled", heard);
+        Assert.Equal(6, magic());
+        Assert.NotNull(GameObject.Find(buy));
+
+        Soomla.Store.SoomlaStore.PaysForTest = true;
+        Tap(buy);
+        Soomla.Store.SoomlaStore.PaysForTest = false;
+        Assert.Contains("50_magic_2.99 success", heard);
+        Assert.Equal(56, magic());
+        Assert.Null(GameObject.Find(Interstitial));
+        Assert.Contains("closed magic_sale", heard);
     }
 
     const string SlotCatalogue = @"{ ""banners"": [
