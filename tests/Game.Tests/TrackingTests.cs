@@ -137,6 +137,28 @@ public class TrackingTests
         Assert.Equal(new[] { "Settings/Sound/Open", "Settings/Sound/Off", "Settings/Sound/On" }, Hits().Where(h => h.StartsWith("Settings")));
     }
 
+    [Fact]
+    public void WithTheSinglePlayerTrackerTheGamesOwnEventsAreTrackedFromTheDealToAFinishedGame()
+    {
+        PlayerLoop.Reset();
+        Host.Boot.Start("single_player");
+        Jalbelio.SinglePlayer.SinglePlayerTournamentManager tm = null;
+        EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<BaseTournamentManager>>(this, e => tm = (Jalbelio.SinglePlayer.SinglePlayerTournamentManager)e.instance);
+        const string menuBar = "RootScreenContainer/Container/TournamentRoundScreen/Content/GameModalSinglePlayer/menu_bar/MenuBarSinglePlayer/";
+        Tap(menuBar + "NewGameMenuButton");
+        Tap(menuBar + "NewGameMenu/slot_new_game/NewGameButton");
+        Tap(menuBar + "SettingsButton");
+        Tap(Modals + "SettingsScreen/CloseButton");
+        SolitaireBoardModel board = tm.GetLocalPlayer().gameData.board;
+        board.player.managers.autoEndManager.Disable();
+        board.FillFoundations();
+        PlayerLoop.Run(8f);
+        Tap(menuBar + "NewGameMenu/slot_new_game/NewGameButton");
+        Assert.Equal(new[] { "Ftue/Register/new_uuid", "Session/Splash Screen/Splash Screen", "Game/Play/Single player", "Settings/New game/New deal lose", "Game/Play/Single player",
+            "Settings/Settings/Open", "Settings/Settings/Close", "Game/Auto-win/Available", "Game/Bonus/New best score", "Game/Bonus/New best time", "Game/Win 4k/Single player",
+            "Game/Bonus/No undo", "Game/Bonus/No mistakes", "Game/Bonus/Timer", "Settings/New game/Open win", "Settings/New game/New deal win", "Game/Play/Single player" }, Hits());
+    }
+
     class ShopManager : IShopManager
     {
         public ShopType last = ShopType.zeroMagic;
