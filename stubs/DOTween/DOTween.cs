@@ -8,7 +8,6 @@ namespace DG.Tweening
 {
     public interface IDOTweenInit
     {
-        IDOTweenInit SetCapacity(int tweenersCapacity, int sequencesCapacity);
     }
 
     /// <summary>
@@ -19,13 +18,8 @@ namespace DG.Tweening
     {
         sealed class Settings : IDOTweenInit
         {
-            public IDOTweenInit SetCapacity(int tweenersCapacity, int sequencesCapacity)
-            {
-                return this;
-            }
         }
 
-        public static readonly string Version = "1.2-standin";
         public static bool useSafeMode = true;
         public static LogBehaviour logBehaviour = LogBehaviour.ErrorsOnly;
         public static float timeScale = 1f;
@@ -34,7 +28,6 @@ namespace DG.Tweening
         public static bool defaultAutoKill = true;
         public static LoopType defaultLoopType = LoopType.Restart;
         public static Ease defaultEaseType = Ease.OutQuad;
-        public static UpdateType defaultUpdateType = UpdateType.Normal;
         public static bool defaultTimeScaleIndependent;
 
         public static IDOTweenInit Init(bool? recycleAllByDefault = null, bool? useSafeMode = null, LogBehaviour? logBehaviour = null)
@@ -74,44 +67,14 @@ namespace DG.Tweening
             return Start(new ValueTweener<float>(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t, (a, b) => a + b));
         }
 
-        public static Tweener To(DOGetter<double> getter, DOSetter<double> setter, double endValue, float duration)
-        {
-            return Start(new ValueTweener<double>(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t, (a, b) => a + b));
-        }
-
         public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
         {
             return Start(new ValueTweener<int>(getter, setter, endValue, duration, (a, b, t) => (int)Math.Round(a + (b - a) * (double)t), (a, b) => a + b));
         }
 
-        public static Tweener To(DOGetter<long> getter, DOSetter<long> setter, long endValue, float duration)
-        {
-            return Start(new ValueTweener<long>(getter, setter, endValue, duration, (a, b, t) => (long)Math.Round(a + (b - a) * (double)t), (a, b) => a + b));
-        }
-
-        public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
-        {
-            return Start(new ValueTweener<Vector2>(getter, setter, endValue, duration, Vector2.LerpUnclamped, (a, b) => a + b));
-        }
-
         public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
         {
             return Start(new ValueTweener<Vector3>(getter, setter, endValue, duration, Vector3.LerpUnclamped, (a, b) => a + b));
-        }
-
-        public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
-        {
-            return Start(new ValueTweener<Color>(getter, setter, endValue, duration, Color.LerpUnclamped, (a, b) => a + b));
-        }
-
-        public static Tweener ToAlpha(DOGetter<Color> getter, DOSetter<Color> setter, float endValue, float duration)
-        {
-            return To(() => getter().a, a => { Color c = getter(); c.a = a; setter(c); }, endValue, duration);
-        }
-
-        internal static Tweener Custom<T>(DOGetter<T> getter, DOSetter<T> setter, float duration, Func<T, float, T> value)
-        {
-            return Start(new ValueTweener<T>(getter, setter, duration, value));
         }
 
         // ---- control by id or target ----
@@ -150,42 +113,7 @@ namespace DG.Tweening
         }
 
         public static int Kill(object targetOrId, bool complete = false) { return ForEach(t => Matches(t, targetOrId), t => t.DoKill(complete)); }
-        public static int Kill(object target, object id, bool complete = false) { return ForEach(t => Matches(t, target, id), t => t.DoKill(complete)); }
-        public static int KillAll(bool complete = false) { return ForEach(t => true, t => t.DoKill(complete)); }
-        public static int Play(object targetOrId) { return ForEach(t => Matches(t, targetOrId), t => t.DoPlay()); }
-        public static int Play(object target, object id) { return ForEach(t => Matches(t, target, id), t => t.DoPlay()); }
-        public static int PlayAll() { return ForEach(t => true, t => t.DoPlay()); }
-        public static int PlayForward(object targetOrId) { return ForEach(t => Matches(t, targetOrId), t => { t.isBackwards = false; t.DoPlay(); }); }
-        public static int PlayBackwards(object targetOrId) { return ForEach(t => Matches(t, targetOrId), t => { t.isBackwards = true; t.DoPlay(); }); }
-        public static int Pause(object targetOrId) { return ForEach(t => Matches(t, targetOrId), t => t.DoPause()); }
-        public static int PauseAll() { return ForEach(t => true, t => t.DoPause()); }
-        public static int TogglePause(object targetOrId) { return ForEach(t => Matches(t, targetOrId), t => { if (t.isPlaying) t.DoPause(); else t.DoPlay(); }); }
-        public static int Restart(object targetOrId, bool includeDelay = true, float changeDelayTo = -1f) { return ForEach(t => Matches(t, targetOrId), t => t.DoRestart(includeDelay, changeDelayTo)); }
         public static int Restart(object target, object id, bool includeDelay = true, float changeDelayTo = -1f) { return ForEach(t => Matches(t, target, id), t => t.DoRestart(includeDelay, changeDelayTo)); }
-        public static int RestartAll(bool includeDelay = true) { return ForEach(t => true, t => t.DoRestart(includeDelay, -1f)); }
-        public static int Rewind(object targetOrId, bool includeDelay = true) { return ForEach(t => Matches(t, targetOrId), t => t.DoRewind(includeDelay, true)); }
-        public static int Complete(object targetOrId, bool withCallbacks = false) { return ForEach(t => Matches(t, targetOrId), t => t.DoComplete(withCallbacks)); }
-        public static int CompleteAll(bool withCallbacks = false) { return ForEach(t => true, t => t.DoComplete(withCallbacks)); }
-
-        public static bool IsTweening(object targetOrId, bool alsoCheckIfIsPlaying = false)
-        {
-            return TweenManager.Active().Exists(t => Matches(t, targetOrId) && (!alsoCheckIfIsPlaying || t.isPlaying));
-        }
-
-        public static int TotalPlayingTweens()
-        {
-            return TweenManager.Active().FindAll(t => t.isPlaying).Count;
-        }
-
-        public static List<Tween> PlayingTweens()
-        {
-            return TweenManager.Active().FindAll(t => t.isPlaying);
-        }
-
-        public static List<Tween> PausedTweens()
-        {
-            return TweenManager.Active().FindAll(t => !t.isPlaying);
-        }
 
         /// <summary>
         /// The live tweens with that id; an empty list (not null) when there is none.
@@ -193,25 +121,6 @@ namespace DG.Tweening
         public static List<Tween> TweensById(object id, bool playingOnly = false)
         {
             return TweenManager.Active().FindAll(t => (t.id != null && t.id.Equals(id) || id is string s && t.stringId == s) && (!playingOnly || t.isPlaying));
-        }
-
-        public static List<Tween> TweensByTarget(object target, bool playingOnly = false)
-        {
-            return TweenManager.Active().FindAll(t => t.target != null && t.target.Equals(target) && (!playingOnly || t.isPlaying));
-        }
-
-        public static void Clear(bool destroy = false)
-        {
-            TweenManager.Clear();
-        }
-
-        public static void ClearCachedTweens()
-        {
-        }
-
-        public static int Validate()
-        {
-            return 0;
         }
     }
 }

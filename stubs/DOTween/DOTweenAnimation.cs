@@ -11,15 +11,6 @@ namespace DG.Tweening.Core
 {
     public abstract class ABSAnimationComponent : MonoBehaviour
     {
-        public UpdateType updateType;
-        public bool isSpeedBased;
-        public bool hasOnStart;
-        public bool hasOnPlay;
-        public bool hasOnUpdate;
-        public bool hasOnStepComplete;
-        public bool hasOnComplete;
-        public bool hasOnTweenCreated;
-        public bool hasOnRewind;
         public UnityEvent onStart = new UnityEvent();
         public UnityEvent onPlay = new UnityEvent();
         public UnityEvent onUpdate = new UnityEvent();
@@ -95,24 +86,9 @@ namespace DG.Tweening.Core
             return tween;
         }
 
-        public virtual void DOPlay() { Live().Play(); }
-        public virtual void DOPlayBackwards() { Live().PlayBackwards(); }
-        public virtual void DOPlayForward() { Live().PlayForward(); }
-        public virtual void DOPause() { if (tween != null) tween.Pause(); }
-        public virtual void DOTogglePause() { if (tween != null) tween.TogglePause(); }
-        public virtual void DORewind() { if (tween != null) tween.Rewind(); }
         public virtual void DORestart() { DORestart(false); }
         public virtual void DORestart(bool fromHere) { Live().Restart(); }
-        public virtual void DOComplete() { if (tween != null) tween.Complete(); }
         public virtual void DOKill() { if (tween != null) tween.Kill(); tween = null; }
-
-        public List<Tween> GetTweens()
-        {
-            List<Tween> result = new List<Tween>();
-            if (tween != null && tween.IsActive())
-                result.Add(tween);
-            return result;
-        }
     }
 }
 
@@ -120,9 +96,7 @@ namespace DG.Tweening
 {
     public enum DOTweenAnimationType
     {
-        None, Move, LocalMove, Rotate, LocalRotate, Scale, Color, Fade, Text, PunchPosition, PunchRotation,
-        PunchScale, ShakePosition, ShakeRotation, ShakeScale, CameraAspect, CameraBackgroundColor, CameraFieldOfView,
-        CameraOrthoSize, CameraPixelRect, CameraRect, UIWidthHeight
+        None, Text
     }
 
     /// <summary>
@@ -131,36 +105,6 @@ namespace DG.Tweening
     /// </summary>
     public class DOTweenAnimation : ABSAnimationComponent
     {
-        public DOTweenAnimationType animationType;
-        public Component target;
-        public bool isRelative;
-        public bool isFrom;
-        public bool isValid = true;
-        public float endValueFloat;
-        public Vector3 endValueV3;
-        public Vector2 endValueV2;
-        public Color endValueColor = Color.white;
-        public string endValueString = "";
-
-        public void DOPlayById(string id) { DOTween.Play(gameObject, id); }
-        public void DOPlayAllById(string id) { DOTween.Play(id); }
-        public void DOPauseAllById(string id) { DOTween.Pause(id); }
-        public void DOPlayBackwardsById(string id) { ForId(id, t => t.PlayBackwards()); }
-        public void DOPlayBackwardsAllById(string id) { DOTween.PlayBackwards(id); }
-        public void DOPlayForwardById(string id) { ForId(id, t => t.PlayForward()); }
-        public void DOPlayForwardAllById(string id) { DOTween.PlayForward(id); }
-        public void DORestartById(string id) { DOTween.Restart(gameObject, id); }
-        public void DORestartAllById(string id) { DOTween.Restart(id); }
-        public void DOKillById(string id) { DOTween.Kill(gameObject, id); }
-        public void DOKillAllById(string id) { DOTween.Kill(id); }
-        public void DOComplete(string id) { ForId(id, t => t.Complete()); }
-
-        void ForId(string id, Action<Tween> action)
-        {
-            foreach (Tween t in DOTween.TweensById(id))
-                if (t.target is GameObject go && go == gameObject)
-                    action(t);
-        }
     }
 
     /// <summary>
@@ -168,12 +112,6 @@ namespace DG.Tweening
     /// </summary>
     public class DOTweenPath : ABSAnimationComponent
     {
-        public PathType pathType;
-        public PathMode pathMode = PathMode.Full3D;
-        public bool isLocal;
-        public bool isClosedPath;
-        public List<Vector3> wps = new List<Vector3>();
-
         public Tween GetTween()
         {
             if (tween == null || !tween.IsActive())

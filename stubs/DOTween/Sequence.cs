@@ -63,13 +63,6 @@ namespace DG.Tweening
             return this;
         }
 
-        public Sequence Join(Tween t)
-        {
-            if (t != null)
-                Add(lastAppendTime, t, null);
-            return this;
-        }
-
         public Sequence Insert(float atPosition, Tween t)
         {
             if (t != null)
@@ -83,47 +76,12 @@ namespace DG.Tweening
             return this;
         }
 
-        public Sequence PrependInterval(float interval)
-        {
-            interval = Math.Max(0f, interval);
-            foreach (Item item in items)
-                item.time += interval;
-            lastAppendTime += interval;
-            duration += interval;
-            return this;
-        }
-
         public Sequence AppendCallback(TweenCallback callback)
         {
             if (callback == null)
                 return this;
             lastAppendTime = duration;
             Add(duration, null, callback);
-            return this;
-        }
-
-        public Sequence PrependCallback(TweenCallback callback)
-        {
-            return InsertCallback(0f, callback);
-        }
-
-        public Sequence InsertCallback(float atPosition, TweenCallback callback)
-        {
-            if (callback != null)
-                Add(atPosition, null, callback);
-            return this;
-        }
-
-        public Sequence Prepend(Tween t)
-        {
-            if (t == null)
-                return this;
-            float shift = t.delay + t.FullDuration;
-            foreach (Item item in items)
-                item.time += shift;
-            lastAppendTime += shift;
-            duration += shift;
-            Add(0f, t, null);
             return this;
         }
 

@@ -353,18 +353,6 @@ namespace DG.Tweening
             this.add = add;
         }
 
-        /// <summary>
-        /// A tween whose value is worked out from the start value and the plain progress (punch,
-        /// shake, text).
-        /// </summary>
-        internal ValueTweener(DOGetter<T> getter, DOSetter<T> setter, float duration, Func<T, float, T> custom)
-        {
-            this.getter = getter;
-            this.setter = setter;
-            this.duration = Math.Max(0f, duration);
-            this.custom = custom;
-        }
-
         internal override void Startup()
         {
             startValue = getter();

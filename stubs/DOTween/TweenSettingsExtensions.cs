@@ -4,24 +4,9 @@ namespace DG.Tweening
 {
     public static class TweenSettingsExtensions
     {
-        public static T SetAutoKill<T>(this T t) where T : Tween { return SetAutoKill(t, true); }
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween { if (t != null) t.autoKill = autoKillOnCompletion; return t; }
 
-        public static T SetId<T>(this T t, object objectId) where T : Tween
-        {
-            if (t != null)
-            {
-                t.id = objectId;
-                if (objectId is string s)
-                    t.stringId = s;
-                if (objectId is int i)
-                    t.intId = i;
-            }
-            return t;
-        }
-
         public static T SetId<T>(this T t, string stringId) where T : Tween { if (t != null) { t.id = stringId; t.stringId = stringId; } return t; }
-        public static T SetId<T>(this T t, int intId) where T : Tween { if (t != null) { t.id = intId; t.intId = intId; } return t; }
         public static T SetTarget<T>(this T t, object target) where T : Tween { if (t != null) t.target = target; return t; }
         public static T SetLoops<T>(this T t, int loops) where T : Tween { return SetLoops(t, loops, t == null ? LoopType.Restart : t.loopType); }
 
@@ -35,13 +20,7 @@ namespace DG.Tweening
         }
 
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { if (t != null) t.ease = ease; return t; }
-        public static T SetEase<T>(this T t, Ease ease, float overshoot) where T : Tween { return SetEase(t, ease); }
-        public static T SetEase<T>(this T t, Ease ease, float amplitude, float period) where T : Tween { return SetEase(t, ease); }
-        public static T SetRecyclable<T>(this T t) where T : Tween { return t; }
-        public static T SetRecyclable<T>(this T t, bool recyclable) where T : Tween { return t; }
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { if (t != null) t.independentUpdate = isIndependentUpdate; return t; }
-        public static T SetUpdate<T>(this T t, UpdateType updateType) where T : Tween { return t; }
-        public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate) where T : Tween { return SetUpdate(t, isIndependentUpdate); }
 
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {
@@ -53,18 +32,11 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetRelative<T>(this T t) where T : Tween { return SetRelative(t, true); }
-        public static T SetRelative<T>(this T t, bool isRelative) where T : Tween { if (t != null && !t.startupDone) t.isRelative = isRelative; return t; }
-        public static T SetSpeedBased<T>(this T t) where T : Tween { return t; }
-        public static T SetSpeedBased<T>(this T t, bool isSpeedBased) where T : Tween { return t; }
-
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStart = action; return t; }
         public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onPlay = action; return t; }
-        public static T OnPause<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onPause = action; return t; }
         public static T OnRewind<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onRewind = action; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onUpdate = action; return t; }
         public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStepComplete = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onComplete = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onKill = action; return t; }
     }
 }

@@ -10,11 +10,7 @@ namespace Soomla.Store
     /// </summary>
     public interface IStoreAssets
     {
-        int GetVersion();
-        VirtualCurrency[] GetCurrencies();
-        VirtualGood[] GetGoods();
         VirtualCurrencyPack[] GetCurrencyPacks();
-        VirtualCategory[] GetCategories();
     }
 
     public abstract class VirtualItem

@@ -24,30 +24,10 @@ namespace UnityEngine
             return Result<ReturnType>(className + "." + methodName, args);
         }
 
-        public void CallStatic(string methodName, params object[] args)
-        {
-        }
-
-        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
-        {
-            return Result<ReturnType>(className + "." + methodName, args);
-        }
-
-        public FieldType Get<FieldType>(string fieldName)
-        {
-            return Result<FieldType>(className + "." + fieldName, null);
-        }
-
         public FieldType GetStatic<FieldType>(string fieldName)
         {
             return Result<FieldType>(className + "." + fieldName, null);
         }
-
-        public void Set<FieldType>(string fieldName, FieldType val) { }
-        public void SetStatic<FieldType>(string fieldName, FieldType val) { }
-
-        public IntPtr GetRawObject() { return IntPtr.Zero; }
-        public IntPtr GetRawClass() { return IntPtr.Zero; }
 
         static T Result<T>(string name, object[] args)
         {
@@ -66,15 +46,9 @@ namespace UnityEngine
         public AndroidJavaClass(string className) : base(className) { }
     }
 
-    public class AndroidJavaProxy
-    {
-        public AndroidJavaProxy(string javaInterface) { }
-    }
-
     public static class AndroidJNI
     {
         public static int AttachCurrentThread() { return 0; }
-        public static int DetachCurrentThread() { return 0; }
     }
 
     public static class AndroidJNIHelper

@@ -7,8 +7,6 @@ using UnityStandIn;
 
 namespace UnityEngine
 {
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-
     /// <summary>
     /// Writes each message as one line on standard output; warnings, errors and exceptions get a
     /// short prefix.
@@ -64,8 +62,6 @@ namespace UnityEngine
             settingsRoot = null;
         }
 
-        public static bool developerConsoleVisible { get; set; }
-
         internal static void Write(string line)
         {
             Console.Out.WriteLine(line == null ? "" : line.Replace("\r", "").Replace("\n", " | "));
@@ -77,17 +73,9 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write(Text(message)); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Write("WARNING: " + Text(message)); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Write("ERROR: " + Text(message)); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogFormat(Object context, string format, params object[] args) { LogFormat(format, args); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-        public static void LogWarningFormat(Object context, string format, params object[] args) { LogWarningFormat(format, args); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void LogErrorFormat(Object context, string format, params object[] args) { LogErrorFormat(format, args); }
 
         public static void LogException(Exception exception)
         {
@@ -108,41 +96,5 @@ namespace UnityEngine
         }
 
         public static void LogException(Exception exception, Object context) { LogException(exception); }
-
-        public static void LogAssertion(object message) { Write("ASSERT: " + Text(message)); }
-
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-                LogAssertion("Assertion failed");
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-                LogAssertion(message);
-        }
-
-        public static void Assert(bool condition, string message)
-        {
-            if (!condition)
-                LogAssertion(message);
-        }
-
-        public static void Assert(bool condition, object message, Object context) { Assert(condition, message); }
-
-        public static void AssertFormat(bool condition, string format, params object[] args)
-        {
-            if (!condition)
-                LogAssertion(string.Format(format, args));
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void Break() { }
-        public static void ClearDeveloperConsole() { }
     }
 }

@@ -24,12 +24,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components)
-                AddComponent(t);
-        }
-
         internal GameObject(string name, bool inScene)
         {
             this.name = name;
@@ -67,23 +61,9 @@ namespace UnityEngine
             }
         }
 
-        [Obsolete("Use activeSelf or activeInHierarchy")]
-        public bool active
-        {
-            get { return activeInHierarchy; }
-            set { SetActive(value); }
-        }
-
         public string tag { get; set; } = "Untagged";
 
         public int layer { get; set; }
-
-        public bool isStatic { get; set; }
-
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
 
         public void SetActive(bool value)
         {
@@ -121,26 +101,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-                if (!c.isDestroyed && (c.GetType().Name == type || c.GetType().FullName == type))
-                    return c;
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
-        public bool TryGetComponent(Type type, out Component component)
-        {
-            component = GetComponent(type);
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> result = new List<T>();
@@ -156,15 +116,6 @@ namespace UnityEngine
                     results.Add(t);
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> result = new List<Component>();
-            foreach (Component c in components)
-                if (!c.isDestroyed && type.IsInstanceOfType(c))
-                    result.Add(c);
-            return result.ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return GetComponentInChildren<T>(false);
@@ -173,11 +124,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
         }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -208,22 +154,10 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            GetComponentsInChildren(false, results);
-        }
-
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();
             CollectInChildren(this, includeInactive, results);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> all = new List<Component>();
-            CollectInChildren(this, includeInactive, all);
-            return all.FindAll(type.IsInstanceOfType).ToArray();
         }
 
         static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> results)
@@ -247,11 +181,6 @@ namespace UnityEngine
             return (T)(object)GetComponentInParent(typeof(T), includeInactive);
         }
 
-        public Component GetComponentInParent(Type type)
-        {
-            return GetComponentInParent(type, false);
-        }
-
         public Component GetComponentInParent(Type type, bool includeInactive)
         {
             for (Transform t = rectTransform; t != null; t = t.parent)
@@ -264,31 +193,6 @@ namespace UnityEngine
                     return c;
             }
             return null;
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return GetComponentsInParent<T>(false);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> result = new List<T>();
-            for (Transform t = rectTransform; t != null; t = t.parent)
-            {
-                GameObject go = t.gameObject;
-                if (!includeInactive && !go.activeInHierarchy)
-                    continue;
-                foreach (Component c in go.components)
-                    if (!c.isDestroyed && c is T x)
-                        result.Add(x);
-            }
-            return result.ToArray();
-        }
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null);
         }
 
         public void SendMessage(string methodName, object value)
@@ -306,26 +210,6 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             return Engine.FindGameObject(name);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> result = new List<GameObject>();
-            foreach (GameObject go in Engine.AllSceneObjects())
-                if (go.activeInHierarchy && go.tag == tag)
-                    result.Add(go);
-            return result.ToArray();
         }
     }
 

@@ -15,13 +15,6 @@ namespace UnityEngine
         internal bool startCalled;
         internal bool startQueued;
 
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
-
         // ---- coroutines ----
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -29,41 +22,9 @@ namespace UnityEngine
             return Coroutines.Start(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            object result = Lifecycle.CallByName(this, methodName, value);
-            IEnumerator routine = result as IEnumerator;
-            if (routine == null)
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            return Coroutines.Start(this, routine);
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             Coroutines.Stop(this, routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Coroutines.Stop(this, routine);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            Coroutines.Stop(this, methodName);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Coroutines.StopAll(this);
         }
 
         // ---- invoke by name ----
@@ -86,16 +47,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             Invokes.Cancel(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return Invokes.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Invokes.IsInvoking(this, methodName);
         }
     }
 }

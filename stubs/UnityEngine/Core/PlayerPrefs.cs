@@ -93,23 +93,15 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static string GetString(string key) { return GetString(key, ""); }
 
         public static int GetInt(string key, int defaultValue)
         {
             object v;
             return Values.TryGetValue(key, out v) && v is int i ? i : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            object v;
-            return Values.TryGetValue(key, out v) && v is float f ? f : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue)
@@ -121,18 +113,6 @@ namespace UnityEngine
         public static bool HasKey(string key)
         {
             return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key))
-                Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
         }
 
         /// <summary>

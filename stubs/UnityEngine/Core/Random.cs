@@ -25,38 +25,5 @@ namespace UnityEngine
         {
             return min + (float)generator.NextDouble() * (max - min);
         }
-
-        public static float value
-        {
-            get { return (float)generator.NextDouble(); }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = Range(0f, Mathf.PI * 2f);
-                float radius = Mathf.Sqrt(value);
-                return new Vector2(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
-            }
-        }
-
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                Vector3 v;
-                do
-                {
-                    v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                } while (v.sqrMagnitude > 1f);
-                return v;
-            }
-        }
-
-        public static Color ColorHSV()
-        {
-            return new Color(value, value, value, 1f);
-        }
     }
 }

@@ -7,9 +7,6 @@ namespace UnityEngine
     /// </summary>
     public sealed class RectTransform : Transform
     {
-        public enum Edge { Left, Right, Top, Bottom }
-        public enum Axis { Horizontal, Vertical }
-
         Vector2 anchorMinValue = new Vector2(0.5f, 0.5f);
         Vector2 anchorMaxValue = new Vector2(0.5f, 0.5f);
         Vector2 pivotValue = new Vector2(0.5f, 0.5f);
@@ -28,12 +25,6 @@ namespace UnityEngine
         {
             get { return new Vector2(localPosition.x, localPosition.y); }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get { return localPosition; }
-            set { localPosition = value; }
         }
 
         public Vector2 offsetMin
@@ -72,41 +63,6 @@ namespace UnityEngine
                 Vector2 size = sizeDeltaValue;
                 return new Rect(-pivotValue.x * size.x, -pivotValue.y * size.y, size.x, size.y);
             }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 s = sizeDeltaValue;
-            if (axis == Axis.Horizontal)
-                s.x = size;
-            else
-                s.y = size;
-            sizeDeltaValue = s;
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            SetSizeWithCurrentAnchors(edge == Edge.Left || edge == Edge.Right ? Axis.Horizontal : Axis.Vertical, size);
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            GetLocalCorners(fourCornersArray);
-            for (int i = 0; i < 4; i++)
-                fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
-        }
-
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-        }
-
-        public void ForceUpdateRectTransforms()
-        {
         }
     }
 }

@@ -22,11 +22,6 @@ namespace UnityEngine
             return (T)Load(path, typeof(T));
         }
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         public static Object Load(string path, Type systemTypeInstance)
         {
             path = Normalize(path);
@@ -48,42 +43,6 @@ namespace UnityEngine
             if (typeof(ScriptableObject).IsAssignableFrom(type))
                 return PrefabLoader.LoadScriptableObject(path, type);
             return Placeholder(path, type);
-        }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            List<T> result = new List<T>();
-            foreach (Object o in LoadAll(path, typeof(T)))
-                result.Add((T)o);
-            return result.ToArray();
-        }
-
-        public static Object[] LoadAll(string path)
-        {
-            return LoadAll(path, typeof(Object));
-        }
-
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            List<Object> result = new List<Object>();
-            string folder = Path.Combine(PlayerLoop.ResourcesRoot, Normalize(path));
-            if (!Directory.Exists(folder))
-                return result.ToArray();
-            List<string> files = new List<string>(Directory.GetFiles(folder));
-            files.Sort(StringComparer.Ordinal);
-            foreach (string file in files)
-            {
-                string fileName = Path.GetFileName(file);
-                string element = fileName.EndsWith(".prefab.json") ? fileName.Substring(0, fileName.Length - ".prefab.json".Length) : Path.GetFileNameWithoutExtension(fileName);
-                Object o = Load(Normalize(path) + "/" + element, systemTypeInstance);
-                if (o != null && systemTypeInstance.IsInstanceOfType(o) && !result.Contains(o))
-                    result.Add(o);
-            }
-            return result.ToArray();
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
         }
 
         static string Normalize(string path)

@@ -15,22 +15,11 @@ namespace UnityEngine
         static float scale = 1f;
 
         public static float time { get { return (float)timeValue; } }
-        public static float timeSinceLevelLoad { get { return (float)timeValue; } }
         public static float unscaledTime { get { return (float)unscaledValue; } }
         public static float realtimeSinceStartup { get { return (float)realtimeValue; } }
         public static float deltaTime { get { return deltaValue; } }
         public static float unscaledDeltaTime { get { return unscaledDeltaValue; } }
-        public static float smoothDeltaTime { get { return deltaValue; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return (float)timeValue; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get { return frameValue; } }
-
-        public static float timeScale
-        {
-            get { return scale; }
-            set { scale = value < 0f ? 0f : value; }
-        }
 
         internal static void Advance(float seconds)
         {

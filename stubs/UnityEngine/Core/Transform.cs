@@ -27,17 +27,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (t.parentTransform != null)
-                    t = t.parentTransform;
-                return t;
-            }
-        }
-
         public int childCount
         {
             get { return children.Count; }
@@ -65,12 +54,6 @@ namespace UnityEngine
             set { localScl = value; hasChanged = true; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRot.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         // ---- world values ----
 
         public Vector3 position
@@ -85,29 +68,14 @@ namespace UnityEngine
             set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 lossyScale
         {
             get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); }
         }
 
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-
         public Vector3 TransformPoint(Vector3 local)
         {
             return position + rotation * Vector3.Scale(lossyScale, local);
-        }
-
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
         }
 
         public Vector3 InverseTransformPoint(Vector3 world)
@@ -117,62 +85,9 @@ namespace UnityEngine
             return new Vector3(Divide(v.x, s.x), Divide(v.y, s.y), Divide(v.z, s.z));
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z)
-        {
-            return InverseTransformPoint(new Vector3(x, y, z));
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
-        public Vector3 TransformVector(Vector3 vector)
-        {
-            return rotation * Vector3.Scale(lossyScale, vector);
-        }
-
-        public Vector3 InverseTransformVector(Vector3 vector)
-        {
-            Vector3 v = Quaternion.Inverse(rotation) * vector;
-            Vector3 s = lossyScale;
-            return new Vector3(Divide(v.x, s.x), Divide(v.y, s.y), Divide(v.z, s.z));
-        }
-
         static float Divide(float a, float b)
         {
             return b == 0f ? 0f : a / b;
-        }
-
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position += translation;
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z));
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            localRotation = localRot * Quaternion.Euler(eulers);
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle));
         }
 
         // ---- hierarchy ----
@@ -259,25 +174,6 @@ namespace UnityEngine
             return Find(n);
         }
 
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform)
-                if (ReferenceEquals(t, parent))
-                    return true;
-            return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in children.ToArray())
-                child.SetParent(null, true);
-        }
-
-        public int GetSiblingIndex()
-        {
-            return parentTransform == null ? Engine.RootIndex(this) : parentTransform.children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             List<Transform> list = parentTransform == null ? Engine.RootList() : parentTransform.children;
@@ -303,14 +199,6 @@ namespace UnityEngine
         public IEnumerator GetEnumerator()
         {
             return children.ToArray().GetEnumerator();
-        }
-
-        public void LookAt(Transform target)
-        {
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
         }
     }
 }

@@ -16,11 +16,9 @@ namespace UnityEngine.EventSystems
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
     public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
-    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-    public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
+    public interface ISubmitHandler : IEventSystemHandler { }
 
     /// <summary>
     /// Base of the UI components (a MonoBehaviour).
@@ -31,19 +29,12 @@ namespace UnityEngine.EventSystems
         {
             return isActiveAndEnabled;
         }
-
-        public bool IsDestroyed()
-        {
-            return this == null;
-        }
     }
 
     public abstract class AbstractEventData
     {
         protected bool m_Used;
 
-        public virtual bool used { get { return m_Used; } }
-        public virtual void Use() { m_Used = true; }
         public virtual void Reset() { m_Used = false; }
     }
 
@@ -55,20 +46,11 @@ namespace UnityEngine.EventSystems
         {
             this.eventSystem = eventSystem;
         }
-
-        public BaseInputModule currentInputModule { get { return null; } }
-
-        public GameObject selectedObject
-        {
-            get { return eventSystem == null ? null : eventSystem.currentSelectedGameObject; }
-            set { if (eventSystem != null) eventSystem.SetSelectedGameObject(value, this); }
-        }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-        public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
+        public enum InputButton { Left = 0 }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
@@ -113,17 +95,12 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public Vector3 worldPosition { get; set; }
-        public Vector3 worldNormal { get; set; }
         public float clickTime { get; set; }
         public int clickCount { get; set; }
         public Vector2 scrollDelta { get; set; }
         public bool useDragThreshold { get; set; }
         public bool dragging { get; set; }
         public InputButton button { get; set; }
-
-        public bool IsPointerMoving() { return delta.sqrMagnitude > 0f; }
-        public bool IsScrolling() { return scrollDelta.sqrMagnitude > 0f; }
 
         public override string ToString()
         {
@@ -137,35 +114,16 @@ namespace UnityEngine.EventSystems
         GameObject target;
 
         public GameObject gameObject { get { return target; } set { target = value; } }
-        public BaseRaycaster module;
         public float distance;
-        public float index;
         public int depth;
-        public int sortingLayer;
-        public int sortingOrder;
         public Vector3 worldPosition;
-        public Vector3 worldNormal;
         public Vector2 screenPosition;
-        public int displayIndex;
-
-        public bool isValid { get { return target != null; } }
-
-        public void Clear()
-        {
-            this = default(RaycastResult);
-        }
 
         public override string ToString()
         {
             return "Name: " + target + "\nscreenPosition: " + screenPosition;
         }
     }
-
-    public abstract class BaseRaycaster : UIBehaviour { }
-
-    public abstract class BaseInputModule : UIBehaviour { }
-
-    public class StandaloneInputModule : BaseInputModule { }
 
     /// <summary>
     /// current is the EventSystem enabled last. No raycasts are done: IsPointerOverGameObject is false.
@@ -186,9 +144,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public bool sendNavigationEvents { get; set; } = true;
-        public int pixelDragThreshold { get; set; } = 10;
-        public GameObject firstSelectedGameObject { get; set; }
         public GameObject currentSelectedGameObject { get { return selected; } }
         public bool alreadySelecting { get; private set; }
 
@@ -201,9 +156,6 @@ namespace UnityEngine.EventSystems
         {
             systems.Remove(this);
         }
-
-        public bool IsPointerOverGameObject() { return false; }
-        public bool IsPointerOverGameObject(int pointerId) { return false; }
 
         public void SetSelectedGameObject(GameObject selected)
         {
@@ -252,11 +204,8 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IDragHandler> dragHandler { get; } = (h, e) => h.OnDrag((PointerEventData)e);
         public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, e) => h.OnEndDrag((PointerEventData)e);
         public static EventFunction<IDropHandler> dropHandler { get; } = (h, e) => h.OnDrop((PointerEventData)e);
-        public static EventFunction<IScrollHandler> scrollHandler { get; } = (h, e) => h.OnScroll((PointerEventData)e);
         public static EventFunction<ISelectHandler> selectHandler { get; } = (h, e) => h.OnSelect(e);
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, e) => h.OnDeselect(e);
-        public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, e) => h.OnSubmit(e);
-        public static EventFunction<ICancelHandler> cancelHandler { get; } = (h, e) => h.OnCancel(e);
 
         static List<T> Handlers<T>(GameObject target) where T : IEventSystemHandler
         {

@@ -35,20 +35,6 @@ namespace UnityStandIn
                 routine.Finish();
         }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in running.ToArray())
-                if (c.owner == owner && c.root == routine && !c.finished)
-                    c.Finish();
-        }
-
-        internal static void Stop(MonoBehaviour owner, string methodName)
-        {
-            foreach (Coroutine c in running.ToArray())
-                if (c.owner == owner && c.methodName == methodName && !c.finished)
-                    c.Finish();
-        }
-
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (Coroutine c in running.ToArray())
@@ -99,7 +85,6 @@ namespace UnityEngine
 
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator root;
-        internal string methodName;
         internal bool finished;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         readonly List<Coroutine> waiters = new List<Coroutine>();
@@ -228,91 +213,5 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction
     {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
-    /// <summary>
-    /// A yield that is asked each frame whether to keep waiting (it runs as a nested enumerator).
-    /// </summary>
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public virtual void Reset()
-        {
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
-        }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        double waitUntil = -1;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
-
-        public float waitTime { get; set; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (waitUntil < 0)
-                    waitUntil = Time.realtimeValue + waitTime;
-                bool keep = Time.realtimeValue + 1e-5 < waitUntil;
-                if (!keep)
-                    waitUntil = -1;
-                return keep;
-            }
-        }
-
-        public override void Reset()
-        {
-            waitUntil = -1;
-        }
     }
 }

@@ -57,11 +57,6 @@ namespace UnityStandIn
             roots.Remove(t);
         }
 
-        internal static int RootIndex(Transform t)
-        {
-            return roots.IndexOf(t);
-        }
-
         internal static List<Transform> RootList()
         {
             return roots;
@@ -70,16 +65,6 @@ namespace UnityStandIn
         internal static List<Transform> Roots()
         {
             return new List<Transform>(roots);
-        }
-
-        internal static List<GameObject> AllSceneObjects()
-        {
-            return new List<GameObject>(sceneObjects);
-        }
-
-        internal static List<Component> AllSceneComponents()
-        {
-            return new List<Component>(sceneComponents);
         }
 
         // ---- components ----

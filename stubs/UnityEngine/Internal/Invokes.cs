@@ -39,14 +39,6 @@ namespace UnityStandIn
             entries.RemoveAll(e => e.cancelled);
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (Entry e in entries)
-                if (!e.cancelled && ReferenceEquals(e.owner, owner) && (method == null || e.method == method))
-                    return true;
-            return false;
-        }
-
         /// <summary>
         /// Runs each due call once. A call whose object is inactive waits until it is active again.
         /// </summary>

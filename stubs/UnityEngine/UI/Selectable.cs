@@ -12,12 +12,10 @@ namespace UnityEngine.UI
     {
         [SerializeField] Sprite m_HighlightedSprite;
         [SerializeField] Sprite m_PressedSprite;
-        [SerializeField] Sprite m_SelectedSprite;
         [SerializeField] Sprite m_DisabledSprite;
 
         public Sprite highlightedSprite { get { return m_HighlightedSprite; } set { m_HighlightedSprite = value; } }
         public Sprite pressedSprite { get { return m_PressedSprite; } set { m_PressedSprite = value; } }
-        public Sprite selectedSprite { get { return m_SelectedSprite; } set { m_SelectedSprite = value; } }
         public Sprite disabledSprite { get { return m_DisabledSprite; } set { m_DisabledSprite = value; } }
     }
 
@@ -27,43 +25,12 @@ namespace UnityEngine.UI
         [SerializeField] string m_NormalTrigger = "Normal";
         [SerializeField] string m_HighlightedTrigger = "Highlighted";
         [SerializeField] string m_PressedTrigger = "Pressed";
-        [SerializeField] string m_SelectedTrigger = "Selected";
         [SerializeField] string m_DisabledTrigger = "Disabled";
 
         public string normalTrigger { get { return m_NormalTrigger; } set { m_NormalTrigger = value; } }
         public string highlightedTrigger { get { return m_HighlightedTrigger; } set { m_HighlightedTrigger = value; } }
         public string pressedTrigger { get { return m_PressedTrigger; } set { m_PressedTrigger = value; } }
-        public string selectedTrigger { get { return m_SelectedTrigger; } set { m_SelectedTrigger = value; } }
         public string disabledTrigger { get { return m_DisabledTrigger; } set { m_DisabledTrigger = value; } }
-    }
-
-    [Serializable]
-    public struct ColorBlock
-    {
-        public Color normalColor { get; set; }
-        public Color highlightedColor { get; set; }
-        public Color pressedColor { get; set; }
-        public Color selectedColor { get; set; }
-        public Color disabledColor { get; set; }
-        public float colorMultiplier { get; set; }
-        public float fadeDuration { get; set; }
-
-        public static ColorBlock defaultColorBlock
-        {
-            get
-            {
-                return new ColorBlock
-                {
-                    normalColor = Color.white,
-                    highlightedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
-                    pressedColor = new Color(0.78f, 0.78f, 0.78f, 1f),
-                    selectedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
-                    disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
-                    colorMultiplier = 1f,
-                    fadeDuration = 0.1f
-                };
-            }
-        }
     }
 
     /// <summary>
@@ -78,7 +45,6 @@ namespace UnityEngine.UI
         protected enum SelectionState { Normal, Highlighted, Pressed, Disabled }
 
         [SerializeField] Transition m_Transition = Transition.ColorTint;
-        [SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
         [SerializeField] SpriteState m_SpriteState;
         [SerializeField] AnimationTriggers m_AnimationTriggers = new AnimationTriggers();
         [SerializeField] bool m_Interactable = true;
@@ -87,10 +53,7 @@ namespace UnityEngine.UI
         [NonSerialized] bool isPointerInside;
         [NonSerialized] bool isPointerDown;
 
-        public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
-        public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
         public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; } }
-        public AnimationTriggers animationTriggers { get { return m_AnimationTriggers; } set { m_AnimationTriggers = value; } }
         public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
         public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
         public Animator animator { get { return GetComponent<Animator>(); } }
@@ -229,12 +192,6 @@ namespace UnityEngine.UI
         public virtual void OnDeselect(BaseEventData eventData)
         {
         }
-
-        public virtual void Select()
-        {
-            if (EventSystem.current != null)
-                EventSystem.current.SetSelectedGameObject(gameObject);
-        }
     }
 
     /// <summary>
@@ -262,38 +219,19 @@ namespace UnityEngine.UI
                 return;
             Press();
         }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            Press();
-        }
     }
 
     public class ToggleGroup : UIBehaviour
     {
         readonly List<Toggle> toggles = new List<Toggle>();
 
-        public bool allowSwitchOff { get; set; }
-
         internal void Register(Toggle t) { if (!toggles.Contains(t)) toggles.Add(t); }
-        internal void Unregister(Toggle t) { toggles.Remove(t); }
 
         internal void NotifyToggleOn(Toggle on)
         {
             foreach (Toggle t in toggles.ToArray())
                 if (t != on)
                     t.isOn = false;
-        }
-
-        public bool AnyTogglesOn()
-        {
-            return toggles.Exists(t => t.isOn);
-        }
-
-        public void SetAllTogglesOff()
-        {
-            foreach (Toggle t in toggles.ToArray())
-                t.isOn = false;
         }
     }
 
@@ -302,8 +240,6 @@ namespace UnityEngine.UI
     /// </summary>
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public enum ToggleTransition { None, Fade }
-
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
@@ -311,32 +247,12 @@ namespace UnityEngine.UI
         [SerializeField] ToggleGroup m_Group;
         [SerializeField] ToggleEvent m_OnValueChanged = new ToggleEvent();
 
-        public ToggleTransition toggleTransition { get; set; } = ToggleTransition.Fade;
         public Graphic graphic { get; set; }
-        public ToggleEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-
-        public ToggleGroup group
-        {
-            get { return m_Group; }
-            set
-            {
-                if (m_Group != null)
-                    m_Group.Unregister(this);
-                m_Group = value;
-                if (m_Group != null)
-                    m_Group.Register(this);
-            }
-        }
 
         public bool isOn
         {
             get { return m_IsOn; }
             set { Set(value, true); }
-        }
-
-        public void SetIsOnWithoutNotify(bool value)
-        {
-            Set(value, false);
         }
 
         void Set(bool value, bool notify)
@@ -362,12 +278,6 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable())
-                isOn = !isOn;
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            if (IsActive() && IsInteractable())
                 isOn = !isOn;
         }
     }

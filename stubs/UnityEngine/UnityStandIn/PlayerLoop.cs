@@ -55,14 +55,6 @@ namespace UnityStandIn
         }
 
         /// <summary>
-        /// The file PlayerPrefs are kept in.
-        /// </summary>
-        public static string PlayerPrefsFile
-        {
-            get { return PlayerPrefs.FilePath; }
-        }
-
-        /// <summary>
         /// Runs one frame of the given length (scaled by Time.timeScale for the game's clock).
         /// </summary>
         public static void Tick(float seconds)
