@@ -3,17 +3,8 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease
-    {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo, InCirc, OutCirc,
-        InOutCirc, InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack, InBounce, OutBounce, InOutBounce,
-        INTERNAL_Zero
-    }
-
-    public enum LoopType { Restart, Yoyo, Incremental }
-    public enum LogBehaviour { Default, ErrorsOnly }
-    public enum AutoPlay { None, AutoPlaySequences, AutoPlayTweeners, All }
+    public enum Ease { Unset, Linear, OutQuad }
+    public enum LogBehaviour { Default }
 }
 
 namespace DG.Tweening.Core

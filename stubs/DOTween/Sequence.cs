@@ -19,15 +19,9 @@ namespace DG.Tweening
         }
 
         readonly List<Item> items = new List<Item>();
-        float lastAppendTime;
         float lastPosition = -1f;
         int lastLoop;
         int nextOrder;
-
-        internal Sequence()
-        {
-            ease = Ease.Linear;
-        }
 
         internal void Add(float time, Tween tween, TweenCallback callback)
         {
@@ -56,10 +50,8 @@ namespace DG.Tweening
 
         public Sequence Append(Tween t)
         {
-            if (t == null)
-                return this;
-            lastAppendTime = duration;
-            Add(duration, t, null);
+            if (t != null)
+                Add(duration, t, null);
             return this;
         }
 
@@ -78,10 +70,8 @@ namespace DG.Tweening
 
         public Sequence AppendCallback(TweenCallback callback)
         {
-            if (callback == null)
-                return this;
-            lastAppendTime = duration;
-            Add(duration, null, callback);
+            if (callback != null)
+                Add(duration, null, callback);
             return this;
         }
 
@@ -92,8 +82,6 @@ namespace DG.Tweening
         internal override void Apply(float loopPosition, int loopIndex)
         {
             float pos = loopPosition;
-            if (loopType == LoopType.Yoyo && loopIndex % 2 == 1)
-                pos = duration - loopPosition;
             if (loopIndex != lastLoop)
             {
                 lastLoop = loopIndex;
@@ -128,9 +116,9 @@ namespace DG.Tweening
             }
         }
 
-        internal override void DoRewind(bool includeDelay, bool fireRewind)
+        internal override void DoRewind(bool includeDelay)
         {
-            base.DoRewind(includeDelay, fireRewind);
+            base.DoRewind(includeDelay);
             lastPosition = -1f;
             lastLoop = 0;
             for (int i = items.Count - 1; i >= 0; i--)
@@ -140,7 +128,6 @@ namespace DG.Tweening
                 {
                     t.GotoPosition(0f, false);
                     t.isComplete = false;
-                    t.startFired = false;
                 }
             }
         }

@@ -36,8 +36,6 @@ namespace DG.Tweening
             return On(DOTween.To(() => target.localScale, v => target.localScale = v, endValue, duration), target);
         }
 
-        // ---- RectTransform ----
-
         // ---- UI ----
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
@@ -47,9 +45,9 @@ namespace DG.Tweening
 
         // ---- control by target ----
 
-        public static int DOKill(this Component target, bool complete = false)
+        public static int DOKill(this Component target)
         {
-            return DOTween.Kill(target, complete);
+            return DOTween.Kill(target);
         }
     }
 }

@@ -16,28 +16,16 @@ namespace DG.Tweening
         internal const float Epsilon = 1e-5f;
 
         public object id;
-        public string stringId;
-        public int intId = -999;
         public object target;
-        public float timeScale = 1f;
         public bool isBackwards;
         public TweenCallback onPlay;
-        public TweenCallback onPause;
-        public TweenCallback onRewind;
-        public TweenCallback onUpdate;
         public TweenCallback onStepComplete;
         public TweenCallback onComplete;
-        public TweenCallback onKill;
-        internal TweenCallback onStart;
 
         internal float duration;
         internal float delay;
         internal int loops = 1;
-        internal LoopType loopType = DOTween.defaultLoopType;
-        internal Ease ease = DOTween.defaultEaseType;
-        internal bool autoKill = DOTween.defaultAutoKill;
-        internal bool independentUpdate = DOTween.defaultTimeScaleIndependent;
-        internal bool isRelative;
+        internal Ease ease = Ease.OutQuad;
         internal Sequence sequenceParent;
 
         internal bool killed;
@@ -45,7 +33,6 @@ namespace DG.Tweening
         internal bool isPlaying;
         internal bool isComplete;
         internal bool startupDone;
-        internal bool startFired;
         internal float elapsedDelay;
         internal float position;
         internal int completedLoops;
@@ -85,13 +72,12 @@ namespace DG.Tweening
         }
 
         /// <summary>
-        /// Advances a top-level tween by dt seconds (after its own timeScale).
+        /// Advances a top-level tween by dt seconds.
         /// </summary>
         internal void Advance(float dt)
         {
             if (killed || !isPlaying)
                 return;
-            dt *= timeScale * DOTween.timeScale;
             if (isBackwards)
             {
                 GotoPosition(FullPosition - dt, true);
@@ -127,11 +113,6 @@ namespace DG.Tweening
                 {
                     UnityEngine.Debug.LogException(e);
                 }
-            }
-            if (withCallbacks && !startFired)
-            {
-                startFired = true;
-                Fire(onStart);
             }
             float full = FullDuration;
             if (to < Epsilon)
@@ -185,8 +166,6 @@ namespace DG.Tweening
             position = newPosition;
             bool ended = loops >= 0 && completedLoops >= loops;
             SafeApply(ended ? duration : position, ended ? Math.Max(0, loops - 1) : completedLoops);
-            if (withCallbacks)
-                Fire(onUpdate);
 
             if (ended && forward && !isComplete)
             {
@@ -197,18 +176,14 @@ namespace DG.Tweening
                     Fire(onStepComplete);
                     Fire(onComplete);
                 }
-                if (autoKill && sequenceParent == null && !killed)
-                    Kill(false);
+                if (sequenceParent == null && !killed)
+                    Kill();
             }
             else if (!ended)
             {
                 isComplete = false;
                 if (!forward && to <= 0f && isBackwards && sequenceParent == null)
-                {
                     isPlaying = false;
-                    if (withCallbacks)
-                        Fire(onRewind);
-                }
             }
         }
 
@@ -221,19 +196,17 @@ namespace DG.Tweening
             catch (Exception e)
             {
                 UnityEngine.Debug.LogException(e);
-                Kill(false);
+                Kill();
             }
         }
 
         /// <summary>
-        /// The eased progress (0 to 1) for a position inside a loop, with Yoyo loops reversed.
+        /// The eased progress (0 to 1) for a position inside a loop: Linear, else OutQuad.
         /// </summary>
-        internal float Progress(float loopPosition, int loopIndex)
+        internal float Progress(float loopPosition)
         {
             float t = duration <= 0f ? 1f : loopPosition / duration;
-            if (loopType == LoopType.Yoyo && loopIndex % 2 == 1)
-                t = 1f - t;
-            return Easing.Evaluate(ease, t);
+            return ease == Ease.Linear ? t : 1f - (float)Math.Pow(1 - t, 2);
         }
 
         // ---- control, used by TweenExtensions ----
@@ -252,17 +225,14 @@ namespace DG.Tweening
 
         internal void DoPause()
         {
-            if (killed || !isPlaying)
-                return;
-            isPlaying = false;
-            Fire(onPause);
+            if (!killed)
+                isPlaying = false;
         }
 
-        internal virtual void DoRewind(bool includeDelay, bool fireRewind)
+        internal virtual void DoRewind(bool includeDelay)
         {
             if (killed)
                 return;
-            bool wasAtStart = FullPosition <= 0f && (!includeDelay || elapsedDelay <= 0f);
             isPlaying = false;
             isComplete = false;
             if (startupDone)
@@ -276,24 +246,19 @@ namespace DG.Tweening
             position = 0f;
             if (includeDelay)
                 elapsedDelay = 0f;
-            if (fireRewind && !wasAtStart)
-                Fire(onRewind);
         }
 
-        internal void DoRestart(bool includeDelay, float changeDelayTo)
+        internal void DoRestart(bool includeDelay)
         {
             if (killed)
                 return;
-            if (changeDelayTo >= 0f)
-                delay = changeDelayTo;
-            DoRewind(includeDelay, false);
+            DoRewind(includeDelay);
             isBackwards = false;
-            startFired = false;
             isPlaying = true;
             Fire(onPlay);
         }
 
-        internal void DoComplete(bool withCallbacks)
+        internal void DoComplete()
         {
             if (killed || loops < 0)
                 return;
@@ -302,7 +267,7 @@ namespace DG.Tweening
                 elapsedDelay = delay;
                 bool wasBackwards = isBackwards;
                 isBackwards = false;
-                GotoPosition(FullDuration, withCallbacks);
+                GotoPosition(FullDuration, true);
                 isBackwards = wasBackwards;
             }
         }
@@ -312,17 +277,15 @@ namespace DG.Tweening
             if (killed)
                 return;
             if (complete)
-                DoComplete(true);
-            if (killed)
-                return;
-            Kill(false);
+                DoComplete();
+            if (!killed)
+                Kill();
         }
 
-        void Kill(bool unused)
+        void Kill()
         {
             killed = true;
             isPlaying = false;
-            Fire(onKill);
         }
     }
 
@@ -338,26 +301,21 @@ namespace DG.Tweening
         readonly DOGetter<T> getter;
         readonly DOSetter<T> setter;
         readonly Func<T, T, float, T> lerp;
-        readonly Func<T, T, T> add;
-        readonly Func<T, float, T> custom;
+        readonly T endValue;
         T startValue;
-        T endValue;
 
-        internal ValueTweener(DOGetter<T> getter, DOSetter<T> setter, T endValue, float duration, Func<T, T, float, T> lerp, Func<T, T, T> add)
+        internal ValueTweener(DOGetter<T> getter, DOSetter<T> setter, T endValue, float duration, Func<T, T, float, T> lerp)
         {
             this.getter = getter;
             this.setter = setter;
             this.endValue = endValue;
             this.duration = Math.Max(0f, duration);
             this.lerp = lerp;
-            this.add = add;
         }
 
         internal override void Startup()
         {
             startValue = getter();
-            if (isRelative && add != null)
-                endValue = add(startValue, endValue);
         }
 
         internal override void Apply(float loopPosition, int loopIndex)
@@ -368,21 +326,7 @@ namespace DG.Tweening
                 isPlaying = false;
                 return;
             }
-            if (custom != null)
-            {
-                float t = duration <= 0f ? 1f : loopPosition / duration;
-                setter(custom(startValue, t));
-                return;
-            }
-            float e = Progress(loopPosition, loopIndex);
-            T from = startValue;
-            T to = endValue;
-            if (loopType == LoopType.Incremental && loopIndex > 0)
-            {
-                from = lerp(startValue, endValue, loopIndex);
-                to = lerp(startValue, endValue, loopIndex + 1);
-            }
-            setter(lerp(from, to, e));
+            setter(lerp(startValue, endValue, Progress(loopPosition)));
         }
     }
 
@@ -403,7 +347,7 @@ namespace DG.Tweening
             tweens.Remove(t);
         }
 
-        internal static void Update(float deltaTime, float unscaledDeltaTime)
+        internal static void Update(float deltaTime)
         {
             foreach (Tween t in tweens.ToArray())
             {
@@ -416,7 +360,7 @@ namespace DG.Tweening
                 }
                 try
                 {
-                    t.Advance(t.independentUpdate ? unscaledDeltaTime : deltaTime);
+                    t.Advance(deltaTime);
                 }
                 catch (Exception e)
                 {

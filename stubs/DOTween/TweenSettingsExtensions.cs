@@ -1,26 +1,20 @@
 // Stand-in for DOTween's TweenSettingsExtensions (DG.Tweening), written for this project to run the game under .NET:
-// chained settings, callbacks and Sequence building.
+// chained settings and callbacks.
 namespace DG.Tweening
 {
     public static class TweenSettingsExtensions
     {
-        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween { if (t != null) t.autoKill = autoKillOnCompletion; return t; }
-
-        public static T SetId<T>(this T t, string stringId) where T : Tween { if (t != null) { t.id = stringId; t.stringId = stringId; } return t; }
+        public static T SetId<T>(this T t, string stringId) where T : Tween { if (t != null) t.id = stringId; return t; }
         public static T SetTarget<T>(this T t, object target) where T : Tween { if (t != null) t.target = target; return t; }
-        public static T SetLoops<T>(this T t, int loops) where T : Tween { return SetLoops(t, loops, t == null ? LoopType.Restart : t.loopType); }
 
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
+        public static T SetLoops<T>(this T t, int loops) where T : Tween
         {
-            if (t == null || t.startupDone)
-                return t;
-            t.loops = loops < 0 ? -1 : (loops == 0 ? 1 : loops);
-            t.loopType = loopType;
+            if (t != null && !t.startupDone)
+                t.loops = loops < 0 ? -1 : (loops == 0 ? 1 : loops);
             return t;
         }
 
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { if (t != null) t.ease = ease; return t; }
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { if (t != null) t.independentUpdate = isIndependentUpdate; return t; }
 
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {
@@ -32,10 +26,7 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStart = action; return t; }
         public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onPlay = action; return t; }
-        public static T OnRewind<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onRewind = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onUpdate = action; return t; }
         public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStepComplete = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onComplete = action; return t; }
     }

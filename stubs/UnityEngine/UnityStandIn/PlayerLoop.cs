@@ -73,7 +73,7 @@ namespace UnityStandIn
                 Coroutines.ResumeFrame();
                 Invokes.Run();
                 Engine.phase = FramePhase.Tweens;
-                DG.Tweening.TweenManager.Update(Time.deltaTime, Time.unscaledDeltaTime);
+                DG.Tweening.TweenManager.Update(Time.deltaTime);
                 Engine.phase = FramePhase.LateUpdate;
                 Engine.RunUpdates("LateUpdate");
                 Engine.phase = FramePhase.EndOfFrame;
