@@ -8,8 +8,8 @@ namespace UnityEngine
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     /// <summary>
-    /// The running player: a Linux player with a data folder; OpenURL and Quit are recorded for the
-    /// host (UnityStandIn.PlayerLoop.OpenedUrls, QuitRequested).
+    /// The running player, with a data folder; OpenURL is recorded for the host
+    /// (UnityStandIn.PlayerLoop.OpenedUrls).
     /// </summary>
     public static class Application
     {

@@ -17,15 +17,12 @@ namespace UnityEngine
         static bool settingsDebugBuild;
 
         /// <summary>
-        /// PlayerLoop.IsDebugBuild when set, else "developmentBuild" of ProjectSettings.json at the
-        /// resources root (false when missing).
+        /// "developmentBuild" of ProjectSettings.json at the resources root (false when missing).
         /// </summary>
         public static bool isDebugBuild
         {
             get
             {
-                if (PlayerLoop.IsDebugBuild.HasValue)
-                    return PlayerLoop.IsDebugBuild.Value;
                 string root = PlayerLoop.ResourcesRoot;
                 if (settingsRoot != root)
                 {

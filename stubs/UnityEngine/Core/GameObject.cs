@@ -16,10 +16,6 @@ namespace UnityEngine
         internal bool inScene;
         RectTransform rectTransform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, true)
         {
         }
@@ -61,10 +57,6 @@ namespace UnityEngine
             }
         }
 
-        public string tag { get; set; } = "Untagged";
-
-        public int layer { get; set; }
-
         public void SetActive(bool value)
         {
             if (isDestroyed || activeSelfFlag == value)
@@ -104,16 +96,10 @@ namespace UnityEngine
         public T[] GetComponents<T>()
         {
             List<T> result = new List<T>();
-            GetComponents(result);
-            return result.ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
             foreach (Component c in components.ToArray())
                 if (!c.isDestroyed && c is T t)
-                    results.Add(t);
+                    result.Add(t);
+            return result.ToArray();
         }
 
         public T GetComponentInChildren<T>()
@@ -150,14 +136,8 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<T> result = new List<T>();
-            GetComponentsInChildren(includeInactive, result);
+            CollectInChildren(this, includeInactive, result);
             return result.ToArray();
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            CollectInChildren(this, includeInactive, results);
         }
 
         static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> results)
@@ -173,26 +153,16 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>()
         {
-            return GetComponentInParent<T>(false);
-        }
-
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            return (T)(object)GetComponentInParent(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInParent(Type type, bool includeInactive)
-        {
             for (Transform t = rectTransform; t != null; t = t.parent)
             {
                 GameObject go = t.gameObject;
-                if (!includeInactive && !go.activeInHierarchy)
+                if (!go.activeInHierarchy)
                     continue;
-                Component c = go.GetComponent(type);
+                Component c = go.GetComponent(typeof(T));
                 if (c != null)
-                    return c;
+                    return (T)(object)c;
             }
-            return null;
+            return default(T);
         }
 
         public void SendMessage(string methodName, object value)
@@ -215,7 +185,6 @@ namespace UnityEngine
 
     public class MissingReferenceException : Exception
     {
-        public MissingReferenceException() { }
         public MissingReferenceException(string message) : base(message) { }
     }
 }

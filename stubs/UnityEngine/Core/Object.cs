@@ -81,26 +81,13 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            Destroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            if (IsNull(obj))
-                return;
-            Engine.ScheduleDestroy(obj, t);
+            if (!IsNull(obj))
+                Engine.ScheduleDestroy(obj);
         }
 
         public static void DestroyImmediate(Object obj)
         {
-            DestroyImmediate(obj, false);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            if (IsNull(obj))
-                return;
-            Engine.DestroyNow(obj, true);
+            Engine.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -111,30 +98,20 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Instantiate(original, null, false, null, null);
+            return (T)Cloner.Instantiate(original, null, false);
         }
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
-            return (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
+            return (T)Cloner.Instantiate(original, parent, worldPositionStays);
         }
 
         // ---- finding ----
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            return FindObjectOfType(type, false);
-        }
-
-        public static Object FindObjectOfType(Type type, bool includeInactive)
-        {
-            foreach (Object o in Engine.FindObjects(type, includeInactive))
-                return o;
+            foreach (Object o in Engine.FindObjects(typeof(T), false))
+                return (T)o;
             return null;
         }
 

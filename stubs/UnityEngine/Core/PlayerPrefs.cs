@@ -50,8 +50,6 @@ namespace UnityEngine
                         {
                             if (section.Name == "ints")
                                 result[p.Name] = p.Value.GetInt32();
-                            else if (section.Name == "floats")
-                                result[p.Name] = p.Value.GetSingle();
                             else if (section.Name == "strings")
                                 result[p.Name] = p.Value.GetString();
                         }
@@ -69,18 +67,15 @@ namespace UnityEngine
         {
             Dictionary<string, object> all = Values;
             SortedDictionary<string, int> ints = new SortedDictionary<string, int>(StringComparer.Ordinal);
-            SortedDictionary<string, float> floats = new SortedDictionary<string, float>(StringComparer.Ordinal);
             SortedDictionary<string, string> strings = new SortedDictionary<string, string>(StringComparer.Ordinal);
             foreach (KeyValuePair<string, object> kv in all)
             {
                 if (kv.Value is int i)
                     ints[kv.Key] = i;
-                else if (kv.Value is float f)
-                    floats[kv.Key] = f;
                 else
                     strings[kv.Key] = (string)kv.Value;
             }
-            var doc = new Dictionary<string, object> { { "ints", ints }, { "floats", floats }, { "strings", strings } };
+            var doc = new Dictionary<string, object> { { "ints", ints }, { "strings", strings } };
             string file = FilePath;
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, JsonSerializer.Serialize(doc, new JsonSerializerOptions { WriteIndented = true }));
@@ -95,19 +90,16 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static string GetString(string key) { return GetString(key, ""); }
-
-        public static int GetInt(string key, int defaultValue)
+        public static int GetInt(string key)
         {
             object v;
-            return Values.TryGetValue(key, out v) && v is int i ? i : defaultValue;
+            return Values.TryGetValue(key, out v) && v is int i ? i : 0;
         }
 
-        public static string GetString(string key, string defaultValue)
+        public static string GetString(string key)
         {
             object v;
-            return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue;
+            return Values.TryGetValue(key, out v) && v is string s ? s : "";
         }
 
         public static bool HasKey(string key)

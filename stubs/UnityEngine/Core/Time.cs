@@ -12,7 +12,6 @@ namespace UnityEngine
         internal static float deltaValue;
         internal static float unscaledDeltaValue;
         internal static int frameValue;
-        static float scale = 1f;
 
         public static float time { get { return (float)timeValue; } }
         public static float unscaledTime { get { return (float)unscaledValue; } }
@@ -25,7 +24,7 @@ namespace UnityEngine
         {
             frameValue++;
             unscaledDeltaValue = seconds;
-            deltaValue = seconds * scale;
+            deltaValue = seconds;
             timeValue += deltaValue;
             unscaledValue += seconds;
             realtimeValue += seconds;
@@ -39,7 +38,6 @@ namespace UnityEngine
             deltaValue = 0;
             unscaledDeltaValue = 0;
             frameValue = 0;
-            scale = 1f;
         }
     }
 }

@@ -32,26 +32,24 @@ namespace UnityEngine
             get { return children.Count; }
         }
 
-        public bool hasChanged { get; set; }
-
         // ---- local values ----
 
         public Vector3 localPosition
         {
             get { return localPos; }
-            set { localPos = value; hasChanged = true; }
+            set { localPos = value; }
         }
 
         public Quaternion localRotation
         {
             get { return localRot; }
-            set { localRot = value; hasChanged = true; }
+            set { localRot = value; }
         }
 
         public Vector3 localScale
         {
             get { return localScl; }
-            set { localScl = value; hasChanged = true; }
+            set { localScl = value; }
         }
 
         // ---- world values ----

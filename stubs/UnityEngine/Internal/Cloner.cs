@@ -22,7 +22,7 @@ namespace UnityStandIn
     {
         const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
         {
             if (Object.IsNull(original))
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -41,22 +41,14 @@ namespace UnityStandIn
 
             Transform t = clone.transform;
             Transform st = source.transform;
-            if (position.HasValue)
-            {
-                t.localPosition = position.Value;
-                t.localRotation = rotation ?? Quaternion.identity;
-            }
-            else
-            {
-                t.localPosition = st.position;
-                t.localRotation = st.rotation;
-            }
+            t.localPosition = st.position;
+            t.localRotation = st.rotation;
             t.localScale = st.localScale;
 
             Engine.AddToScene(clone);
             if (parent != null)
             {
-                if (position.HasValue || worldPositionStays)
+                if (worldPositionStays)
                 {
                     t.SetParent(parent, true);
                 }
@@ -76,8 +68,6 @@ namespace UnityStandIn
         {
             GameObject go = new GameObject(src.name, false);
             go.activeSelfFlag = src.activeSelfFlag;
-            go.tag = src.tag;
-            go.layer = src.layer;
             map[src] = go;
             map[src.transform] = go.transform;
             CopyTransform((RectTransform)src.transform, (RectTransform)go.transform);

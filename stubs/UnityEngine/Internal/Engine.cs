@@ -19,7 +19,7 @@ namespace UnityStandIn
         static readonly List<Transform> roots = new List<Transform>();
         static readonly List<Component> sceneComponents = new List<Component>();
         static readonly List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
-        static readonly List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
+        static readonly List<Object> destroyQueue = new List<Object>();
 
         internal static FramePhase phase = FramePhase.Idle;
 
@@ -252,33 +252,23 @@ namespace UnityStandIn
 
         // ---- destruction ----
 
-        internal static void ScheduleDestroy(Object obj, float delay)
+        internal static void ScheduleDestroy(Object obj)
         {
-            destroyQueue.Add(new KeyValuePair<Object, double>(obj, Time.timeValue + Math.Max(0f, delay)));
+            destroyQueue.Add(obj);
         }
 
         internal static void ProcessDestroys()
         {
-            for (int round = 0; round < 100; round++)
+            for (int round = 0; round < 100 && destroyQueue.Count > 0; round++)
             {
-                List<Object> due = new List<Object>();
-                for (int i = 0; i < destroyQueue.Count; i++)
-                {
-                    if (destroyQueue[i].Value <= Time.timeValue + 1e-6)
-                    {
-                        due.Add(destroyQueue[i].Key);
-                        destroyQueue.RemoveAt(i);
-                        i--;
-                    }
-                }
-                if (due.Count == 0)
-                    return;
+                Object[] due = destroyQueue.ToArray();
+                destroyQueue.Clear();
                 foreach (Object o in due)
-                    DestroyNow(o, true);
+                    DestroyNow(o);
             }
         }
 
-        internal static void DestroyNow(Object obj, bool callLifecycle)
+        internal static void DestroyNow(Object obj)
         {
             if (Object.IsNull(obj))
                 return;

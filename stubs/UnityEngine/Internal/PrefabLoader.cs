@@ -61,9 +61,7 @@ namespace UnityStandIn
                     ApplyStructure(prefab, doc.RootElement, pending);
                     foreach (PendingFields p in pending)
                         SetFields(p.component, p.fields, prefab);
-                    List<Component> all = new List<Component>();
-                    prefab.GetComponentsInChildren(true, all);
-                    foreach (Component c in all)
+                    foreach (Component c in prefab.GetComponentsInChildren<Component>(true))
                         AutoFill(c, 0);
                 }
                 cache[file] = prefab;
@@ -114,8 +112,6 @@ namespace UnityStandIn
             JsonElement e;
             if (spec.TryGetProperty("active", out e))
                 go.activeSelfFlag = e.ValueKind != JsonValueKind.False;
-            if (spec.TryGetProperty("tag", out e) && e.ValueKind == JsonValueKind.String)
-                go.tag = e.GetString();
             if (spec.TryGetProperty("components", out e) && e.ValueKind == JsonValueKind.Object)
             {
                 foreach (JsonProperty p in e.EnumerateObject())

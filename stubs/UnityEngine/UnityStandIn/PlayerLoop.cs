@@ -37,16 +37,6 @@ namespace UnityStandIn
         }
 
         /// <summary>
-        /// Overrides Debug.isDebugBuild when set (null: read ProjectSettings.json).
-        /// </summary>
-        public static bool? IsDebugBuild { get; set; }
-
-        /// <summary>
-        /// Set by Application.Quit (and Quit()).
-        /// </summary>
-        public static bool QuitRequested { get; set; }
-
-        /// <summary>
         /// Every URL given to Application.OpenURL, in order.
         /// </summary>
         public static IReadOnlyList<string> OpenedUrls
@@ -55,7 +45,7 @@ namespace UnityStandIn
         }
 
         /// <summary>
-        /// Runs one frame of the given length (scaled by Time.timeScale for the game's clock).
+        /// Runs one frame of the given length.
         /// </summary>
         public static void Tick(float seconds)
         {
@@ -123,13 +113,12 @@ namespace UnityStandIn
         public static void Quit()
         {
             Engine.SendToActive("OnApplicationQuit", null);
-            QuitRequested = true;
         }
 
         /// <summary>
         /// An empty scene for the next test: every object gone (without lifecycle calls), time 0,
         /// no coroutines, Invokes or tweens, PlayerPrefs emptied and their file deleted, no pressed
-        /// keys, no opened URLs, prefab cache cleared. ResourcesRoot and IsDebugBuild are kept.
+        /// keys, no opened URLs, prefab cache cleared. ResourcesRoot is kept.
         /// </summary>
         public static void Reset()
         {
@@ -141,7 +130,6 @@ namespace UnityStandIn
             PlayerPrefs.ResetAll();
             Input.Reset();
             openedUrls.Clear();
-            QuitRequested = false;
             Application.isFocused = true;
             PrefabLoader.ClearCache();
             Resources.ClearCache();
@@ -156,8 +144,8 @@ namespace UnityStandIn
     public static class Keyboard
     {
         /// <summary>
-        /// The key goes down and up within the next frame: Input.GetKeyDown/GetKeyUp/GetKey are true
-        /// during that Tick only.
+        /// The key goes down and up within the next frame: Input.GetKeyUp is true during that Tick
+        /// only.
         /// </summary>
         public static void Press(KeyCode key)
         {
