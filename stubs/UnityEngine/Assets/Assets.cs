@@ -1,12 +1,7 @@
-// Stand-in for Unity's art and data assets (Texture, Sprite, Mesh, Material, Font, AudioClip, TextAsset,
-// ScriptableObject), written for this project to run the game under .NET. Art is blank: it keeps only its
-// name and sizes.
-using System;
-
+// Stand-in for Unity's art and data assets (Texture, Sprite, Mesh, AudioClip, TextAsset, ScriptableObject),
+// written for this project to run the game under .NET. Art is blank: it keeps only its name and sizes.
 namespace UnityEngine
 {
-    public enum SpriteMeshType { FullRect, Tight }
-
     public class Texture : Object
     {
         internal int widthValue = 2;
@@ -40,89 +35,34 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public Vector4 border { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
 
         internal static Sprite Blank(string name)
         {
             Texture2D tex = new Texture2D(2, 2) { name = name };
-            return new Sprite { name = name, texture = tex, rect = new Rect(0f, 0f, 2f, 2f), pivot = new Vector2(1f, 1f) };
+            return new Sprite { name = name, texture = tex, rect = new Rect(0f, 0f, 2f, 2f) };
         }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero);
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
-        {
-            return new Sprite
-            {
-                name = texture == null ? "" : texture.name,
-                texture = texture,
-                rect = rect,
-                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-                pixelsPerUnit = pixelsPerUnit,
-                border = border
-            };
+            return new Sprite { name = texture == null ? "" : texture.name, texture = texture, rect = rect };
         }
     }
 
     public sealed class Mesh : Object
     {
-        public Mesh()
-        {
-            vertices = new Vector3[0];
-            uv = new Vector2[0];
-            triangles = new int[0];
-        }
-
         public Vector3[] vertices { get; set; }
         public Vector2[] uv { get; set; }
         public int[] triangles { get; set; }
     }
 
-    public sealed class Shader : Object
-    {
-        public static Shader Find(string name)
-        {
-            return new Shader { name = name };
-        }
-    }
-
-    public class Material : Object
-    {
-        public Material(Shader shader) { this.shader = shader; }
-
-        internal Material() { }
-
-        public Shader shader { get; set; }
-    }
-
-    public sealed class Font : Object
-    {
-        public Font() { }
-        public Font(string name) { this.name = name; }
-    }
-
     public sealed class AudioClip : Object
     {
-        public float length { get; set; }
     }
 
     public class TextAsset : Object
     {
         readonly string content;
         readonly byte[] data;
-
-        public TextAsset() : this("") { }
-
-        public TextAsset(string text)
-        {
-            content = text ?? "";
-            data = System.Text.Encoding.UTF8.GetBytes(content);
-        }
 
         internal TextAsset(string text, byte[] bytes)
         {
@@ -136,16 +76,7 @@ namespace UnityEngine
         public override string ToString() { return content; }
     }
 
-    /// <summary>
-    /// A data object that is not in the scene; CreateInstance runs its constructor (field initializers).
-    /// </summary>
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            ScriptableObject o = (ScriptableObject)Activator.CreateInstance(type, true);
-            o.name = "";
-            return o;
-        }
     }
 }

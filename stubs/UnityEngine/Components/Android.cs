@@ -2,11 +2,9 @@
 // written for this project to run the game under .NET. There is no Java side: static fields and calls
 // without arguments give a blank AndroidJavaObject, calls with arguments give the default value
 // (so an app looked up by package name counts as not installed), and plain calls do nothing.
-using System;
-
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         readonly string className;
 
@@ -37,8 +35,6 @@ namespace UnityEngine
                 return (T)(object)"";
             return default(T);
         }
-
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -40,8 +40,6 @@ namespace UnityEngine
             }
             if (typeof(TextAsset).IsAssignableFrom(type) || type == typeof(Object))
                 return LoadText(path);
-            if (typeof(ScriptableObject).IsAssignableFrom(type))
-                return PrefabLoader.LoadScriptableObject(path, type);
             return Placeholder(path, type);
         }
 
@@ -84,16 +82,6 @@ namespace UnityEngine
                 o = Sprite.Blank(name);
             else if (type == typeof(Texture) || type == typeof(Texture2D))
                 o = new Texture2D(2, 2) { name = name };
-            else if (type == typeof(Material))
-                o = new Material(Shader.Find("Default")) { name = name };
-            else if (type == typeof(Shader))
-                o = Shader.Find(name);
-            else if (type == typeof(Font))
-                o = new Font(name);
-            else if (type == typeof(AudioClip))
-                o = new AudioClip { name = name, length = 1f };
-            else if (type == typeof(Mesh))
-                o = new Mesh { name = name };
             else
             {
                 try

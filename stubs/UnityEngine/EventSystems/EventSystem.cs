@@ -16,9 +16,7 @@ namespace UnityEngine.EventSystems
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
     public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
-    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-    public interface ISubmitHandler : IEventSystemHandler { }
 
     /// <summary>
     /// Base of the UI components (a MonoBehaviour).
@@ -31,107 +29,34 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public abstract class AbstractEventData
+    public class BaseEventData
     {
-        protected bool m_Used;
-
-        public virtual void Reset() { m_Used = false; }
     }
 
-    public class BaseEventData : AbstractEventData
-    {
-        readonly EventSystem eventSystem;
-
-        public BaseEventData(EventSystem eventSystem)
-        {
-            this.eventSystem = eventSystem;
-        }
-    }
-
+    /// <summary>
+    /// What the handlers read: the last move of a drag and the object under the pointer.
+    /// </summary>
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0 }
-
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        public PointerEventData(EventSystem eventSystem)
         {
-            eligibleForClick = false;
-            pointerId = -1;
-            position = Vector2.zero;
-            delta = Vector2.zero;
-            pressPosition = Vector2.zero;
-            clickTime = 0f;
-            clickCount = 0;
-            scrollDelta = Vector2.zero;
-            useDragThreshold = true;
-            dragging = false;
-            button = InputButton.Left;
-            hovered = new List<GameObject>();
-        }
-
-        public GameObject pointerEnter { get; set; }
-        public GameObject lastPress { get; private set; }
-        public GameObject rawPointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public GameObject pointerClick { get; set; }
-
-        GameObject press;
-        public GameObject pointerPress
-        {
-            get { return press; }
-            set
-            {
-                if (press == value)
-                    return;
-                lastPress = press;
-                press = value;
-            }
         }
 
         public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
-        public List<GameObject> hovered;
-        public bool eligibleForClick { get; set; }
-        public int pointerId { get; set; }
-        public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public float clickTime { get; set; }
-        public int clickCount { get; set; }
-        public Vector2 scrollDelta { get; set; }
-        public bool useDragThreshold { get; set; }
-        public bool dragging { get; set; }
-        public InputButton button { get; set; }
-
-        public override string ToString()
-        {
-            return "<b>Position</b>: " + position + " <b>delta</b>: " + delta + " <b>pointerEnter</b>: " + pointerEnter
-                + " <b>pointerPress</b>: " + pointerPress + " <b>pointerDrag</b>: " + pointerDrag + " <b>Use Drag Threshold</b>: " + useDragThreshold;
-        }
     }
 
     public struct RaycastResult
     {
-        GameObject target;
-
-        public GameObject gameObject { get { return target; } set { target = value; } }
-        public float distance;
-        public int depth;
-        public Vector3 worldPosition;
-        public Vector2 screenPosition;
-
-        public override string ToString()
-        {
-            return "Name: " + target + "\nscreenPosition: " + screenPosition;
-        }
+        public GameObject gameObject { get; set; }
     }
 
     /// <summary>
-    /// current is the EventSystem enabled last. No raycasts are done: IsPointerOverGameObject is false.
+    /// current is the EventSystem enabled last. No raycasts are done.
     /// </summary>
     public class EventSystem : UIBehaviour
     {
         static readonly List<EventSystem> systems = new List<EventSystem>();
-        GameObject selected;
 
         public static EventSystem current
         {
@@ -144,9 +69,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public GameObject currentSelectedGameObject { get { return selected; } }
-        public bool alreadySelecting { get; private set; }
-
         protected virtual void OnEnable()
         {
             current = this;
@@ -155,28 +77,6 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDisable()
         {
             systems.Remove(this);
-        }
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            SetSelectedGameObject(selected, new BaseEventData(this));
-        }
-
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
-        {
-            if (alreadySelecting || this.selected == selected)
-                return;
-            alreadySelecting = true;
-            try
-            {
-                ExecuteEvents.Execute(this.selected, pointer, ExecuteEvents.deselectHandler);
-                this.selected = selected;
-                ExecuteEvents.Execute(this.selected, pointer, ExecuteEvents.selectHandler);
-            }
-            finally
-            {
-                alreadySelecting = false;
-            }
         }
 
         internal static void ClearAll()
@@ -204,8 +104,6 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IDragHandler> dragHandler { get; } = (h, e) => h.OnDrag((PointerEventData)e);
         public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, e) => h.OnEndDrag((PointerEventData)e);
         public static EventFunction<IDropHandler> dropHandler { get; } = (h, e) => h.OnDrop((PointerEventData)e);
-        public static EventFunction<ISelectHandler> selectHandler { get; } = (h, e) => h.OnSelect(e);
-        public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, e) => h.OnDeselect(e);
 
         static List<T> Handlers<T>(GameObject target) where T : IEventSystemHandler
         {
@@ -223,10 +121,9 @@ namespace UnityEngine.EventSystems
             return result;
         }
 
-        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        public static void Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
-            List<T> handlers = Handlers<T>(target);
-            foreach (T handler in handlers)
+            foreach (T handler in Handlers<T>(target))
             {
                 try
                 {
@@ -237,7 +134,6 @@ namespace UnityEngine.EventSystems
                     Debug.LogException(e);
                 }
             }
-            return handlers.Count > 0;
         }
 
         public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler

@@ -121,7 +121,7 @@ namespace UnityStandIn
         static bool IsEngineBase(Type t)
         {
             return t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component)
-                || t == typeof(Object) || t == typeof(ScriptableObject) || t == typeof(object);
+                || t == typeof(Object) || t == typeof(object);
         }
 
         static object Remap(object value, object own, Dictionary<object, object> map)
@@ -159,16 +159,7 @@ namespace UnityStandIn
 
         static Object CloneAsset(Object original)
         {
-            Object copy;
-            if (original is ScriptableObject)
-            {
-                copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
-            }
-            else
-            {
-                copy = original.CloneShallow();
-            }
+            Object copy = original.CloneShallow();
             copy.name = original.name + "(Clone)";
             return copy;
         }

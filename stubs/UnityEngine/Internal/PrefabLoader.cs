@@ -79,27 +79,6 @@ namespace UnityStandIn
             }
         }
 
-        /// <summary>
-        /// A ScriptableObject from "path.asset.json" (an object of field values), or null.
-        /// </summary>
-        internal static ScriptableObject LoadScriptableObject(string path, Type type)
-        {
-            string file = Path.Combine(PlayerLoop.ResourcesRoot, path + ".asset.json");
-            if (!File.Exists(file))
-            {
-                Debug.LogWarning("Resources.Load: no asset '" + path + "' (looked for " + file + ")");
-                return null;
-            }
-            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
-            {
-                ScriptableObject so = ScriptableObject.CreateInstance(type);
-                so.name = Path.GetFileName(path);
-                currentPath = path;
-                SetMembers(so, doc.RootElement, null, null);
-                return so;
-            }
-        }
-
         // ---- structure ----
 
         static void ApplyStructure(GameObject go, JsonElement spec, List<PendingFields> pending)
@@ -331,18 +310,15 @@ namespace UnityStandIn
             if (!sceneType)
                 return Resources.Load(path, t);
 
-            GameObject target = null;
-            if (root != null)
+            GameObject target;
+            if (path == "" || path == ".")
+                target = root;
+            else
             {
-                if (path == "" || path == ".")
-                    target = root;
-                else
-                {
-                    Transform found = root.transform.Find(path);
-                    if (found == null && holder != null)
-                        found = holder.transform.Find(path);
-                    target = found == null ? null : found.gameObject;
-                }
+                Transform found = root.transform.Find(path);
+                if (found == null)
+                    found = holder.transform.Find(path);
+                target = found == null ? null : found.gameObject;
             }
             bool fromPrefab = false;
             if (target == null)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI graphics (Graphic, MaskableGraphic, Text, Image, RawImage), written for this
+// Stand-in for Unity's UI graphics (Graphic, Text, Image, RawImage), written for this
 // project to run the game under .NET. They hold their state; nothing is drawn.
 using System;
 using UnityEngine.EventSystems;
@@ -17,11 +17,7 @@ namespace UnityEngine.UI
         public virtual void SetNativeSize() { }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] string m_Text = "";
         [SerializeField] int m_FontSize = 14;
@@ -36,33 +32,30 @@ namespace UnityEngine.UI
         public int resizeTextMaxSize { get { return m_MaxSize; } set { m_MaxSize = value; } }
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public enum Type { Simple }
 
         [SerializeField] Sprite m_Sprite;
-        [NonSerialized] Sprite m_OverrideSprite;
         [SerializeField] Type m_Type;
         [SerializeField] float m_FillAmount = 1f;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; } set { m_OverrideSprite = value; } }
         public Type type { get { return m_Type; } set { m_Type = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public bool hasBorder { get { return overrideSprite != null && overrideSprite.border.sqrMagnitude > 0f; } }
+        public bool hasBorder { get { return false; } }
 
         /// <summary>
         /// Sizes the RectTransform to the sprite's pixel size.
         /// </summary>
         public override void SetNativeSize()
         {
-            Sprite s = overrideSprite;
-            if (s != null)
-                rectTransform.sizeDelta = new Vector2(s.rect.width, s.rect.height);
+            if (m_Sprite != null)
+                rectTransform.sizeDelta = new Vector2(m_Sprite.rect.width, m_Sprite.rect.height);
         }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         [SerializeField] Texture m_Texture;
         [SerializeField] Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);

@@ -1,25 +1,16 @@
-// Stand-in for Unity's UI layout and effect components (layout groups, LayoutElement, ContentSizeFitter,
-// Mask, Shadow, Outline, CanvasScaler, GraphicRaycaster), written for this project to run the game
-// under .NET. They hold their settings and do no layout.
-using System;
+// Stand-in for Unity's UI layout and effect components (LayoutElement, GridLayoutGroup, Mask, Shadow),
+// written for this project to run the game under .NET. They hold their settings and do no layout.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public interface ILayoutElement { }
-    public interface ILayoutController { }
-
-    public class LayoutElement : UIBehaviour, ILayoutElement
+    public class LayoutElement : UIBehaviour
     {
         public virtual float preferredWidth { get; set; } = -1f;
         public virtual float preferredHeight { get; set; } = -1f;
     }
 
-    public abstract class LayoutGroup : UIBehaviour, ILayoutElement, ILayoutController
-    {
-    }
-
-    public class GridLayoutGroup : LayoutGroup
+    public class GridLayoutGroup : UIBehaviour
     {
         public Vector2 spacing { get; set; }
     }
@@ -28,11 +19,7 @@ namespace UnityEngine.UI
     {
     }
 
-    public abstract class BaseMeshEffect : UIBehaviour
-    {
-    }
-
-    public class Shadow : BaseMeshEffect
+    public class Shadow : UIBehaviour
     {
     }
 }

@@ -18,31 +18,12 @@ namespace UnityStandIn
         {
             if (!Ready(target, "Tap"))
                 return;
-            Vector2 at = target.transform.position;
-            PointerEventData data = NewData(target, at);
-            data.eligibleForClick = true;
-            data.clickCount = 1;
-
-            data.pointerEnter = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerEnterHandler) ?? target;
-            data.hovered.Add(data.pointerEnter);
-
-            data.pointerPressRaycast = data.pointerCurrentRaycast;
-            GameObject press = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
-            if (press == null)
-                press = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
-            data.pointerPress = press;
-            data.rawPointerPress = target;
-            data.clickTime = Time.unscaledTime;
-
+            PointerEventData data = NewData(target);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerEnterHandler);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
-            data.pointerClick = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
-            data.eligibleForClick = false;
-            data.pointerPress = null;
-            data.rawPointerPress = null;
-
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerExitHandler);
-            data.hovered.Clear();
-            data.pointerEnter = null;
         }
 
         /// <summary>
@@ -56,30 +37,25 @@ namespace UnityStandIn
                 return;
             Vector2 start = from.transform.position;
             Vector2 end = to.transform.position;
-            PointerEventData data = NewData(from, start);
-            data.pointerPressRaycast = data.pointerCurrentRaycast;
+            PointerEventData data = NewData(from);
 
-            data.pointerEnter = ExecuteEvents.ExecuteHierarchy(from, data, ExecuteEvents.pointerEnterHandler) ?? from;
-            data.hovered.Add(data.pointerEnter);
-
+            GameObject entered = ExecuteEvents.ExecuteHierarchy(from, data, ExecuteEvents.pointerEnterHandler) ?? from;
             GameObject press = ExecuteEvents.ExecuteHierarchy(from, data, ExecuteEvents.pointerDownHandler);
             if (press == null)
                 press = ExecuteEvents.GetEventHandler<IPointerClickHandler>(from);
-            data.pointerPress = press;
-            data.rawPointerPress = from;
 
-            data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(from);
-            if (data.pointerDrag == null)
-                data.pointerDrag = ExecuteEvents.GetEventHandler<IBeginDragHandler>(from);
-            if (data.pointerDrag != null)
-                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
+            GameObject drag = ExecuteEvents.GetEventHandler<IDragHandler>(from);
+            if (drag == null)
+                drag = ExecuteEvents.GetEventHandler<IBeginDragHandler>(from);
+            if (drag != null)
+            {
+                ExecuteEvents.Execute(drag, data, ExecuteEvents.initializePotentialDrag);
+                ExecuteEvents.Execute(drag, data, ExecuteEvents.beginDragHandler);
+            }
             else
+            {
                 Debug.LogWarning("Pointer.Drag: nothing under '" + from.name + "' handles a drag.");
-
-            data.eligibleForClick = false;
-            data.dragging = true;
-            if (data.pointerDrag != null)
-                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
+            }
 
             const int steps = 3;
             Vector2 previous = start;
@@ -87,61 +63,31 @@ namespace UnityStandIn
             {
                 Vector2 position = Vector2.Lerp(start, end, i / (float)steps);
                 data.delta = position - previous;
-                data.position = position;
                 previous = position;
                 if (i == steps)
-                    MoveOver(data, to);
-                if (data.pointerDrag != null)
-                    ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
+                {
+                    ExecuteEvents.ExecuteHierarchy(entered, data, ExecuteEvents.pointerExitHandler);
+                    data.pointerCurrentRaycast = new RaycastResult { gameObject = to };
+                    ExecuteEvents.ExecuteHierarchy(to, data, ExecuteEvents.pointerEnterHandler);
+                }
+                if (drag != null)
+                    ExecuteEvents.Execute(drag, data, ExecuteEvents.dragHandler);
             }
 
             data.delta = Vector2.zero;
-            data.position = end;
-            if (data.pointerPress != null)
-                ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
-            data.pointerPress = null;
-            data.rawPointerPress = null;
+            if (press != null)
+                ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.ExecuteHierarchy(to, data, ExecuteEvents.dropHandler);
-            if (data.pointerDrag != null)
-                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
-            data.dragging = false;
-            data.pointerDrag = null;
-
+            if (drag != null)
+                ExecuteEvents.Execute(drag, data, ExecuteEvents.endDragHandler);
             ExecuteEvents.ExecuteHierarchy(to, data, ExecuteEvents.pointerExitHandler);
-            data.hovered.Clear();
-            data.pointerEnter = null;
         }
 
-        static void MoveOver(PointerEventData data, GameObject to)
-        {
-            ExecuteEvents.ExecuteHierarchy(data.pointerEnter, data, ExecuteEvents.pointerExitHandler);
-            data.hovered.Clear();
-            data.pointerCurrentRaycast = Raycast(to, data.position);
-            data.pointerEnter = ExecuteEvents.ExecuteHierarchy(to, data, ExecuteEvents.pointerEnterHandler) ?? to;
-            data.hovered.Add(data.pointerEnter);
-        }
-
-        static PointerEventData NewData(GameObject over, Vector2 at)
+        static PointerEventData NewData(GameObject over)
         {
             PointerEventData data = new PointerEventData(EventSystem.current);
-            data.pointerId = 0;
-            data.button = PointerEventData.InputButton.Left;
-            data.position = at;
-            data.pressPosition = at;
-            data.pointerCurrentRaycast = Raycast(over, at);
+            data.pointerCurrentRaycast = new RaycastResult { gameObject = over };
             return data;
-        }
-
-        static RaycastResult Raycast(GameObject over, Vector2 at)
-        {
-            return new RaycastResult
-            {
-                gameObject = over,
-                screenPosition = at,
-                worldPosition = over.transform.position,
-                distance = 0f,
-                depth = 0
-            };
         }
 
         static bool Ready(GameObject target, string what)

@@ -40,8 +40,6 @@ namespace UnityStandIn
                     line.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
                 else if (c is Button button)
                     line.Append(button.interactable && button.enabled ? " [button]" : " [button, not interactable]");
-                else if (c is Toggle toggle)
-                    line.Append(toggle.isOn ? " [toggle on]" : " [toggle off]");
             }
             writer.WriteLine(line.ToString());
             foreach (Transform child in go.transform.children.ToArray())
