@@ -2,7 +2,6 @@
 // run the game under .NET. They animate nothing visible: each makes a timed tween of its duration (with its
 // id and onComplete) whose target is its GameObject.
 using System;
-using System.Collections.Generic;
 using DG.Tweening.Core;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,8 +1,6 @@
 // Stand-in for DOTween's shortcut extensions (DG.Tweening: Transform, RectTransform, CanvasGroup, Graphic, Image,
 // Text), written for this project to run the game under .NET. Each tween's target is the component it moves.
-using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace DG.Tweening
 {

@@ -1,6 +1,5 @@
 // Stand-in for DOTween's TweenExtensions (DG.Tweening), written for this project to run the game under .NET:
 // controlling and asking a tween. Calls on a killed tween do nothing.
-using UnityEngine;
 
 namespace DG.Tweening
 {

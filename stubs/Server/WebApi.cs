@@ -15,8 +15,8 @@ namespace Server
 {
     /// <summary>
     /// Answers leaderboard/v1/UserData, DeleteUser, Ranks and &lt;project&gt;/v1/AbTests from the
-    /// parameters (query or form body) and the client_session header, and keeps the tracking
-    /// events posted to analytics/v1/Events (a JSON array in the parameter "events"). A week
+    /// parameters (query or form body) and the client_session header, and takes the tracking
+    /// events posted to analytics/v1/Events. A week
     /// starts every weekSeconds from Monday 1970-01-05 00:00 UTC (with 7 days: each Monday).
     /// </summary>
     public class WebApi
@@ -57,8 +57,6 @@ namespace Server
         /// <summary> By "game|type|week", then by session. </summary>
         readonly Dictionary<string, Dictionary<string, Score>> boards = new Dictionary<string, Dictionary<string, Score>>();
         long scoreCount;
-        /// <summary> The tracking events received, each as its JSON text. </summary>
-        readonly List<string> analyticsEvents = new List<string>();
         HttpListener listener;
 
         public WebApi(int weekSeconds = WeekSeconds)
@@ -132,10 +130,6 @@ namespace Server
                 }
                 else if (path.Length == 3 && path[0] == "analytics" && path[1] == "v1" && path[2] == "Events")
                 {
-                    using (JsonDocument events = JsonDocument.Parse(form["events"] ?? "[]"))
-                    {
-                        analyticsEvents.AddRange(events.RootElement.EnumerateArray().Select(e => e.GetRawText()));
-                    }
                     reply = new { status = "ok" };
                 }
                 else if (path.Length == 3 && path[1] == "v1" && path[2] == "AbTests")

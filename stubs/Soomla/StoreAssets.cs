@@ -16,13 +16,11 @@ namespace Soomla.Store
     public abstract class VirtualItem
     {
         public string Name;
-        public string Description;
         public string ItemId;
 
         protected VirtualItem(string name, string description, string itemId)
         {
             Name = name;
-            Description = description;
             ItemId = itemId;
         }
     }
@@ -43,13 +41,8 @@ namespace Soomla.Store
 
     public class VirtualCategory
     {
-        public string Name;
-        public List<string> GoodItemIds;
-
         public VirtualCategory(string name, List<string> goodItemIds)
         {
-            Name = name;
-            GoodItemIds = goodItemIds;
         }
     }
 
@@ -101,15 +94,11 @@ namespace Soomla.Store
     /// </summary>
     public class VirtualCurrencyPack : VirtualItem
     {
-        public int CurrencyAmount;
-        public string CurrencyItemId;
         public PurchaseType PurchaseType;
 
         public VirtualCurrencyPack(string name, string description, string itemId, int currencyAmount, string currencyItemId, PurchaseType purchaseType)
             : base(name, description, itemId)
         {
-            CurrencyAmount = currencyAmount;
-            CurrencyItemId = currencyItemId;
             PurchaseType = purchaseType;
         }
     }

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public class UnityException : Exception
     {
-        public UnityException() : base("A Unity Runtime error occurred!") { }
         public UnityException(string message) : base(message) { }
     }
 
@@ -20,8 +19,6 @@ namespace UnityEngine
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
     }
 
@@ -33,12 +30,4 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class SelectionBaseAttribute : Attribute { }
-}
-
-namespace UnityEngine.Serialization
-{
-}
-
-namespace UnityEngine.Scripting
-{
 }

@@ -1,6 +1,4 @@
 // Stand-in for Unity's UnityEngine.Component and Behaviour, written for this project to run the game under .NET.
-using System;
-using System.Collections.Generic;
 using UnityStandIn;
 
 namespace UnityEngine

@@ -24,7 +24,7 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine)
         {
-            Coroutines.Stop(this, routine);
+            Coroutines.Stop(routine);
         }
 
         // ---- invoke by name ----

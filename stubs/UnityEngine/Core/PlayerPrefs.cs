@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.PlayerPrefs, written for this project to run the game under .NET.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text.Json;
 

@@ -29,7 +29,7 @@ namespace UnityStandIn
             return c;
         }
 
-        internal static void Stop(MonoBehaviour owner, Coroutine routine)
+        internal static void Stop(Coroutine routine)
         {
             if (routine != null && !routine.finished)
                 routine.Finish();
@@ -84,7 +84,6 @@ namespace UnityEngine
         enum Wait { NextFrame, Seconds, EndOfFrame, Other }
 
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
         internal bool finished;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         readonly List<Coroutine> waiters = new List<Coroutine>();
@@ -97,7 +96,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            root = routine;
             stack.Push(routine);
         }
 

@@ -86,11 +86,8 @@ namespace UnityStandIn
                 return null;
             }
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (needed != null && go.GetComponent(needed) == null)
-                        AddComponent(go, needed);
-            }
+                if (go.GetComponent(req.m_Type0) == null)
+                    AddComponent(go, req.m_Type0);
 
             Component c;
             try

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Color, Color32 and ColorUtility, written for this project to run the game under .NET.
+// Stand-in for Unity's UnityEngine.Color and ColorUtility, written for this project to run the game under .NET.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -37,26 +37,6 @@ namespace UnityEngine
         {
             CultureInfo c = CultureInfo.InvariantCulture;
             return "RGBA(" + r.ToString("F3", c) + ", " + g.ToString("F3", c) + ", " + b.ToString("F3", c) + ", " + a.ToString("F3", c) + ")";
-        }
-    }
-
-    public struct Color32
-    {
-        public byte r;
-        public byte g;
-        public byte b;
-        public byte a;
-
-        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
-        public static implicit operator Color(Color32 c)
-        {
-            return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-        }
-
-        public override string ToString()
-        {
-            return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")";
         }
     }
 
@@ -103,7 +83,7 @@ namespace UnityEngine
                 return false;
             if (s.Length == 6)
                 value = (value << 8) | 0xFF;
-            color = new Color32((byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value);
+            color = new Color((byte)(value >> 24) / 255f, (byte)(value >> 16) / 255f, (byte)(value >> 8) / 255f, (byte)value / 255f);
             return true;
         }
     }

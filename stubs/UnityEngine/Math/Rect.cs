@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Rect and Bounds, written for this project to run the game under .NET.
+// Stand-in for Unity's UnityEngine.Rect, written for this project to run the game under .NET.
 using System;
 using System.Globalization;
 

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UI graphics (Graphic, Text, Image, RawImage), written for this
 // project to run the game under .NET. They hold their state; nothing is drawn.
-using System;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI

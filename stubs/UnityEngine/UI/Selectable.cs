@@ -38,7 +38,7 @@ namespace UnityEngine.UI
     /// </summary>
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { None, SpriteSwap, Animation }
 
         protected enum SelectionState { Normal, Highlighted, Pressed, Disabled }
 
