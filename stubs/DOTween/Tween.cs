@@ -8,7 +8,7 @@ namespace DG.Tweening
 {
     /// <summary>
     /// A timed animation: an optional delay, then loops of `duration` seconds. It plays at creation
-    /// (unless paused) and is killed when complete unless SetAutoKill(false).
+    /// (unless paused) and is killed when complete.
     /// </summary>
     public abstract class Tween
     {

@@ -14,7 +14,6 @@ namespace UnityEngine
     public static class Application
     {
         public static bool isPlaying { get { return true; } }
-        public static bool isFocused { get; internal set; } = true;
         public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 

@@ -49,7 +49,7 @@ namespace UnityStandIn
         }
 
         /// <summary>
-        /// Calls a method by name as Invoke/SendMessage/StartCoroutine(string) do: without arguments,
+        /// Calls a method by name as Invoke and SendMessage do: without arguments,
         /// or with the one value given. Logs when there is no such method.
         /// </summary>
         internal static object CallByName(MonoBehaviour mb, string name, object value)

@@ -27,11 +27,9 @@ namespace UnityEngine
         public override bool Equals(object other) { return other is Vector2 v && Equals(v); }
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
 
-        public override string ToString() { return ToString("F1"); }
-
-        public string ToString(string format)
+        public override string ToString()
         {
-            return "(" + x.ToString(format, CultureInfo.InvariantCulture) + ", " + y.ToString(format, CultureInfo.InvariantCulture) + ")";
+            return "(" + x.ToString("F1", CultureInfo.InvariantCulture) + ", " + y.ToString("F1", CultureInfo.InvariantCulture) + ")";
         }
     }
 }

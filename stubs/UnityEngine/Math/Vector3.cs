@@ -46,11 +46,10 @@ namespace UnityEngine
         public override bool Equals(object other) { return other is Vector3 v && Equals(v); }
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
 
-        public override string ToString() { return ToString("F1"); }
-
-        public string ToString(string format)
+        public override string ToString()
         {
-            return "(" + x.ToString(format, CultureInfo.InvariantCulture) + ", " + y.ToString(format, CultureInfo.InvariantCulture) + ", " + z.ToString(format, CultureInfo.InvariantCulture) + ")";
+            CultureInfo c = CultureInfo.InvariantCulture;
+            return "(" + x.ToString("F1", c) + ", " + y.ToString("F1", c) + ", " + z.ToString("F1", c) + ")";
         }
     }
 }

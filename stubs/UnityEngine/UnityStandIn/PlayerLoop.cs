@@ -94,7 +94,6 @@ namespace UnityStandIn
         /// </summary>
         public static void SetApplicationPaused(bool paused)
         {
-            Application.isFocused = !paused;
             if (paused)
             {
                 Engine.SendToActive("OnApplicationFocus", false);
@@ -130,7 +129,6 @@ namespace UnityStandIn
             PlayerPrefs.ResetAll();
             Input.Reset();
             openedUrls.Clear();
-            Application.isFocused = true;
             PrefabLoader.ClearCache();
             Resources.ClearCache();
             Debug.ForgetSettings();
