@@ -7,8 +7,8 @@ namespace UnityEngine
         internal int widthValue = 2;
         internal int heightValue = 2;
 
-        public virtual int width { get { return widthValue; } set { widthValue = value; } }
-        public virtual int height { get { return heightValue; } set { heightValue = value; } }
+        public int width { get { return widthValue; } }
+        public int height { get { return heightValue; } }
     }
 
     public sealed class Texture2D : Texture

@@ -6,11 +6,8 @@ namespace UnityEngine
 {
     public class AndroidJavaObject
     {
-        readonly string className;
-
-        public AndroidJavaObject(string className, params object[] args)
+        public AndroidJavaObject(string className)
         {
-            this.className = className;
         }
 
         public void Call(string methodName, params object[] args)
@@ -19,21 +16,17 @@ namespace UnityEngine
 
         public ReturnType Call<ReturnType>(string methodName, params object[] args)
         {
-            return Result<ReturnType>(className + "." + methodName, args);
+            return Result<ReturnType>(args.Length);
         }
 
         public FieldType GetStatic<FieldType>(string fieldName)
         {
-            return Result<FieldType>(className + "." + fieldName, null);
+            return Result<FieldType>(0);
         }
 
-        static T Result<T>(string name, object[] args)
+        static T Result<T>(int argCount)
         {
-            if (typeof(T) == typeof(AndroidJavaObject) && (args == null || args.Length == 0))
-                return (T)(object)new AndroidJavaObject(name);
-            if (typeof(T) == typeof(string))
-                return (T)(object)"";
-            return default(T);
+            return typeof(T) == typeof(AndroidJavaObject) && argCount == 0 ? (T)(object)new AndroidJavaObject(null) : default(T);
         }
     }
 

@@ -41,7 +41,7 @@ namespace UnityEngine
 
     public class AudioListener : Behaviour
     {
-        public static float volume { get; set; } = 1f;
+        public static float volume { get; } = 1f;
     }
 
     /// <summary>
@@ -51,8 +51,7 @@ namespace UnityEngine
     {
         public void PlayOneShot(AudioClip clip)
         {
-            if (AudioListener.volume > 0f)
-                Debug.Log("[audio] " + (clip == null ? "(no clip)" : clip.name));
+            Debug.Log("[audio] " + (clip == null ? "(no clip)" : clip.name));
         }
     }
 

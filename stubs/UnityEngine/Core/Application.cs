@@ -15,7 +15,7 @@ namespace UnityEngine
     {
         public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static NetworkReachability internetReachability { get; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         /// <summary>
         /// UNITY_PERSISTENT_DATA_PATH when set, else the folder "persistent" beside the program;

@@ -13,8 +13,7 @@ namespace UnityEngine
     /// </summary>
     public static class Debug
     {
-        static string settingsRoot;
-        static bool settingsDebugBuild;
+        static bool? developmentBuild;
 
         /// <summary>
         /// "developmentBuild" of ProjectSettings.json at the resources root (false when missing).
@@ -23,13 +22,9 @@ namespace UnityEngine
         {
             get
             {
-                string root = PlayerLoop.ResourcesRoot;
-                if (settingsRoot != root)
-                {
-                    settingsRoot = root;
-                    settingsDebugBuild = ReadDevelopmentBuild(Path.Combine(root, "ProjectSettings.json"));
-                }
-                return settingsDebugBuild;
+                if (developmentBuild == null)
+                    developmentBuild = ReadDevelopmentBuild(Path.Combine(PlayerLoop.ResourcesRoot, "ProjectSettings.json"));
+                return developmentBuild.Value;
             }
         }
 
@@ -56,7 +51,7 @@ namespace UnityEngine
 
         internal static void ForgetSettings()
         {
-            settingsRoot = null;
+            developmentBuild = null;
         }
 
         internal static void Write(string line)

@@ -50,7 +50,7 @@ namespace UnityEngine
 
         static TextAsset LoadText(string path)
         {
-            string key = "text|" + PlayerLoop.ResourcesRoot + "|" + path;
+            string key = "text|" + path;
             Object cached;
             if (assets.TryGetValue(key, out cached))
                 return (TextAsset)cached;

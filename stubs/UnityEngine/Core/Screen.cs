@@ -17,9 +17,9 @@ namespace UnityEngine
     /// </summary>
     public static class Screen
     {
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
-        public static float dpi { get; set; } = 420f;
+        public static int width { get; } = 1080;
+        public static int height { get; } = 1920;
+        public static float dpi { get; } = 420f;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }

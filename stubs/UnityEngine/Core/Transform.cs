@@ -24,7 +24,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentTransform; }
-            set { SetParent(value, true); }
         }
 
         public int childCount

@@ -6,17 +6,12 @@ namespace UnityEngine
 {
     public struct Rect : IEquatable<Rect>
     {
-        float xValue;
-        float yValue;
-        float widthValue;
-        float heightValue;
+        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 
-        public Rect(float x, float y, float width, float height) { xValue = x; yValue = y; widthValue = width; heightValue = height; }
-
-        public float x { get { return xValue; } set { xValue = value; } }
-        public float y { get { return yValue; } set { yValue = value; } }
-        public float width { get { return widthValue; } set { widthValue = value; } }
-        public float height { get { return heightValue; } set { heightValue = value; } }
+        public float x { get; }
+        public float y { get; }
+        public float width { get; }
+        public float height { get; }
 
         public bool Equals(Rect other) { return x.Equals(other.x) && y.Equals(other.y) && width.Equals(other.width) && height.Equals(other.height); }
         public override bool Equals(object other) { return other is Rect r && Equals(r); }

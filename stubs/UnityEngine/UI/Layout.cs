@@ -12,7 +12,7 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : UIBehaviour
     {
-        public Vector2 spacing { get; set; }
+        public Vector2 spacing { get; }
     }
 
     public class Mask : UIBehaviour

@@ -13,9 +13,9 @@ namespace UnityEngine.UI
         [SerializeField] Sprite m_PressedSprite;
         [SerializeField] Sprite m_DisabledSprite;
 
-        public Sprite highlightedSprite { get { return m_HighlightedSprite; } set { m_HighlightedSprite = value; } }
+        public Sprite highlightedSprite { get { return m_HighlightedSprite; } }
         public Sprite pressedSprite { get { return m_PressedSprite; } set { m_PressedSprite = value; } }
-        public Sprite disabledSprite { get { return m_DisabledSprite; } set { m_DisabledSprite = value; } }
+        public Sprite disabledSprite { get { return m_DisabledSprite; } }
     }
 
     [Serializable]
@@ -26,10 +26,10 @@ namespace UnityEngine.UI
         [SerializeField] string m_PressedTrigger = "Pressed";
         [SerializeField] string m_DisabledTrigger = "Disabled";
 
-        public string normalTrigger { get { return m_NormalTrigger; } set { m_NormalTrigger = value; } }
-        public string highlightedTrigger { get { return m_HighlightedTrigger; } set { m_HighlightedTrigger = value; } }
-        public string pressedTrigger { get { return m_PressedTrigger; } set { m_PressedTrigger = value; } }
-        public string disabledTrigger { get { return m_DisabledTrigger; } set { m_DisabledTrigger = value; } }
+        public string normalTrigger { get { return m_NormalTrigger; } }
+        public string highlightedTrigger { get { return m_HighlightedTrigger; } }
+        public string pressedTrigger { get { return m_PressedTrigger; } }
+        public string disabledTrigger { get { return m_DisabledTrigger; } }
     }
 
     /// <summary>
@@ -145,7 +145,7 @@ namespace UnityEngine.UI
 
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+        public ButtonClickedEvent onClick { get { return m_OnClick; } }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {

@@ -16,25 +16,11 @@ namespace UnityStandIn
     {
         public const float FrameSeconds = 1f / 30f;
 
-        static string resourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
-        internal static readonly List<string> openedUrls = new List<string>();
-
         /// <summary>
         /// Where Resources.Load reads prefab files, text files and ProjectSettings.json.
         /// </summary>
-        public static string ResourcesRoot
-        {
-            get { return resourcesRoot; }
-            set
-            {
-                if (resourcesRoot == value)
-                    return;
-                resourcesRoot = value;
-                PrefabLoader.ClearCache();
-                Resources.ClearCache();
-                Debug.ForgetSettings();
-            }
-        }
+        internal static readonly string ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
+        internal static readonly List<string> openedUrls = new List<string>();
 
         /// <summary>
         /// Every URL given to Application.OpenURL, in order.
@@ -117,7 +103,7 @@ namespace UnityStandIn
         /// <summary>
         /// An empty scene for the next test: every object gone (without lifecycle calls), time 0,
         /// no coroutines, Invokes or tweens, PlayerPrefs emptied and their file deleted, no pressed
-        /// keys, no opened URLs, prefab cache cleared. ResourcesRoot is kept.
+        /// keys, no opened URLs, prefab cache cleared.
         /// </summary>
         public static void Reset()
         {
