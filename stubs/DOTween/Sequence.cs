@@ -19,15 +19,9 @@ namespace DG.Tweening
         }
 
         readonly List<Item> items = new List<Item>();
-        float lastAppendTime;
         float lastPosition = -1f;
         int lastLoop;
         int nextOrder;
-
-        internal Sequence()
-        {
-            ease = Ease.Linear;
-        }
 
         internal void Add(float time, Tween tween, TweenCallback callback)
         {
@@ -56,17 +50,8 @@ namespace DG.Tweening
 
         public Sequence Append(Tween t)
         {
-            if (t == null)
-                return this;
-            lastAppendTime = duration;
-            Add(duration, t, null);
-            return this;
-        }
-
-        public Sequence Join(Tween t)
-        {
             if (t != null)
-                Add(lastAppendTime, t, null);
+                Add(duration, t, null);
             return this;
         }
 
@@ -83,47 +68,10 @@ namespace DG.Tweening
             return this;
         }
 
-        public Sequence PrependInterval(float interval)
-        {
-            interval = Math.Max(0f, interval);
-            foreach (Item item in items)
-                item.time += interval;
-            lastAppendTime += interval;
-            duration += interval;
-            return this;
-        }
-
         public Sequence AppendCallback(TweenCallback callback)
         {
-            if (callback == null)
-                return this;
-            lastAppendTime = duration;
-            Add(duration, null, callback);
-            return this;
-        }
-
-        public Sequence PrependCallback(TweenCallback callback)
-        {
-            return InsertCallback(0f, callback);
-        }
-
-        public Sequence InsertCallback(float atPosition, TweenCallback callback)
-        {
             if (callback != null)
-                Add(atPosition, null, callback);
-            return this;
-        }
-
-        public Sequence Prepend(Tween t)
-        {
-            if (t == null)
-                return this;
-            float shift = t.delay + t.FullDuration;
-            foreach (Item item in items)
-                item.time += shift;
-            lastAppendTime += shift;
-            duration += shift;
-            Add(0f, t, null);
+                Add(duration, null, callback);
             return this;
         }
 
@@ -134,8 +82,6 @@ namespace DG.Tweening
         internal override void Apply(float loopPosition, int loopIndex)
         {
             float pos = loopPosition;
-            if (loopType == LoopType.Yoyo && loopIndex % 2 == 1)
-                pos = duration - loopPosition;
             if (loopIndex != lastLoop)
             {
                 lastLoop = loopIndex;
@@ -170,9 +116,9 @@ namespace DG.Tweening
             }
         }
 
-        internal override void DoRewind(bool includeDelay, bool fireRewind)
+        internal override void DoRewind(bool includeDelay)
         {
-            base.DoRewind(includeDelay, fireRewind);
+            base.DoRewind(includeDelay);
             lastPosition = -1f;
             lastLoop = 0;
             for (int i = items.Count - 1; i >= 0; i--)
@@ -182,7 +128,6 @@ namespace DG.Tweening
                 {
                     t.GotoPosition(0f, false);
                     t.isComplete = false;
-                    t.startFired = false;
                 }
             }
         }

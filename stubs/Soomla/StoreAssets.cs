@@ -10,23 +10,17 @@ namespace Soomla.Store
     /// </summary>
     public interface IStoreAssets
     {
-        int GetVersion();
-        VirtualCurrency[] GetCurrencies();
-        VirtualGood[] GetGoods();
         VirtualCurrencyPack[] GetCurrencyPacks();
-        VirtualCategory[] GetCategories();
     }
 
     public abstract class VirtualItem
     {
         public string Name;
-        public string Description;
         public string ItemId;
 
         protected VirtualItem(string name, string description, string itemId)
         {
             Name = name;
-            Description = description;
             ItemId = itemId;
         }
     }
@@ -47,13 +41,8 @@ namespace Soomla.Store
 
     public class VirtualCategory
     {
-        public string Name;
-        public List<string> GoodItemIds;
-
         public VirtualCategory(string name, List<string> goodItemIds)
         {
-            Name = name;
-            GoodItemIds = goodItemIds;
         }
     }
 
@@ -105,15 +94,11 @@ namespace Soomla.Store
     /// </summary>
     public class VirtualCurrencyPack : VirtualItem
     {
-        public int CurrencyAmount;
-        public string CurrencyItemId;
         public PurchaseType PurchaseType;
 
         public VirtualCurrencyPack(string name, string description, string itemId, int currencyAmount, string currencyItemId, PurchaseType purchaseType)
             : base(name, description, itemId)
         {
-            CurrencyAmount = currencyAmount;
-            CurrencyItemId = currencyItemId;
             PurchaseType = purchaseType;
         }
     }

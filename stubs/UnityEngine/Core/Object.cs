@@ -29,11 +29,6 @@ namespace UnityEngine
 
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID()
-        {
-            return instanceId;
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().FullName + ")";
@@ -86,26 +81,13 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            Destroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            if (IsNull(obj))
-                return;
-            Engine.ScheduleDestroy(obj, t);
+            if (!IsNull(obj))
+                Engine.ScheduleDestroy(obj);
         }
 
         public static void DestroyImmediate(Object obj)
         {
-            DestroyImmediate(obj, false);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            if (IsNull(obj))
-                return;
-            Engine.DestroyNow(obj, true);
+            Engine.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -116,75 +98,20 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Instantiate(original, null, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, false, null, null);
+            return (T)Cloner.Instantiate(original, null, false);
         }
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
-            return (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Instantiate(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Instantiate(original, null, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, true, position, rotation);
+            return (T)Cloner.Instantiate(original, parent, worldPositionStays);
         }
 
         // ---- finding ----
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T), includeInactive);
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            return FindObjectOfType(type, false);
-        }
-
-        public static Object FindObjectOfType(Type type, bool includeInactive)
-        {
-            foreach (Object o in Engine.FindObjects(type, includeInactive))
-                return o;
+            foreach (Object o in Engine.FindObjects(typeof(T), false))
+                return (T)o;
             return null;
         }
 
@@ -200,24 +127,12 @@ namespace UnityEngine
                 result.Add((T)o);
             return result.ToArray();
         }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return Engine.FindObjects(type, false).ToArray();
-        }
     }
 
     [Flags]
     public enum HideFlags
     {
         None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
         HideAndDontSave = 61
     }
 }

@@ -22,11 +22,6 @@ namespace UnityEngine
             return (T)Load(path, typeof(T));
         }
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         public static Object Load(string path, Type systemTypeInstance)
         {
             path = Normalize(path);
@@ -45,45 +40,7 @@ namespace UnityEngine
             }
             if (typeof(TextAsset).IsAssignableFrom(type) || type == typeof(Object))
                 return LoadText(path);
-            if (typeof(ScriptableObject).IsAssignableFrom(type))
-                return PrefabLoader.LoadScriptableObject(path, type);
             return Placeholder(path, type);
-        }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            List<T> result = new List<T>();
-            foreach (Object o in LoadAll(path, typeof(T)))
-                result.Add((T)o);
-            return result.ToArray();
-        }
-
-        public static Object[] LoadAll(string path)
-        {
-            return LoadAll(path, typeof(Object));
-        }
-
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            List<Object> result = new List<Object>();
-            string folder = Path.Combine(PlayerLoop.ResourcesRoot, Normalize(path));
-            if (!Directory.Exists(folder))
-                return result.ToArray();
-            List<string> files = new List<string>(Directory.GetFiles(folder));
-            files.Sort(StringComparer.Ordinal);
-            foreach (string file in files)
-            {
-                string fileName = Path.GetFileName(file);
-                string element = fileName.EndsWith(".prefab.json") ? fileName.Substring(0, fileName.Length - ".prefab.json".Length) : Path.GetFileNameWithoutExtension(fileName);
-                Object o = Load(Normalize(path) + "/" + element, systemTypeInstance);
-                if (o != null && systemTypeInstance.IsInstanceOfType(o) && !result.Contains(o))
-                    result.Add(o);
-            }
-            return result.ToArray();
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
         }
 
         static string Normalize(string path)
@@ -93,7 +50,7 @@ namespace UnityEngine
 
         static TextAsset LoadText(string path)
         {
-            string key = "text|" + PlayerLoop.ResourcesRoot + "|" + path;
+            string key = "text|" + path;
             Object cached;
             if (assets.TryGetValue(key, out cached))
                 return (TextAsset)cached;
@@ -125,16 +82,6 @@ namespace UnityEngine
                 o = Sprite.Blank(name);
             else if (type == typeof(Texture) || type == typeof(Texture2D))
                 o = new Texture2D(2, 2) { name = name };
-            else if (type == typeof(Material))
-                o = new Material(Shader.Find("Default")) { name = name };
-            else if (type == typeof(Shader))
-                o = Shader.Find(name);
-            else if (type == typeof(Font))
-                o = new Font(name);
-            else if (type == typeof(AudioClip))
-                o = new AudioClip { name = name, length = 1f };
-            else if (type == typeof(Mesh))
-                o = new Mesh { name = name };
             else
             {
                 try

@@ -22,7 +22,7 @@ namespace UnityStandIn
     {
         const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
         {
             if (Object.IsNull(original))
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -41,22 +41,14 @@ namespace UnityStandIn
 
             Transform t = clone.transform;
             Transform st = source.transform;
-            if (position.HasValue)
-            {
-                t.localPosition = position.Value;
-                t.localRotation = rotation ?? Quaternion.identity;
-            }
-            else
-            {
-                t.localPosition = st.position;
-                t.localRotation = st.rotation;
-            }
+            t.localPosition = st.position;
+            t.localRotation = st.rotation;
             t.localScale = st.localScale;
 
             Engine.AddToScene(clone);
             if (parent != null)
             {
-                if (position.HasValue || worldPositionStays)
+                if (worldPositionStays)
                 {
                     t.SetParent(parent, true);
                 }
@@ -76,8 +68,6 @@ namespace UnityStandIn
         {
             GameObject go = new GameObject(src.name, false);
             go.activeSelfFlag = src.activeSelfFlag;
-            go.tag = src.tag;
-            go.layer = src.layer;
             map[src] = go;
             map[src.transform] = go.transform;
             CopyTransform((RectTransform)src.transform, (RectTransform)go.transform);
@@ -131,7 +121,7 @@ namespace UnityStandIn
         static bool IsEngineBase(Type t)
         {
             return t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component)
-                || t == typeof(Object) || t == typeof(ScriptableObject) || t == typeof(object);
+                || t == typeof(Object) || t == typeof(object);
         }
 
         static object Remap(object value, object own, Dictionary<object, object> map)
@@ -169,16 +159,7 @@ namespace UnityStandIn
 
         static Object CloneAsset(Object original)
         {
-            Object copy;
-            if (original is ScriptableObject)
-            {
-                copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
-            }
-            else
-            {
-                copy = original.CloneShallow();
-            }
+            Object copy = original.CloneShallow();
             copy.name = original.name + "(Clone)";
             return copy;
         }

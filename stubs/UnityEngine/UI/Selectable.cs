@@ -1,7 +1,6 @@
-// Stand-in for Unity's UI controls (Selectable, Button, Toggle and their settings), written for this
+// Stand-in for Unity's UI controls (Selectable, Button and their settings), written for this
 // project to run the game under .NET. A pointer click reaches them through UnityStandIn.Pointer.
 using System;
-using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -12,13 +11,11 @@ namespace UnityEngine.UI
     {
         [SerializeField] Sprite m_HighlightedSprite;
         [SerializeField] Sprite m_PressedSprite;
-        [SerializeField] Sprite m_SelectedSprite;
         [SerializeField] Sprite m_DisabledSprite;
 
-        public Sprite highlightedSprite { get { return m_HighlightedSprite; } set { m_HighlightedSprite = value; } }
+        public Sprite highlightedSprite { get { return m_HighlightedSprite; } }
         public Sprite pressedSprite { get { return m_PressedSprite; } set { m_PressedSprite = value; } }
-        public Sprite selectedSprite { get { return m_SelectedSprite; } set { m_SelectedSprite = value; } }
-        public Sprite disabledSprite { get { return m_DisabledSprite; } set { m_DisabledSprite = value; } }
+        public Sprite disabledSprite { get { return m_DisabledSprite; } }
     }
 
     [Serializable]
@@ -27,73 +24,33 @@ namespace UnityEngine.UI
         [SerializeField] string m_NormalTrigger = "Normal";
         [SerializeField] string m_HighlightedTrigger = "Highlighted";
         [SerializeField] string m_PressedTrigger = "Pressed";
-        [SerializeField] string m_SelectedTrigger = "Selected";
         [SerializeField] string m_DisabledTrigger = "Disabled";
 
-        public string normalTrigger { get { return m_NormalTrigger; } set { m_NormalTrigger = value; } }
-        public string highlightedTrigger { get { return m_HighlightedTrigger; } set { m_HighlightedTrigger = value; } }
-        public string pressedTrigger { get { return m_PressedTrigger; } set { m_PressedTrigger = value; } }
-        public string selectedTrigger { get { return m_SelectedTrigger; } set { m_SelectedTrigger = value; } }
-        public string disabledTrigger { get { return m_DisabledTrigger; } set { m_DisabledTrigger = value; } }
-    }
-
-    [Serializable]
-    public struct ColorBlock
-    {
-        public Color normalColor { get; set; }
-        public Color highlightedColor { get; set; }
-        public Color pressedColor { get; set; }
-        public Color selectedColor { get; set; }
-        public Color disabledColor { get; set; }
-        public float colorMultiplier { get; set; }
-        public float fadeDuration { get; set; }
-
-        public static ColorBlock defaultColorBlock
-        {
-            get
-            {
-                return new ColorBlock
-                {
-                    normalColor = Color.white,
-                    highlightedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
-                    pressedColor = new Color(0.78f, 0.78f, 0.78f, 1f),
-                    selectedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
-                    disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
-                    colorMultiplier = 1f,
-                    fadeDuration = 0.1f
-                };
-            }
-        }
+        public string normalTrigger { get { return m_NormalTrigger; } }
+        public string highlightedTrigger { get { return m_HighlightedTrigger; } }
+        public string pressedTrigger { get { return m_PressedTrigger; } }
+        public string disabledTrigger { get { return m_DisabledTrigger; } }
     }
 
     /// <summary>
     /// A control with a visual state. DoStateTransition is called when interactable changes, when it
-    /// is enabled, and on pointer enter/exit/down/up; the base applies SpriteSwap (Image.overrideSprite)
-    /// and Animation (Animator.SetTrigger), and keeps color tints as state only.
+    /// is enabled, and on pointer enter/exit/down/up; the base shows nothing.
     /// </summary>
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { None, SpriteSwap, Animation }
 
         protected enum SelectionState { Normal, Highlighted, Pressed, Disabled }
 
-        [SerializeField] Transition m_Transition = Transition.ColorTint;
-        [SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
         [SerializeField] SpriteState m_SpriteState;
-        [SerializeField] AnimationTriggers m_AnimationTriggers = new AnimationTriggers();
         [SerializeField] bool m_Interactable = true;
         [SerializeField] Graphic m_TargetGraphic;
 
         [NonSerialized] bool isPointerInside;
         [NonSerialized] bool isPointerDown;
 
-        public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
-        public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
         public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; } }
-        public AnimationTriggers animationTriggers { get { return m_AnimationTriggers; } set { m_AnimationTriggers = value; } }
         public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
-        public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
-        public Animator animator { get { return GetComponent<Animator>(); } }
 
         public bool interactable
         {
@@ -103,31 +60,13 @@ namespace UnityEngine.UI
                 if (m_Interactable == value)
                     return;
                 m_Interactable = value;
-                if (!value && EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject)
-                    EventSystem.current.SetSelectedGameObject(null);
                 DoStateTransition(currentSelectionState, false);
             }
         }
 
-        /// <summary>
-        /// False when this or a parent CanvasGroup is not interactable.
-        /// </summary>
         public virtual bool IsInteractable()
         {
-            if (!m_Interactable)
-                return false;
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group != null && group.enabled)
-                {
-                    if (!group.interactable)
-                        return false;
-                    if (group.ignoreParentGroups)
-                        break;
-                }
-            }
-            return true;
+            return m_Interactable;
         }
 
         protected SelectionState currentSelectionState
@@ -163,29 +102,6 @@ namespace UnityEngine.UI
 
         protected virtual void DoStateTransition(SelectionState state, bool instant)
         {
-            switch (m_Transition)
-            {
-                case Transition.SpriteSwap:
-                    Image img = image;
-                    if (img == null)
-                        break;
-                    Sprite sprite = null;
-                    if (state == SelectionState.Highlighted) sprite = m_SpriteState.highlightedSprite;
-                    else if (state == SelectionState.Pressed) sprite = m_SpriteState.pressedSprite;
-                    else if (state == SelectionState.Disabled) sprite = m_SpriteState.disabledSprite;
-                    img.overrideSprite = sprite;
-                    break;
-                case Transition.Animation:
-                    Animator a = animator;
-                    if (a == null || m_AnimationTriggers == null)
-                        break;
-                    string trigger = m_AnimationTriggers.normalTrigger;
-                    if (state == SelectionState.Highlighted) trigger = m_AnimationTriggers.highlightedTrigger;
-                    else if (state == SelectionState.Pressed) trigger = m_AnimationTriggers.pressedTrigger;
-                    else if (state == SelectionState.Disabled) trigger = m_AnimationTriggers.disabledTrigger;
-                    a.SetTrigger(trigger);
-                    break;
-            }
         }
 
         void Evaluate()
@@ -196,16 +112,12 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerDown(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left)
-                return;
             isPointerDown = true;
             Evaluate();
         }
 
         public virtual void OnPointerUp(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left)
-                return;
             isPointerDown = false;
             Evaluate();
         }
@@ -221,154 +133,24 @@ namespace UnityEngine.UI
             isPointerInside = false;
             Evaluate();
         }
-
-        public virtual void OnSelect(BaseEventData eventData)
-        {
-        }
-
-        public virtual void OnDeselect(BaseEventData eventData)
-        {
-        }
-
-        public virtual void Select()
-        {
-            if (EventSystem.current != null)
-                EventSystem.current.SetSelectedGameObject(gameObject);
-        }
     }
 
     /// <summary>
     /// A pointer click invokes onClick when the button is active, enabled and interactable.
     /// </summary>
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
 
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
-
-        void Press()
-        {
-            if (!IsActive() || !IsInteractable())
-                return;
-            m_OnClick.Invoke();
-        }
+        public ButtonClickedEvent onClick { get { return m_OnClick; } }
 
         public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left)
-                return;
-            Press();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            Press();
-        }
-    }
-
-    public class ToggleGroup : UIBehaviour
-    {
-        readonly List<Toggle> toggles = new List<Toggle>();
-
-        public bool allowSwitchOff { get; set; }
-
-        internal void Register(Toggle t) { if (!toggles.Contains(t)) toggles.Add(t); }
-        internal void Unregister(Toggle t) { toggles.Remove(t); }
-
-        internal void NotifyToggleOn(Toggle on)
-        {
-            foreach (Toggle t in toggles.ToArray())
-                if (t != on)
-                    t.isOn = false;
-        }
-
-        public bool AnyTogglesOn()
-        {
-            return toggles.Exists(t => t.isOn);
-        }
-
-        public void SetAllTogglesOff()
-        {
-            foreach (Toggle t in toggles.ToArray())
-                t.isOn = false;
-        }
-    }
-
-    /// <summary>
-    /// A pointer click flips isOn when interactable; changing isOn invokes onValueChanged.
-    /// </summary>
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
-    {
-        public enum ToggleTransition { None, Fade }
-
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool> { }
-
-        [SerializeField] bool m_IsOn;
-        [SerializeField] ToggleGroup m_Group;
-        [SerializeField] ToggleEvent m_OnValueChanged = new ToggleEvent();
-
-        public ToggleTransition toggleTransition { get; set; } = ToggleTransition.Fade;
-        public Graphic graphic { get; set; }
-        public ToggleEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-
-        public ToggleGroup group
-        {
-            get { return m_Group; }
-            set
-            {
-                if (m_Group != null)
-                    m_Group.Unregister(this);
-                m_Group = value;
-                if (m_Group != null)
-                    m_Group.Register(this);
-            }
-        }
-
-        public bool isOn
-        {
-            get { return m_IsOn; }
-            set { Set(value, true); }
-        }
-
-        public void SetIsOnWithoutNotify(bool value)
-        {
-            Set(value, false);
-        }
-
-        void Set(bool value, bool notify)
-        {
-            if (m_IsOn == value)
-                return;
-            m_IsOn = value;
-            if (value && m_Group != null)
-                m_Group.NotifyToggleOn(this);
-            if (graphic != null)
-                graphic.enabled = value;
-            if (notify)
-                m_OnValueChanged.Invoke(value);
-        }
-
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            if (m_Group != null)
-                m_Group.Register(this);
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable())
-                isOn = !isOn;
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
         {
             if (IsActive() && IsInteractable())
-                isOn = !isOn;
+                m_OnClick.Invoke();
         }
     }
 }

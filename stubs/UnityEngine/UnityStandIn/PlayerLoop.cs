@@ -16,35 +16,11 @@ namespace UnityStandIn
     {
         public const float FrameSeconds = 1f / 30f;
 
-        static string resourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
-        internal static readonly List<string> openedUrls = new List<string>();
-
         /// <summary>
         /// Where Resources.Load reads prefab files, text files and ProjectSettings.json.
         /// </summary>
-        public static string ResourcesRoot
-        {
-            get { return resourcesRoot; }
-            set
-            {
-                if (resourcesRoot == value)
-                    return;
-                resourcesRoot = value;
-                PrefabLoader.ClearCache();
-                Resources.ClearCache();
-                Debug.ForgetSettings();
-            }
-        }
-
-        /// <summary>
-        /// Overrides Debug.isDebugBuild when set (null: read ProjectSettings.json).
-        /// </summary>
-        public static bool? IsDebugBuild { get; set; }
-
-        /// <summary>
-        /// Set by Application.Quit (and Quit()).
-        /// </summary>
-        public static bool QuitRequested { get; set; }
+        internal static readonly string ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
+        internal static readonly List<string> openedUrls = new List<string>();
 
         /// <summary>
         /// Every URL given to Application.OpenURL, in order.
@@ -55,15 +31,7 @@ namespace UnityStandIn
         }
 
         /// <summary>
-        /// The file PlayerPrefs are kept in.
-        /// </summary>
-        public static string PlayerPrefsFile
-        {
-            get { return PlayerPrefs.FilePath; }
-        }
-
-        /// <summary>
-        /// Runs one frame of the given length (scaled by Time.timeScale for the game's clock).
+        /// Runs one frame of the given length.
         /// </summary>
         public static void Tick(float seconds)
         {
@@ -81,7 +49,7 @@ namespace UnityStandIn
                 Coroutines.ResumeFrame();
                 Invokes.Run();
                 Engine.phase = FramePhase.Tweens;
-                DG.Tweening.TweenManager.Update(Time.deltaTime, Time.unscaledDeltaTime);
+                DG.Tweening.TweenManager.Update(Time.deltaTime);
                 Engine.phase = FramePhase.LateUpdate;
                 Engine.RunUpdates("LateUpdate");
                 Engine.phase = FramePhase.EndOfFrame;
@@ -112,7 +80,6 @@ namespace UnityStandIn
         /// </summary>
         public static void SetApplicationPaused(bool paused)
         {
-            Application.isFocused = !paused;
             if (paused)
             {
                 Engine.SendToActive("OnApplicationFocus", false);
@@ -131,13 +98,12 @@ namespace UnityStandIn
         public static void Quit()
         {
             Engine.SendToActive("OnApplicationQuit", null);
-            QuitRequested = true;
         }
 
         /// <summary>
         /// An empty scene for the next test: every object gone (without lifecycle calls), time 0,
         /// no coroutines, Invokes or tweens, PlayerPrefs emptied and their file deleted, no pressed
-        /// keys, no opened URLs, prefab cache cleared. ResourcesRoot and IsDebugBuild are kept.
+        /// keys, no opened URLs, prefab cache cleared.
         /// </summary>
         public static void Reset()
         {
@@ -149,8 +115,6 @@ namespace UnityStandIn
             PlayerPrefs.ResetAll();
             Input.Reset();
             openedUrls.Clear();
-            QuitRequested = false;
-            Application.isFocused = true;
             PrefabLoader.ClearCache();
             Resources.ClearCache();
             Debug.ForgetSettings();
@@ -164,8 +128,8 @@ namespace UnityStandIn
     public static class Keyboard
     {
         /// <summary>
-        /// The key goes down and up within the next frame: Input.GetKeyDown/GetKeyUp/GetKey are true
-        /// during that Tick only.
+        /// The key goes down and up within the next frame: Input.GetKeyUp is true during that Tick
+        /// only.
         /// </summary>
         public static void Press(KeyCode key)
         {
