@@ -64,6 +64,7 @@ public class NavigationTests
     {
         log.Clear();
         EventBus.Instance.ClearAllEventListeners();
+        LorroVelBundle.Load(null);
         ConfigManager.ConfigMain.Screen_flow = typeof(RulesFlow).AssemblyQualifiedName;
         Manager.Instance.Setup();
         return EventBus.Instance;
