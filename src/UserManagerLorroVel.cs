@@ -5,6 +5,8 @@ using System;
 using Hashtable = System.Collections.Hashtable;
 using Random = System.Random;
 using AlraVex;
+using Jalbelio.Events;
+using Jalbelio.Framework.FTUE;
 
 
 [Serializable]
@@ -18,5 +20,6 @@ public class UserManagerLorroVel : LorroVel {
 		if(userManager == null) {
 			throw new UnityException("Could not create UserManager!");
 		}
+		EventBus.Instance.Publish(new StickyChannel.ProviderRequestAsync<IFtueStorage>(new FtueStorageDefaultMobile()));
 	}
 }

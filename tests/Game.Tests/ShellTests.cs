@@ -32,6 +32,7 @@ public class ShellTests
     {
         PlayerLoop.Reset();
         MHPlayerPrefs.SetPref(PrefType.BOOL, "ppKeyPracticeGamePlayed", true);
+        PastTheTutorial();
         Start(keepPrefs: true);
         Tap(Modals + "XPromoInterstitialScreen/CloseButton");
         Tap(Modals + "NaggingScreen/CloseButton");

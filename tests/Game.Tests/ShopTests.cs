@@ -70,6 +70,7 @@ public class ShopTests
         PlayerLoop.Reset();
         debugMenu.Clear();
         SoomlaStore.PaysForTest = false;
+        StartTests.PastTheTutorial();
         prefs?.Invoke();
         ConfigManager.ConfigMain.Screen_flow = typeof(ShopFlow).AssemblyQualifiedName;
         Host.Boot.Start();
@@ -435,6 +436,7 @@ public class ShopTests
         PlayerLoop.Reset();
         SoomlaStore.PaysForTest = false;
         MHPlayerPrefs.SetPref(PrefType.BOOL, "ppKeyPracticeGamePlayed", true);
+        StartTests.PastTheTutorial();
         MHPlayerPrefs.SetPref(PrefType.INT, "ppKeyMagicQuantity", 0);
         ConfigManager.ConfigMain.Screen_flow = typeof(TournamentFlow).AssemblyQualifiedName;
         Host.Boot.Start();

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using AlraVex;
 using Jalbelio.Events;
+using Jalbelio.Framework.FTUE;
 using Jalbelio.Navigation;
 using MHSplashScreenLoader;
 using UnityEngine;
@@ -71,10 +72,19 @@ public class StartTests
     }
 
     /// <summary>
-    /// Starts the game on fresh prefs (or on those of the last start, in an emptied scene), with
-    /// the first screen of that number in the settings (-1: the inspector's, the tournament).
+    /// A returning player's prefs: the tutorial (the main FTUE) is behind them.
     /// </summary>
-    public static void Start(bool keepPrefs = false, int firstScreen = -1)
+    public static void PastTheTutorial()
+    {
+        MHPlayerPrefs.SetPref(PrefType.BOOL, "ftue_finished_main", true);
+    }
+
+    /// <summary>
+    /// Starts the game on a returning player's fresh prefs (or a new player's, or on those of the
+    /// last start, in an emptied scene), with the first screen of that number in the settings (-1:
+    /// the inspector's, the tournament).
+    /// </summary>
+    public static void Start(bool keepPrefs = false, int firstScreen = -1, bool newPlayer = false)
     {
         if (keepPrefs)
         {
@@ -85,6 +95,8 @@ public class StartTests
         else
         {
             PlayerLoop.Reset();
+            if (!newPlayer)
+                PastTheTutorial();
         }
         heard.Clear();
         new GameObject("Recorder").AddComponent<Recorder>();
@@ -138,6 +150,31 @@ public class StartTests
         Assert.Equal(new[] { "close XPromoInterstitialScreen", "open NaggingScreen", "close NaggingScreen", "open MainMenuScreen" }, heard);
         Assert.NotNull(GameObject.Find(Screens + "MainMenuScreen/Content/MainMenuPrefab/PlayButton"));
         Assert.Null(GameObject.Find(Modals + "NaggingScreen"));
+    }
+
+    [Fact]
+    public void ANewPlayerMeetsTheTutorialWhoseCloseFinishesItThenThePracticeGame()
+    {
+        string log = SoundTests.Logged(() =>
+        {
+            Start(newPlayer: true);
+            Tap(Modals + "XPromoInterstitialScreen/CloseButton");
+            Tap(Modals + "NaggingScreen/CloseButton");
+            Tap(Modals + "QuestsScreen/CloseButton");
+        });
+        Assert.DoesNotContain("no prefab", log);
+        Assert.Equal(new[] { "close QuestsScreen", "open FTUEScreen" }, heard.GetRange(heard.Count - 2, 2));
+        Assert.DoesNotContain("open MainMenuScreen", heard);
+        List<int> steps = new List<int>();
+        EventBus.Instance.AddListener<FtueChannel.FtueStepUpdated>(this, e => steps.Add(e.newValue));
+        heard.Clear();
+
+        Tap(Modals + "FTUEScreen/CloseButton");
+        Assert.Equal(new[] { 1 }, steps);
+        Assert.True(new FtueStorageDefaultMobile().HasFinished("main"));
+        Assert.Equal("close FTUEScreen", heard[0]);
+        Assert.Contains("open PracticeGameScreen", heard);
+        Assert.NotNull(GameObject.Find(Modals + "GameStartScreen"));
     }
 
     [Fact]

@@ -87,6 +87,8 @@ public class TournamentTests
             PlayerLoop.Reset();
         }
         MHPlayerPrefs.SetPref(PrefType.BOOL, "ppKeyPracticeGamePlayed", !newPlayer);
+        if (!newPlayer)
+            StartTests.PastTheTutorial();
         ConfigManager.ConfigMain.Screen_flow = typeof(TournamentFlow).AssemblyQualifiedName;
         Host.Boot.Start();
         EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<BaseTournamentManager>>(this, e => tm = (TournamentManager)e.instance);
@@ -316,7 +318,6 @@ public class TournamentTests
     public void ANewPlayerPlaysThePracticeGameThenTheAfterPracticeScreenLeadsToTheTournament()
     {
         Start(newPlayer: true);
-        Tap(Screens + "MainMenuScreen/Content/MainMenuPrefab/PlayButton");
         Assert.Equal(TournamentType.PRACTICE, tm.GetPracticeGameModel().GetTournamentType());
         Assert.Null(tm.GetCurrentTournamentModel());
         Tap(Modals + "GameStartScreen/CloseButton");

@@ -46,6 +46,7 @@ public class TrackingTests
         {
             PlayerLoop.Reset();
             MHPlayerPrefs.SetPref(PrefType.BOOL, "ppKeyPracticeGamePlayed", true);
+            StartTests.PastTheTutorial();
         }
         ConfigManager.ConfigMain.Screen_flow = typeof(MHScreenFlow).FullName;
         Host.Boot.Start();

@@ -35,6 +35,7 @@ public class VersusTests
     {
         PlayerLoop.Reset();
         MHPlayerPrefs.SetPref(PrefType.BOOL, "ppKeyPracticeGamePlayed", true);
+        StartTests.PastTheTutorial();
         ConfigManager.ConfigMain.Screen_flow = typeof(TournamentTests.TournamentFlow).AssemblyQualifiedName;
         Host.Boot.Start("versus");
         EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<BaseTournamentManager>>(this, e => tm = (VersusTournamentManager)e.instance);

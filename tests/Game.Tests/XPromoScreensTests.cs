@@ -41,6 +41,7 @@ public class XPromoScreensTests
     static void Start(Action setup = null)
     {
         PlayerLoop.Reset();
+        StartTests.PastTheTutorial();
         heard.Clear();
         atSetup = setup;
         ConfigManager.ConfigMain.Screen_flow = typeof(XPromoFlow).AssemblyQualifiedName;

@@ -65,7 +65,7 @@ namespace Jalbelio.Navigation
             }
 
             var resources = new List<ResourceOptions>();
-            resources.Add(new ResourceOptions(GetResourceSlug("modal"), ResourceType.Required, 1));
+            resources.Add(new ResourceOptions(GetResourceSlug("FTUE"), ResourceType.Required, 1));
 
             return new NodeResources(resources);
         }

@@ -22,6 +22,15 @@ namespace Jalbelio.Framework.FTUE
         }
 
         /// <summary>
+        /// The FTUE went through its last step.
+        /// </summary>
+        public void Finish(string ftue, int lastStep)
+        {
+            MHPlayerPrefs.SetPref(PrefType.INT, "ftue_step_" + ftue, lastStep);
+            MHPlayerPrefs.SetPref(PrefType.BOOL, "ftue_finished_" + ftue, true);
+        }
+
+        /// <summary>
         /// The tutorial's assets are needed while the main FTUE is not finished.
         /// </summary>
         public bool ShouldLoadFTUE()
