@@ -47,6 +47,7 @@ namespace Host
             managers.AddComponent<ManagerStarter>();
             MHModel.mono = managers.AddComponent<ApplicationManager>();
             managers.AddComponent<ApplicationPause>();
+            managers.AddComponent<Jalbelio.SplitTests.SplitTestsManager>();
             managers.AddComponent<BackButtonManager>();
             managers.AddComponent<SoundManager>();
             managers.AddComponent<NotificationsManager>();

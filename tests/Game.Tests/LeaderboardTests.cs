@@ -85,7 +85,7 @@ public class LeaderboardTests : IDisposable
         }
     }
 
-    static void TickUntil(Func<bool> done)
+    internal static void TickUntil(Func<bool> done)
     {
         Stopwatch clock = Stopwatch.StartNew();
         while (!done())

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using Jalbelio.Events;
 using Jalbelio.SplitTests;
 using SimpleJSON;
 using UnityStandIn;
@@ -118,9 +119,54 @@ public class WebApiTests : IDisposable
         Assert.Equal(data.allReferences[0] == "online_users_A" ? 1300 : 900, min);
         Assert.Equal(7, data.GetValueFor("absent", "7").AsInt);
         Assert.Equal(data.allReferences, new SplitTestServerData(Post("/solitaire/v1/AbTests", Form("fbid", "0")).GetResponseAsJSON()).allReferences);
+    }
 
-        Assert.Equal(0, data.GetDataAgeSeconds());
-        PlayerLoop.Tick(16 * 60);
-        Assert.Equal(16 * 60, data.GetDataAgeSeconds());
+    /// <summary>
+    /// Boots the game and waits for its first split-test data.
+    /// </summary>
+    static SplitTestsManager BootForSplitTests()
+    {
+        StartTests.Start();
+        SplitTestsManager split = null;
+        EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<SplitTestsManager>>(split, e => split = e.instance);
+        LeaderboardTests.TickUntil(() => split != null && split.HasData());
+        return split;
+    }
+
+    /// <summary>
+    /// The app goes to the background for that long (the clock runs on) and comes back.
+    /// </summary>
+    static void Background(float seconds)
+    {
+        PlayerLoop.SetApplicationPaused(true);
+        PlayerLoop.Tick(seconds);
+        PlayerLoop.SetApplicationPaused(false);
+    }
+
+    [Fact]
+    public void AtStartTheGameAsksForItsSplitTestsKeepsTheirReferencesAndRefreshesThemAfterALongBackground()
+    {
+        SplitTestsManager split = BootForSplitTests();
+        SplitTestServerData first = split.GetCurrentData();
+        Assert.Single(first.allReferences);
+        Assert.Equal(first.allReferences, (string[])MHPlayerPrefs.GetPref(PrefType.STRING_ARRAY, "split_tests_refs", null));
+        List<SplitTestServerData> updates = new List<SplitTestServerData>();
+        EventBus.Instance.AddListener<SplitTestChannel.SplitTestDataUpdate>(this, e => updates.Add(e.data));
+
+        Background(20 * 60);
+        LeaderboardTests.TickUntil(() => updates.Count == 1);
+        Assert.Same(split.GetCurrentData(), updates[0]);
+        Assert.Equal(first.allReferences, updates[0].allReferences);
+    }
+
+    [Fact]
+    public void TheSplitTestsAreRefreshedAtAResumeOnlyOnceTheirDataIsOlderThanTheInterval()
+    {
+        SplitTestsManager split = BootForSplitTests();
+        Background(15 * 60);
+        Assert.False(split.requestInprogress);
+        Background(60);
+        Assert.True(split.requestInprogress);
+        LeaderboardTests.TickUntil(() => !split.requestInprogress);
     }
 }
