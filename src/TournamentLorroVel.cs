@@ -1,9 +1,11 @@
 using System;
+using Jalbelio.Events;
+using Jalbelio.Framework.FTUE;
 using Jalbelio.Framework.Modules;
 
 /// <summary>
-/// The tournament game: its statistics and its manager, made at app start, and the cooldown after a
-/// lost tournament.
+/// The tournament game: its statistics, its manager and the FTUE's progress, made at app start, and
+/// the cooldown after a lost tournament.
 /// </summary>
 [Serializable]
 public class TournamentLorroVel : LorroVel
@@ -17,5 +19,6 @@ public class TournamentLorroVel : LorroVel
 	{
 		statsManager = new AlraVex.StatsManager();
 		tournamentManager = new AlraVex.TournamentManager();
+		EventBus.Instance.Publish(new StickyChannel.ProviderRequestAsync<IFtueStorage>(new FtueStorageDefaultMobile()));
 	}
 }

@@ -5,8 +5,6 @@ using System;
 using Hashtable = System.Collections.Hashtable;
 using Random = System.Random;
 using AlraVex;
-using Jalbelio.Events;
-using Jalbelio.Framework.FTUE;
 
 
 [Serializable]
@@ -20,6 +18,5 @@ public class UserManagerLorroVel : LorroVel {
 		if(userManager == null) {
 			throw new UnityException("Could not create UserManager!");
 		}
-		EventBus.Instance.Publish(new StickyChannel.ProviderRequestAsync<IFtueStorage>(new FtueStorageDefaultMobile()));
 	}
 }

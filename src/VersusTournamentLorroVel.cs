@@ -1,4 +1,6 @@
 using System;
+using Jalbelio.Events;
+using Jalbelio.Framework.FTUE;
 
 /// <summary>
 /// The tournament game of the versus build: its tournaments are played as versus matches.
@@ -11,5 +13,6 @@ public class VersusTournamentLorroVel : TournamentLorroVel
 	public override void AtStartApp()
 	{
 		versusTournamentManager = new Jalbelio.VersusSolitaire.VersusTournamentManager();
+		EventBus.Instance.Publish(new StickyChannel.ProviderRequestAsync<IFtueStorage>(new FtueStorageDefaultMobile()));
 	}
 }

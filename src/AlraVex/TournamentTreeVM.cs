@@ -7,9 +7,9 @@ using UnityEngine.UI;
 namespace AlraVex
 {
 	/// <summary>
-	/// The tournament tree: the round to play, its opponent and the user; Play goes on to the round
-	/// and the back key asks whether to quit. As the end transition it shows the won tournament and
-	/// closes by itself.
+	/// The tournament tree: the round to play, its opponent, the user and the players online; Play
+	/// goes on to the round and the back key asks whether to quit. As the end transition it shows the
+	/// won tournament and closes by itself.
 	/// </summary>
 	public class TournamentTreeVM : ModalListener
 	{
@@ -18,6 +18,7 @@ namespace AlraVex
 		public Text roundText;
 		public PlayerPanel userPanel;
 		public PlayerPanel opponentPanel;
+		public OnlineUsersManager onlineUsers;
 		public Button playButton;
 		public bool endTransition;
 
@@ -32,6 +33,8 @@ namespace AlraVex
 				userPanel.AttachModel(tournament.GetUser());
 				opponentPanel.AttachModel(tournament.GetOpponent());
 			});
+			onlineUsers.Init();
+			onlineUsers.GetComponent<Text>().text = onlineUsers.GetOnlineUsers().ToString();
 			playButton.gameObject.SetActive(!endTransition);
 			playButton.onClick.AddListener(myModalView.Finish);
 		}

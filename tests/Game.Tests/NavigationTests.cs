@@ -63,6 +63,7 @@ public class NavigationTests
     static IEventBus Setup()
     {
         log.Clear();
+        LorroVelBundle.Load(null);
         EventBus.Instance.ClearAllEventListeners();
         ConfigManager.ConfigMain.Screen_flow = typeof(RulesFlow).AssemblyQualifiedName;
         Manager.Instance.Setup();

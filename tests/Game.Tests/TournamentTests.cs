@@ -339,6 +339,8 @@ public class TournamentTests
     {
         Start();
         Tap(Screens + "MainMenuScreen/Content/MainMenuPrefab/PlayButton");
+        OnlineUsersLorroVel online = MHModel.GetLorroVel<OnlineUsersLorroVel>();
+        Assert.InRange(int.Parse(Text(Tree + "OnlineUsers")), online.min_users.AsInt, online.max_users.AsInt);
         PlayRound();
         List<bool> alarms = new List<bool>();
         EventBus.Instance.AddListener<BoardChannel.AnimateBeingBehind>(this, e => alarms.Add(e.shouldAnimate));

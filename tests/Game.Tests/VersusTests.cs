@@ -112,12 +112,12 @@ public class VersusTests
         SolitaireBoardVersusVM topView = GameObject.Find(Top).GetComponent<SolitaireBoardVersusVM>();
         Pointer.Tap(topView.cardModelToViewModel[top.pileDraw.GetLastCard()].gameObject);
         PlayerLoop.Run(1f);
-        Assert.Equal(1, top.pileDiscard.GetCardsCount());
-        Assert.Equal(0, bottom.pileDiscard.GetCardsCount());
+        Assert.Equal(23, top.pileDraw.GetCardsCount());
+        Assert.Equal(24, bottom.pileDraw.GetCardsCount());
         SolitaireBoardVersusVM bottomView = GameObject.Find(Bottom).GetComponent<SolitaireBoardVersusVM>();
         Pointer.Tap(bottomView.cardModelToViewModel[bottom.pileDraw.GetLastCard()].gameObject);
         PlayerLoop.Run(1f);
-        Assert.Equal(1, bottom.pileDiscard.GetCardsCount());
+        Assert.Equal(23, bottom.pileDraw.GetCardsCount());
         AssertBarsShowTheScores();
 
         SendAceHome(Players()[0]);
