@@ -60,6 +60,8 @@ namespace Host
             debugMenus.AddComponent<DebugCoins>();
             debugMenus.AddComponent<TournamentWithoutCooldownDebug>();
             debugMenus.AddComponent<DebugShops>();
+            debugMenus.AddComponent<FTUEDebug>();
+            new GameObject("DebugConsole").AddComponent<DebugConsoleManager>();
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("DebugModal/Modal")).name = "DebugMenu";

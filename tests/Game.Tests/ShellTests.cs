@@ -155,6 +155,28 @@ public class ShellTests
     }
 
     [Fact]
+    public void EachDebugConsoleActionDoesWhatItSays()
+    {
+        Start();
+        Tap(DebugActions + "Open RateUs Button");
+        Assert.NotNull(GameObject.Find("RootScreenContainer/MainCanvasContainerOverlayDarken/RateUsScreen"));
+        Assert.True(RateHelper.WasRateModalShown());
+        Tap(DebugActions + "Reset RateUs flag Button");
+        Assert.False(RateHelper.WasRateModalShown());
+
+        Tap(DebugActions + "Show Sound Button Button");
+        Assert.Equal("VolumeSlideIN", GameObject.Find(Volume).transform.parent.GetComponent<Animator>().lastPlayedState);
+        Assert.Contains("[notifications] scheduled 1 Versus Klondike: Debug notification",
+            SoundTests.Logged(() => Tap(DebugActions + "Send Debug Notification Button")));
+        Screen.orientation = ScreenOrientation.LandscapeLeft;
+        Tap(DebugActions + "orientation force Button");
+        Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
+
+        Tap(DebugActions + "reset FTUe Button");
+        Assert.False(new Jalbelio.Framework.FTUE.FtueStorageDefaultMobile().HasFinished("main"));
+    }
+
+    [Fact]
     public void TheVersionLabelShowsTheVersionAndTheBundle()
     {
         Start();
