@@ -11,8 +11,8 @@ using UnityStandIn;
 using Xunit;
 
 /// <summary>
-/// The game's web client against the web API stand-in, started here on a free port that the
-/// settings point at.
+/// The game's web client and its split tests against the web API stand-in, started here on a free
+/// port that the settings point at.
 /// </summary>
 public class WebApiTests : IDisposable
 {
@@ -109,7 +109,7 @@ public class WebApiTests : IDisposable
     }
 
     [Fact]
-    public void SplitTestDataKeepsTheUsersVariantsAndValuesAndAges()
+    public void SplitTestDataKeepsTheUsersVariantsAndValues()
     {
         JSONNode json = Post("/solitaire/v1/AbTests", Form("fbid", "0", "level", "1")).GetResponseAsJSON();
         SplitTestServerData data = new SplitTestServerData(json);
@@ -124,11 +124,11 @@ public class WebApiTests : IDisposable
     /// <summary>
     /// Boots the game and waits for its first split-test data.
     /// </summary>
-    static SplitTestsManager BootForSplitTests()
+    SplitTestsManager BootForSplitTests()
     {
         StartTests.Start();
         SplitTestsManager split = null;
-        EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<SplitTestsManager>>(split, e => split = e.instance);
+        EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<SplitTestsManager>>(this, e => split = e.instance);
         LeaderboardTests.TickUntil(() => split != null && split.HasData());
         return split;
     }
