@@ -47,6 +47,7 @@ namespace Host
             managers.AddComponent<ManagerStarter>();
             MHModel.mono = managers.AddComponent<ApplicationManager>();
             managers.AddComponent<ApplicationPause>();
+            managers.AddComponent<Jalbelio.SplitTests.SplitTestsManager>();
             managers.AddComponent<BackButtonManager>();
             managers.AddComponent<SoundManager>();
             managers.AddComponent<NotificationsManager>();
@@ -59,6 +60,8 @@ namespace Host
             debugMenus.AddComponent<DebugCoins>();
             debugMenus.AddComponent<TournamentWithoutCooldownDebug>();
             debugMenus.AddComponent<DebugShops>();
+            debugMenus.AddComponent<FTUEDebug>();
+            new GameObject("DebugConsole").AddComponent<DebugConsoleManager>();
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("DebugModal/Modal")).name = "DebugMenu";

@@ -70,6 +70,7 @@ public class ShopTests
         PlayerLoop.Reset();
         debugMenu.Clear();
         SoomlaStore.PaysForTest = false;
+        StartTests.PastTheTutorial();
         prefs?.Invoke();
         ConfigManager.ConfigMain.Screen_flow = typeof(ShopFlow).AssemblyQualifiedName;
         Host.Boot.Start();
@@ -433,6 +434,7 @@ public class ShopTests
         PlayerLoop.Reset();
         SoomlaStore.PaysForTest = false;
         MHPlayerPrefs.SetPref(PrefType.BOOL, "ppKeyPracticeGamePlayed", true);
+        StartTests.PastTheTutorial();
         MHPlayerPrefs.SetPref(PrefType.INT, "ppKeyMagicQuantity", 0);
         ConfigManager.ConfigMain.Screen_flow = typeof(TournamentFlow).AssemblyQualifiedName;
         Host.Boot.Start();

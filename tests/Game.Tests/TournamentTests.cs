@@ -87,6 +87,8 @@ public class TournamentTests
             PlayerLoop.Reset();
         }
         MHPlayerPrefs.SetPref(PrefType.BOOL, "ppKeyPracticeGamePlayed", !newPlayer);
+        if (!newPlayer)
+            StartTests.PastTheTutorial();
         ConfigManager.ConfigMain.Screen_flow = (flow ?? typeof(TournamentFlow)).AssemblyQualifiedName;
         Host.Boot.Start();
         EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<BaseTournamentManager>>(this, e => tm = (TournamentManager)e.instance);
@@ -350,7 +352,6 @@ public class TournamentTests
     public void ANewPlayerPlaysThePracticeGameThenTheAfterPracticeScreenLeadsToTheTournament()
     {
         Start(newPlayer: true);
-        Tap(Screens + "MainMenuScreen/Content/MainMenuPrefab/PlayButton");
         Assert.Equal(TournamentType.PRACTICE, tm.GetPracticeGameModel().GetTournamentType());
         Assert.Null(tm.GetCurrentTournamentModel());
         Tap(Modals + "GameStartScreen/CloseButton");
@@ -372,6 +373,8 @@ public class TournamentTests
     {
         Start();
         Tap(Screens + "MainMenuScreen/Content/MainMenuPrefab/PlayButton");
+        OnlineUsersLorroVel online = MHModel.GetLorroVel<OnlineUsersLorroVel>();
+        Assert.InRange(int.Parse(Text(Tree + "OnlineUsers")), online.min_users.AsInt, online.max_users.AsInt);
         PlayRound();
         List<bool> alarms = new List<bool>();
         EventBus.Instance.AddListener<BoardChannel.AnimateBeingBehind>(this, e => alarms.Add(e.shouldAnimate));

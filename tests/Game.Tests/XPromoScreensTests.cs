@@ -41,7 +41,7 @@ public class XPromoScreensTests
     static void Start(Action setup = null)
     {
         PlayerLoop.Reset();
-        MHPlayerPrefs.SetPref(PrefType.BOOL, "ftue_finished_main", true);
+        StartTests.PastTheTutorial();
         heard.Clear();
         atSetup = setup;
         ConfigManager.ConfigMain.Screen_flow = typeof(XPromoFlow).AssemblyQualifiedName;
