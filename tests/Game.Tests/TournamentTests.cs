@@ -15,7 +15,8 @@ using N = AlraVex.MHNavigationChannel;
 
 /// <summary>
 /// The tournament against the computer, started as the host starts it, on the tournament part of
-/// MHScreenFlow: its flows and nodes for these screens (the whole flow boots once all its nodes land).
+/// MHScreenFlow: its flows and nodes for these screens, without the modals around them (the start
+/// tests boot the whole flow).
 /// </summary>
 public class TournamentTests
 {
