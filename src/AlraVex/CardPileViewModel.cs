@@ -10,9 +10,7 @@ namespace AlraVex
 	/// </summary>
 	public interface ICardPileViewBehaviour
 	{
-		void Reset();
 		void ArrangeCardViews();
-		Vector3 GetNextVisibleCardLocalPosition();
 	}
 
 	/// <summary>
@@ -20,7 +18,7 @@ namespace AlraVex
 	/// out as a deck (draw, discard, foundation, moving) or a tableau pile. A tap on the draw pile
 	/// turns a card, or resets the deck when it is empty.
 	/// </summary>
-	public class CardPileViewModel : MHBehaviour, IPointerClickHandler, IPoolRelease
+	public class CardPileViewModel : MHBehaviour, IPointerClickHandler
 	{
 		public Transform container;
 		public GameObject highlight;
@@ -91,14 +89,6 @@ namespace AlraVex
 			{
 				model.board.Draw(BoardChannel.MoveCardSource.PLAYER_INPUT);
 			}
-		}
-
-		public void ReleaseObject()
-		{
-			behaviour.Reset();
-			model = null;
-			boardView = null;
-			PoolManager.ReleaseObject(gameObject);
 		}
 	}
 }
