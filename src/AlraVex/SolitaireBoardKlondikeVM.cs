@@ -33,7 +33,7 @@ namespace AlraVex
 				AttachModel(board);
 			}
 			board.myBus.Publish(new SolitaireChannel.StartDeal());
-			board.player.managers.hintStrategy = new HintStrategy(board);
+			board.player.managers.hintStrategy = board.hintStrategy;
 			AttachPowerUps(board.player.managers);
 			scoringAnimations.AttachToBoardBus(this);
 		}

@@ -42,9 +42,9 @@ namespace AlraVex
 		public Deck<Card> deckModel;
 		public IDeckDealer deckDealer = new DeckDealer();
 		public BoardState boardState;
+		public readonly HintPowerUp.HintStrategy hintStrategy;
 
 		readonly int shuffleValue;
-		readonly HintPowerUp.HintStrategy stuckSearch;
 		bool newGameButtonEnabled;
 		bool finished;
 		bool faceDownCardsLeft = true;
@@ -73,7 +73,7 @@ namespace AlraVex
 
 			// Counted before the reset below runs, so the stuck check sees the new count.
 			boardState = new BoardState(myBus);
-			stuckSearch = new HintPowerUp.HintStrategy(this);
+			hintStrategy = new HintPowerUp.HintStrategy(this);
 
 			myBus.AddListener<SolitaireChannel.StartDeal>(this, AtStartDeal);
 			myBus.AddListener<BoardChannel.MoveCardsFromPileToPile>(this, AtMoveCards);
@@ -323,7 +323,7 @@ namespace AlraVex
 
 			if (shouldHandleNewGameButton && !newGameButtonEnabled && !finished)
 			{
-				HintPowerUp.Hint hint = stuckSearch.getAvailableHint();
+				HintPowerUp.Hint hint = hintStrategy.getAvailableHint();
 				if (hint == null || hint.GetHintType() == HintPowerUp.HintType.Magic)
 				{
 					newGameButtonEnabled = true;
