@@ -142,7 +142,7 @@ namespace AlraVex
 		/// Sends the card where it can go: its foundation first, else the first tableau pile that
 		/// takes it. Returns false, and moves nothing, when the rules allow no move.
 		/// </summary>
-		public bool SendCardToBestPile(Card card, BoardChannel.MoveCardSource source, BoardChannel.AtFinish callback = null)
+		public bool SendCardToBestPile(Card card, BoardChannel.MoveCardSource source)
 		{
 			CardPileModel from = cardModelToPileModel[card];
 			CardPileModel to = null;
@@ -159,7 +159,7 @@ namespace AlraVex
 				myBus.Publish(new BoardChannel.MoveCardFailed(new List<Card> { card }));
 				return false;
 			}
-			myBus.Publish(new BoardChannel.MoveCardsFromPileToPileWithAnimation(card, from, to, source, callback));
+			myBus.Publish(new BoardChannel.MoveCardsFromPileToPileWithAnimation(card, from, to, source));
 			return true;
 		}
 

@@ -203,7 +203,6 @@ namespace AlraVex
 		{
 			Card card = e.touchedCard.GetCard();
 			CardPileModel pile = model.cardModelToPileModel[card];
-			bool done = false;
 			if (e.isStartDrag)
 			{
 				StartDrag(card, pile);
@@ -211,15 +210,10 @@ namespace AlraVex
 			else if (pile.pileType == CardPileType.Deck_Draw)
 			{
 				model.Draw(BoardChannel.MoveCardSource.PLAYER_INPUT);
-				done = true;
 			}
 			else
 			{
-				done = model.SendCardToBestPile(card, BoardChannel.MoveCardSource.PLAYER_INPUT);
-			}
-			if (e.callback != null)
-			{
-				e.callback(done);
+				model.SendCardToBestPile(card, BoardChannel.MoveCardSource.PLAYER_INPUT);
 			}
 		}
 
