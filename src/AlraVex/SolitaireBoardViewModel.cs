@@ -80,11 +80,11 @@ namespace AlraVex
 		{
 			for (int i = 0; i < piles.Count; i++)
 			{
-				AddPileView(piles[i], containerView.transform.Find(placeName + (piles.Count > 1 ? i.ToString() : "")));
+				AddPileView(piles[i], containerView.transform.Find(placeName + i));
 			}
 		}
 
-		protected CardPileViewModel AddPileView(CardPileModel pile, Transform place)
+		protected void AddPileView(CardPileModel pile, Transform place)
 		{
 			GameObject go = PoolManager.SpawnObject(ResourceLoader.LoadPrefab("Pile", "Pile"));
 			go.transform.SetParent(place, false);
@@ -92,7 +92,6 @@ namespace AlraVex
 			CardPileViewModel view = go.GetComponent<CardPileViewModel>();
 			view.AttachModel(pile, this);
 			pileModelToViewModel[pile] = view;
-			return view;
 		}
 
 		void UpdateCardView(Card card)
