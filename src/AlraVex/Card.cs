@@ -95,7 +95,7 @@ namespace AlraVex
 		}
 
 		/// <summary>
-		/// The view shows the turn animated unless animated is false.
+		/// Turns the card face up; animated is ignored, every turn is reported the same way.
 		/// </summary>
 		public void TurnFaceUp(bool animated = true)
 		{

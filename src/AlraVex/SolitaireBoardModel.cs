@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Jalbelio.Base;
 using Jalbelio.Events;
 
@@ -168,23 +169,12 @@ namespace AlraVex
 		/// </summary>
 		public void FillFoundations()
 		{
-			foreach (CardValue value in System.Enum.GetValues(typeof(CardValue)))
+			foreach (Card card in cardModelToPileModel.Keys.OrderBy(c => c.Value).ThenBy(c => c.Suit))
 			{
-				foreach (CardSuit suit in System.Enum.GetValues(typeof(CardSuit)))
+				if (cardModelToPileModel[card] != pileFoundations[card.Suit])
 				{
-					Card card = null;
-					foreach (Card c in cardModelToPileModel.Keys)
-					{
-						if (c.Suit == suit && c.Value == value)
-						{
-							card = c;
-						}
-					}
-					if (cardModelToPileModel[card] != pileFoundations[suit])
-					{
-						card.TurnFaceUp(animated: false);
-						MoveCards(new List<Card> { card }, cardModelToPileModel[card], pileFoundations[suit], BoardChannel.MoveCardSource.MAGNET);
-					}
+					card.TurnFaceUp();
+					MoveCards(new List<Card> { card }, cardModelToPileModel[card], pileFoundations[card.Suit], BoardChannel.MoveCardSource.MAGNET);
 				}
 			}
 		}
