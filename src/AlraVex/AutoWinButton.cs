@@ -31,7 +31,7 @@ namespace AlraVex
 
 		IEnumerator PlayToTheEnd()
 		{
-			while (board.pileFoundations.Values.Sum(p => p.GetCardsCount()) < 52)
+			while (!board.finished)
 			{
 				if (!board.IsBoardBusyWithAnimation())
 				{

@@ -47,7 +47,7 @@ namespace AlraVex
 
 		readonly int shuffleValue;
 		bool newGameButtonEnabled;
-		bool finished;
+		public bool finished { get; private set; }
 		bool faceDownCardsLeft = true;
 
 		public SolitaireBoardModel(int shuffleValue, Player player)
