@@ -195,6 +195,11 @@ namespace AlraVex
 		void SetCooldownStartTime(int startTime)
 		{
 			MHPlayerPrefs.SetPref(PrefType.INT, COOLDOWN_START_KEY, startTime);
+			CheckCooldownOver();
+		}
+
+		void CheckCooldownOver()
+		{
 			if (cooldownOn && GetCooldownSecondsRemained() == 0)
 			{
 				cooldownOn = false;
@@ -209,7 +214,7 @@ namespace AlraVex
 			{
 				if (cooldownOn)
 				{
-					SetCooldownStartTime((int)MHPlayerPrefs.GetPref(PrefType.INT, COOLDOWN_START_KEY, 0));
+					CheckCooldownOver();
 					WatchCooldown();
 				}
 			});
