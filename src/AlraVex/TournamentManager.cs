@@ -11,11 +11,13 @@ namespace AlraVex
 	/// <summary>
 	/// Keeps the result of the last game before the other listeners read it: from the PauseGame
 	/// that carries it, then from TheGameHasFinished (it is made at app start, so it hears both
-	/// first). Announced as the sticky provider of BaseTournamentManager.
+	/// first). Knows the local player from the UserManager. Announced as the sticky provider of
+	/// BaseTournamentManager.
 	/// </summary>
 	public abstract class BaseTournamentManager : MHModel
 	{
 		protected IEndGameResult gameResult;
+		UserManager userManager;
 
 		protected BaseTournamentManager()
 		{
@@ -27,11 +29,17 @@ namespace AlraVex
 				}
 			});
 			eventBus.AddListener<GameChannel.TheGameHasFinished>(this, AtTheGameHasFinished);
+			eventBus.AddListener<StickyChannel.ProviderRequestAsync<UserManager>>(this, e => userManager = e.instance);
 		}
 
 		public IEndGameResult GetGameResult()
 		{
 			return gameResult;
+		}
+
+		public Player GetLocalPlayer()
+		{
+			return userManager.userPlayer;
 		}
 
 		protected virtual void AtTheGameHasFinished(GameChannel.TheGameHasFinished e)
@@ -57,14 +65,12 @@ namespace AlraVex
 
 		protected Tournament currentTournament;
 		protected Tournament practiceGame;
-		UserManager userManager;
 		bool cooldownOn;
 		readonly int cooldownSeconds;
 
 		public TournamentManager()
 		{
 			cooldownSeconds = (GetLorroVel<TournamentLorroVel>() ?? new TournamentLorroVel()).cooldown_seconds.AsInt;
-			eventBus.AddListener<StickyChannel.ProviderRequestAsync<UserManager>>(this, e => userManager = e.instance);
 			eventBus.AddListener<TournamentChannel.SetCooldownStartTime>(this, e => SetCooldownStartTime(e.startTime));
 			eventBus.AddListener<GameChannel.StartGame>(this, e =>
 			{
@@ -102,11 +108,6 @@ namespace AlraVex
 		public bool IsInTournamentRound()
 		{
 			return practiceGame == null && currentTournament != null;
-		}
-
-		public Player GetLocalPlayer()
-		{
-			return userManager.userPlayer;
 		}
 
 		public bool WasPracticePlayed()

@@ -11,7 +11,6 @@ namespace Jalbelio.SinglePlayer
 	/// </summary>
 	public class SinglePlayerTournamentManager : BaseTournamentManager
 	{
-		UserManager userManager;
 		SinglePlayerStatsManager stats;
 		ShuffleModel shuffle = new ShuffleModel();
 		int roundsPlayed;
@@ -19,16 +18,10 @@ namespace Jalbelio.SinglePlayer
 
 		public SinglePlayerTournamentManager()
 		{
-			eventBus.AddListener<StickyChannel.ProviderRequestAsync<UserManager>>(this, e => userManager = e.instance);
 			eventBus.AddListener<StickyChannel.ProviderRequestAsync<StatsManager>>(this, e => stats = e.instance as SinglePlayerStatsManager);
 			eventBus.AddListener<GameChannel.StartGame>(this, AtStartGame);
 			eventBus.AddListener<GameChannel.NewGameSinglePlayerPressed>(this, AtNewGame);
 			Announce();
-		}
-
-		public Player GetLocalPlayer()
-		{
-			return userManager.userPlayer;
 		}
 
 		/// <summary>
