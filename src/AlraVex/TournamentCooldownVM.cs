@@ -1,6 +1,7 @@
 using Jalbelio.Events;
 using Jalbelio.Modals;
 using Jalbelio.Navigation;
+using Jalbelio.SinglePlayer;
 using UnityEngine.UI;
 
 namespace AlraVex
@@ -34,7 +35,7 @@ namespace AlraVex
 		void UpdateTime()
 		{
 			int left = tm.GetCooldownSecondsRemained();
-			timeText.text = left / 60 + ":" + (left % 60).ToString("00");
+			timeText.text = SinglePlayerStatsManager.SecondsToNiceTime(left);
 			if (left == 0)
 			{
 				GoOn();
