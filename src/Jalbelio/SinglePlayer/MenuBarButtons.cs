@@ -38,6 +38,7 @@ namespace Jalbelio.SinglePlayer
 	{
 		PlayerGameData gameData;
 		Text text;
+		int shownSeconds = -1;
 
 		public void AttachToBoard(SolitaireBoardModel board)
 		{
@@ -49,7 +50,12 @@ namespace Jalbelio.SinglePlayer
 		{
 			if (gameData != null)
 			{
-				text.text = SinglePlayerStatsManager.SecondsToNiceTime(gameData.boardTimer == null ? 0 : gameData.boardTimer.GetTimerInSeconds());
+				int seconds = gameData.boardTimer == null ? 0 : gameData.boardTimer.GetTimerInSeconds();
+				if (seconds != shownSeconds)
+				{
+					shownSeconds = seconds;
+					text.text = SinglePlayerStatsManager.SecondsToNiceTime(seconds);
+				}
 			}
 		}
 	}
