@@ -11,7 +11,7 @@ namespace Jalbelio.Navigation
 	/// Navigation node for the match screen. It loads the pooled and required resources, opens the
 	/// pre-game ribbon and routes the player on when the game ends.
 	/// </summary>
-	public class GameVersusNode : GameNode
+	public class GameVersusNode : Node
 	{
 		protected VersusTournamentManager tm;
 
