@@ -17,8 +17,16 @@ public class TournamentLorroVel : LorroVel
 
 	public override void AtStartApp()
 	{
+		CreateManagers();
+		EventBus.Instance.Publish(new StickyChannel.ProviderRequestAsync<IFtueStorage>(new FtueStorageDefaultMobile()));
+	}
+
+	/// <summary>
+	/// The statistics and the tournament manager, made before the FTUE storage is announced.
+	/// </summary>
+	protected virtual void CreateManagers()
+	{
 		statsManager = new AlraVex.StatsManager();
 		tournamentManager = new AlraVex.TournamentManager();
-		EventBus.Instance.Publish(new StickyChannel.ProviderRequestAsync<IFtueStorage>(new FtueStorageDefaultMobile()));
 	}
 }

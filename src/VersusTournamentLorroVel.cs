@@ -1,6 +1,4 @@
 using System;
-using Jalbelio.Events;
-using Jalbelio.Framework.FTUE;
 
 /// <summary>
 /// The tournament game of the versus build: its tournaments are played as versus matches.
@@ -10,9 +8,8 @@ public class VersusTournamentLorroVel : TournamentLorroVel
 {
 	Jalbelio.VersusSolitaire.VersusTournamentManager versusTournamentManager;
 
-	public override void AtStartApp()
+	protected override void CreateManagers()
 	{
 		versusTournamentManager = new Jalbelio.VersusSolitaire.VersusTournamentManager();
-		EventBus.Instance.Publish(new StickyChannel.ProviderRequestAsync<IFtueStorage>(new FtueStorageDefaultMobile()));
 	}
 }
