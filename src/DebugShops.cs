@@ -8,7 +8,6 @@ using CrossPromo;
 using MHIAP;
 using AlraVex;
 using Jalbelio.Base;
-using Jalbelio.InGamePurchase;
 
 public class DebugShops : MHBehaviour
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using Jalbelio;
 using Jalbelio.Navigation;
 using Jalbelio.Events;
-using Jalbelio.InGamePurchase;
 using static Jalbelio.Navigation.Manager;
 using MHIAP;
 using CrossPromo;

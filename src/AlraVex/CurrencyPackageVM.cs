@@ -4,7 +4,6 @@ using Jalbelio;
 using MHIAP;
 using Jalbelio.Events;
 using Jalbelio.Base;
-using Jalbelio.InGamePurchase;
 using System;
 using System.Collections.Generic;
 using Jalbelio.MHResources;
