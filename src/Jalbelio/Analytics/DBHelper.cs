@@ -27,24 +27,6 @@ namespace Jalbelio.Analytics
         }
 
         /// <summary>
-        /// Stores the version of a table and returns the one stored before (0 for a new table).
-        /// </summary>
-        public int SetTableVersion(string table, int version)
-        {
-            Execute("CREATE TABLE IF NOT EXISTS DBTableVersion (Name TEXT PRIMARY KEY, Version INTEGER)");
-            object oldVersion;
-            using (SqliteCommand command = Command("SELECT Version FROM DBTableVersion WHERE Name = @p0", table))
-            {
-                oldVersion = command.ExecuteScalar();
-            }
-            using (SqliteCommand command = Command("INSERT OR REPLACE INTO DBTableVersion (Name, Version) VALUES (@p0, @p1)", table, version))
-            {
-                command.ExecuteNonQuery();
-            }
-            return oldVersion == null ? 0 : Convert.ToInt32(oldVersion);
-        }
-
-        /// <summary>
         /// Inserts the rows in one transaction; their Id is given by the table.
         /// </summary>
         public int InsertAll<T>(List<T> items) where T : DBSchemaBase

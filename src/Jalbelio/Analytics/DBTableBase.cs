@@ -1,8 +1,7 @@
 namespace Jalbelio.Analytics
 {
     /// <summary>
-    /// A table of the database: its stored version is brought to GetVersion, and AtUpdate runs when
-    /// an older version was stored.
+    /// A table of the database, reached through its DBHelper.
     /// </summary>
     public abstract class DBTableBase
     {
@@ -11,11 +10,6 @@ namespace Jalbelio.Analytics
         public DBTableBase(DBHelper dbHelper)
         {
             this.dbHelper = dbHelper;
-            int oldVersion = dbHelper.SetTableVersion(GetTableName(), GetVersion());
-            if (oldVersion > 0 && oldVersion < GetVersion())
-            {
-                AtUpdate(oldVersion);
-            }
         }
 
         public abstract int GetVersion();
