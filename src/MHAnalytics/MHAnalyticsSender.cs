@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text.Json;
 using Jalbelio.Analytics;
 using Jalbelio.Base;
-using Jalbelio.Events;
 using Jalbelio.Events.TrackingChannel;
 using UnityEngine;
 
@@ -43,7 +42,6 @@ namespace MHAnalytics
                 storage = new MHAnalyticsTableMemory();
             }
             storage.ResetQueuedEvents();
-            eventBus.Publish(new DBChannel.InitDone());
             eventBus.AddListener<LogEvent>(this, AtLoggedEvent);
         }
 
