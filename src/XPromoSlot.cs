@@ -53,16 +53,24 @@ public class XPromoSlot : MHBehaviour
         }
     }
 
+    /// <summary>
+    /// Sends each pooled piece of the drawn view back to the pool on its own, nested ones too.
+    /// </summary>
+    public void ReleaseView()
+    {
+        if (attacher != null)
+        {
+            attacher.Release();
+        }
+    }
+
     void AtDetachPrefab(SlotChannel.DetachPrefab e)
     {
         if (e.slotName != labels[0])
         {
             return;
         }
-        if (attacher != null)
-        {
-            attacher.Release();
-        }
+        ReleaseView();
         foreach (Transform child in transform)
         {
             PoolManager.ReleaseObject(child.gameObject);

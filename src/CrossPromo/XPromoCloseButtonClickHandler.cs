@@ -27,6 +27,10 @@ namespace CrossPromo
 
 					if (slot != null)
 					{
+						// The view's pieces go back to the pool one by one first: emptying the slot
+						// sends back only its direct children, with the nested pieces inside them.
+						slot.ReleaseView();
+
 						// The first label is the one the slot was attached with, so it identifies
 						// which prefab to detach.
 						EventBus.Instance.Publish<DetachPrefab>(new DetachPrefab(slot.labels[0]));
