@@ -8,12 +8,12 @@ namespace Jalbelio.Framework.FTUE
     /// </summary>
     public class FtueModal : ModalListener
     {
-        FtueStorageDefaultMobile ftue;
+        IFtueStorage ftue;
 
         public override void AtModalAttach(ModalChannel.AtModalAttach e)
         {
             base.AtModalAttach(e);
-            eventBus.AddListener<StickyChannel.ProviderRequestAsync<IFtueStorage>>(this, ev => ftue = (FtueStorageDefaultMobile)ev.instance);
+            eventBus.AddListener<StickyChannel.ProviderRequestAsync<IFtueStorage>>(this, ev => ftue = ev.instance);
             myModalView.ShowCloseButton();
         }
 

@@ -8,5 +8,6 @@ namespace Jalbelio.Framework.FTUE
         bool HasFinished(string ftue);
         int GetStepFor(string ftue);
         void Reset(string ftue);
+        void Finish(string ftue, int lastStep);
     }
 }
