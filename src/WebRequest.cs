@@ -57,8 +57,7 @@ public class WebRequest
     public void Execute(string url, Dictionary<string, string> parameters, WebRequestCallback callback, Dictionary<string, string> headers)
     {
         HttpRequestMessage message = new HttpRequestMessage(HttpMethod.Post, url);
-        // Copied now: callers go on changing the dictionary they passed.
-        message.Content = new FormUrlEncodedContent(new Dictionary<string, string>(parameters));
+        message.Content = new FormUrlEncodedContent(parameters);
         Dictionary<string, string> allHeaders = new Dictionary<string, string>
         {
             { "client_session", MHSessionID.Get() },
