@@ -4,19 +4,17 @@ using System.Globalization;
 namespace Jalbelio.Framework.Modules
 {
     /// <summary>
-    /// A module setting: its key, the default from the code and the value the bundle gives.
+    /// A module setting: its key and its value, the default from the code until the bundle gives one.
     /// </summary>
     [Serializable]
     public class LorroVelProperty
     {
         public string key;
-        public object defaultValue;
         public object value;
 
         public LorroVelProperty(string key, object defaultValue)
         {
             this.key = key;
-            this.defaultValue = defaultValue;
             this.value = defaultValue;
         }
 
@@ -37,7 +35,7 @@ namespace Jalbelio.Framework.Modules
 
         public bool AsBool
         {
-            get { return value is string ? bool.Parse((string)value) : Convert.ToBoolean(value, CultureInfo.InvariantCulture); }
+            get { return Convert.ToBoolean(value, CultureInfo.InvariantCulture); }
         }
 
         public string[] AsStringArray(string[] separators)
