@@ -64,9 +64,10 @@ public class LorroVelBundle
                     throw new UnityException("Unknown module in bundle: " + module.Name);
                 }
                 LorroVel lorroVel = (LorroVel)Activator.CreateInstance(type);
+                List<LorroVelProperty> properties = Properties(lorroVel).ToList();
                 foreach (JsonProperty setting in module.Value.EnumerateObject())
                 {
-                    LorroVelProperty property = Properties(lorroVel).FirstOrDefault(p => p.key == setting.Name);
+                    LorroVelProperty property = properties.FirstOrDefault(p => p.key == setting.Name);
                     if (property == null)
                     {
                         throw new UnityException("Unknown property " + setting.Name + " of " + module.Name);
