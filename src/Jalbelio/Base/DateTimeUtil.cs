@@ -9,7 +9,7 @@ namespace Jalbelio.Base
     /// </summary>
     public static class DateTimeUtil
     {
-        static readonly long launchMillis = DateTimeOffset.UtcNow.ToUnixTimeSeconds() * 1000;
+        static readonly long launchMillis = (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - (long)Time.realtimeSinceStartup) * 1000;
 
         public static int GetUnixTimestamp()
         {
