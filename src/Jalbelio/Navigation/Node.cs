@@ -59,7 +59,6 @@ namespace Jalbelio.Navigation
         /// </summary>
         protected void AttachModalWithCallback(FeatureSkinElementSlugs slugs, MHScreen screen)
         {
-            this.screen = screen;
             GameObject content = ResourceLoader.GetSkinAsset<GameObject>(slugs);
             if (content == null)
             {
