@@ -138,7 +138,7 @@ namespace Jalbelio.Navigation
                     Report(step, false);
                     continue;
                 }
-                stack.Add(new Entry { screen = step.screen, node = node, args = args, next = new List<Step>(steps) });
+                stack.Add(new Entry { screen = step.screen, node = node, args = args, next = steps });
                 Preload(node.GetResourcePaths());
                 node.screen = step.screen;
                 node.Attach(step.screen, args);
