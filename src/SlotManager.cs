@@ -5,7 +5,7 @@ using Jalbelio.Navigation;
 using UnityEngine;
 
 /// <summary>
-/// On the UI root: finds slots (objects by name) under it and carries out SlotChannel's attaches,
+/// On the UI root: finds slots (objects by name) under it and puts SlotChannel's prefabs in them,
 /// each callback running before the publish returns. The containers of the screen types are slots
 /// too. Announced as a sticky provider.
 /// </summary>
@@ -22,7 +22,6 @@ public class SlotManager : MHBehaviour
     {
         eventBus.AddListener<SlotChannel.AttachPrefab>(this, e => Attach(FindSlot(e.slotName, e.parent), e.featureSlug, e.elementSlug, e.pooled, e.callback));
         eventBus.AddListener<SlotChannel.ForceAttachGameObject>(this, AtForceAttach);
-        eventBus.AddListener<SlotChannel.AttachGameObject>(this, AtAttachGameObject);
         eventBus.AddListener<SlotChannel.DetachPrefab>(this, AtDetachPrefab);
         eventBus.Publish(new StickyChannel.ProviderRequestAsync<SlotManager>(this));
     }
@@ -93,16 +92,6 @@ public class SlotManager : MHBehaviour
             slot.SetParent(container, false);
         }
         Attach(slot.gameObject, e.featureSlug, e.elementSlug, false, e.callback);
-    }
-
-    void AtAttachGameObject(SlotChannel.AttachGameObject e)
-    {
-        GameObject slot = FindSlotByName(e.slotName);
-        if (slot != null)
-        {
-            Put(e.insertable.gameObject, slot);
-            eventBus.Publish(new SlotChannel.AfterAttach(e.slotName));
-        }
     }
 
     void AtDetachPrefab(SlotChannel.DetachPrefab e)
