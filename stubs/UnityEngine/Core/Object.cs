@@ -46,13 +46,6 @@ namespace UnityEngine
             return instanceId;
         }
 
-        internal Object CloneShallow()
-        {
-            Object copy = (Object)MemberwiseClone();
-            copy.instanceId = nextInstanceId++;
-            return copy;
-        }
-
         internal static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.isDestroyed;

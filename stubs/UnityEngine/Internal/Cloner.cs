@@ -26,11 +26,7 @@ namespace UnityStandIn
         {
             if (Object.IsNull(original))
                 throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject source = original as GameObject;
-            if (source == null && original is Component comp)
-                source = comp.gameObject;
-            if (source == null)
-                return CloneAsset(original);
+            GameObject source = (GameObject)original;
 
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject clone = CloneTree(source, null, map);
@@ -40,28 +36,17 @@ namespace UnityStandIn
                     CopyFields(c, (Component)pair.Value, map);
 
             Transform t = clone.transform;
-            Transform st = source.transform;
-            t.localPosition = st.position;
-            t.localRotation = st.rotation;
-            t.localScale = st.localScale;
+            if (parent == null || worldPositionStays)
+            {
+                t.localPosition = source.transform.position;
+                t.localRotation = source.transform.rotation;
+            }
 
             Engine.AddToScene(clone);
             if (parent != null)
-            {
-                if (worldPositionStays)
-                {
-                    t.SetParent(parent, true);
-                }
-                else
-                {
-                    t.SetParent(parent, false);
-                    t.localPosition = st.localPosition;
-                    t.localRotation = st.localRotation;
-                    t.localScale = st.localScale;
-                }
-            }
+                t.SetParent(parent, worldPositionStays);
             Engine.ActivateNew(clone);
-            return original is Component ? (Object)map[original] : clone;
+            return clone;
         }
 
         static GameObject CloneTree(GameObject src, GameObject parentClone, Dictionary<object, object> map)
@@ -155,13 +140,6 @@ namespace UnityStandIn
             if (value is ICollection || value is IEnumerable && !(value is string) && type.Namespace != null && type.Namespace.StartsWith("System.Collections"))
                 return own;
             return value;
-        }
-
-        static Object CloneAsset(Object original)
-        {
-            Object copy = original.CloneShallow();
-            copy.name = original.name + "(Clone)";
-            return copy;
         }
     }
 }
