@@ -1,7 +1,6 @@
 // Part of the stand-in for Unity's engine, written for this project to run the game under .NET:
 // building prefab assets from "feature/element.prefab.json" files.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -208,16 +207,9 @@ namespace UnityStandIn
                     double d = v.ValueKind == JsonValueKind.String ? double.Parse(v.GetString(), CultureInfo.InvariantCulture) : v.GetDouble();
                     return System.Convert.ChangeType(d, t, CultureInfo.InvariantCulture);
                 }
-                if (t == typeof(Vector2) || t == typeof(Vector3) || t == typeof(Vector4) || t == typeof(Quaternion) || t == typeof(Rect))
-                    return Vector(v, t);
-                if (t == typeof(Color))
-                {
-                    Color color;
-                    if (v.ValueKind == JsonValueKind.String && ColorUtility.TryParseHtmlString(v.GetString(), out color))
-                        return color;
-                    Vector4 c = (Vector4)Vector(v, typeof(Vector4));
-                    return new Color(c.x, c.y, c.z, v.ValueKind == JsonValueKind.Array && v.GetArrayLength() == 3 ? 1f : c.w);
-                }
+                Color color;
+                if (t == typeof(Color) && v.ValueKind == JsonValueKind.String && ColorUtility.TryParseHtmlString(v.GetString(), out color))
+                    return color;
                 if (typeof(Object).IsAssignableFrom(t) || t.IsInterface)
                     return Reference(v, t, root, holder, field);
                 if (t.IsArray)
@@ -228,13 +220,6 @@ namespace UnityStandIn
                     for (int i = 0; i < items.Count; i++)
                         array.SetValue(items[i], i);
                     return array;
-                }
-                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-                {
-                    IList list = (IList)Activator.CreateInstance(t);
-                    foreach (object item in Items(v, t.GetGenericArguments()[0], root, holder, field))
-                        list.Add(item);
-                    return list;
                 }
                 if (v.ValueKind == JsonValueKind.Object)
                 {
@@ -267,38 +252,6 @@ namespace UnityStandIn
                     items.Add(o);
             }
             return items;
-        }
-
-        static object Vector(JsonElement v, Type t)
-        {
-            float[] n = new float[4];
-            string[] names = t == typeof(Rect) ? new[] { "x", "y", "width", "height" } : new[] { "x", "y", "z", "w" };
-            if (v.ValueKind == JsonValueKind.Array)
-            {
-                int i = 0;
-                foreach (JsonElement e in v.EnumerateArray())
-                    if (i < 4)
-                        n[i++] = (float)e.GetDouble();
-            }
-            else if (v.ValueKind == JsonValueKind.Object)
-            {
-                for (int i = 0; i < 4; i++)
-                {
-                    JsonElement e;
-                    if (v.TryGetProperty(names[i], out e) || (t == typeof(Vector4) && v.TryGetProperty("rgba"[i].ToString(), out e)))
-                        n[i] = (float)e.GetDouble();
-                }
-            }
-            else
-            {
-                throw new FormatException("an array or an object is expected");
-            }
-            if (t == typeof(Vector2)) return new Vector2(n[0], n[1]);
-            if (t == typeof(Vector3)) return new Vector3(n[0], n[1], n[2]);
-            if (t == typeof(Rect)) return new Rect(n[0], n[1], n[2], n[3]);
-            if (t == typeof(Quaternion))
-                return v.ValueKind == JsonValueKind.Array && v.GetArrayLength() == 3 ? Quaternion.Euler(n[0], n[1], n[2]) : new Quaternion(n[0], n[1], n[2], n[3]);
-            return new Vector4(n[0], n[1], n[2], n[3]);
         }
 
         static object Reference(JsonElement v, Type t, GameObject root, GameObject holder, string field)

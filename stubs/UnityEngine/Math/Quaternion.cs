@@ -5,7 +5,7 @@ using System.Globalization;
 namespace UnityEngine
 {
     /// <summary>
-    /// A rotation. Euler angles follow Unity's order: Z, then X, then Y (degrees).
+    /// A rotation.
     /// </summary>
     public struct Quaternion : IEquatable<Quaternion>
     {
@@ -17,22 +17,6 @@ namespace UnityEngine
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
-        public static Quaternion Euler(float x, float y, float z)
-        {
-            Quaternion qx = AngleAxis(x, Vector3.right);
-            Quaternion qy = AngleAxis(y, Vector3.up);
-            Quaternion qz = AngleAxis(z, Vector3.forward);
-            return qy * qx * qz;
-        }
-
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            Vector3 n = axis.normalized;
-            double half = angle * Math.PI / 360.0;
-            float s = (float)Math.Sin(half);
-            return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
-        }
 
         public static Quaternion Inverse(Quaternion q)
         {
