@@ -52,37 +52,11 @@ namespace UnityEngine.EventSystems
     }
 
     /// <summary>
-    /// current is the EventSystem enabled last. No raycasts are done.
+    /// current is whatever was last assigned to it (null unless set). No raycasts are done.
     /// </summary>
     public class EventSystem : UIBehaviour
     {
-        static readonly List<EventSystem> systems = new List<EventSystem>();
-
-        public static EventSystem current
-        {
-            get { return systems.Count > 0 ? systems[systems.Count - 1] : null; }
-            set
-            {
-                systems.Remove(value);
-                if (value != null)
-                    systems.Add(value);
-            }
-        }
-
-        protected virtual void OnEnable()
-        {
-            current = this;
-        }
-
-        protected virtual void OnDisable()
-        {
-            systems.Remove(this);
-        }
-
-        internal static void ClearAll()
-        {
-            systems.Clear();
-        }
+        public static EventSystem current { get; set; }
     }
 
     /// <summary>

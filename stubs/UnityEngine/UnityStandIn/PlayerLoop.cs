@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace UnityStandIn
 {
@@ -118,7 +117,6 @@ namespace UnityStandIn
             PrefabLoader.ClearCache();
             Resources.ClearCache();
             Debug.ForgetSettings();
-            EventSystem.ClearAll();
         }
     }
 
