@@ -27,18 +27,14 @@ namespace UnityEngine
             path = Normalize(path);
             Type type = systemTypeInstance ?? typeof(Object);
 
-            if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
+            if (type == typeof(GameObject))
             {
                 GameObject prefab = PrefabLoader.Load(path);
-                if (prefab != null)
-                    return typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : (Object)prefab;
-                if (type != typeof(Object))
-                {
+                if (prefab == null)
                     Debug.LogWarning("Resources.Load: no prefab '" + path + "' (looked for " + Path.Combine(PlayerLoop.ResourcesRoot, path + ".prefab.json") + ")");
-                    return null;
-                }
+                return prefab;
             }
-            if (typeof(TextAsset).IsAssignableFrom(type) || type == typeof(Object))
+            if (typeof(TextAsset).IsAssignableFrom(type))
                 return LoadText(path);
             return Placeholder(path, type);
         }
