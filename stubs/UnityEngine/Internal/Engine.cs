@@ -147,10 +147,7 @@ namespace UnityStandIn
                 return;
             if (mb.enabledFlag)
             {
-                if (!mb.awakeCalled)
-                    Awaken(mb);
-                else if (!mb.enableCalled)
-                    Enable(mb);
+                Awaken(mb);
             }
             else if (mb.enableCalled)
             {
