@@ -43,21 +43,13 @@ namespace UnityStandIn
         }
 
         /// <summary>
-        /// After Update: resumes every coroutine whose wait is over (not those waiting for the end of
-        /// the frame).
+        /// Resumes every coroutine whose wait is over: after Update those not waiting for the end of
+        /// the frame, at the end of the frame those that are.
         /// </summary>
-        internal static void ResumeFrame()
+        internal static void Resume(bool endOfFramePhase)
         {
             foreach (Coroutine c in running.ToArray())
-                if (!c.finished && c.IsReady(false))
-                    c.Step();
-            running.RemoveAll(c => c.finished);
-        }
-
-        internal static void ResumeEndOfFrame()
-        {
-            foreach (Coroutine c in running.ToArray())
-                if (!c.finished && c.IsReady(true))
+                if (!c.finished && c.IsReady(endOfFramePhase))
                     c.Step();
             running.RemoveAll(c => c.finished);
         }

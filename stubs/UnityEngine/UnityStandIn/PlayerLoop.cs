@@ -45,14 +45,14 @@ namespace UnityStandIn
                 Engine.phase = FramePhase.Update;
                 Engine.RunUpdates("Update");
                 Engine.phase = FramePhase.Coroutines;
-                Coroutines.ResumeFrame();
+                Coroutines.Resume(false);
                 Invokes.Run();
                 Engine.phase = FramePhase.Tweens;
                 DG.Tweening.TweenManager.Update(Time.deltaTime);
                 Engine.phase = FramePhase.LateUpdate;
                 Engine.RunUpdates("LateUpdate");
                 Engine.phase = FramePhase.EndOfFrame;
-                Coroutines.ResumeEndOfFrame();
+                Coroutines.Resume(true);
                 Engine.phase = FramePhase.Destroy;
                 Engine.ProcessDestroys();
             }
