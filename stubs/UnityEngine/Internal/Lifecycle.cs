@@ -56,7 +56,7 @@ namespace UnityStandIn
         {
             MethodInfo m = null;
             if (value != null)
-                m = FindByNameOneArg(mb.GetType(), name, value.GetType());
+                m = Find(mb.GetType(), name, new[] { value.GetType() });
             if (m == null)
                 m = Find(mb.GetType(), name, Type.EmptyTypes);
             if (m == null)
@@ -65,22 +65,6 @@ namespace UnityStandIn
                 return null;
             }
             return Invoke(mb, m, m.GetParameters().Length == 0 ? null : new[] { value });
-        }
-
-        static MethodInfo FindByNameOneArg(Type type, string name, Type argType)
-        {
-            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
-            {
-                foreach (MethodInfo m in t.GetMethods(Declared))
-                {
-                    if (m.Name != name || m.IsGenericMethodDefinition)
-                        continue;
-                    ParameterInfo[] ps = m.GetParameters();
-                    if (ps.Length == 1 && ps[0].ParameterType.IsAssignableFrom(argType))
-                        return m;
-                }
-            }
-            return null;
         }
 
         internal static object Invoke(object target, MethodInfo m, object[] args)
