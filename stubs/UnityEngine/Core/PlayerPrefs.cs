@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Key/value settings kept in memory and in the JSON file PlayerPrefs.json under
-    /// Application.persistentDataPath (written on every change and on Save).
+    /// Application.persistentDataPath (written on Save; the Set methods change memory only).
     /// </summary>
     public static class PlayerPrefs
     {
@@ -75,19 +75,11 @@ namespace UnityEngine
                     strings[kv.Key] = (string)kv.Value;
             }
             var doc = new Dictionary<string, object> { { "ints", ints }, { "strings", strings } };
-            string file = FilePath;
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, JsonSerializer.Serialize(doc, new JsonSerializerOptions { WriteIndented = true }));
+            File.WriteAllText(loadedFrom, JsonSerializer.Serialize(doc, new JsonSerializerOptions { WriteIndented = true }));
         }
 
-        static void Set(string key, object value)
-        {
-            Values[key] = value;
-            Save();
-        }
-
-        public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetString(string key, string value) { Set(key, value ?? ""); }
+        public static void SetInt(string key, int value) { Values[key] = value; }
+        public static void SetString(string key, string value) { Values[key] = value ?? ""; }
 
         public static int GetInt(string key)
         {
