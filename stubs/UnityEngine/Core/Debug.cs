@@ -86,7 +86,5 @@ namespace UnityEngine
             }
             Write("EXCEPTION: " + exception.GetType().FullName + ": " + exception.Message + where);
         }
-
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
     }
 }

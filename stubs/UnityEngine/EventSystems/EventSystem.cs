@@ -118,15 +118,10 @@ namespace UnityEngine.EventSystems
             return handlerObject;
         }
 
-        public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler
-        {
-            return Handlers<T>(go).Count > 0;
-        }
-
         public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
         {
             for (Transform t = root == null ? null : root.transform; t != null; t = t.parent)
-                if (CanHandleEvent<T>(t.gameObject))
+                if (Handlers<T>(t.gameObject).Count > 0)
                     return t.gameObject;
             return null;
         }

@@ -126,7 +126,7 @@ namespace UnityEngine
                 }
                 catch (Exception e)
                 {
-                    Debug.LogException(e, owner);
+                    Debug.LogException(e);
                     Finish();
                     return;
                 }

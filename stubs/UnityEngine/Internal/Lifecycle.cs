@@ -75,7 +75,7 @@ namespace UnityStandIn
             }
             catch (TargetInvocationException e)
             {
-                Debug.LogException(e.InnerException ?? e, target as UnityEngine.Object);
+                Debug.LogException(e.InnerException ?? e);
                 return null;
             }
         }

@@ -102,7 +102,7 @@ namespace UnityStandIn
                     }
                     Component c = null;
                     foreach (Component existing in go.components)
-                        if (existing.GetType() == type || (typeof(Transform).IsAssignableFrom(type) && existing is Transform))
+                        if (existing.GetType() == type)
                             c = existing;
                     if (c == null)
                         c = Engine.AddComponent(go, type);
