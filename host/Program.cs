@@ -85,15 +85,14 @@ namespace Host
         static void Run(float seconds)
         {
             Stopwatch clock = Stopwatch.StartNew();
-            for (int frame = 1; frame <= (int)Math.Ceiling(seconds / PlayerLoop.FrameSeconds - 1e-4); frame++)
+            PlayerLoop.Run(seconds, frame =>
             {
-                PlayerLoop.Tick(PlayerLoop.FrameSeconds);
                 int ahead = (int)(frame * PlayerLoop.FrameSeconds * 1000 - clock.ElapsedMilliseconds);
                 if (ahead > 0)
                 {
                     Thread.Sleep(ahead);
                 }
-            }
+            });
         }
 
         static GameObject Find(string path)

@@ -64,13 +64,17 @@ namespace UnityStandIn
         }
 
         /// <summary>
-        /// Ticks frames of 1/30 s until at least that much simulated time has passed.
+        /// Ticks frames of 1/30 s until at least that much simulated time has passed; afterFrame, if
+        /// given, gets each frame's number (from 1) after its Tick.
         /// </summary>
-        public static void Run(float seconds)
+        public static void Run(float seconds, Action<int> afterFrame = null)
         {
             int frames = (int)Math.Ceiling(seconds / FrameSeconds - 1e-4);
-            for (int i = 0; i < frames; i++)
+            for (int i = 1; i <= frames; i++)
+            {
                 Tick(FrameSeconds);
+                afterFrame?.Invoke(i);
+            }
         }
 
         /// <summary>
