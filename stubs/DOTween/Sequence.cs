@@ -15,13 +15,11 @@ namespace DG.Tweening
             internal float time;
             internal Tween tween;
             internal TweenCallback callback;
-            internal int order;
         }
 
         readonly List<Item> items = new List<Item>();
         float lastPosition = -1f;
         int lastLoop;
-        int nextOrder;
 
         internal void Add(float time, Tween tween, TweenCallback callback)
         {
@@ -38,7 +36,10 @@ namespace DG.Tweening
                 if (tween.loops < 0)
                     tween.loops = 1;
             }
-            items.Add(new Item { time = time, tween = tween, callback = callback, order = nextOrder++ });
+            int index = items.Count;
+            while (index > 0 && items[index - 1].time > time)
+                index--;
+            items.Insert(index, new Item { time = time, tween = tween, callback = callback });
             if (tween != null)
                 duration = Math.Max(duration, time + tween.delay + tween.FullDuration);
             else
@@ -89,7 +90,6 @@ namespace DG.Tweening
             }
             bool forward = pos >= lastPosition;
             List<Item> ordered = new List<Item>(items);
-            ordered.Sort((a, b) => a.time != b.time ? a.time.CompareTo(b.time) : a.order.CompareTo(b.order));
             if (!forward)
                 ordered.Reverse();
             float previous = lastPosition;
