@@ -1,5 +1,5 @@
 // Stand-in for the game's manager over the Facebook Audience Network SDK, written for this project:
-// there is never an ad to show, so a shown interstitial fails to load.
+// nothing provides one here, and there is never an ad to show.
 using System;
 using UnityEngine;
 
@@ -7,21 +7,14 @@ namespace Jalbelio.FAN
 {
     public class FANManager
     {
-        EventHandler onFailedToLoad;
-
         public bool AddInterstitialCallbacks(EventHandler onLoaded, EventHandler onFailedToLoad, EventHandler onOpening, EventHandler onClosed, EventHandler onLeavingApp)
         {
-            this.onFailedToLoad = onFailedToLoad;
             return true;
         }
 
         public void ShowInterstitial(GameObject adHolder)
         {
             Debug.Log("FAN: no interstitial to show");
-            if (onFailedToLoad != null)
-            {
-                onFailedToLoad(this, EventArgs.Empty);
-            }
         }
     }
 }
