@@ -26,9 +26,7 @@ namespace DG.Tweening.Core
 
         protected virtual void OnDestroy()
         {
-            if (tween != null && tween.IsActive())
-                tween.Kill();
-            tween = null;
+            DOKill();
         }
 
         /// <summary>
@@ -36,33 +34,32 @@ namespace DG.Tweening.Core
         /// </summary>
         public void CreateTween()
         {
-            if (tween != null && tween.IsActive())
-                tween.Kill();
+            CreateTween(autoPlay);
+        }
+
+        void CreateTween(bool play)
+        {
+            tween.Kill();
             float progress = 0f;
             tween = DOTween.To(() => progress, v => progress = v, 1f, duration)
                 .SetTarget(gameObject)
                 .OnComplete(() => onComplete.Invoke());
             if (!string.IsNullOrEmpty(id))
                 tween.SetId(id);
-            if (!autoPlay)
+            if (!play)
                 tween.Pause();
         }
 
         protected Tween Live()
         {
-            if (tween == null || !tween.IsActive())
-            {
-                bool play = autoPlay;
-                autoPlay = false;
-                CreateTween();
-                autoPlay = play;
-            }
+            if (!tween.IsActive())
+                CreateTween(false);
             return tween;
         }
 
         public virtual void DORestart() { DORestart(false); }
         public virtual void DORestart(bool fromHere) { Live().Restart(); }
-        public virtual void DOKill() { if (tween != null) tween.Kill(); tween = null; }
+        public virtual void DOKill() { tween.Kill(); tween = null; }
     }
 }
 
