@@ -8,7 +8,8 @@ namespace SimpleJSON
 {
     /// <summary>
     /// A parsed JSON value. Indexing a missing key gives a node that equals null, as JSON null does;
-    /// it reads as null, 0 and false. AsArray is null unless the value is an array.
+    /// it reads as null, 0 and false. AsArray is null unless the value is an array; enumerating gives an
+    /// array's items (nothing for another value).
     /// </summary>
     public class JSONNode : IEnumerable<JSONNode>
     {
@@ -92,13 +93,6 @@ namespace SimpleJSON
                 foreach (JsonElement item in element.EnumerateArray())
                 {
                     yield return new JSONNode(item, true);
-                }
-            }
-            else if (exists && element.ValueKind == JsonValueKind.Object)
-            {
-                foreach (JsonProperty property in element.EnumerateObject())
-                {
-                    yield return new JSONNode(property.Value, true);
                 }
             }
         }
