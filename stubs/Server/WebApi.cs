@@ -104,7 +104,8 @@ namespace Server
                 form.Add(HttpUtility.ParseQueryString(reader.ReadToEnd()));
             }
             string session = context.Request.Headers["client_session"];
-            string[] path = context.Request.Url.AbsolutePath.Trim('/').Split('/');
+            string route = context.Request.Url.AbsolutePath.Trim('/');
+            string[] path = route.Split('/');
             int status = 200;
             object reply;
             lock (gate)
@@ -114,32 +115,36 @@ namespace Server
                     status = 400;
                     reply = new { status = "error", message = "client_session header and game parameter needed" };
                 }
-                else if (path.Length == 3 && path[0] == "leaderboard" && path[1] == "v1" && path[2] == "UserData")
-                {
-                    UpdateUser(GetUser(form["game"], session), form);
-                    reply = new { status = "ok" };
-                }
-                else if (path.Length == 3 && path[0] == "leaderboard" && path[1] == "v1" && path[2] == "DeleteUser")
-                {
-                    DeleteUser(form["game"], session);
-                    reply = new { status = "ok" };
-                }
-                else if (path.Length == 3 && path[0] == "leaderboard" && path[1] == "v1" && path[2] == "Ranks")
-                {
-                    reply = Ranks(form, session);
-                }
-                else if (path.Length == 3 && path[0] == "analytics" && path[1] == "v1" && path[2] == "Events")
-                {
-                    reply = new { status = "ok" };
-                }
-                else if (path.Length == 3 && path[1] == "v1" && path[2] == "AbTests")
-                {
-                    reply = AbTests(form, session);
-                }
                 else
                 {
-                    status = 404;
-                    reply = new { status = "error", message = "unknown path " + context.Request.Url.AbsolutePath };
+                    switch (route)
+                    {
+                        case "leaderboard/v1/UserData":
+                            UpdateUser(GetUser(form["game"], session), form);
+                            reply = new { status = "ok" };
+                            break;
+                        case "leaderboard/v1/DeleteUser":
+                            DeleteUser(form["game"], session);
+                            reply = new { status = "ok" };
+                            break;
+                        case "leaderboard/v1/Ranks":
+                            reply = Ranks(form, session);
+                            break;
+                        case "analytics/v1/Events":
+                            reply = new { status = "ok" };
+                            break;
+                        default:
+                            if (path.Length == 3 && path[1] == "v1" && path[2] == "AbTests")
+                            {
+                                reply = AbTests(form, session);
+                            }
+                            else
+                            {
+                                status = 404;
+                                reply = new { status = "error", message = "unknown path " + context.Request.Url.AbsolutePath };
+                            }
+                            break;
+                    }
                 }
             }
             Console.WriteLine(context.Request.Url.AbsolutePath + " " + session + " -> " + status);
@@ -150,15 +155,20 @@ namespace Server
             context.Response.Close();
         }
 
+        static T GetOrAdd<T>(Dictionary<string, T> dictionary, string key) where T : new()
+        {
+            T value;
+            if (!dictionary.TryGetValue(key, out value))
+            {
+                value = new T();
+                dictionary[key] = value;
+            }
+            return value;
+        }
+
         User GetUser(string game, string session)
         {
-            User user;
-            if (!users.TryGetValue(game + "|" + session, out user))
-            {
-                user = new User();
-                users[game + "|" + session] = user;
-            }
-            return user;
+            return GetOrAdd(users, game + "|" + session);
         }
 
         static void UpdateUser(User user, NameValueCollection form)
@@ -182,13 +192,7 @@ namespace Server
 
         Dictionary<string, Score> Board(string game, string type, long week)
         {
-            Dictionary<string, Score> board;
-            if (!boards.TryGetValue(game + "|" + type + "|" + week, out board))
-            {
-                board = new Dictionary<string, Score>();
-                boards[game + "|" + type + "|" + week] = board;
-            }
-            return board;
+            return GetOrAdd(boards, game + "|" + type + "|" + week);
         }
 
         /// <summary> Users with points, most first; on equal points the one who got there first. </summary>
@@ -218,12 +222,7 @@ namespace Server
             Dictionary<string, Score> board = Board(game, type, week);
             if (points > 0)
             {
-                Score score;
-                if (!board.TryGetValue(session, out score))
-                {
-                    score = new Score();
-                    board[session] = score;
-                }
+                Score score = GetOrAdd(board, session);
                 score.points += points;
                 score.reachedAt = ++scoreCount;
             }
