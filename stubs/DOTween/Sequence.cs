@@ -80,7 +80,7 @@ namespace DG.Tweening
         {
         }
 
-        internal override void Apply(float loopPosition, int loopIndex)
+        internal override void Apply(float loopPosition, int loopIndex, bool withCallbacks)
         {
             float pos = loopPosition;
             if (loopIndex != lastLoop)
@@ -100,7 +100,7 @@ namespace DG.Tweening
                     return;
                 if (item.callback != null)
                 {
-                    if (forward && applyingWithCallbacks && item.time > previous + Epsilon && item.time <= pos + Epsilon)
+                    if (forward && withCallbacks && item.time > previous + Epsilon && item.time <= pos + Epsilon)
                         Fire(item.callback);
                     continue;
                 }
@@ -112,7 +112,7 @@ namespace DG.Tweening
                     continue;
                 if (local < 0f && !forward && t.FullPosition <= 0f)
                     continue;
-                t.GotoPosition(local, forward && applyingWithCallbacks);
+                t.GotoPosition(local, forward && withCallbacks);
             }
         }
 

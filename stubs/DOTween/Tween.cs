@@ -29,7 +29,6 @@ namespace DG.Tweening
         internal Sequence sequenceParent;
 
         internal bool killed;
-        internal bool applyingWithCallbacks;
         internal bool isPlaying;
         internal bool isComplete;
         internal bool startupDone;
@@ -53,9 +52,10 @@ namespace DG.Tweening
         internal abstract void Startup();
 
         /// <summary>
-        /// Sets the tweened values for a position inside a loop.
+        /// Sets the tweened values for a position inside a loop (withCallbacks: callbacks crossed may
+        /// fire).
         /// </summary>
-        internal abstract void Apply(float loopPosition, int loopIndex);
+        internal abstract void Apply(float loopPosition, int loopIndex, bool withCallbacks);
 
         internal static void Fire(TweenCallback callback)
         {
@@ -101,7 +101,6 @@ namespace DG.Tweening
         {
             if (killed)
                 return;
-            applyingWithCallbacks = withCallbacks;
             if (!startupDone)
             {
                 startupDone = true;
@@ -126,10 +125,8 @@ namespace DG.Tweening
             float newPosition;
             if (duration <= 0f)
             {
-                newLoops = loops < 0 ? 1 : loops;
+                newLoops = loops < 0 ? previousLoops + 1 : loops;
                 newPosition = 0f;
-                if (loops < 0)
-                    newLoops = previousLoops + 1;
             }
             else
             {
@@ -152,7 +149,7 @@ namespace DG.Tweening
                 {
                     bool last = loops >= 0 && i == loops - 1;
                     if (i != previousLoops || position < duration || duration <= 0f)
-                        SafeApply(duration, i);
+                        SafeApply(duration, i, withCallbacks);
                     if (last)
                         break;
                     completedLoops = i + 1;
@@ -165,7 +162,7 @@ namespace DG.Tweening
             completedLoops = newLoops;
             position = newPosition;
             bool ended = loops >= 0 && completedLoops >= loops;
-            SafeApply(ended ? duration : position, ended ? Math.Max(0, loops - 1) : completedLoops);
+            SafeApply(ended ? duration : position, ended ? Math.Max(0, loops - 1) : completedLoops, withCallbacks);
 
             if (ended && forward && !isComplete)
             {
@@ -187,11 +184,11 @@ namespace DG.Tweening
             }
         }
 
-        void SafeApply(float loopPosition, int loopIndex)
+        void SafeApply(float loopPosition, int loopIndex, bool withCallbacks)
         {
             try
             {
-                Apply(loopPosition, loopIndex);
+                Apply(loopPosition, loopIndex, withCallbacks);
             }
             catch (Exception e)
             {
@@ -235,15 +232,10 @@ namespace DG.Tweening
                 return;
             isPlaying = false;
             isComplete = false;
-            if (startupDone)
-            {
-                completedLoops = 0;
-                position = 0f;
-                applyingWithCallbacks = false;
-                SafeApply(0f, 0);
-            }
             completedLoops = 0;
             position = 0f;
+            if (startupDone)
+                SafeApply(0f, 0, false);
             if (includeDelay)
                 elapsedDelay = 0f;
         }
@@ -318,7 +310,7 @@ namespace DG.Tweening
             startValue = getter();
         }
 
-        internal override void Apply(float loopPosition, int loopIndex)
+        internal override void Apply(float loopPosition, int loopIndex, bool withCallbacks)
         {
             if (target is UnityEngine.Object o && o == null)
             {
@@ -358,21 +350,14 @@ namespace DG.Tweening
                     t.DoKill(false);
                     continue;
                 }
-                try
-                {
-                    t.Advance(deltaTime);
-                }
-                catch (Exception e)
-                {
-                    UnityEngine.Debug.LogException(e);
-                }
+                t.Advance(deltaTime);
             }
-            tweens.RemoveAll(t => t.killed || t.sequenceParent != null);
+            tweens.RemoveAll(t => t.killed);
         }
 
         internal static List<Tween> Active()
         {
-            return tweens.FindAll(t => !t.killed && t.sequenceParent == null);
+            return tweens.FindAll(t => !t.killed);
         }
 
         internal static void Clear()
