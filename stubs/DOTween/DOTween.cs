@@ -24,13 +24,10 @@ namespace DG.Tweening
 
         public static Sequence Sequence()
         {
-            Sequence s = new Sequence();
-            s.isPlaying = true;
-            TweenManager.Add(s);
-            return s;
+            return Start(new Sequence());
         }
 
-        internal static Tweener Start<T>(ValueTweener<T> t)
+        internal static T Start<T>(T t) where T : Tween
         {
             t.isPlaying = true;
             TweenManager.Add(t);

@@ -3,7 +3,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, OutQuad }
+    public enum Ease { Linear, OutQuad }
     public enum LogBehaviour { Default }
 }
 

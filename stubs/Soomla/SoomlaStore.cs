@@ -38,7 +38,7 @@ namespace Soomla.Store
                         items.Add(market.MarketItem);
                     }
                 }
-                StoreEvents.Raise(StoreEvents.OnMarketItemsRefreshFinished, items);
+                StoreEvents.OnMarketItemsRefreshFinished?.Invoke(items);
             });
         }
     }
@@ -55,11 +55,11 @@ namespace Soomla.Store
             StoreEvents.Later(() =>
             {
                 if (pack == null)
-                    StoreEvents.Raise(StoreEvents.OnUnexpectedStoreError, "No market item " + itemId);
+                    StoreEvents.OnUnexpectedStoreError?.Invoke("No market item " + itemId);
                 else if (SoomlaStore.PaysForTest)
-                    StoreEvents.Raise(StoreEvents.OnMarketPurchase, pack);
+                    StoreEvents.OnMarketPurchase?.Invoke(pack);
                 else
-                    StoreEvents.Raise(StoreEvents.OnMarketPurchaseCancelled, pack);
+                    StoreEvents.OnMarketPurchaseCancelled?.Invoke(pack);
             });
         }
     }
@@ -81,12 +81,6 @@ namespace Soomla.Store
             if (instance == null)
                 instance = new GameObject("SoomlaStoreEvents").AddComponent<StoreEvents>();
             instance.StartCoroutine(NextFrame(answer));
-        }
-
-        internal static void Raise<T>(Action<T> handlers, T value)
-        {
-            if (handlers != null)
-                handlers(value);
         }
 
         static IEnumerator NextFrame(Action answer)
