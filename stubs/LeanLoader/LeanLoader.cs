@@ -62,7 +62,7 @@ public class LeanLoader : MonoBehaviour
         }
         if (download.Status != TaskStatus.RanToCompletion)
         {
-            options.onError?.Invoke(download.Exception.GetBaseException().Message);
+            options.onError?.Invoke(download.Exception?.GetBaseException().Message ?? "cancelled");
             yield break;
         }
         Texture2D texture = new Texture2D(2, 2);
