@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace UnityStandIn
 {
@@ -46,14 +45,14 @@ namespace UnityStandIn
                 Engine.phase = FramePhase.Update;
                 Engine.RunUpdates("Update");
                 Engine.phase = FramePhase.Coroutines;
-                Coroutines.ResumeFrame();
+                Coroutines.Resume(false);
                 Invokes.Run();
                 Engine.phase = FramePhase.Tweens;
                 DG.Tweening.TweenManager.Update(Time.deltaTime);
                 Engine.phase = FramePhase.LateUpdate;
                 Engine.RunUpdates("LateUpdate");
                 Engine.phase = FramePhase.EndOfFrame;
-                Coroutines.ResumeEndOfFrame();
+                Coroutines.Resume(true);
                 Engine.phase = FramePhase.Destroy;
                 Engine.ProcessDestroys();
             }
@@ -65,13 +64,17 @@ namespace UnityStandIn
         }
 
         /// <summary>
-        /// Ticks frames of 1/30 s until at least that much simulated time has passed.
+        /// Ticks frames of 1/30 s until at least that much simulated time has passed; afterFrame, if
+        /// given, gets each frame's number (from 1) after its Tick.
         /// </summary>
-        public static void Run(float seconds)
+        public static void Run(float seconds, Action<int> afterFrame = null)
         {
             int frames = (int)Math.Ceiling(seconds / FrameSeconds - 1e-4);
-            for (int i = 0; i < frames; i++)
+            for (int i = 1; i <= frames; i++)
+            {
                 Tick(FrameSeconds);
+                afterFrame?.Invoke(i);
+            }
         }
 
         /// <summary>
@@ -118,7 +121,6 @@ namespace UnityStandIn
             PrefabLoader.ClearCache();
             Resources.ClearCache();
             Debug.ForgetSettings();
-            EventSystem.ClearAll();
         }
     }
 
