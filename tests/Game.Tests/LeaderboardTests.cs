@@ -16,6 +16,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityStandIn;
 using Xunit;
+using static StartTests;
 
 /// <summary>
 /// The weekly leaderboard against the web API stand-in, started here on a free port that the
@@ -26,7 +27,6 @@ public class LeaderboardTests : IDisposable
     const long Week = Server.WebApi.WeekSeconds;
     /// <summary> A Monday 00:00 UTC: the start of a week of the stand-in. </summary>
     const long Monday = 4 * 86400 + 2900 * Week;
-    const string Modals = "RootScreenContainer/MainCanvasContainerOverlay/";
     static readonly HttpClient http = new HttpClient();
     static readonly Dictionary<string, UnityAction> debugActions = new Dictionary<string, UnityAction>();
 
@@ -139,12 +139,6 @@ public class LeaderboardTests : IDisposable
         return GameObject.Find(Modals + screen + "/Content/LeaderboardRanks/Elements").GetComponentsInChildren<LeaderboardRankRowViewModel>()
             .OrderBy(r => r.orderInModalAfterAnim)
             .Select(r => r.rankNumber.text + " " + r.playerName.text + " " + r.pointsNumber.text + (r.me.activeSelf ? " *" : "")).ToArray();
-    }
-
-    static void Tap(string path)
-    {
-        Pointer.Tap(GameObject.Find(path));
-        PlayerLoop.Run(1f);
     }
 
     static int PendingWins()

@@ -20,11 +20,6 @@ public class ShellTests
     const string Tree = Modals + "TournamentTreeScreen/Content/TournamentTree/";
     const string RateUs = Modals + "RateUsScreen/Content/RateUs/Panel/";
 
-    static string Text(string path)
-    {
-        return GameObject.Find(path).GetComponent<Text>().text;
-    }
-
     /// <summary>
     /// A player past the practice game starts a round from the main menu.
     /// </summary>

@@ -13,6 +13,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static StartTests;
 
 /// <summary>
 /// The shops as the game opens them, on the start flow with the shop screens:
@@ -56,7 +57,6 @@ public class ShopTests
         }
     }
 
-    const string Modals = "RootScreenContainer/MainCanvasContainerOverlay/";
     const string MainMenu = "RootScreenContainer/Container/MainMenuScreen/Content/MainMenuPrefab/";
 
     static readonly Dictionary<string, UnityAction> debugMenu = new Dictionary<string, UnityAction>();

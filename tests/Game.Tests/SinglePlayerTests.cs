@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static StartTests;
 
 /// <summary>
 /// The single-player build, started as the README says (the single_player bundle), and its
@@ -16,7 +17,6 @@ public class SinglePlayerTests
 {
     const string Game = "RootScreenContainer/Container/TournamentRoundScreen/Content/GameModalSinglePlayer/";
     const string MenuBar = Game + "menu_bar/MenuBarSinglePlayer/";
-    const string Modals = "RootScreenContainer/MainCanvasContainerOverlay/";
     const string Results = Modals + "GameResultsScreen/Content/GameResults/";
 
     SinglePlayerTournamentManager tm;
@@ -38,24 +38,6 @@ public class SinglePlayerTests
     SolitaireBoardModel Board()
     {
         return tm.GetLocalPlayer().gameData.board;
-    }
-
-    static GameObject Find(string path)
-    {
-        GameObject found = GameObject.Find(path);
-        Assert.True(found != null, "no " + path);
-        return found;
-    }
-
-    static void Tap(string path)
-    {
-        Pointer.Tap(Find(path));
-        PlayerLoop.Run(1f);
-    }
-
-    static string Text(string path)
-    {
-        return Find(path).GetComponent<Text>().text;
     }
 
     static string Layout(SolitaireBoardModel board)

@@ -5,6 +5,7 @@ using Jalbelio.Framework.FTUE;
 using Jalbelio.Navigation;
 using MHSplashScreenLoader;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
@@ -122,12 +123,22 @@ public class StartTests
         Tap(Modals + "NaggingScreen/CloseButton");
     }
 
+    public static GameObject Find(string path)
+    {
+        GameObject found = GameObject.Find(path);
+        Assert.True(found != null, "no " + path);
+        return found;
+    }
+
     public static void Tap(string path)
     {
-        GameObject target = GameObject.Find(path);
-        Assert.True(target != null, "no " + path);
-        Pointer.Tap(target);
+        Pointer.Tap(Find(path));
         PlayerLoop.Run(1f);
+    }
+
+    public static string Text(string path)
+    {
+        return Find(path).GetComponent<Text>().text;
     }
 
     public static void Back()

@@ -12,6 +12,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 using N = AlraVex.MHNavigationChannel;
+using static StartTests;
 
 /// <summary>
 /// The tournament against the computer, started as the host starts it, on the tournament part of
@@ -70,8 +71,6 @@ public class TournamentTests
         }
     }
 
-    const string Screens = "RootScreenContainer/Container/";
-    const string Modals = "RootScreenContainer/MainCanvasContainerOverlay/";
     const string Tree = Modals + "TournamentTreeScreen/Content/TournamentTree/";
     const string Round = Screens + "TournamentRoundScreen/Content/GameModalKlondike/";
     const string Results = Modals + "GameResultsScreen/Content/GameResults/";
@@ -100,19 +99,6 @@ public class TournamentTests
         EventBus.Instance.AddListener<TournamentChannel.CooldownFinished>(this, e => heard.Add("cooldown finished"));
         EventBus.Instance.AddListener<TournamentChannel.TournamentEnded>(this, e => heard.Add("ended, won " + e.userWon));
         EventBus.Instance.AddListener<TournamentChannel.TournamentOriginChanged>(this, e => heard.Add("origin " + e.origin));
-    }
-
-    internal static void Tap(string path)
-    {
-        GameObject target = GameObject.Find(path);
-        Assert.True(target != null, "no " + path);
-        Pointer.Tap(target);
-        PlayerLoop.Run(1f);
-    }
-
-    internal static string Text(string path)
-    {
-        return GameObject.Find(path).GetComponent<Text>().text;
     }
 
     internal static string Layout(SolitaireBoardModel board)
@@ -310,20 +296,17 @@ public class TournamentTests
     {
         Start();
         Tap(Screens + "MainMenuScreen/Content/MainMenuPrefab/PlayButton");
-        Keyboard.Press(KeyCode.Escape);
-        PlayerLoop.Run(1f);
+        Back();
         Tap(Modals + "QuitMenuScreen/Content/QuitScreen/RibbonBackground/ContinueButton");
         Assert.Null(GameObject.Find(Modals + "QuitMenuScreen"));
         PlayRound();
-        Keyboard.Press(KeyCode.Escape);
-        PlayerLoop.Run(1f);
+        Back();
         Assert.True(GameObject.Find(Quit + "TournamentText").activeSelf);
         Tap(Quit + "ContinueButton");
         Assert.Null(GameObject.Find(Modals + "QuitScreen"));
         Assert.NotNull(GameObject.Find(Round));
 
-        Keyboard.Press(KeyCode.Escape);
-        PlayerLoop.Run(1f);
+        Back();
         Tap(Quit + "QuitButton");
         Assert.Contains("Forfeit", heard);
         Assert.True(tm.GetCooldownSecondsRemained() > 0);

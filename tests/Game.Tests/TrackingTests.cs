@@ -10,6 +10,7 @@ using MHIAP;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
+using static StartTests;
 
 /// <summary>
 /// The game's events reaching Google Analytics (the stand-in's hits) through the tracker, from
@@ -17,7 +18,6 @@ using Xunit;
 /// </summary>
 public class TrackingTests
 {
-    const string Modals = "RootScreenContainer/MainCanvasContainerOverlay/";
     const string Quit = Modals + "QuitScreen/Content/QuitScreen/RibbonBackground/";
 
     List<Player> players;
@@ -30,14 +30,6 @@ public class TrackingTests
     static GoogleAnalyticsV4.EventHit Hit(string category, string action)
     {
         return Object.FindObjectOfType<GoogleAnalyticsV4>().eventHits.Last(h => h.category == category && h.action == action);
-    }
-
-    static void Tap(string path)
-    {
-        GameObject target = GameObject.Find(path);
-        Assert.True(target != null, "no " + path);
-        Pointer.Tap(target);
-        PlayerLoop.Run(1f);
     }
 
     void Boot(bool keepPrefs = false)
@@ -103,11 +95,9 @@ public class TrackingTests
     public void TheQuitScreenItsClosingAndQuittingAreTrackedWithTheRound()
     {
         PlayRound();
-        Keyboard.Press(KeyCode.Escape);
-        PlayerLoop.Run(1f);
+        Back();
         Tap(Quit + "ContinueButton");
-        Keyboard.Press(KeyCode.Escape);
-        PlayerLoop.Run(1f);
+        Back();
         Tap(Quit + "QuitButton");
         Assert.Equal(new[] { "Game/Quit modal open/Round 1", "Game/Quit modal close/Round 1", "Game/Quit modal open/Round 1", "Game/Quit/Round 1", "Game/Forfeit/Round 1", "Quest/Condition/Foundation cards" },
             Hits().SkipWhile(h => h != "Game/Play/Round 1").Skip(1));

@@ -10,6 +10,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static StartTests;
 using static TournamentTests;
 
 /// <summary>
@@ -18,7 +19,6 @@ using static TournamentTests;
 /// </summary>
 public class VersusTests
 {
-    const string Modals = "RootScreenContainer/MainCanvasContainerOverlay/";
     const string Tree = Modals + "TournamentTreeScreen/Content/TournamentTree/";
     const string Match = "RootScreenContainer/Container/TournamentRoundScreen/Content/GameVersusModal/";
     const string Bottom = Match + "user_versus_bottom/user_bottom/";
@@ -178,8 +178,7 @@ public class VersusTests
         Assert.Null(GameObject.Find(Modals + "VersusPauseModalScreen"));
         Assert.True(GameObject.Find(Match).GetComponent<GameVersus>().gameIsRunning);
 
-        Keyboard.Press(KeyCode.Escape);
-        PlayerLoop.Run(1f);
+        Back();
         Assert.Equal("VersusPauseModalScreen", heard.Last());
         Tap(PauseRibbon + "readyTop");
         Tap(PauseRibbon + "readyBottom");

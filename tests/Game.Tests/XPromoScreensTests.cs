@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static StartTests;
 
 /// <summary>
 /// The promotion screens as the game opens them: the start flow's interstitial before the nagging
@@ -35,7 +36,6 @@ public class XPromoScreensTests
         }
     }
 
-    const string Modals = "RootScreenContainer/MainCanvasContainerOverlay/";
     const string Interstitial = Modals + "XPromoInterstitialScreen/";
 
     static void Start(Action setup = null)
@@ -46,12 +46,6 @@ public class XPromoScreensTests
         atSetup = setup;
         ConfigManager.ConfigMain.Screen_flow = typeof(XPromoFlow).AssemblyQualifiedName;
         Host.Boot.Start();
-    }
-
-    static void Tap(string path)
-    {
-        Pointer.Tap(GameObject.Find(path));
-        PlayerLoop.Run(1f);
     }
 
     static string Drawn(string slot)
