@@ -302,9 +302,7 @@ public class LeaderboardTests : IDisposable
         Assert.Equal(10, ldb.GetLastVersionRewardQuantity(LeaderboardTypes.Types.GLOBAL_WEEKLY));
 
         server.Stop();
-        foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
-            if (t.parent == null)
-                UnityEngine.Object.DestroyImmediate(t.gameObject);
+        EmptyTheScene();
         Boot(false);
         TickFor(0.5);
         Assert.Null(ldb.GetLatestRank(LeaderboardTypes.Types.GLOBAL_WEEKLY));

@@ -27,10 +27,7 @@ public class SinglePlayerTests
         {
             PlayerLoop.Reset();
         }
-        foreach (GameObject root in Object.FindObjectsOfType<GameObject>(true).Where(go => go.transform.parent == null).ToList())
-        {
-            Object.DestroyImmediate(root);
-        }
+        EmptyTheScene();
         Host.Boot.Start("single_player");
         EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<BaseTournamentManager>>(this, e => tm = (SinglePlayerTournamentManager)e.instance);
     }

@@ -89,9 +89,7 @@ public class StartTests
     {
         if (keepPrefs)
         {
-            foreach (GameObject go in Object.FindObjectsOfType<GameObject>(true))
-                if (go.transform.parent == null)
-                    Object.DestroyImmediate(go);
+            EmptyTheScene();
         }
         else
         {
@@ -111,6 +109,16 @@ public class StartTests
         {
             ConfigManager.ConfigMain.Default_screen_to_start = -1;
         }
+    }
+
+    /// <summary>
+    /// Destroys every root GameObject, inactive ones too; the prefs stay.
+    /// </summary>
+    internal static void EmptyTheScene()
+    {
+        foreach (GameObject go in Object.FindObjectsOfType<GameObject>(true))
+            if (go.transform.parent == null)
+                Object.DestroyImmediate(go);
     }
 
     /// <summary>

@@ -391,10 +391,7 @@ public class TournamentTests
         Assert.Equal(0, players[0].gameData.GetLevelTemporaryModifier());
         tm.GetLocalPlayer().SetLevel(level + 5);
 
-        foreach (Transform t in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).ToList())
-        {
-            Object.DestroyImmediate(t.gameObject);
-        }
+        EmptyTheScene();
         Start(keepPrefs: true);
         Assert.Equal(level + 5, tm.GetLocalPlayer().GetLevel(false));
     }

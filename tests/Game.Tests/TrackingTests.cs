@@ -68,10 +68,7 @@ public class TrackingTests
         Assert.True(Hit("Session", "Splash Screen").value > 0);
         Assert.Contains((string)MHPlayerPrefs.GetPref(PrefType.STRING, "referrer", ""), new[] { "test_ref_1", "test_ref_2" });
 
-        foreach (GameObject root in Object.FindObjectsOfType<GameObject>().Where(g => g.transform.parent == null))
-        {
-            Object.DestroyImmediate(root);
-        }
+        EmptyTheScene();
         Boot(keepPrefs: true);
         Assert.Contains("Session/Splash Screen/Splash Screen", Hits());
         Assert.DoesNotContain("Ftue/Register/new_uuid", Hits());
