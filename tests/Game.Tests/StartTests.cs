@@ -197,16 +197,6 @@ public class StartTests
     }
 
     [Fact]
-    public void TheFirstOpenIsTrackedOnceForTheSamePrefs()
-    {
-        Start();
-        Start(keepPrefs: true);
-
-        Assert.DoesNotContain("first open", heard);
-        Assert.Equal(1, (int)MHPlayerPrefs.GetPref(PrefType.INT, "FIRST_APP_OPEN_PREFS_KEY", 0));
-    }
-
-    [Fact]
     public void BackClosesTheTopModalOnceTheSplashHasFinishedOnePressPerHalfSecond()
     {
         Start(firstScreen: (int)MainScreen.TournamentWinModal);

@@ -72,6 +72,7 @@ public class TrackingTests
         Boot(keepPrefs: true);
         Assert.Contains("Session/Splash Screen/Splash Screen", Hits());
         Assert.DoesNotContain("Ftue/Register/new_uuid", Hits());
+        Assert.Equal(1, (int)MHPlayerPrefs.GetPref(PrefType.INT, "FIRST_APP_OPEN_PREFS_KEY", 0));
     }
 
     [Fact]
