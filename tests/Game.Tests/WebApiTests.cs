@@ -144,7 +144,7 @@ public class WebApiTests : IDisposable
     }
 
     [Fact]
-    public void AtStartTheGameAsksForItsSplitTestsKeepsTheirReferencesAndRefreshesThemAfterALongBackground()
+    public void TheSplitTestsAreRefreshedAtAResumeOnlyOnceTheirDataIsOlderThanTheInterval()
     {
         SplitTestsManager split = BootForSplitTests();
         SplitTestServerData first = split.GetCurrentData();
@@ -153,20 +153,13 @@ public class WebApiTests : IDisposable
         List<SplitTestServerData> updates = new List<SplitTestServerData>();
         EventBus.Instance.AddListener<SplitTestChannel.SplitTestDataUpdate>(this, e => updates.Add(e.data));
 
-        Background(20 * 60);
-        LeaderboardTests.TickUntil(() => updates.Count == 1);
-        Assert.Same(split.GetCurrentData(), updates[0]);
-        Assert.Equal(first.allReferences, updates[0].allReferences);
-    }
-
-    [Fact]
-    public void TheSplitTestsAreRefreshedAtAResumeOnlyOnceTheirDataIsOlderThanTheInterval()
-    {
-        SplitTestsManager split = BootForSplitTests();
         Background(15 * 60);
         Assert.False(split.requestInprogress);
         Background(60);
         Assert.True(split.requestInprogress);
         LeaderboardTests.TickUntil(() => !split.requestInprogress);
+        LeaderboardTests.TickUntil(() => updates.Count == 1);
+        Assert.Same(split.GetCurrentData(), updates[0]);
+        Assert.Equal(first.allReferences, updates[0].allReferences);
     }
 }
