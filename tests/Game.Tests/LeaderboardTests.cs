@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Threading;
 using AlraVex;
 using Jalbelio.Currencies;
@@ -22,7 +20,7 @@ using static StartTests;
 /// The weekly leaderboard against the web API stand-in, started here on a free port that the
 /// settings point at; the game boots as the host boots it, with the leaderboard screens in its flow.
 /// </summary>
-public class LeaderboardTests : IDisposable
+public class LeaderboardTests : WithWebApi
 {
     const long Week = Server.WebApi.WeekSeconds;
     /// <summary> A Monday 00:00 UTC: the start of a week of the stand-in. </summary>
@@ -30,8 +28,6 @@ public class LeaderboardTests : IDisposable
     static readonly HttpClient http = new HttpClient();
     static readonly Dictionary<string, UnityAction> debugActions = new Dictionary<string, UnityAction>();
 
-    readonly Server.WebApi server = new Server.WebApi();
-    readonly int port;
     readonly List<int> magicGiven = new List<int>();
     LeaderboardManager ldb;
 
@@ -51,22 +47,6 @@ public class LeaderboardTests : IDisposable
         {
             return new Dictionary<string, MHScreen[]> { { "ApplicationStartMetaScreen", new MHScreen[0] } };
         }
-    }
-
-    public LeaderboardTests()
-    {
-        PlayerLoop.Reset();
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        server.Start(port);
-        ConfigManager.ConfigUrls.Mhapi_base = "http://127.0.0.1:" + port;
-    }
-
-    public void Dispose()
-    {
-        server.Stop();
     }
 
     /// <summary>

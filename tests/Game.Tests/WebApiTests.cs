@@ -11,20 +11,18 @@ using UnityStandIn;
 using Xunit;
 
 /// <summary>
-/// The game's web client and its split tests against the web API stand-in, started here on a free
-/// port that the settings point at.
+/// Starts the web API stand-in for each test on a free port that the settings point at, and stops
+/// it after.
 /// </summary>
-public class WebApiTests : IDisposable
+public abstract class WithWebApi : IDisposable
 {
-    readonly Server.WebApi server = new Server.WebApi();
+    protected readonly Server.WebApi server = new Server.WebApi();
+    protected readonly int port;
 
-    public WebApiTests()
+    protected WithWebApi()
     {
         PlayerLoop.Reset();
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        port = FreePort();
         server.Start(port);
         ConfigManager.ConfigUrls.Mhapi_base = "http://127.0.0.1:" + port;
     }
@@ -33,6 +31,26 @@ public class WebApiTests : IDisposable
     {
         server.Stop();
     }
+
+    /// <summary>
+    /// A loopback port that nothing listens on.
+    /// </summary>
+    internal static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+}
+
+/// <summary>
+/// The game's web client and its split tests against the web API stand-in, started here on a free
+/// port that the settings point at.
+/// </summary>
+public class WebApiTests : WithWebApi
+{
 
     /// <summary>
     /// Executes the request, checks that nothing answers before a frame runs, then ticks frames
