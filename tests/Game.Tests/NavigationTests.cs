@@ -63,7 +63,6 @@ public class NavigationTests
     static IEventBus Setup()
     {
         log.Clear();
-        LorroVelBundle.Load(null);
         EventBus.Instance.ClearAllEventListeners();
         LorroVelBundle.Load(null);
         ConfigManager.ConfigMain.Screen_flow = typeof(RulesFlow).AssemblyQualifiedName;
