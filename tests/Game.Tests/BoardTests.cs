@@ -8,6 +8,11 @@ using Source = BoardChannel.MoveCardSource;
 
 public class BoardTests
 {
+    public BoardTests()
+    {
+        UnityStandIn.PlayerLoop.Reset();
+    }
+
     /// <summary>
     /// A player's board as a game screen builds it, dealt from the shuffle value.
     /// </summary>
@@ -25,11 +30,12 @@ public class BoardTests
     }
 
     /// <summary>
-    /// A dealt board with every card gathered face down on the draw pile, for placing by hand.
+    /// A dealt board (the one given, else a new one) with every card gathered face down on the draw
+    /// pile, for placing by hand.
     /// </summary>
-    static SolitaireBoardModel Empty()
+    internal static SolitaireBoardModel Empty(SolitaireBoardModel board = null)
     {
-        SolitaireBoardModel board = Dealt(1);
+        board = board ?? Dealt(1);
         foreach (Card card in board.cardModelToPileModel.Keys.ToList())
         {
             Put(board, board.pileDraw, card.Value, card.Suit, false);
@@ -47,14 +53,14 @@ public class BoardTests
         return card;
     }
 
-    static List<T> Record<T>(IEventBus bus)
+    internal static List<T> Record<T>(IEventBus bus)
     {
         List<T> events = new List<T>();
         bus.AddListener<T>(events, events.Add);
         return events;
     }
 
-    static string Layout(SolitaireBoardModel board)
+    internal static string Layout(SolitaireBoardModel board)
     {
         return string.Join("|", board.pilesTableau.Concat(new[] { board.pileDraw }).Select(p => string.Join(",", p.cards)));
     }
@@ -62,7 +68,6 @@ public class BoardTests
     [Fact]
     public void DealGivesSevenTableauPilesWithTheirTopUpAndTheRestOnTheDrawPile()
     {
-        UnityStandIn.PlayerLoop.Reset();
         Player player = new Player();
         SolitaireBoardModel board = new SolitaireBoardModel(42, player);
         player.gameData.board = board;
@@ -89,7 +94,6 @@ public class BoardTests
     [Fact]
     public void RulesAllowKlondikeMovesOnlyAndBlockCoveredCards()
     {
-        UnityStandIn.PlayerLoop.Reset();
         SolitaireBoardModel board = Empty();
         KlondikeRules rules = board.cardRules;
         CardPileModel[] t = board.pilesTableau;
@@ -137,7 +141,6 @@ public class BoardTests
     [Fact]
     public void DrawTurnsCardsOntoTheDiscardAndAResetAndItsUndoPutThemBack()
     {
-        UnityStandIn.PlayerLoop.Reset();
         SolitaireBoardModel board = Dealt(7);
         UndoManager undo = new UndoManager(board.player);
         List<Card> drawn = new List<Card>();
@@ -168,7 +171,6 @@ public class BoardTests
     [Fact]
     public void UndoPutsTheLastMoveBackWithinItsLimitedUsesAndNotPastAFoundation()
     {
-        UnityStandIn.PlayerLoop.Reset();
         SolitaireBoardModel board = Empty();
         CardPileModel[] t = board.pilesTableau;
         Card hidden = Put(board, t[0], CardValue.FIVE, CardSuit.CLUB, false);
@@ -205,7 +207,6 @@ public class BoardTests
     [Fact]
     public void ScoreIsAPointPerCardSentAndOneMoreForTheFirstToSendIt()
     {
-        UnityStandIn.PlayerLoop.Reset();
         SolitaireBoardModel first = Empty(), second = Empty();
         List<Player> players = new List<Player> { first.player, second.player };
         BonusManager bonus = new BonusManager();
@@ -230,7 +231,6 @@ public class BoardTests
     [Fact]
     public void AutoEndSendsFaceUpCardsHomeAndTheFinishedBoardEndsTheGame()
     {
-        UnityStandIn.PlayerLoop.Reset();
         SolitaireBoardModel board = Empty();
         BonusManager bonus = new BonusManager();
         bonus.Init(new List<Player> { board.player });
@@ -260,7 +260,6 @@ public class BoardTests
     [Fact]
     public void AStuckBoardOffersANewGameAndAStuckPlayerIsReportedToTheEndOfGame()
     {
-        UnityStandIn.PlayerLoop.Reset();
         SolitaireBoardModel board = Empty();
         CardValue[] downValues = { CardValue.ACE, CardValue.TWO, CardValue.THREE, CardValue.FOUR };
         int column = 0;

@@ -92,13 +92,6 @@ public class BoardViewTests
         PlayerLoop.Run(0.5f);
     }
 
-    static List<T> Record<T>(IEventBus bus)
-    {
-        List<T> events = new List<T>();
-        bus.AddListener<T>(events, events.Add);
-        return events;
-    }
-
     [Fact]
     public void TheBoardIsDealtOnScreenWithEachTableauTopFaceUp()
     {
@@ -220,7 +213,7 @@ public class BoardViewTests
     public void AutoEndSendsTheCardsHomeAndTheFinishedBoardEndsThePlayersGame()
     {
         Show(1, new DeckDealerTestTableau());
-        List<BoardChannel.UserFinishedGame> finished = Record<BoardChannel.UserFinishedGame>(board.endGameManagerBus);
+        List<BoardChannel.UserFinishedGame> finished = BoardTests.Record<BoardChannel.UserFinishedGame>(board.endGameManagerBus);
         EventBus.Instance.Publish(new GameChannel.StartGame(new List<Player> { board.player }, board.myBus, board.endGameManagerBus));
 
         for (int i = 0; i < 28; i++)
@@ -256,7 +249,7 @@ public class BoardViewTests
     {
         Show(3);
         GameObject button = view.transform.Find("slot_new_game/NewGameButton").gameObject;
-        List<BoardChannel.UserGotStuck> stuck = Record<BoardChannel.UserGotStuck>(board.endGameManagerBus);
+        List<BoardChannel.UserGotStuck> stuck = BoardTests.Record<BoardChannel.UserGotStuck>(board.endGameManagerBus);
         Assert.False(button.activeSelf);
 
         // What the board publishes once no move is left (BoardTests).

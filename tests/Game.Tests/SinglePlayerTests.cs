@@ -37,11 +37,6 @@ public class SinglePlayerTests
         return tm.GetLocalPlayer().gameData.board;
     }
 
-    static string Layout(SolitaireBoardModel board)
-    {
-        return string.Join("|", board.pilesTableau.Concat(new[] { board.pileDraw }).Select(p => string.Join(",", p.cards)));
-    }
-
     [Fact]
     public void AGameIsDealtAndTimedAndTheMenuBarGreyedUntilItStartsDealsNewGamesAndOpensTheSettings()
     {
@@ -58,7 +53,7 @@ public class SinglePlayerTests
         Tap(MenuBar + "NewGameMenu/slot_new_game/NewGameButton");
         SolitaireBoardModel second = Board();
         Assert.NotSame(first, second);
-        Assert.NotEqual(Layout(first), Layout(second));
+        Assert.NotEqual(BoardTests.Layout(first), BoardTests.Layout(second));
         Assert.Null(tm.GetGameResult());
         Assert.True(greyedAtStart);
         Assert.True(Find(MenuBar + "NewGameMenuButton").GetComponent<Button>().interactable);
@@ -66,7 +61,7 @@ public class SinglePlayerTests
 
         Tap(MenuBar + "NewGameMenuButton");
         Tap(MenuBar + "NewGameMenu/slot_replay/ReplayButton");
-        Assert.Equal(Layout(second), Layout(Board()));
+        Assert.Equal(BoardTests.Layout(second), BoardTests.Layout(Board()));
 
         Tap(MenuBar + "SettingsButton");
         Find(Modals + "SettingsScreen/Content/Settings");
@@ -80,14 +75,7 @@ public class SinglePlayerTests
         Tap(MenuBar + "NewGameMenuButton");
         Pointer.Tap(Find(MenuBar + "NewGameMenu/slot_new_game/NewGameButton"));
         PlayerLoop.Tick(0.01f);
-        SolitaireBoardModel board = Board();
-        foreach (Card card in board.cardModelToPileModel.Keys.ToList())
-        {
-            board.cardModelToPileModel[card].cards.Remove(card);
-            board.pileDraw.cards.Add(card);
-            board.cardModelToPileModel[card] = board.pileDraw;
-            card.TurnFaceDown();
-        }
+        SolitaireBoardModel board = BoardTests.Empty(Board());
         new DeckDealerTestTableau().DealCards(board.pileDraw, board.pilesTableau, board.pileDraw, board.myBus);
         PlayerLoop.Run(1f);
     }
