@@ -260,9 +260,7 @@ public class TournamentTests
     [Fact]
     public void TheMagicButtonSendsAFaceDownCardOnForOneMagicAndWithNoneLeftOpensTheShop()
     {
-        PlayerLoop.Reset();
-        MHPlayerPrefs.SetPref(PrefType.BOOL, "ftue_finished_main", true);
-        Start(keepPrefs: true, flow: typeof(MHScreenFlow));
+        Start(flow: typeof(MHScreenFlow));
         Tap(Modals + "XPromoInterstitialScreen/CloseButton");
         Tap(Modals + "NaggingScreen/CloseButton");
         Tap(Screens + "MainMenuScreen/Content/MainMenuPrefab/PlayButton");
