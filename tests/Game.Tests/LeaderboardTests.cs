@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Threading;
 using AlraVex;
 using Jalbelio.Currencies;
@@ -16,22 +14,20 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityStandIn;
 using Xunit;
+using static StartTests;
 
 /// <summary>
 /// The weekly leaderboard against the web API stand-in, started here on a free port that the
 /// settings point at; the game boots as the host boots it, with the leaderboard screens in its flow.
 /// </summary>
-public class LeaderboardTests : IDisposable
+public class LeaderboardTests : WithWebApi
 {
     const long Week = Server.WebApi.WeekSeconds;
     /// <summary> A Monday 00:00 UTC: the start of a week of the stand-in. </summary>
     const long Monday = 4 * 86400 + 2900 * Week;
-    const string Modals = "RootScreenContainer/MainCanvasContainerOverlay/";
     static readonly HttpClient http = new HttpClient();
     static readonly Dictionary<string, UnityAction> debugActions = new Dictionary<string, UnityAction>();
 
-    readonly Server.WebApi server = new Server.WebApi();
-    readonly int port;
     readonly List<int> magicGiven = new List<int>();
     LeaderboardManager ldb;
 
@@ -51,22 +47,6 @@ public class LeaderboardTests : IDisposable
         {
             return new Dictionary<string, MHScreen[]> { { "ApplicationStartMetaScreen", new MHScreen[0] } };
         }
-    }
-
-    public LeaderboardTests()
-    {
-        PlayerLoop.Reset();
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        server.Start(port);
-        ConfigManager.ConfigUrls.Mhapi_base = "http://127.0.0.1:" + port;
-    }
-
-    public void Dispose()
-    {
-        server.Stop();
     }
 
     /// <summary>
@@ -139,12 +119,6 @@ public class LeaderboardTests : IDisposable
         return GameObject.Find(Modals + screen + "/Content/LeaderboardRanks/Elements").GetComponentsInChildren<LeaderboardRankRowViewModel>()
             .OrderBy(r => r.orderInModalAfterAnim)
             .Select(r => r.rankNumber.text + " " + r.playerName.text + " " + r.pointsNumber.text + (r.me.activeSelf ? " *" : "")).ToArray();
-    }
-
-    static void Tap(string path)
-    {
-        Pointer.Tap(GameObject.Find(path));
-        PlayerLoop.Run(1f);
     }
 
     static int PendingWins()
@@ -308,9 +282,7 @@ public class LeaderboardTests : IDisposable
         Assert.Equal(10, ldb.GetLastVersionRewardQuantity(LeaderboardTypes.Types.GLOBAL_WEEKLY));
 
         server.Stop();
-        foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
-            if (t.parent == null)
-                UnityEngine.Object.DestroyImmediate(t.gameObject);
+        EmptyTheScene();
         Boot(false);
         TickFor(0.5);
         Assert.Null(ldb.GetLatestRank(LeaderboardTypes.Types.GLOBAL_WEEKLY));

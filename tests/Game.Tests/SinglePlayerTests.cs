@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static StartTests;
 
 /// <summary>
 /// The single-player build, started as the README says (the single_player bundle), and its
@@ -16,7 +17,6 @@ public class SinglePlayerTests
 {
     const string Game = "RootScreenContainer/Container/TournamentRoundScreen/Content/GameModalSinglePlayer/";
     const string MenuBar = Game + "menu_bar/MenuBarSinglePlayer/";
-    const string Modals = "RootScreenContainer/MainCanvasContainerOverlay/";
     const string Results = Modals + "GameResultsScreen/Content/GameResults/";
 
     SinglePlayerTournamentManager tm;
@@ -27,10 +27,7 @@ public class SinglePlayerTests
         {
             PlayerLoop.Reset();
         }
-        foreach (GameObject root in Object.FindObjectsOfType<GameObject>(true).Where(go => go.transform.parent == null).ToList())
-        {
-            Object.DestroyImmediate(root);
-        }
+        EmptyTheScene();
         Host.Boot.Start("single_player");
         EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<BaseTournamentManager>>(this, e => tm = (SinglePlayerTournamentManager)e.instance);
     }
@@ -38,29 +35,6 @@ public class SinglePlayerTests
     SolitaireBoardModel Board()
     {
         return tm.GetLocalPlayer().gameData.board;
-    }
-
-    static GameObject Find(string path)
-    {
-        GameObject found = GameObject.Find(path);
-        Assert.True(found != null, "no " + path);
-        return found;
-    }
-
-    static void Tap(string path)
-    {
-        Pointer.Tap(Find(path));
-        PlayerLoop.Run(1f);
-    }
-
-    static string Text(string path)
-    {
-        return Find(path).GetComponent<Text>().text;
-    }
-
-    static string Layout(SolitaireBoardModel board)
-    {
-        return string.Join("|", board.pilesTableau.Concat(new[] { board.pileDraw }).Select(p => string.Join(",", p.cards)));
     }
 
     [Fact]
@@ -79,7 +53,7 @@ public class SinglePlayerTests
         Tap(MenuBar + "NewGameMenu/slot_new_game/NewGameButton");
         SolitaireBoardModel second = Board();
         Assert.NotSame(first, second);
-        Assert.NotEqual(Layout(first), Layout(second));
+        Assert.NotEqual(BoardTests.Layout(first), BoardTests.Layout(second));
         Assert.Null(tm.GetGameResult());
         Assert.True(greyedAtStart);
         Assert.True(Find(MenuBar + "NewGameMenuButton").GetComponent<Button>().interactable);
@@ -87,7 +61,7 @@ public class SinglePlayerTests
 
         Tap(MenuBar + "NewGameMenuButton");
         Tap(MenuBar + "NewGameMenu/slot_replay/ReplayButton");
-        Assert.Equal(Layout(second), Layout(Board()));
+        Assert.Equal(BoardTests.Layout(second), BoardTests.Layout(Board()));
 
         Tap(MenuBar + "SettingsButton");
         Find(Modals + "SettingsScreen/Content/Settings");
@@ -101,14 +75,7 @@ public class SinglePlayerTests
         Tap(MenuBar + "NewGameMenuButton");
         Pointer.Tap(Find(MenuBar + "NewGameMenu/slot_new_game/NewGameButton"));
         PlayerLoop.Tick(0.01f);
-        SolitaireBoardModel board = Board();
-        foreach (Card card in board.cardModelToPileModel.Keys.ToList())
-        {
-            board.cardModelToPileModel[card].cards.Remove(card);
-            board.pileDraw.cards.Add(card);
-            board.cardModelToPileModel[card] = board.pileDraw;
-            card.TurnFaceDown();
-        }
+        SolitaireBoardModel board = BoardTests.Empty(Board());
         new DeckDealerTestTableau().DealCards(board.pileDraw, board.pilesTableau, board.pileDraw, board.myBus);
         PlayerLoop.Run(1f);
     }

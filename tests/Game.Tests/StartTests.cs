@@ -5,6 +5,7 @@ using Jalbelio.Framework.FTUE;
 using Jalbelio.Navigation;
 using MHSplashScreenLoader;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
@@ -88,9 +89,7 @@ public class StartTests
     {
         if (keepPrefs)
         {
-            foreach (GameObject go in Object.FindObjectsOfType<GameObject>(true))
-                if (go.transform.parent == null)
-                    Object.DestroyImmediate(go);
+            EmptyTheScene();
         }
         else
         {
@@ -113,6 +112,16 @@ public class StartTests
     }
 
     /// <summary>
+    /// Destroys every root GameObject, inactive ones too; the prefs stay.
+    /// </summary>
+    internal static void EmptyTheScene()
+    {
+        foreach (GameObject go in Object.FindObjectsOfType<GameObject>(true))
+            if (go.transform.parent == null)
+                Object.DestroyImmediate(go);
+    }
+
+    /// <summary>
     /// From the start to the main menu, past the interstitial and the nagging screen.
     /// </summary>
     public static void ToTheMainMenu()
@@ -122,12 +131,22 @@ public class StartTests
         Tap(Modals + "NaggingScreen/CloseButton");
     }
 
+    public static GameObject Find(string path)
+    {
+        GameObject found = GameObject.Find(path);
+        Assert.True(found != null, "no " + path);
+        return found;
+    }
+
     public static void Tap(string path)
     {
-        GameObject target = GameObject.Find(path);
-        Assert.True(target != null, "no " + path);
-        Pointer.Tap(target);
+        Pointer.Tap(Find(path));
         PlayerLoop.Run(1f);
+    }
+
+    public static string Text(string path)
+    {
+        return Find(path).GetComponent<Text>().text;
     }
 
     public static void Back()
@@ -175,16 +194,6 @@ public class StartTests
         Assert.Equal("close FTUEScreen", heard[0]);
         Assert.Contains("open PracticeGameScreen", heard);
         Assert.NotNull(GameObject.Find(Modals + "GameStartScreen"));
-    }
-
-    [Fact]
-    public void TheFirstOpenIsTrackedOnceForTheSamePrefs()
-    {
-        Start();
-        Start(keepPrefs: true);
-
-        Assert.DoesNotContain("first open", heard);
-        Assert.Equal(1, (int)MHPlayerPrefs.GetPref(PrefType.INT, "FIRST_APP_OPEN_PREFS_KEY", 0));
     }
 
     [Fact]

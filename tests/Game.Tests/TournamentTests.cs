@@ -12,6 +12,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 using N = AlraVex.MHNavigationChannel;
+using static StartTests;
 
 /// <summary>
 /// The tournament against the computer, started as the host starts it, on the tournament part of
@@ -70,8 +71,6 @@ public class TournamentTests
         }
     }
 
-    const string Screens = "RootScreenContainer/Container/";
-    const string Modals = "RootScreenContainer/MainCanvasContainerOverlay/";
     const string Tree = Modals + "TournamentTreeScreen/Content/TournamentTree/";
     const string Round = Screens + "TournamentRoundScreen/Content/GameModalKlondike/";
     const string Results = Modals + "GameResultsScreen/Content/GameResults/";
@@ -100,19 +99,6 @@ public class TournamentTests
         EventBus.Instance.AddListener<TournamentChannel.CooldownFinished>(this, e => heard.Add("cooldown finished"));
         EventBus.Instance.AddListener<TournamentChannel.TournamentEnded>(this, e => heard.Add("ended, won " + e.userWon));
         EventBus.Instance.AddListener<TournamentChannel.TournamentOriginChanged>(this, e => heard.Add("origin " + e.origin));
-    }
-
-    internal static void Tap(string path)
-    {
-        GameObject target = GameObject.Find(path);
-        Assert.True(target != null, "no " + path);
-        Pointer.Tap(target);
-        PlayerLoop.Run(1f);
-    }
-
-    internal static string Text(string path)
-    {
-        return GameObject.Find(path).GetComponent<Text>().text;
     }
 
     internal static string Layout(SolitaireBoardModel board)
@@ -274,9 +260,7 @@ public class TournamentTests
     [Fact]
     public void TheMagicButtonSendsAFaceDownCardOnForOneMagicAndWithNoneLeftOpensTheShop()
     {
-        PlayerLoop.Reset();
-        MHPlayerPrefs.SetPref(PrefType.BOOL, "ftue_finished_main", true);
-        Start(keepPrefs: true, flow: typeof(MHScreenFlow));
+        Start(flow: typeof(MHScreenFlow));
         Tap(Modals + "XPromoInterstitialScreen/CloseButton");
         Tap(Modals + "NaggingScreen/CloseButton");
         Tap(Screens + "MainMenuScreen/Content/MainMenuPrefab/PlayButton");
@@ -310,20 +294,17 @@ public class TournamentTests
     {
         Start();
         Tap(Screens + "MainMenuScreen/Content/MainMenuPrefab/PlayButton");
-        Keyboard.Press(KeyCode.Escape);
-        PlayerLoop.Run(1f);
+        Back();
         Tap(Modals + "QuitMenuScreen/Content/QuitScreen/RibbonBackground/ContinueButton");
         Assert.Null(GameObject.Find(Modals + "QuitMenuScreen"));
         PlayRound();
-        Keyboard.Press(KeyCode.Escape);
-        PlayerLoop.Run(1f);
+        Back();
         Assert.True(GameObject.Find(Quit + "TournamentText").activeSelf);
         Tap(Quit + "ContinueButton");
         Assert.Null(GameObject.Find(Modals + "QuitScreen"));
         Assert.NotNull(GameObject.Find(Round));
 
-        Keyboard.Press(KeyCode.Escape);
-        PlayerLoop.Run(1f);
+        Back();
         Tap(Quit + "QuitButton");
         Assert.Contains("Forfeit", heard);
         Assert.True(tm.GetCooldownSecondsRemained() > 0);
@@ -408,10 +389,7 @@ public class TournamentTests
         Assert.Equal(0, players[0].gameData.GetLevelTemporaryModifier());
         tm.GetLocalPlayer().SetLevel(level + 5);
 
-        foreach (Transform t in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).ToList())
-        {
-            Object.DestroyImmediate(t.gameObject);
-        }
+        EmptyTheScene();
         Start(keepPrefs: true);
         Assert.Equal(level + 5, tm.GetLocalPlayer().GetLevel(false));
     }

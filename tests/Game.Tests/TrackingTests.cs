@@ -10,6 +10,7 @@ using MHIAP;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
+using static StartTests;
 
 /// <summary>
 /// The game's events reaching Google Analytics (the stand-in's hits) through the tracker, from
@@ -17,7 +18,6 @@ using Xunit;
 /// </summary>
 public class TrackingTests
 {
-    const string Modals = "RootScreenContainer/MainCanvasContainerOverlay/";
     const string Quit = Modals + "QuitScreen/Content/QuitScreen/RibbonBackground/";
 
     List<Player> players;
@@ -30,14 +30,6 @@ public class TrackingTests
     static GoogleAnalyticsV4.EventHit Hit(string category, string action)
     {
         return Object.FindObjectOfType<GoogleAnalyticsV4>().eventHits.Last(h => h.category == category && h.action == action);
-    }
-
-    static void Tap(string path)
-    {
-        GameObject target = GameObject.Find(path);
-        Assert.True(target != null, "no " + path);
-        Pointer.Tap(target);
-        PlayerLoop.Run(1f);
     }
 
     void Boot(bool keepPrefs = false)
@@ -76,13 +68,11 @@ public class TrackingTests
         Assert.True(Hit("Session", "Splash Screen").value > 0);
         Assert.Contains((string)MHPlayerPrefs.GetPref(PrefType.STRING, "referrer", ""), new[] { "test_ref_1", "test_ref_2" });
 
-        foreach (GameObject root in Object.FindObjectsOfType<GameObject>().Where(g => g.transform.parent == null))
-        {
-            Object.DestroyImmediate(root);
-        }
+        EmptyTheScene();
         Boot(keepPrefs: true);
         Assert.Contains("Session/Splash Screen/Splash Screen", Hits());
         Assert.DoesNotContain("Ftue/Register/new_uuid", Hits());
+        Assert.Equal(1, (int)MHPlayerPrefs.GetPref(PrefType.INT, "FIRST_APP_OPEN_PREFS_KEY", 0));
     }
 
     [Fact]
@@ -103,11 +93,9 @@ public class TrackingTests
     public void TheQuitScreenItsClosingAndQuittingAreTrackedWithTheRound()
     {
         PlayRound();
-        Keyboard.Press(KeyCode.Escape);
-        PlayerLoop.Run(1f);
+        Back();
         Tap(Quit + "ContinueButton");
-        Keyboard.Press(KeyCode.Escape);
-        PlayerLoop.Run(1f);
+        Back();
         Tap(Quit + "QuitButton");
         Assert.Equal(new[] { "Game/Quit modal open/Round 1", "Game/Quit modal close/Round 1", "Game/Quit modal open/Round 1", "Game/Quit/Round 1", "Game/Forfeit/Round 1", "Quest/Condition/Foundation cards" },
             Hits().SkipWhile(h => h != "Game/Play/Round 1").Skip(1));

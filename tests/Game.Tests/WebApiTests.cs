@@ -11,20 +11,18 @@ using UnityStandIn;
 using Xunit;
 
 /// <summary>
-/// The game's web client and its split tests against the web API stand-in, started here on a free
-/// port that the settings point at.
+/// Starts the web API stand-in for each test on a free port that the settings point at, and stops
+/// it after.
 /// </summary>
-public class WebApiTests : IDisposable
+public abstract class WithWebApi : IDisposable
 {
-    readonly Server.WebApi server = new Server.WebApi();
+    protected readonly Server.WebApi server = new Server.WebApi();
+    protected readonly int port;
 
-    public WebApiTests()
+    protected WithWebApi()
     {
         PlayerLoop.Reset();
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        port = FreePort();
         server.Start(port);
         ConfigManager.ConfigUrls.Mhapi_base = "http://127.0.0.1:" + port;
     }
@@ -33,6 +31,26 @@ public class WebApiTests : IDisposable
     {
         server.Stop();
     }
+
+    /// <summary>
+    /// A loopback port that nothing listens on.
+    /// </summary>
+    internal static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+}
+
+/// <summary>
+/// The game's web client and its split tests against the web API stand-in, started here on a free
+/// port that the settings point at.
+/// </summary>
+public class WebApiTests : WithWebApi
+{
 
     /// <summary>
     /// Executes the request, checks that nothing answers before a frame runs, then ticks frames
@@ -144,7 +162,7 @@ public class WebApiTests : IDisposable
     }
 
     [Fact]
-    public void AtStartTheGameAsksForItsSplitTestsKeepsTheirReferencesAndRefreshesThemAfterALongBackground()
+    public void TheSplitTestsAreRefreshedAtAResumeOnlyOnceTheirDataIsOlderThanTheInterval()
     {
         SplitTestsManager split = BootForSplitTests();
         SplitTestServerData first = split.GetCurrentData();
@@ -153,20 +171,13 @@ public class WebApiTests : IDisposable
         List<SplitTestServerData> updates = new List<SplitTestServerData>();
         EventBus.Instance.AddListener<SplitTestChannel.SplitTestDataUpdate>(this, e => updates.Add(e.data));
 
-        Background(20 * 60);
-        LeaderboardTests.TickUntil(() => updates.Count == 1);
-        Assert.Same(split.GetCurrentData(), updates[0]);
-        Assert.Equal(first.allReferences, updates[0].allReferences);
-    }
-
-    [Fact]
-    public void TheSplitTestsAreRefreshedAtAResumeOnlyOnceTheirDataIsOlderThanTheInterval()
-    {
-        SplitTestsManager split = BootForSplitTests();
         Background(15 * 60);
         Assert.False(split.requestInprogress);
         Background(60);
         Assert.True(split.requestInprogress);
         LeaderboardTests.TickUntil(() => !split.requestInprogress);
+        LeaderboardTests.TickUntil(() => updates.Count == 1);
+        Assert.Same(split.GetCurrentData(), updates[0]);
+        Assert.Equal(first.allReferences, updates[0].allReferences);
     }
 }
