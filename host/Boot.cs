@@ -48,7 +48,6 @@ namespace Host
             MHModel.mono = managers.AddComponent<ApplicationManager>();
             managers.AddComponent<ApplicationPause>();
             managers.AddComponent<Jalbelio.SplitTests.SplitTestsManager>();
-            managers.AddComponent<BackButtonManager>();
             managers.AddComponent<SoundManager>();
             managers.AddComponent<NotificationsManager>();
             managers.AddComponent<TournamentWithoutCooldownManager>();
@@ -62,6 +61,8 @@ namespace Host
             debugMenus.AddComponent<DebugShops>();
             debugMenus.AddComponent<FTUEDebug>();
             new GameObject("DebugConsole").AddComponent<DebugConsoleManager>();
+            // Switches its own object off in a build without the back-button module.
+            new GameObject("BackButton").AddComponent<BackButtonManager>();
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("DebugModal/Modal")).name = "DebugMenu";

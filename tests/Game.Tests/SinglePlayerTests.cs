@@ -38,7 +38,7 @@ public class SinglePlayerTests
     }
 
     [Fact]
-    public void AGameIsDealtAndTimedAndTheMenuBarGreyedUntilItStartsDealsNewGamesAndOpensTheSettings()
+    public void AGameIsDealtAndTimedAndTheMenuBarGreyedUntilItStartsDealsNewGamesAndOpensTheSettingsThatBackCloses()
     {
         Start();
         SolitaireBoardModel first = Board();
@@ -65,6 +65,8 @@ public class SinglePlayerTests
 
         Tap(MenuBar + "SettingsButton");
         Find(Modals + "SettingsScreen/Content/Settings");
+        Back();
+        Assert.Null(GameObject.Find(Modals + "SettingsScreen"));
     }
 
     /// <summary>

@@ -22,7 +22,7 @@ public class TrackingTests
 
     List<Player> players;
 
-    static List<string> Hits()
+    internal static List<string> Hits()
     {
         return Object.FindObjectOfType<GoogleAnalyticsV4>().eventHits.Select(h => h.category + "/" + h.action + "/" + h.label).ToList();
     }
@@ -127,7 +127,7 @@ public class TrackingTests
     }
 
     [Fact]
-    public void WithTheSinglePlayerTrackerTheGamesOwnEventsAreTrackedFromTheDealToAFinishedGame()
+    public void WithTheSinglePlayerTrackerTheGamesOwnEventsAreTrackedFromTheDealToAFinishedGameAndABackground()
     {
         PlayerLoop.Reset();
         Host.Boot.Start("single_player");
@@ -143,9 +143,11 @@ public class TrackingTests
         board.FillFoundations();
         PlayerLoop.Run(8f);
         Tap(menuBar + "NewGameMenu/slot_new_game/NewGameButton");
+        PlayerLoop.SetApplicationPaused(true);
         Assert.Equal(new[] { "Ftue/Register/new_uuid", "Session/Splash Screen/Splash Screen", "Game/Play/Single player", "Settings/New game/New deal lose", "Game/Play/Single player",
             "Settings/Settings/Open", "Settings/Settings/Close", "Game/Auto-win/Available", "Game/Bonus/New best score", "Game/Bonus/New best time", "Game/Win 4k/Single player",
-            "Game/Bonus/No undo", "Game/Bonus/No mistakes", "Game/Bonus/Timer", "Settings/New game/Open win", "Settings/New game/New deal win", "Game/Play/Single player" }, Hits());
+            "Game/Bonus/No undo", "Game/Bonus/No mistakes", "Game/Bonus/Timer", "Settings/New game/Open win", "Settings/New game/New deal win", "Game/Play/Single player",
+            "Game/Send to background/Single player" }, Hits());
     }
 
     class ShopManager : IShopManager
