@@ -295,11 +295,12 @@ public class TournamentTests
         Start();
         Tap(Screens + "MainMenuScreen/Content/MainMenuPrefab/PlayButton");
         Back();
+        Assert.Equal("Leave the tournament?", Text(Modals + "QuitMenuScreen/Content/QuitScreen/RibbonBackground/TournamentText"));
         Tap(Modals + "QuitMenuScreen/Content/QuitScreen/RibbonBackground/ContinueButton");
         Assert.Null(GameObject.Find(Modals + "QuitMenuScreen"));
         PlayRound();
         Back();
-        Assert.True(GameObject.Find(Quit + "TournamentText").activeSelf);
+        Assert.Equal("Leave the tournament?", Text(Quit + "TournamentText"));
         Tap(Quit + "ContinueButton");
         Assert.Null(GameObject.Find(Modals + "QuitScreen"));
         Assert.NotNull(GameObject.Find(Round));
@@ -345,6 +346,7 @@ public class TournamentTests
 
         Tap(Modals + "AfterPracticeScreen/CloseButton");
         Assert.Contains("origin AfterPractice", heard);
+        Assert.Contains("Tournament start/Practice/Wifi", TrackingTests.Hits());
         Assert.Equal("Round 1", Text(Tree + "roundText"));
         Assert.True(tm.IsInTournamentRound());
         Assert.True(tm.WasPracticePlayed());

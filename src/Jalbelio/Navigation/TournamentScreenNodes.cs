@@ -119,6 +119,8 @@ namespace Jalbelio.Navigation
 		public override void Attach(MHScreen screen, object args)
 		{
 			eventBus.Publish(new TournamentChannel.AfterPracticeOpen());
+			// The tournament starts as the modal finishes, before a close listener added here hears it.
+			eventBus.Publish(new TournamentChannel.TournamentOriginChanged(TournamentStartOrigin.AfterPractice));
 			base.Attach(screen, args);
 		}
 
@@ -126,7 +128,6 @@ namespace Jalbelio.Navigation
 		{
 			model.myBus.AddListener<ModalChannel.AtModalTouchClose>(this, e =>
 			{
-				eventBus.Publish(new TournamentChannel.TournamentOriginChanged(TournamentStartOrigin.AfterPractice));
 				eventBus.Publish(new TournamentChannel.AfterPracticeStartTournament());
 			});
 		}
