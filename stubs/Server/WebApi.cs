@@ -15,8 +15,8 @@ namespace Server
 {
     /// <summary>
     /// Answers leaderboard/v1/UserData, DeleteUser, Ranks and &lt;project&gt;/v1/AbTests from the
-    /// parameters (query or form body) and the client_session header, and takes the tracking
-    /// events posted to analytics/v1/Events. A week
+    /// parameters (query or form body) and the client_session header, and counts each batch of
+    /// tracking events posted to analytics/v1/Events, refusing one it can't read. A week
     /// starts every weekSeconds from Monday 1970-01-05 00:00 UTC (with 7 days: each Monday).
     /// </summary>
     public class WebApi
@@ -131,7 +131,17 @@ namespace Server
                             reply = Ranks(form, session);
                             break;
                         case "analytics/v1/Events":
-                            reply = new { status = "ok" };
+                            int count = CountEvents(form["events"]);
+                            if (count < 0)
+                            {
+                                status = 400;
+                                reply = new { status = "error", message = "events must be a JSON array" };
+                            }
+                            else
+                            {
+                                Console.WriteLine("analytics: a batch of " + count + " events");
+                                reply = new { status = "ok" };
+                            }
                             break;
                         default:
                             if (path.Length == 3 && path[1] == "v1" && path[2] == "AbTests")
@@ -153,6 +163,22 @@ namespace Server
             context.Response.ContentType = "application/json";
             context.Response.OutputStream.Write(body, 0, body.Length);
             context.Response.Close();
+        }
+
+        /// <summary> The number of events in a batch (a JSON array), or -1 for one that can't be read. </summary>
+        static int CountEvents(string events)
+        {
+            try
+            {
+                using (JsonDocument batch = JsonDocument.Parse(events ?? ""))
+                {
+                    return batch.RootElement.ValueKind == JsonValueKind.Array ? batch.RootElement.GetArrayLength() : -1;
+                }
+            }
+            catch (JsonException)
+            {
+                return -1;
+            }
         }
 
         static T GetOrAdd<T>(Dictionary<string, T> dictionary, string key) where T : new()
