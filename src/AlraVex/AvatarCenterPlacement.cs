@@ -5,7 +5,7 @@ namespace AlraVex {
 	using UnityEngine.UI;
 
 	[ExecuteInEditMode]
-	public class AvatarCenterPlacement : MHBehaviour {
+	public class AvatarCenterPlacement : LanmeLia {
 		GridLayoutGroup[] gridGroups;
 
 		void Start () {
