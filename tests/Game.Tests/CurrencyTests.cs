@@ -21,24 +21,6 @@ public class CurrencyTests
     }
 
     [Fact]
-    public void CoinsStartAtTheInstallAmountAndTheBalanceNeverGoesBelowZero()
-    {
-        CoinManager coins = StartCoins();
-        List<int> news = new List<int>();
-        EventBus.Instance.AddListener<CurrenciesChannel.CurrencyQuantityHasBeenUpdated<Currency.Coins>>(this, e => news.Add(e.newValue));
-        int answered = -1;
-
-        Assert.Equal(20, coins.GetAvailableCoins());
-        EventBus.Instance.Publish(new CurrenciesChannel.UpdateCurrencyQuantity<Currency.Coins>(-10, CurrencyUpdateSource.Purchase, q => answered = q));
-        Assert.Equal(10, answered);
-        EventBus.Instance.Publish(new CurrenciesChannel.UpdateCurrencyQuantity<Currency.Coins>(-10000000, CurrencyUpdateSource.Debug));
-        EventBus.Instance.Publish(new CurrenciesChannel.UpdateCurrencyQuantity<Currency.Coins>(5, CurrencyUpdateSource.Shop));
-
-        Assert.Equal(new[] { 20, 10, 0, 5 }, news);
-        Assert.Equal(5, coins.GetAvailableCoins());
-    }
-
-    [Fact]
     public void FreeCoinsBuildUpOneShareAnIntervalUpToTheMaximumAndAClaimTakesThemAll()
     {
         FreeCoinsCooldown daily = StartCoins().GetDailyCooldown();

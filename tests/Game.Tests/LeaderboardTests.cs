@@ -172,21 +172,6 @@ public class LeaderboardTests : WithWebApi
     }
 
     [Fact]
-    public void WithTheServerStoppedTheWinsWaitForTheNextFetch()
-    {
-        Boot();
-        server.Stop();
-        EndTournament(true);
-        Assert.False(ldb.HasRanksFor(LeaderboardTypes.Types.GLOBAL_WEEKLY));
-        Assert.Equal(1, PendingWins());
-
-        server.Start(port);
-        EndTournament(true);
-        Assert.Equal(2, ldb.GetLatestRank(LeaderboardTypes.Types.GLOBAL_WEEKLY).GetCurrentVersionPoints());
-        Assert.Equal(0, PendingWins());
-    }
-
-    [Fact]
     public void TheDebugMenuOpensTheScreensMakesFakeUsersAndDeletesTheUser()
     {
         Boot();

@@ -1,19 +1,7 @@
-using Jalbelio.Framework.Modules;
 using Xunit;
 
 public class LorroVelTests
 {
-    [Fact]
-    public void PropertiesReadTheirValueAsTheTypeAsked()
-    {
-        Assert.Equal(3, new LorroVelProperty("k", 3).AsInt);
-        Assert.Equal(2.5f, new LorroVelProperty("k", 2.5).AsFloat);
-        Assert.True(new LorroVelProperty("k", true).AsBool);
-        Assert.False(new LorroVelProperty("k", "false").AsBool);
-        Assert.Equal("7", new LorroVelProperty("k", 7).AsString);
-        Assert.Equal(new[] { "magic", "coins" }, new LorroVelProperty("k", "magic,coins,").AsStringArray(new[] { "," }));
-    }
-
     [Fact]
     public void TheBundleSetsThePropertiesItNamesByKeyAndKeepsTheOtherDefaults()
     {

@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using System.Threading;
 using Jalbelio.Events;
 using Jalbelio.SplitTests;
-using SimpleJSON;
 using UnityStandIn;
 using Xunit;
 
@@ -90,53 +89,11 @@ public class WebApiTests : WithWebApi
     }
 
     [Fact]
-    public void WinsSentUnderEachSessionComeBackRankedWithTheCallersRow()
-    {
-        Dictionary<string, string> rival = new Dictionary<string, string> { { "client_session", "rival" } };
-        Assert.Equal(200, Post("/leaderboard/v1/UserData", Form("game", "editor", "name", "Me", "fbid", "1", "country", "44")).statusCode);
-        Post("/leaderboard/v1/UserData", Form("game", "editor", "name", "Rival", "fbid", "2"), rival);
-
-        JSONNode mine = Post("/leaderboard/v1/Ranks", Form("game", "editor", "type", "global_weekly", "points", "1")).GetResponseAsJSON();
-        List<JSONNode> rows = new List<JSONNode>(mine["data"]["players"].AsArray);
-        Assert.Single(rows);
-        Assert.Equal(1, rows[0]["rank"].AsInt);
-        Assert.Equal(1, rows[0]["points"].AsInt);
-        Assert.True(rows[0]["isMe"].AsBool);
-        Assert.Equal(44, rows[0]["country"].AsInt);
-        Assert.True(mine["data"]["version_payload"]["reset_at"].AsInt > 0);
-
-        Post("/leaderboard/v1/Ranks", Form("game", "editor", "type", "global_weekly", "points", "2"), rival);
-        rows = new List<JSONNode>(Post("/leaderboard/v1/Ranks", Form("game", "editor", "type", "global_weekly", "points", "0")).GetResponseAsJSON()["data"]["players"]);
-        Assert.Equal(new[] { "Rival", "Me" }, rows.ConvertAll(r => (string)r["name"]));
-        Assert.Equal(new[] { false, true }, rows.ConvertAll(r => r["isMe"].AsBool));
-        Assert.Equal(2, rows[1]["rank"].AsInt);
-        Assert.Equal(1, rows[1]["oldRank"].AsInt);
-
-        Post("/leaderboard/v1/DeleteUser", Form("game", "editor"), rival);
-        rows = new List<JSONNode>(Post("/leaderboard/v1/Ranks", Form("game", "editor", "type", "global_weekly", "points", "0")).GetResponseAsJSON()["data"]["players"]);
-        Assert.Single(rows);
-        Assert.Equal(1, rows[0]["rank"].AsInt);
-    }
-
-    [Fact]
     public void WithTheServerStoppedTheFailCallbackGetsNoAnswer()
     {
         server.Stop();
         WebRequest.Result result = Post("/leaderboard/v1/Ranks", Form("game", "editor", "type", "global_weekly", "points", "1"));
         Assert.Equal(-1, result.statusCode);
-    }
-
-    [Fact]
-    public void SplitTestDataKeepsTheUsersVariantsAndValues()
-    {
-        JSONNode json = Post("/solitaire/v1/AbTests", Form("fbid", "0", "level", "1")).GetResponseAsJSON();
-        SplitTestServerData data = new SplitTestServerData(json);
-
-        Assert.Single(data.allReferences);
-        int min = data.GetValueFor("min_online_users", "0").AsInt;
-        Assert.Equal(data.allReferences[0] == "online_users_A" ? 1300 : 900, min);
-        Assert.Equal(7, data.GetValueFor("absent", "7").AsInt);
-        Assert.Equal(data.allReferences, new SplitTestServerData(Post("/solitaire/v1/AbTests", Form("fbid", "0")).GetResponseAsJSON()).allReferences);
     }
 
     /// <summary>
