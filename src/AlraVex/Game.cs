@@ -77,6 +77,7 @@ namespace AlraVex
 				eventBus.Publish(new SlotChannel.AttachPrefab("PlayerBoard", player.isLocalPlayer ? "SolitaireBoard" : "SolitaireBoardOpponent",
 					player.isLocalPlayer ? "user_board" : "opponent_board",
 					go => go.GetComponent<SolitaireBoardKlondikeVM>().Init(board), gameObject));
+				eventBus.Publish(new SolitaireChannel.AttachedScoreViewToPlayer(board, player.isLocalPlayer ? "UserScore" : "OpponentScore"));
 				player.managers.scoreManager = new PlayerScore(player, bonusManager);
 				if (!player.isLocalPlayer)
 				{

@@ -351,7 +351,7 @@ public class TournamentTests
     }
 
     [Fact]
-    public void TheUserTrailingSetsOffTheBeingBehindAlarmAndThePlayersShowOnTheRound()
+    public void TheUserTrailingSetsOffTheBeingBehindAlarmAndThePlayersShowOnTheRoundWithTheirScores()
     {
         Start();
         Tap(Screens + "MainMenuScreen/Content/MainMenuPrefab/PlayButton");
@@ -363,6 +363,14 @@ public class TournamentTests
         Assert.Equal("You", Text(Round + "UserPanel/playerName/playerName"));
         Assert.Equal(players[1].GetFirstName(), Text(Round + "OpponentPanel/playerName/playerName"));
         Assert.NotNull(GameObject.Find(Round + "OpponentPanel/Avatar " + players[1].GetFirstName()));
+        string shown = Text(Round + "UserPanel/UserScore");
+        Assert.Equal(players[0].gameData.GetPlayerScore().ToString(), shown);
+        VersusTests.SendAceHome(players[0]);
+        VersusTests.SendAceHome(players[1]);
+        Assert.NotEqual(shown, Text(Round + "UserPanel/UserScore"));
+        Assert.Equal(players[0].gameData.GetPlayerScore().ToString(), Text(Round + "UserPanel/UserScore"));
+        Assert.Equal(players[1].gameData.GetPlayerScore().ToString(), Text(Round + "OpponentPanel/OpponentScore"));
+        Assert.NotEqual("0", Text(Round + "OpponentPanel/OpponentScore"));
 
         int user = players[0].gameData.GetPlayerScore();
         players[1].gameData.board.myBus.Publish(new BoardChannel.ScoreUpdateEvent(user + 5, 0, players[1]));

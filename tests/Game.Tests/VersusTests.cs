@@ -63,7 +63,7 @@ public class VersusTests
     /// <summary>
     /// Sends the player's first ace home, as a move of the board does.
     /// </summary>
-    static void SendAceHome(Player player)
+    internal static void SendAceHome(Player player)
     {
         SolitaireBoardModel board = player.gameData.board;
         Card ace = board.cardModelToPileModel.Keys.First(c => c.Value == CardValue.ACE && board.cardModelToPileModel[c].pileType != CardPileType.Foundation);
