@@ -10,6 +10,20 @@ namespace AlraVex
 	public class ScoringAnimationsNumber : Jalbelio.Base.MHBehaviour , IPoolRelease
 	{
 		bool used = false;
+
+		/// <summary>
+		/// The number's animation marks it used when it plays and sends it back to the pool when it
+		/// ends.
+		/// </summary>
+		void Awake()
+		{
+			foreach (DOTweenAnimation a in GetComponentsInChildren<DOTweenAnimation>(true))
+			{
+				a.onPlay.AddListener(AtStartAnim);
+				a.onComplete.AddListener(ReleaseObject);
+			}
+		}
+
 		public void ReleaseObject()
 		{
 			if (gameObject == null)

@@ -1,6 +1,6 @@
 // Stand-in for DOTween Pro's animation components (DOTweenAnimation, DOTweenPath), written for this project to
 // run the game under .NET. They animate nothing visible: each makes a timed tween of its duration (with its
-// id and onComplete) whose target is its GameObject.
+// id, onPlay, onComplete and autoKill) whose target is its GameObject.
 using System;
 using DG.Tweening.Core;
 using UnityEngine;
@@ -10,6 +10,7 @@ namespace DG.Tweening.Core
 {
     public abstract class ABSAnimationComponent : MonoBehaviour
     {
+        public UnityEvent onPlay = new UnityEvent();
         public UnityEvent onComplete = new UnityEvent();
 
         [NonSerialized]
@@ -18,6 +19,7 @@ namespace DG.Tweening.Core
         public string id = "";
         public float duration = 1f;
         public bool autoPlay = true;
+        public bool autoKill = true;
 
         protected virtual void Awake()
         {
@@ -43,7 +45,9 @@ namespace DG.Tweening.Core
             float progress = 0f;
             tween = DOTween.To(() => progress, v => progress = v, 1f, duration)
                 .SetTarget(gameObject)
+                .OnPlay(() => onPlay.Invoke())
                 .OnComplete(() => onComplete.Invoke());
+            tween.autoKill = autoKill;
             if (!string.IsNullOrEmpty(id))
                 tween.SetId(id);
             if (!play)

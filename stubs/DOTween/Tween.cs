@@ -8,7 +8,7 @@ namespace DG.Tweening
 {
     /// <summary>
     /// A timed animation: an optional delay, then loops of `duration` seconds. It plays at creation
-    /// (unless paused) and is killed when complete.
+    /// (unless paused) and is killed when complete, unless autoKill is off.
     /// </summary>
     public abstract class Tween
     {
@@ -27,6 +27,7 @@ namespace DG.Tweening
         internal int loops = 1;
         internal Ease ease = Ease.OutQuad;
         internal Sequence sequenceParent;
+        internal bool autoKill = true;
 
         internal bool killed;
         internal bool isPlaying;
@@ -173,7 +174,7 @@ namespace DG.Tweening
                     Fire(onStepComplete);
                     Fire(onComplete);
                 }
-                if (sequenceParent == null && !killed)
+                if (sequenceParent == null && !killed && autoKill)
                     Kill();
             }
             else if (!ended)

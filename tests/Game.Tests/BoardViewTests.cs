@@ -210,7 +210,7 @@ public class BoardViewTests
     }
 
     [Fact]
-    public void AutoEndSendsTheCardsHomeAndTheFinishedBoardEndsThePlayersGame()
+    public void AutoEndSendsTheCardsHomeAndTheFinishedBoardEndsThePlayersGameLeavingNoFloatingScore()
     {
         Show(1, new DeckDealerTestTableau());
         List<BoardChannel.UserFinishedGame> finished = BoardTests.Record<BoardChannel.UserFinishedGame>(board.endGameManagerBus);
@@ -224,6 +224,8 @@ public class BoardViewTests
         Assert.All(board.pileFoundations.Values, f => Assert.Equal(13, Shown(f).Count));
         Assert.Same(board.player, Assert.Single(finished).user);
         Assert.Equal(154, board.player.gameData.GetPlayerScore());
+        PlayerLoop.Run(view.scoringAnimations.numberMoveAnimDuration);
+        Assert.DoesNotContain(view.animationLayer.transform.Cast<Transform>(), t => t.name.StartsWith("ScoreAnimationNumber"));
     }
 
     [Fact]
