@@ -145,6 +145,9 @@ public class BoardViewTests
         {
             Tap(draw);
         }
+        string drawn = Layout();
+        Drag(CardView(CardValue.SEVEN, CardSuit.HEART), CardView(CardValue.EIGHT, CardSuit.HEART));
+        Assert.Equal(drawn, Layout());
         Drag(CardView(CardValue.SEVEN, CardSuit.HEART), CardView(CardValue.EIGHT, CardSuit.SPADE));
         for (int i = 0; i < 6; i++)
         {

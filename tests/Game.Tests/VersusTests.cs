@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using AlraVex;
 using AlraVex.MHSerializationChannel;
 using Jalbelio.Base;
@@ -7,7 +10,6 @@ using Jalbelio.Coins;
 using Jalbelio.Events;
 using Jalbelio.VersusSolitaire;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 using static StartTests;
@@ -70,9 +72,20 @@ public class VersusTests
         board.myBus.Publish(new BoardChannel.MoveCardsFromPileToPile(ace, board.cardModelToPileModel[ace], board.pileFoundations[ace.Suit], BoardChannel.MoveCardSource.PLAYER_INPUT));
     }
 
+    /// <summary>
+    /// What `show` prints under the object.
+    /// </summary>
+    static string Shown(GameObject go)
+    {
+        StringWriter dump = new StringWriter();
+        SceneDump.Write(dump, go);
+        return dump.ToString();
+    }
+
     static float Bar(string board)
     {
-        return GameObject.Find(board + "slot_score_progress/ScoreProgressBar" + (board == Bottom ? "Bottom" : "Top") + "/bar").GetComponent<Image>().fillAmount;
+        string shown = Shown(GameObject.Find(board + "slot_score_progress/ScoreProgressBar" + (board == Bottom ? "Bottom" : "Top")));
+        return float.Parse(Regex.Match(shown, @"bar \(fill ([0-9.]+)\)").Groups[1].Value, CultureInfo.InvariantCulture);
     }
 
     [Fact]
@@ -118,6 +131,9 @@ public class VersusTests
         Pointer.Tap(bottomView.cardModelToViewModel[bottom.pileDraw.GetLastCard()].gameObject);
         PlayerLoop.Run(1f);
         Assert.Equal(23, bottom.pileDraw.GetCardsCount());
+        Assert.Contains("(sprite Back)", Shown(bottomView.cardModelToViewModel[bottom.pileDraw.GetLastCard()].gameObject));
+        Card turned = bottom.pileDiscard.GetLastCard();
+        Assert.Contains("(sprite " + turned.Suit + "_" + turned.Value + ")", Shown(bottomView.cardModelToViewModel[turned].gameObject));
         AssertBarsShowTheScores();
 
         SendAceHome(Players()[0]);

@@ -33,7 +33,7 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public enum Type { Simple }
+        public enum Type { Simple, Filled }
 
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Type m_Type;

@@ -11,6 +11,8 @@ namespace UnityStandIn
     /// </summary>
     public static class Pointer
     {
+        const float DragSeconds = 0.4f;
+
         /// <summary>
         /// Pointer enter, down, up, click and exit on the target.
         /// </summary>
@@ -27,9 +29,10 @@ namespace UnityStandIn
         }
 
         /// <summary>
-        /// A drag from one object onto another: initialize-potential-drag, down and begin-drag on
-        /// `from`, three drag events moving the position to `to`, then (in Unity's order on release)
-        /// up on the pressed object, drop on `to`, end-drag, and exit. No click.
+        /// A hand's drag of DragSeconds from one object onto another: initialize-potential-drag, down
+        /// and begin-drag on `from`, three drag events moving the position to `to`, each after a
+        /// third of the time has run, then (in Unity's order on release) up on the pressed object,
+        /// drop on `to`, end-drag, and exit. No click.
         /// </summary>
         public static void Drag(GameObject from, GameObject to)
         {
@@ -61,6 +64,7 @@ namespace UnityStandIn
             Vector2 previous = start;
             for (int i = 1; i <= steps; i++)
             {
+                PlayerLoop.Run(DragSeconds / steps);
                 Vector2 position = Vector2.Lerp(start, end, i / (float)steps);
                 data.delta = position - previous;
                 previous = position;

@@ -1,5 +1,6 @@
 // Driver of the Unity stand-in (not Unity's API), written for this project to run the game under .NET:
 // printing what is on screen.
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -9,7 +10,8 @@ namespace UnityStandIn
 {
     /// <summary>
     /// Prints the active hierarchy, one object a line, children indented by two spaces; each Text's
-    /// text in quotes and each Button's state in brackets. Inactive objects are skipped.
+    /// text in quotes, each Button's state in brackets, each Image's sprite name and a filled
+    /// Image's fill amount in parentheses. Inactive objects are skipped.
     /// </summary>
     public static class SceneDump
     {
@@ -40,6 +42,13 @@ namespace UnityStandIn
                     line.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
                 else if (c is Button button)
                     line.Append(button.interactable && button.enabled ? " [button]" : " [button, not interactable]");
+                else if (c is Image image && image.enabled)
+                {
+                    if (image.sprite != null)
+                        line.Append(" (sprite ").Append(image.sprite.name).Append(')');
+                    if (image.type == Image.Type.Filled)
+                        line.Append(" (fill ").Append(image.fillAmount.ToString("0.###", CultureInfo.InvariantCulture)).Append(')');
+                }
             }
             writer.WriteLine(line.ToString());
             foreach (Transform child in go.transform.children.ToArray())
