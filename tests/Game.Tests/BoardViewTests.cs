@@ -145,6 +145,9 @@ public class BoardViewTests
         {
             Tap(draw);
         }
+        string drawn = Layout();
+        Drag(CardView(CardValue.SEVEN, CardSuit.HEART), CardView(CardValue.EIGHT, CardSuit.HEART));
+        Assert.Equal(drawn, Layout());
         Drag(CardView(CardValue.SEVEN, CardSuit.HEART), CardView(CardValue.EIGHT, CardSuit.SPADE));
         for (int i = 0; i < 6; i++)
         {
@@ -210,7 +213,7 @@ public class BoardViewTests
     }
 
     [Fact]
-    public void AutoEndSendsTheCardsHomeAndTheFinishedBoardEndsThePlayersGame()
+    public void AutoEndSendsTheCardsHomeAndTheFinishedBoardEndsThePlayersGameLeavingNoFloatingScore()
     {
         Show(1, new DeckDealerTestTableau());
         List<BoardChannel.UserFinishedGame> finished = BoardTests.Record<BoardChannel.UserFinishedGame>(board.endGameManagerBus);
@@ -224,6 +227,8 @@ public class BoardViewTests
         Assert.All(board.pileFoundations.Values, f => Assert.Equal(13, Shown(f).Count));
         Assert.Same(board.player, Assert.Single(finished).user);
         Assert.Equal(154, board.player.gameData.GetPlayerScore());
+        PlayerLoop.Run(view.scoringAnimations.numberMoveAnimDuration);
+        Assert.DoesNotContain(view.animationLayer.transform.Cast<Transform>(), t => t.name.StartsWith("ScoreAnimationNumber"));
     }
 
     [Fact]
