@@ -9,7 +9,8 @@ namespace AlraVex
 	/// <summary>
 	/// The match of a round, on the round's modal: the user's board and the computer opponent's,
 	/// dealt from the round's shuffle, with their managers and the end of the game. The match starts
-	/// when the start ribbon is played. Announced as the sticky provider of Game.
+	/// when the start ribbon is played. Announced as the sticky provider of Game, after which the
+	/// in-game tutorial button of the modal is set up.
 	/// </summary>
 	public class Game : MHBehaviour
 	{
@@ -33,6 +34,7 @@ namespace AlraVex
 				TryToStart();
 			});
 			eventBus.Publish(new StickyChannel.ProviderRequestAsync<Game>(this));
+			GetComponentInChildren<FTUEInGameManager>().Init();
 			StartCoroutine(Init());
 		}
 

@@ -16,8 +16,11 @@ namespace AlraVex
 
 		public IEventBus myBus = EventBus.BusFactory();
 
+		Game gameUnderWay;
+
 		public StatsManager()
 		{
+			eventBus.AddListener<StickyChannel.ProviderRequestAsync<Game>>(this, e => gameUnderWay = e.instance);
 			eventBus.AddListener<GameChannel.TheGameHasFinished>(this, AtTheGameHasFinished);
 			eventBus.AddListener<TournamentChannel.TournamentEnded>(this, e =>
 			{
@@ -29,9 +32,13 @@ namespace AlraVex
 			eventBus.Publish(new StickyChannel.ProviderRequestAsync<StatsManager>(this));
 		}
 
+		/// <summary>
+		/// The finished games and the round's game while it is played, so that the first game is
+		/// number 1 from the moment its round opens.
+		/// </summary>
 		public int GetNumPlayedGames()
 		{
-			return (int)MHPlayerPrefs.GetPref(PrefType.INT, PLAYED_GAMES_KEY, 0);
+			return (int)MHPlayerPrefs.GetPref(PrefType.INT, PLAYED_GAMES_KEY, 0) + (gameUnderWay != null ? 1 : 0);
 		}
 
 		public int GetTournamentWins()
@@ -41,6 +48,7 @@ namespace AlraVex
 
 		protected virtual void AtTheGameHasFinished(GameChannel.TheGameHasFinished e)
 		{
+			gameUnderWay = null;
 			Increase(PLAYED_GAMES_KEY, "numPlayedGames");
 		}
 

@@ -12,6 +12,7 @@ namespace MHxPromo
         public static readonly CrossPromo.MHxPromo.PlacementZone INTERSTITIAL_BEFORE_ROUND_SP = new CrossPromo.MHxPromo.PlacementZone(3, "interstitial_before_round_sp");
         public static readonly CrossPromo.MHxPromo.PlacementZone INTERSTITIAL_AFTER_SHOP_CLOSED = new CrossPromo.MHxPromo.PlacementZone(4, "interstitial_after_shop_closed");
         public static readonly CrossPromo.MHxPromo.PlacementZone INTERSTITIAL_AFTER_MAGIC_FREE = new CrossPromo.MHxPromo.PlacementZone(5, "interstitial_after_magic_free");
+        public static readonly CrossPromo.MHxPromo.PlacementZone BANNER_IN_ROUND = new CrossPromo.MHxPromo.PlacementZone(6, "banner_in_round");
 
         protected PlacementZone(int value, string name) : base(value, name) { }
     }

@@ -172,11 +172,14 @@ public class StartTests
     }
 
     [Fact]
-    public void ANewPlayerMeetsTheTutorialWhoseCloseFinishesItThenThePracticeGame()
+    public void ANewPlayersTutorialShowsItsSlidesInTurnEachToldAndTrackedAndItsLastStartsThePracticeGame()
     {
+        List<string> told = new List<string>();
         string log = SoundTests.Logged(() =>
         {
             Start(newPlayer: true);
+            EventBus.Instance.AddListener<FTUENavigationChannel.FTUEPageChangeStarted>(this, e => told.Add("page " + e.fromPageId + ">" + e.toPageId));
+            EventBus.Instance.AddListener<FtueChannel.FtueStepUpdated>(this, e => told.Add("step " + e.newValue));
             Tap(Modals + "XPromoInterstitialScreen/CloseButton");
             Tap(Modals + "NaggingScreen/CloseButton");
             Tap(Modals + "QuestsScreen/CloseButton");
@@ -184,12 +187,17 @@ public class StartTests
         Assert.DoesNotContain("no prefab", log);
         Assert.Equal(new[] { "close QuestsScreen", "open FTUEScreen" }, heard.GetRange(heard.Count - 2, 2));
         Assert.DoesNotContain("open MainMenuScreen", heard);
-        List<int> steps = new List<int>();
-        EventBus.Instance.AddListener<FtueChannel.FtueStepUpdated>(this, e => steps.Add(e.newValue));
+        const string tutorial = Modals + "FTUEScreen/Content/FTUE/";
+        Tap(tutorial + "NextButton");
+        Assert.Null(GameObject.Find(tutorial + "Slides/Slide1"));
+        Assert.NotNull(GameObject.Find(tutorial + "Slides/Slide2"));
+        Tap(tutorial + "NextButton");
+        Assert.False(new FtueStorageDefaultMobile().HasFinished("main"));
         heard.Clear();
 
-        Tap(Modals + "FTUEScreen/CloseButton");
-        Assert.Equal(new[] { 1 }, steps);
+        Tap(tutorial + "NextButton");
+        Assert.Equal(new[] { "page 0>0", "step 1", "page 0>1", "step 2", "page 1>2", "step 3" }, told);
+        Assert.Equal(new[] { "Ftue/Tutorial/Slide 1", "Ftue/Tutorial/Slide 2", "Ftue/Tutorial/Slide 3" }, TrackingTests.Hits().FindAll(h => h.StartsWith("Ftue/Tutorial")));
         Assert.True(new FtueStorageDefaultMobile().HasFinished("main"));
         Assert.Equal("close FTUEScreen", heard[0]);
         Assert.Contains("open PracticeGameScreen", heard);

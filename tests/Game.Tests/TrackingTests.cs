@@ -22,7 +22,7 @@ public class TrackingTests
 
     List<Player> players;
 
-    static List<string> Hits()
+    internal static List<string> Hits()
     {
         return Object.FindObjectOfType<GoogleAnalyticsV4>().eventHits.Select(h => h.category + "/" + h.action + "/" + h.label).ToList();
     }
@@ -32,12 +32,17 @@ public class TrackingTests
         return Object.FindObjectOfType<GoogleAnalyticsV4>().eventHits.Last(h => h.category == category && h.action == action);
     }
 
+    /// <summary>
+    /// Starts the default build, on a returning player's fresh prefs (past the practice game and
+    /// the five FTUE games) unless the last start's are kept.
+    /// </summary>
     void Boot(bool keepPrefs = false)
     {
         if (!keepPrefs)
         {
             PlayerLoop.Reset();
             MHPlayerPrefs.SetPref(PrefType.BOOL, "ppKeyPracticeGamePlayed", true);
+            MHPlayerPrefs.SetPref(PrefType.INT, "ppKeyStatsPlayedGames", 5);
             StartTests.PastTheTutorial();
         }
         ConfigManager.ConfigMain.Screen_flow = typeof(MHScreenFlow).FullName;
@@ -79,7 +84,7 @@ public class TrackingTests
     public void ATournamentRoundIsTrackedFromItsStartToItsResultAndQuestConditions()
     {
         PlayRound();
-        Assert.Equal(new[] { "XPromo/Close/interstitial_before_nagging", "Quest/Open/Modal", "Quest/Close/Modal", "Tournament start/Main menu/Wifi", "Game/Play/Round 1" },
+        Assert.Equal(new[] { "XPromo/Close/interstitial_before_nagging", "Quest/Open/Modal", "Quest/Close/Modal", "Tournament start/Main menu/Wifi", "XPromo/Open/banner_in_round", "Game/Play/Round 1" },
             Hits().SkipWhile(h => !h.StartsWith("XPromo/Close")));
 
         players[0].gameData.board.FillFoundations();

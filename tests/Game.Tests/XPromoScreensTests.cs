@@ -37,6 +37,7 @@ public class XPromoScreensTests
     }
 
     const string Interstitial = Modals + "XPromoInterstitialScreen/";
+    const string Store = "https://play.google.com/store/apps/details?id=com.jalbelio.freecell&referrer=";
 
     static void Start(Action setup = null)
     {
@@ -63,6 +64,9 @@ public class XPromoScreensTests
         Assert.Null(GameObject.Find(Modals + "NaggingScreen"));
         Assert.Contains("opened", heard);
         Assert.Contains("view freecell_interstitial interstitial_before_nagging", heard);
+        Tap(slot + "/XPromoBannerGroup/XPromoInterstitialBackgroundContainer/XPromoBannerZone/XPromoBannerButton");
+        Assert.Equal(Store + Uri.EscapeDataString("b=freecell_interstitial&v=portrait_1&p=interstitial_before_nagging&z=install&s_app=com.jalbelio.solitaire&t_app=com.jalbelio.freecell"),
+            PlayerLoop.OpenedUrls[0]);
 
         heard.Clear();
         Tap(Interstitial + "CloseButton");
@@ -176,12 +180,23 @@ public class XPromoScreensTests
         Tap("RootScreenContainer/Container/direct_button_slot/Play");
         Assert.Equal(new[] { "click news unknown https://example.org/more second_text", "click go unknown com.jalbelio.freecell none" }, heard);
         Assert.Equal("https://example.org/more", PlayerLoop.OpenedUrls[0]);
-        Assert.Equal("https://play.google.com/store/apps/details?id=com.jalbelio.freecell&referrer="
-            + Uri.EscapeDataString("b=go&v=&p=unknown&z=&s_app=com.jalbelio.solitaire&t_app=com.jalbelio.freecell"), PlayerLoop.OpenedUrls[1]);
+        Assert.Equal(Store + Uri.EscapeDataString("b=go&v=&p=unknown&z=&s_app=com.jalbelio.solitaire&t_app=com.jalbelio.freecell"), PlayerLoop.OpenedUrls[1]);
 
         heard.Clear();
         Tap("RootScreenContainer/Container/banner_slot/xpromo_banner_unknown/XPromoBannerCloseButton");
         Assert.Equal(new[] { "close news unknown" }, heard);
         Assert.Equal(0, GameObject.Find("RootScreenContainer/Container/banner_slot").transform.childCount);
+    }
+
+    [Fact]
+    public void TheRoundsBannerSlotDrawsTheBannerOfItsZoneAndATapOpensItsStorePage()
+    {
+        StartTests.Start(firstScreen: (int)MainScreen.TournamentNoTree);
+        Assert.Contains("XPromo/Open/banner_in_round", TrackingTests.Hits());
+
+        Tap(Screens + "TournamentRoundScreen/Content/GameModalKlondike/XPromoBannerInRoundPrefab/xpromo_banner_banner_in_round/XPromoBannerGroup/XPromoBannerBackground");
+        Assert.Equal("XPromo/none/banner_in_round", TrackingTests.Hits()[TrackingTests.Hits().Count - 1]);
+        Assert.Equal(Store + Uri.EscapeDataString("b=freecell_banner&v=portrait_1&p=banner_in_round&z=&s_app=com.jalbelio.solitaire&t_app=com.jalbelio.freecell"),
+            PlayerLoop.OpenedUrls[0]);
     }
 }

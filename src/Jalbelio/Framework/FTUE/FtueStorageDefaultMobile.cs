@@ -1,10 +1,23 @@
+using AlraVex;
+using Jalbelio.Events;
+
 namespace Jalbelio.Framework.FTUE
 {
     /// <summary>
-    /// Keeps each FTUE's step and whether it has finished in the device prefs.
+    /// Keeps each FTUE's step and whether it has finished in the device prefs, and knows the FTUE
+    /// games from the round's game and the statistics.
     /// </summary>
     public class FtueStorageDefaultMobile : IFtueStorage
     {
+        Game game;
+        StatsManager stats;
+
+        public FtueStorageDefaultMobile()
+        {
+            EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<Game>>(this, e => game = e.instance);
+            EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<StatsManager>>(this, e => stats = e.instance);
+        }
+
         public bool HasFinished(string ftue)
         {
             return (bool)MHPlayerPrefs.GetPref(PrefType.BOOL, "ftue_finished_" + ftue, false);
@@ -39,11 +52,17 @@ namespace Jalbelio.Framework.FTUE
         }
 
         /// <summary>
-        /// A game played while the main FTUE has not finished is one of the FTUE games.
+        /// One of the first five games: a round's game under way (until its round closes) whose
+        /// played-game count is 1 to 5; none in a build that keeps no statistics.
         /// </summary>
         public bool IsFTUEGame()
         {
-            return !HasFinished("main");
+            if (game == null || stats == null)
+            {
+                return false;
+            }
+            int playedGames = stats.GetNumPlayedGames();
+            return playedGames >= 1 && playedGames <= 5;
         }
 
         /// <summary>
