@@ -21,6 +21,7 @@ public class ShopViewModel : MHBehaviour, IShopListVM {
 
 	List<GameObject> packagesGO;
 	GameObject dailyFreeGO = null;
+	GameObject dailyFreeCoinsGO = null;
 
 	/// <summary>
 	/// Upper limit on visible packages before one is hidden; zeroMagic shops allow 3, all others 5.
@@ -41,6 +42,7 @@ public class ShopViewModel : MHBehaviour, IShopListVM {
 	{
 		packagesGO = new List<GameObject>();
 		dailyFreeGO = null;
+		dailyFreeCoinsGO = null;
 
 		List<CurrencyPackage> packages = model.GetPackages();
 
@@ -78,6 +80,10 @@ public class ShopViewModel : MHBehaviour, IShopListVM {
 			if (packages[i].GetType() == typeof(DailyFreeMagicPackage))
 			{
 				dailyFreeGO = AddDailyFreeViewForPackage(packages[i] as DailyFreeMagicPackage, i);
+			}
+			else if (packages[i] is DailyFreeCoinPackage)
+			{
+				dailyFreeCoinsGO = AddDailyFreeCoinsViewForPackage(packages[i] as DailyFreeCoinPackage, i);
 			}
 			else
 			{
@@ -133,6 +139,22 @@ public class ShopViewModel : MHBehaviour, IShopListVM {
 		viewModel.AttachPackage(package);
 
         viewModel.HideSeparatorLine(packageIndex == model.GetNumberOfPackages() - 1) ;
+
+		return newProduct;
+	}
+
+	/// <summary>
+	/// The daily free coins have no store product: their own view shows them.
+	/// </summary>
+	GameObject AddDailyFreeCoinsViewForPackage(DailyFreeCoinPackage package, int packageIndex)
+	{
+		GameObject newProduct = PoolManager.SpawnObject(ResourceLoader.LoadPrefab("DailyFreeInShop", "DailyFreeCoinsPrefab"));
+		newProduct.transform.SetParent(this.transform);
+		GameObjectHelper.ResetLocalPositionScaleRotation(newProduct);
+
+		Rewards.DailyFreeCoinsVM viewModel = newProduct.GetComponent<Rewards.DailyFreeCoinsVM>();
+		viewModel.AttachPackage(package);
+		viewModel.HideSeparatorLine(packageIndex == model.GetNumberOfPackages() - 1);
 
 		return newProduct;
 	}
@@ -222,6 +244,11 @@ public class ShopViewModel : MHBehaviour, IShopListVM {
 		if (dailyFreeGO)
 		{
 			dailyFreeGO.GetComponent<IPoolRelease>().ReleaseObject();
+		}
+
+		if (dailyFreeCoinsGO)
+		{
+			dailyFreeCoinsGO.GetComponent<IPoolRelease>().ReleaseObject();
 		}
 	}
 }

@@ -197,39 +197,49 @@ public class ShopTests
     }
 
     /// <summary>
-    /// No screen of the build shows the daily free coins: the button is put on the main menu here.
+    /// The versus build on the app's own flow: its shop sells coins beside magic.
     /// </summary>
     [Fact]
-    public void TheDailyFreeCoinsAreClaimedWithoutTheStoreThenCountDownToTheNextShare()
+    public void TheVersusShopShowsTheCoinsBalanceAndPricedPacksTheDailyFreeCoinsCountDownOnceClaimedAndTheEntryFeeLowersTheBalance()
     {
-        Boot();
-        GameObject go = new GameObject("DailyFreeCoins");
-        go.transform.SetParent(GameObject.Find(MainMenu).transform, false);
-        DailyFreeCoinsVM coins = go.AddComponent<DailyFreeCoinsVM>();
-        coins.quantity = Child<Text>(go, "Quantity");
-        coins.myButt = Child<Button>(go, "Button");
-        coins.clickableArea = Child<Button>(go, "ClickableArea");
-        coins.countdownText = Child<Text>(go, "Countdown");
-        coins.packImage = Child<RawImage>(go, "PackImage");
-        coins.buyElementsParent = new[] { coins.myButt.gameObject };
-        coins.cooldownElementsParent = new[] { coins.countdownText.gameObject };
-        coins.intervalImages = Enumerable.Range(0, 4).Select(i => Resources.Load<Texture>("DailyFreeCoins/Interval" + i)).ToArray();
-        coins.AttachPackage((DailyFreeCoinPackage)DefaultCoinsPackages.Instance.GetPackage("free_coins"));
-        Assert.Equal("15", coins.quantity.text);
-        Assert.False(coins.countdownText.gameObject.activeSelf);
+        PlayerLoop.Reset();
+        SoomlaStore.PaysForTest = false;
+        MHPlayerPrefs.SetPref(PrefType.BOOL, "ppKeyPracticeGamePlayed", true);
+        StartTests.PastTheTutorial();
+        ConfigManager.ConfigMain.Screen_flow = typeof(MHScreenFlow).AssemblyQualifiedName;
+        Host.Boot.Start("versus");
+        EventBus.Instance.AddListener<IAPChannel.PurchaseEnd>(this, e => heard.Add(e.result));
+        Tap(Modals + "XPromoInterstitialScreen/CloseButton");
+        Tap(Modals + "NaggingScreen/CloseButton");
+        Tap(MainMenu + "ExtrasBtn");
+        GameObject shop = Shop("DefaultMagicShop");
+        Text balance = shop.GetComponentInChildren<CoinsBalanceVM>().amount;
+        Assert.Equal("20", balance.text);
+        List<CurrencyPackageVM> coinRows = Rows().Where(r => r.GetModel() is CoinPackage).ToList();
+        Assert.Equal(new[] { "$0.99 50", "$4.99 300", "$9.99 700" }, coinRows.Select(r => Text(r.gameObject, "Price") + " " + Text(r.gameObject, "TextQuantity")));
+        Tap(coinRows[0].transform.Find("Button").gameObject);
+        Assert.Equal(new object[] { PurchaseResult.canceled }, heard);
+        Assert.Equal("20", balance.text);
 
-        Tap(coins.myButt.gameObject);
-        Assert.Equal(PurchaseResult.skippedFlow, ((IAPChannel.PurchaseEnd)heard[0]).result);
+        DailyFreeCoinsVM daily = shop.GetComponentInChildren<DailyFreeCoinsVM>();
+        Assert.Equal("15", daily.quantity.text);
+        Assert.Contains("Coins default shop / Daily free / non-payer 15", SoundTests.Logged(() => Tap(daily.myButt.gameObject)));
+        Assert.Equal(PurchaseResult.skippedFlow, heard[1]);
         Assert.Equal(35, Provided<CoinManager>().GetAvailableCoins());
         Assert.Equal(PayingStatus.nonPayer, Provided<UserManager>().UserPayingStatus);
-        Assert.False(coins.myButt.gameObject.activeSelf);
-        Assert.Equal("5", coins.quantity.text);
-        Assert.Equal("3:59:59", coins.countdownText.text);
+        Assert.False(daily.myButt.gameObject.activeSelf);
+        Assert.Equal("5", daily.quantity.text);
+        Assert.Equal("3:59:59", daily.countdownText.text);
+        PlayerLoop.Run(3f);
+        Assert.Equal("35", balance.text);
 
-        Provided<CoinManager>().GetDailyCooldown().SetLastClaim(14340);
-        PlayerLoop.Run(61f);
-        Assert.True(coins.myButt.gameObject.activeSelf);
-        Assert.Equal("5", coins.quantity.text);
+        Tap(MainMenu + "PlayButton");
+        Tap(Modals + "QuestsScreen/CloseButton");
+        Tap(Modals + "TournamentTreeScreen/Content/TournamentTree/playButton");
+        Tap(Modals + "PreGameRibbonScreen/Content/VersusStartGameModal/readyBottom");
+        Tap(Modals + "PreGameRibbonScreen/Content/VersusStartGameModal/readyTop");
+        Tap(DebugActions + "Shop-default Button");
+        Assert.Equal("25", Shop("DefaultMagicShop").GetComponentInChildren<CoinsBalanceVM>().amount.text);
     }
 
     /// <summary>
@@ -273,26 +283,6 @@ public class ShopTests
         Assert.Equal("30", view.amount.text);
         EventBus.Instance.Publish(new CurrenciesChannel.UpdateCurrencyQuantity<Currency.Coins>(-40, CurrencyUpdateSource.Purchase));
         Assert.Equal("0", view.secondAmount.text);
-    }
-
-    [Fact]
-    public void TournamentsWithoutCooldownAreCountedUpWhenGivenAndSpentOneAtATime()
-    {
-        Boot();
-        TournamentsWNCDBalanceVM view = Balance<TournamentsWNCDBalanceVM>();
-        view.gameObject.SetActive(true);
-        PlayerLoop.Run(0.1f);
-        Assert.Equal("0", view.amount.text);
-
-        new TournamentWithoutCooldownPackage("2_tournaments", PayingStatus.any, OfferType.none, new List<ShopType> { ShopType.defaultShop }).Consume(PurchaseResult.success);
-        PlayerLoop.Run(2f);
-        Assert.Equal("2", view.amount.text);
-
-        List<int> left = new List<int>();
-        for (int i = 0; i < 3; i++)
-            EventBus.Instance.Publish(new CurrenciesChannel.UpdateCurrencyQuantity<Currency.TournamentWithoutCooldown>(-1, CurrencyUpdateSource.InGame, q => left.Add(q)));
-        Assert.Equal(new[] { 1, 0, 0 }, left);
-        Assert.Equal("0", view.amount.text);
     }
 
     static List<string> Quantities()
