@@ -226,13 +226,20 @@ public class TournamentTests
         Assert.Equal("14:58", Text(cooldown + "timeText"));
         Assert.Null(GameObject.Find(Modals + "TournamentTreeScreen"));
 
+        Text balance = Find(cooldown + "TournamentsWNCDBalance/Amount").GetComponent<Text>();
         Tap(cooldown + "playNowButton");
         Assert.NotNull(GameObject.Find(cooldown));
+        Assert.Equal("0", balance.text);
 
-        EventBus.Instance.Publish(new CurrenciesChannel.UpdateCurrencyQuantity<Currency.TournamentWithoutCooldown>(1, CurrencyUpdateSource.Debug));
+        EventBus.Instance.Publish(new CurrenciesChannel.UpdateCurrencyQuantity<Currency.TournamentWithoutCooldown>(2, CurrencyUpdateSource.Debug));
+        PlayerLoop.Run(2f);
+        Assert.Equal("2", balance.text);
         Tap(cooldown + "playNowButton");
+        Assert.Equal("1", balance.text);
         Assert.Equal(0, tm.GetCooldownSecondsRemained());
-        Assert.Equal(0, Object.FindObjectOfType<TournamentWithoutCooldownManager>().GetAvailableFreeTournaments());
+        int left = -1;
+        EventBus.Instance.Publish(new CurrenciesChannel.UpdateCurrencyQuantity<Currency.TournamentWithoutCooldown>(-2, CurrencyUpdateSource.Debug, q => left = q));
+        Assert.Equal(0, left);
         Assert.Equal("origin TournamentWithoutCooldown", heard.Last(h => h.StartsWith("origin")));
         Assert.Equal("Round 1", Text(Tree + "roundText"));
     }
