@@ -1,10 +1,9 @@
 using System;
 using System.IO;
-using Jalbelio.Events;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityStandIn;
 using Xunit;
+using static StartTests;
 
 public class SoundTests
 {
@@ -21,29 +20,18 @@ public class SoundTests
         return log.ToString();
     }
 
-    static SoundManager StartSoundManager()
-    {
-        EventBus.Instance.ClearAllEventListeners();
-        return new GameObject("SoundManager").AddComponent<SoundManager>();
-    }
-
     [Fact]
     public void AButtonClickPlaysTheClickSoundOnlyWhileSoundIsOnAndTheButtonInteractable()
     {
-        PlayerLoop.Reset();
-        StartSoundManager();
-        GameObject go = new GameObject("Button");
-        go.AddComponent<ButtonClickSound>();
-        PlayerLoop.Tick(PlayerLoop.FrameSeconds);
-        Assert.Contains("[audio] ButtonClick", Logged(() => Pointer.Tap(go)));
+        ToTheMainMenu();
+        string menu = Screens + "MainMenuScreen/Content/MainMenuPrefab/";
+        Assert.Contains("[audio] ButtonClick", Logged(() => Tap(menu + "ExtrasBtn")));
 
-        PlayerLoop.Run(0.5f);
-        go.GetComponent<Button>().interactable = false;
-        Assert.DoesNotContain("[audio]", Logged(() => Pointer.Tap(go)));
+        Find(menu + "ExtrasBtn").GetComponent<Button>().interactable = false;
+        Assert.DoesNotContain("[audio]", Logged(() => Tap(menu + "ExtrasBtn")));
 
-        PlayerLoop.Run(0.5f);
-        go.GetComponent<Button>().interactable = true;
-        EventBus.Instance.Publish(new SoundChannel.SetSoundEffectsSetting(false));
-        Assert.DoesNotContain("[audio]", Logged(() => Pointer.Tap(go)));
+        Find(menu + "ExtrasBtn").GetComponent<Button>().interactable = true;
+        Tap("RootScreenContainer/MainCanvasContainerOverlayDarken/slot_toggle_volume/VolumeToggleParent/Toggle");
+        Assert.DoesNotContain("[audio]", Logged(() => Tap(menu + "ExtrasBtn")));
     }
 }
