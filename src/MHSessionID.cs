@@ -1,9 +1,11 @@
 using System;
 using Jalbelio.Base;
+using Jalbelio.Events;
 
 /// <summary>
 /// The id of this install of the app (made at the first launch and kept in the prefs; the web API
-/// knows the player by it), and how many days the user has had the app.
+/// knows the player by it), and how many days the user has had the app (shown, as it is reckoned, in
+/// the debug menu's Lifetime row).
 /// </summary>
 public static class MHSessionID
 {
@@ -28,6 +30,8 @@ public static class MHSessionID
             MHPlayerPrefs.SetPref(PrefType.INT, FirstLaunchKey, DateTimeUtil.GetUnixTimestamp());
         }
         int firstLaunch = (int)MHPlayerPrefs.GetPref(PrefType.INT, FirstLaunchKey, 0);
-        return (DateTimeUtil.GetUnixTimestamp() - firstLaunch) / (24 * 60 * 60);
+        int lifetime = (DateTimeUtil.GetUnixTimestamp() - firstLaunch) / (24 * 60 * 60);
+        EventBus.Instance.Publish(new DebugChannel.Lifetime { value = lifetime });
+        return lifetime;
     }
 }

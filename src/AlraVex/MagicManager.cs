@@ -36,6 +36,7 @@ namespace AlraVex
 			AttachListeners();
 
 			EventBus.Instance.Publish(new StickyChannel.ProviderRequestAsync<MagicManager>(this));
+			EventBus.Instance.Publish(new DebugChannel.MagicBalance { value = GetAvailableMagic() });
 		}
 
 		public void AttachListeners()
@@ -180,6 +181,7 @@ namespace AlraVex
 			totalQuantity = totalQuantity + quantity;
 			totalQuantity = Math.Max(0, totalQuantity);
 			MHPlayerPrefs.SetPref(PrefType.INT, magicQuantityKey, totalQuantity);
+			EventBus.Instance.Publish(new DebugChannel.MagicBalance { value = totalQuantity });
 
 			try 
 			{

@@ -1,9 +1,11 @@
 using Jalbelio.Base;
+using Jalbelio.Events;
 
 namespace AlraVex
 {
 	/// <summary>
-	/// The shuffle value a match deals from; boards given the same value are dealt alike.
+	/// The shuffle value a match deals from; boards given the same value are dealt alike. Each new one
+	/// is shown in the debug menu's ShuffleID row.
 	/// </summary>
 	public class ShuffleModel : MHModel
 	{
@@ -16,6 +18,7 @@ namespace AlraVex
 		public ShuffleModel(int value)
 		{
 			this.value = value;
+			eventBus.Publish(new DebugChannel.ShuffleID { value = value });
 		}
 
 		public int GetValue()

@@ -119,22 +119,21 @@ public class ShellTests
     }
 
     [Fact]
-    public void TheFacebookLoginButtonShowsWhileNobodyIsSignedInAndALoginAttemptIsRefused()
+    public void TheMainMenuShowsTheFacebookLoginButtonWhileNobodyIsSignedInItsPressIsTrackedAndTheLoginRefused()
     {
-        Start(firstScreen: (int)MainScreen.FacebookExampleModal);
+        Assert.DoesNotContain("no prefab", SoundTests.Logged(ToTheMainMenu));
         List<string> facebook = new List<string>();
-        EventBus.Instance.AddListener<FacebookChannel.FacebookButtonPressed>(this, e => facebook.Add("pressed, logout " + e.isLogout));
         EventBus.Instance.AddListener<FacebookChannel.LoginFailed>(this, e => facebook.Add("refused"));
-        string modal = Modals + "FacebookExampleScreen/Content/FacebookExample/";
-        Assert.Null(GameObject.Find(modal + "FacebookLogout"));
+        string menu = Screens + "MainMenuScreen/Content/MainMenuPrefab/";
+        Assert.Null(GameObject.Find(menu + "FacebookLogout"));
 
-        Tap(modal + "FacebookLogin");
-        Assert.Equal(new[] { "pressed, logout False", "refused" }, facebook);
-        Assert.NotNull(GameObject.Find(modal + "FacebookLogin"));
+        Assert.Contains("Settings / Login FB / Main menu", SoundTests.Logged(() => Tap(menu + "FacebookLogin")));
+        Assert.Equal(new[] { "refused" }, facebook);
+        Assert.NotNull(GameObject.Find(menu + "FacebookLogin"));
     }
 
     [Fact]
-    public void TheDebugMenuListsItsActionsInOrderAndItsInfoRowsAndAnActionDoesWhatItSays()
+    public void TheDebugMenuListsItsActionsInOrderAndItsInfoRowsShowTheirValuesAsTheyChange()
     {
         Start();
         string[] actions = GameObject.Find(DebugActions).GetComponentsInChildren<Button>().Select(b => b.GetComponentInChildren<Text>().text).ToArray();
@@ -143,10 +142,21 @@ public class ShellTests
         Assert.Equal(actions.OrderBy(a => a, System.StringComparer.CurrentCulture), actions);
         string info = "DebugMenu/ScrollView/Content/InfoPanel/Text";
         Assert.Contains("PayingStatus = nonPayer\n", Text(info));
-        Assert.Contains("TournamentWins = \n", Text(info));
+        foreach (string row in new[] { "MagicBalance = 5", "DailyCooldown = 0", "Lifetime = 0", "NumPlayedGames = 0", "FTUEStep = 0", "TournamentWins = 0", "TournamentsPlayed = 0" })
+            Assert.Contains(row + "\n", Text(info));
 
         Tap(DebugActions + "Set paying status dolphin Button");
         Assert.Contains("PayingStatus = dolphin\n", Text(info));
+        Tap(DebugActions + "Magic +10 Button");
+        Assert.Contains("MagicBalance = 15\n", Text(info));
+
+        ToARound();
+        TournamentManager tm = null;
+        EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<BaseTournamentManager>>(this, e => tm = (TournamentManager)e.instance);
+        Assert.Contains("ShuffleID = " + tm.GetRoundModel().GetShuffleModel().GetValue() + "\n", Text(info));
+        Tap(DebugActions + "Lose game Button");
+        Assert.Contains("NumPlayedGames = 1\n", Text(info));
+        Assert.Contains("TournamentsPlayed = 1\n", Text(info));
     }
 
     [Fact]

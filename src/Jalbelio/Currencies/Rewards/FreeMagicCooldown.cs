@@ -6,7 +6,8 @@ namespace Jalbelio.Currencies.Rewards
 {
 	/// <summary>
 	/// The daily free magic: claimable once dailySecondsCD have passed since the last claim (unix
-	/// seconds, kept in player prefs); with none stored it is claimable.
+	/// seconds, kept in player prefs); with none stored it is claimable. The seconds left when it is
+	/// made or set show in the debug menu's DailyCooldown row.
 	/// </summary>
 	public class FreeMagicCooldown : MHModel
 	{
@@ -17,6 +18,7 @@ namespace Jalbelio.Currencies.Rewards
 		public FreeMagicCooldown()
 		{
 			cooldownSeconds = GetLorroVel<MagicLorroVel>().dailySecondsCD.AsInt;
+			PublishRemainingSeconds();
 		}
 
 		/// <summary>
@@ -35,6 +37,12 @@ namespace Jalbelio.Currencies.Rewards
 		public void SetLastClaim(int secondsAgo)
 		{
 			MHPlayerPrefs.SetPref(PrefType.INT, lastClaimKey, DateTimeUtil.GetUnixTimestamp() - secondsAgo);
+			PublishRemainingSeconds();
+		}
+
+		void PublishRemainingSeconds()
+		{
+			eventBus.Publish(new DebugChannel.DailyCooldown { value = System.Math.Max(0, GetRemainingSeconds()) });
 		}
 
 		public void AtClaim(CurrencyPackage claimed)

@@ -1,10 +1,18 @@
+using Jalbelio.Events;
+
 namespace Jalbelio.Framework.FTUE
 {
     /// <summary>
-    /// Keeps each FTUE's step and whether it has finished in the device prefs.
+    /// Keeps each FTUE's step and whether it has finished in the device prefs; the step is shown in
+    /// the debug menu's FTUEStep row.
     /// </summary>
     public class FtueStorageDefaultMobile : IFtueStorage
     {
+        public FtueStorageDefaultMobile()
+        {
+            PublishStep("main");
+        }
+
         public bool HasFinished(string ftue)
         {
             return (bool)MHPlayerPrefs.GetPref(PrefType.BOOL, "ftue_finished_" + ftue, false);
@@ -19,6 +27,7 @@ namespace Jalbelio.Framework.FTUE
         {
             MHPlayerPrefs.SetPref(PrefType.BOOL, "ftue_finished_" + ftue, false);
             MHPlayerPrefs.SetPref(PrefType.INT, "ftue_step_" + ftue, 0);
+            PublishStep(ftue);
         }
 
         /// <summary>
@@ -28,6 +37,12 @@ namespace Jalbelio.Framework.FTUE
         {
             MHPlayerPrefs.SetPref(PrefType.INT, "ftue_step_" + ftue, lastStep);
             MHPlayerPrefs.SetPref(PrefType.BOOL, "ftue_finished_" + ftue, true);
+            PublishStep(ftue);
+        }
+
+        void PublishStep(string ftue)
+        {
+            EventBus.Instance.Publish(new DebugChannel.FTUEStep { value = GetStepFor(ftue) });
         }
 
         /// <summary>
