@@ -4,8 +4,9 @@ using Jalbelio.Events;
 namespace Jalbelio.Framework.FTUE
 {
     /// <summary>
-    /// Keeps each FTUE's step and whether it has finished in the device prefs, and knows the FTUE
-    /// games from the round's game and the statistics.
+    /// Keeps each FTUE's step and whether it has finished in the device prefs (the step is shown in
+    /// the debug menu's FTUEStep row), and knows the FTUE games from the round's game and the
+    /// statistics.
     /// </summary>
     public class FtueStorageDefaultMobile : IFtueStorage
     {
@@ -16,6 +17,7 @@ namespace Jalbelio.Framework.FTUE
         {
             EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<Game>>(this, e => game = e.instance);
             EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<StatsManager>>(this, e => stats = e.instance);
+            PublishStep("main");
         }
 
         public bool HasFinished(string ftue)
@@ -32,6 +34,7 @@ namespace Jalbelio.Framework.FTUE
         {
             MHPlayerPrefs.SetPref(PrefType.BOOL, "ftue_finished_" + ftue, false);
             MHPlayerPrefs.SetPref(PrefType.INT, "ftue_step_" + ftue, 0);
+            PublishStep(ftue);
         }
 
         /// <summary>
@@ -41,6 +44,12 @@ namespace Jalbelio.Framework.FTUE
         {
             MHPlayerPrefs.SetPref(PrefType.INT, "ftue_step_" + ftue, lastStep);
             MHPlayerPrefs.SetPref(PrefType.BOOL, "ftue_finished_" + ftue, true);
+            PublishStep(ftue);
+        }
+
+        void PublishStep(string ftue)
+        {
+            EventBus.Instance.Publish(new DebugChannel.FTUEStep { value = GetStepFor(ftue) });
         }
 
         /// <summary>
