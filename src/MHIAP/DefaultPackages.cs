@@ -52,7 +52,7 @@ namespace MHIAP
 
     DefaultCoinsPackages()
     {
-      packages.Add(new DailyFreeCoinPackage("free_coins", PayingStatus.any, OfferType.none, Shops(ShopType.defaultShop)));
+      packages.Add(new DailyFreeCoinPackage("0_coins_0_free", PayingStatus.any, OfferType.none, Shops(ShopType.defaultShop)));
       packages.Add(new CoinPackage("50_coins_0.99", PayingStatus.any, OfferType.none, Shops(ShopType.defaultShop)));
       packages.Add(new CoinPackage("300_coins_4.99", PayingStatus.any, OfferType.none, Shops(ShopType.defaultShop), false, new[] { CurrencyPackage.TagType.MostPopular }));
       packages.Add(new CoinPackage("700_coins_9.99", PayingStatus.any, OfferType.none, Shops(ShopType.defaultShop), false, new[] { CurrencyPackage.TagType.BestValue }));
