@@ -128,11 +128,12 @@ public class VersusTests
         Assert.Equal(23, top.pileDraw.GetCardsCount());
         Assert.Equal(24, bottom.pileDraw.GetCardsCount());
         SolitaireBoardVersusVM bottomView = GameObject.Find(Bottom).GetComponent<SolitaireBoardVersusVM>();
-        Pointer.Tap(bottomView.cardModelToViewModel[bottom.pileDraw.GetLastCard()].gameObject);
+        // A turned card that fits a foundation goes there at once, so it is known before the tap.
+        Card turned = bottom.pileDraw.GetLastCard();
+        Pointer.Tap(bottomView.cardModelToViewModel[turned].gameObject);
         PlayerLoop.Run(1f);
         Assert.Equal(23, bottom.pileDraw.GetCardsCount());
         Assert.Contains("(sprite Back)", Shown(bottomView.cardModelToViewModel[bottom.pileDraw.GetLastCard()].gameObject));
-        Card turned = bottom.pileDiscard.GetLastCard();
         Assert.Contains("(sprite " + turned.Suit + "_" + turned.Value + ")", Shown(bottomView.cardModelToViewModel[turned].gameObject));
         AssertBarsShowTheScores();
 
