@@ -89,6 +89,12 @@ public class SinglePlayerTests
         DealFaceUp();
         Tap(Game + "slot_auto_win/AutoWinButton");
         Assert.False(Find(MenuBar + "SettingsButton").GetComponent<Button>().interactable);
+        PlayerLoop.Run(0.3f);
+        Transform numbers = Find(Game + "user_board/SolitaireBoard/AnimationLayer").transform;
+        List<string> shown = Enumerable.Range(0, numbers.childCount).Select(numbers.GetChild)
+            .Where(n => n.gameObject.activeSelf && n.name == "ScoreAnimationNumber(on)").Select(n => n.GetComponent<Text>().text).ToList();
+        Assert.NotEmpty(shown);
+        Assert.All(shown, text => Assert.Equal("+10", text));
         for (int i = 0; i < 30 && tm.GetGameResult() == null; i++)
         {
             PlayerLoop.Run(1f);

@@ -8,8 +8,8 @@ namespace Jalbelio.SinglePlayer
 {
 	/// <summary>
 	/// The single-player game on its screen: the local player's board dealt from the manager's
-	/// shuffle with its scorer (which hears each arrival first), the menu bar, the undo and auto-win
-	/// buttons connected to the board; the game starts, and is timed, once the menu bar listens.
+	/// shuffle with its scorer, the menu bar, the undo and auto-win buttons connected to the board;
+	/// the game starts, and is timed, once the menu bar listens.
 	/// </summary>
 	public class GameSinglePlayer : MHBehaviour
 	{
@@ -25,12 +25,17 @@ namespace Jalbelio.SinglePlayer
 			board.canDrag = board.moveWithAnimations = true;
 			board.endGameManagerBus = EventBus.BusFactory();
 			user.gameData.board = board;
-			user.managers.scoreManager = new PlayerScoreSinglePlayer(user);
 
 			SolitaireBoardKlondikeVM boardView = null;
 			Attach("PlayerBoard", "SolitaireBoard", "user_board", go => boardView = go.GetComponent<SolitaireBoardKlondikeVM>());
 			Attach("MenuBar", "MenuBarSinglePlayer", "menu_bar", go => go.GetComponent<MenuBarSinglePlayer>().Init(board, boardView));
 			boardView.Init(board);
+			// The scorer hears each arrival after the board view has spawned its floating number, and
+			// the auto-end manager listens again after it, so the card it sends next finishes a board
+			// whose every card is already counted.
+			user.managers.scoreManager = new PlayerScoreSinglePlayer(user);
+			user.managers.autoEndManager.Disable();
+			user.managers.autoEndManager.Enable();
 			board.myBus.Publish(new SolitaireChannel.ConnectPowerUpToBoardBus<GameBoardInsertable.UseUndo>(boardView.transform.Find("slot_undo").GetChild(0).gameObject));
 			Attach("AutoWinButton", "AutoWinButton", "slot_auto_win", go => board.myBus.Publish(new SolitaireChannel.ConnectPowerUpToBoardBus<GameBoardInsertable.AutoEnd>(go)));
 			StartCoroutine(StartGame(user));
