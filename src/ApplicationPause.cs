@@ -28,9 +28,12 @@ public class ApplicationPause : MHBehaviour
         }
         else
         {
+            // A resume without an earlier pause is ignored, so the time in the background is never
+            // measured against a timestamp that was never set.
+            if (!pauseWasSet)
+                return;
+
             pauseWasSet = false;
-            // There is no check for an earlier pause here, so a resume without one measures from a
-            // timestamp of zero.
             EventBus.Instance.Publish(new ApplicationChannel.ApplicationResumed((int)DateTimeUtil.GetUnixTimestamp() - timeAppWentToBg));
         }
     }

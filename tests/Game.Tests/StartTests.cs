@@ -260,6 +260,8 @@ public class StartTests
     public void PauseAndResumeAreToldAndALongBackgroundDuringARoundResetsTheStack()
     {
         ToTheMainMenu();
+        PlayerLoop.SetApplicationPaused(false);
+        Assert.DoesNotContain("app resumed", heard);
         PlayerLoop.SetApplicationPaused(true);
         PlayerLoop.SetApplicationPaused(false);
         Assert.Equal(new[] { "game paused", "app paused", "game resumed", "app resumed" }, heard.GetRange(heard.Count - 4, 4));
