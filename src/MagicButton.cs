@@ -135,6 +135,7 @@ public class MagicButton : MHBehaviour, IPointerClickHandler
     // event asks for it and the button can be pressed; any other case cancels them.
     if (lastBeingEvent != null && lastBeingEvent.shouldAnimate && canPressButton)
     {
+      CancelInvoke("MagicButtonSparkle");
       InvokeRepeating("MagicButtonSparkle", 2f, 3f);
     }
     else
@@ -164,9 +165,8 @@ public class MagicButton : MHBehaviour, IPointerClickHandler
 
   protected void AtMagicStateEvent(BoardChannel.MagicStateEvent stateEvent)
   {
-    // Set on any state event, including the enabling one, so spin, glow and sparkle effects stop
-    // after the first state event of either kind.
-    disabledMagicBtn = true;
+    // Spin, glow and sparkle effects play only while the last state event enabled magic.
+    disabledMagicBtn = stateEvent.state == MagicPowerUp.MagicState.Disabled;
     if (stateEvent.state == MagicPowerUp.MagicState.Disabled)
     {
       GetComponent<Button>().interactable = false;
@@ -209,6 +209,7 @@ public class MagicButton : MHBehaviour, IPointerClickHandler
 
   public void AtBeforeStopGame(GameChannel.BeforeStopGame e)
   {
+    SolitaireBoardKlondikeVM stoppedBoardViewModel = boardViewModel;
     RemoveListeners();
     StopMagicSparkleAnim();
     if (cardRevealAnimation != null)
@@ -230,14 +231,14 @@ public class MagicButton : MHBehaviour, IPointerClickHandler
       {
         MHModel.mono.StopCoroutine(magicCardAnimationCoroutine);
       }
-      // Must run before boardViewModel is checked; RemoveListeners above has already set it to
-      // null, so the pile re-arrange below is skipped in this path.
+      // Must run before the pile is re-arranged; RemoveListeners above has already set
+      // boardViewModel to null, so the board kept before it is used.
       animatedMagicCard.TurnFaceDown();
       animatedMagicCard.SetStarsTrail(CardStarsTrail.STARS_TRAIL_DISABLED);
       animatedMagicCard.ignoreArrangeCardForMagicCard = false;
-      if (boardViewModel != null)
+      if (stoppedBoardViewModel != null)
       {
-        boardViewModel.pileModelToViewModel[magicCardInitialPile].ArrangeCardViews();
+        stoppedBoardViewModel.pileModelToViewModel[magicCardInitialPile].ArrangeCardViews();
       }
     }
   }
@@ -321,6 +322,11 @@ public class MagicButton : MHBehaviour, IPointerClickHandler
 
   protected void AnimateMagicCardReveal(BoardChannel.WhichCardWillMoveWithMagic e)
   {
+    // Null means the game was stopped during the star flight, so the card is not lifted.
+    if (boardViewModel == null)
+    {
+      return;
+    }
     CardViewModel magicCardView = boardViewModel.cardModelToViewModel[e.cardToMoveWithMagic];
     // The card is lifted by exactly its own height; with a card 200 units tall it rises 200 units
     // over 0.5 seconds.
