@@ -47,7 +47,9 @@ namespace UndoPowerUp
 
             if(reservedMovingPileFlat == null)
             {
-                // Undo needs its own moving pile; without a free one the manager cannot be built.
+                // Undo needs its own moving pile; without a free one the manager cannot be built, so
+                // the listeners added above are taken off again.
+                RemoveListeners();
                 throw new UnityException("Hint cannot GetFirstFreeMovingPile. I Want My Own Pile!!");
             }
 
@@ -300,11 +302,10 @@ namespace UndoPowerUp
                 boardModel.myBus.Publish(new BoardChannel.MoveCardsFromPileToPileWithAnimation(data.movedCards, data.originalDestination, data.originalSource, BoardChannel.MoveCardSource.UNDO, completedCallback));
             }
             else {
-                // Without animations there is no success callback, so a limited use is never spent
-                // on this path.
-                boardModel.myBus.Publish(new BoardChannel.UndoActionEventValid());
+                // Without animations the move is done at once, so the success callback is run after
+                // it: a limited use is spent and a card put back on the draw pile is turned face down.
                 boardModel.myBus.Publish(new BoardChannel.MoveCardsFromPileToPile(data.movedCards, data.originalDestination, data.originalSource,BoardChannel.MoveCardSource.UNDO));
-                isBusy = false;
+                completedCallback(true);
             }
 
         }

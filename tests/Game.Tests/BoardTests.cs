@@ -205,6 +205,22 @@ public class BoardTests
     }
 
     [Fact]
+    public void UndoWithoutAnimationsSpendsItsLimitedUseAndTurnsADrawnCardBackDown()
+    {
+        SolitaireBoardModel board = Dealt(7);
+        board.moveWithAnimations = false;
+        LimitedUsageModel uses = new LimitedUsageModel(1, "undo");
+        new UndoManager(board.player, uses);
+        Card drawn = board.pileDraw.GetLastCard();
+        board.Draw(Source.PLAYER_INPUT);
+
+        board.myBus.Publish(new BoardChannel.UndoActionEvent());
+        Assert.Same(drawn, board.pileDraw.GetLastCard());
+        Assert.True(drawn.IsFaceDown());
+        Assert.True(uses.IsDepleted());
+    }
+
+    [Fact]
     public void ScoreIsAPointPerCardSentAndOneMoreForTheFirstToSendIt()
     {
         SolitaireBoardModel first = Empty(), second = Empty();
