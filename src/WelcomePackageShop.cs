@@ -42,22 +42,22 @@ public class WelcomePackageShop : ShopModal
 	}
 
 	/// <summary>
-	/// The UserManager arrives through the listener; the model is built only if it is already set
-	/// when this check runs, and only then is the shop marked shown.
+	/// The UserManager arrives through the listener; the model is built once it is set, and only
+	/// then is the shop marked shown.
 	/// </summary>
 	void InitShop()
 	{
 		EventBus.Instance.AddListener<ProviderRequestAsync<UserManager>>(this, (ev) =>
 		{
 			userManager = ev.instance;
-		});
 
-		if (userManager != null)
-		{
-			model = new ShopModel(ShopType.welcomeShop, OfferType.none, userManager.UserPayingStatus);
-			viewModel.AttachModel(model);
-			SetWelcomeShopModalShown(true);
-		}
+			if (userManager != null)
+			{
+				model = new ShopModel(ShopType.welcomeShop, OfferType.none, userManager.UserPayingStatus);
+				viewModel.AttachModel(model);
+				SetWelcomeShopModalShown(true);
+			}
+		});
 	}
 
 	public override void AtModalAttach(AtModalAttach e)

@@ -158,7 +158,10 @@ public class WelcomeShopViewModel : MonoBehaviour {
 	void OnDestroy()
 	{
 		// remove events
-		shopModel.RemoveListeners();
+		if (shopModel != null)
+		{
+			shopModel.RemoveListeners();
+		}
 		RemoveListeners();
 	}
 }

@@ -313,6 +313,21 @@ public class ShopTests
     }
 
     [Fact]
+    public void TheWelcomeOfferShowsOnceTheUserManagerComesAfterTheShopOpened()
+    {
+        Boot();
+        UserManager user = Provided<UserManager>();
+        EventBus.Instance.Publish(new StickyChannel.ProviderRequestAsync<UserManager>(null));
+        debugMenu["Open welcome shop"]();
+        PlayerLoop.Run(1f);
+        Assert.False(WelcomePackageShop.WasWelcomeShopModalShown());
+
+        EventBus.Instance.Publish(new StickyChannel.ProviderRequestAsync<UserManager>(user));
+        Assert.Equal("20", Text(Shop("WelcomePackagePrefab"), "Offer/WelcomePackageImage/MagicPackage/MagicQty"));
+        Assert.True(WelcomePackageShop.WasWelcomeShopModalShown());
+    }
+
+    [Fact]
     public void TheDebugMenusActionsChangeTheBalancesTheCooldownsAndOpenTheShops()
     {
         Boot();
