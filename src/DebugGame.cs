@@ -29,9 +29,8 @@ public class DebugGame : MHBehaviour {
 
     private void Update()
     {
-        // The N key works even in release builds, and throws if no game has started because
-        // localPlayer is still null.
-        if (Input.GetKeyUp(KeyCode.N))
+        // The N key works only in debug builds, like the panel entries.
+        if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.N))
         {
             EnableNewGameButton();
         }
@@ -79,6 +78,11 @@ public class DebugGame : MHBehaviour {
             {
                                                 eventBus.Publish(new CurrenciesChannel.UpdateCurrencyQuantity<Currency.Magic>(52, CurrencyUpdateSource.Debug, null));
 
+                                // Without a match running there is no local player to fill.
+                                if (localPlayer == null)
+                                {
+                                    return;
+                                }
                                 // The auto-end manager is disabled before FillFoundations so
                                 // filling the foundations does not trigger its own ending; this
                                 // line does not check for null, but the later call does.
@@ -111,17 +115,16 @@ public class DebugGame : MHBehaviour {
             name = "Lose game 4K",
             function = () =>
             {
-                // The guard covers only the score, because the lines below dereference
-                // otherRandomPlayer without a null check.
+                // With no opponent the score and the opponent's totals are left as they are.
                 if (otherRandomPlayer != null){
                     localPlayer.gameData.SetPlayerScore(otherRandomPlayer.gameData.GetPlayerScore() - 1);
-                }
 
-                // Pushes the opponent's card counts and bonus to high values so the loss shows
-                // large opponent totals.
-                otherRandomPlayer.gameData.CardsSent = 52;
-                otherRandomPlayer.gameData.CardsSentFirst = 52;
-                otherRandomPlayer.gameData.KingsBonus = 50;
+                    // Pushes the opponent's card counts and bonus to high values so the loss shows
+                    // large opponent totals.
+                    otherRandomPlayer.gameData.CardsSent = 52;
+                    otherRandomPlayer.gameData.CardsSentFirst = 52;
+                    otherRandomPlayer.gameData.KingsBonus = 50;
+                }
 
                 eventBus.Publish(new GameChannel.BeforeStopGame());
                 eventBus.Publish(new GameChannel.StopGame());
@@ -177,7 +180,10 @@ public class DebugGame : MHBehaviour {
             {
                 // Unlike Stop AI, this only sets a flag on the controller and leaves this entry
                 // registered.
-                otherRandomPlayer.managers.playerAutoController.shouldForceStop = true;
+                if (otherRandomPlayer != null)
+                {
+                    otherRandomPlayer.managers.playerAutoController.shouldForceStop = true;
+                }
             }
         });
 
@@ -188,9 +194,12 @@ public class DebugGame : MHBehaviour {
             {
                 // The AI is stopped first so its own moves do not overlap the forced foundation
                 // fill.
-                otherRandomPlayer.managers.playerAutoController.Stop();
+                if (otherRandomPlayer != null)
+                {
+                    otherRandomPlayer.managers.playerAutoController.Stop();
 
-                otherRandomPlayer.gameData.board.FillFoundations();
+                    otherRandomPlayer.gameData.board.FillFoundations();
+                }
             }
         });
 
@@ -224,7 +233,10 @@ public class DebugGame : MHBehaviour {
 
     private void EnableNewGameButton()
     {
-        localPlayer.gameData.board.myBus.Publish(new BoardChannel.EnableNewGameButton());
+        if (localPlayer != null)
+        {
+            localPlayer.gameData.board.myBus.Publish(new BoardChannel.EnableNewGameButton());
+        }
     }
 
     private void AtStartGame(GameChannel.StartGame e){
