@@ -52,9 +52,10 @@ public class SmarterDragAndTouch : MHBehaviour, IPointerClickHandler, IBeginDrag
 		// There is a multi-finger OnBeginDrag.
 		if (isInDrag) {
 			// discontinue the "beginDrag" to emulate single touch and drag.
+			// A second finger's begin ends the current drag and is itself dropped. isInDrag is
+			// cleared before AtEndDrag, as in OnEndDrag, so no later drag call reaches the ended drag.
+			isInDrag = false;
 			AtEndDrag (new MHPointerEventData (new PointerEventData (EventSystem.current)));
-			// A second finger's begin ends the current drag and is itself dropped. isInDrag stays
-			// true until OnEndDrag.
 			return;
 		}
 
