@@ -110,7 +110,7 @@ public class SoomlaCurrencyAssets : MHModel, IProductProvider, IStoreAssets
   }
 
   public static void UpdateVersion() {
-    MHPlayerPrefs.GetPref(PrefType.INT, VERSION_CACHED_PACKAGES_KEY, DateTimeUtil.GetUnixTimestamp());
+    MHPlayerPrefs.SetPref(PrefType.INT, VERSION_CACHED_PACKAGES_KEY, DateTimeUtil.GetUnixTimestamp());
   }
 
   #region IStoreAssets Implementation
