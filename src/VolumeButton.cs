@@ -94,9 +94,12 @@ public class VolumeButton : MHBehaviour
 	{
 		if (instantAnimation)
 		{
-			// The speed is never set back to normal here, so later non-instant toggles also play
-			// at 20x.
 			turnOnAnimator.speed = 20;
+		}
+		else
+		{
+			// A toggle by the user plays at normal speed again after a restore.
+			turnOnAnimator.speed = 1;
 		}
 
 		turnOnAnimator.Play("OFFtoON");
@@ -127,6 +130,10 @@ public class VolumeButton : MHBehaviour
 		if (instantAnimation)
 		{
 			turnOnAnimator.speed = 20;
+		}
+		else
+		{
+			turnOnAnimator.speed = 1;
 		}
 		turnOnAnimator.Play("ONtoOFF");
 		EventBus.Instance.Publish<SoundChannel.SetSoundEffectsSetting>(new SoundChannel.SetSoundEffectsSetting(false));
