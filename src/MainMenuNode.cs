@@ -22,12 +22,13 @@ public class MainMenuNode : Node
     public override bool IsValid(System.Object args)
     {
         var valid = true;
-        // The listener is tied to this node and is not removed here, so each call adds another
-        // listener.
+        // The listener is tied to this node and is removed once the answer is read, so calls do
+        // not pile up listeners.
         EventBus.Instance.AddListener<ProviderRequestAsync<IFtueStorage>>(this, (ProviderRequestAsync<IFtueStorage> ev) =>
         {
             valid = ev.instance.HasFinished("main");
         });
+        EventBus.Instance.RemoveAllListeners(this);
         return valid;
     }
 
