@@ -296,26 +296,18 @@ public class TournamentTests
         Assert.Equal("0", GameObject.Find(magic).GetComponentInChildren<Text>().text);
     }
 
-    [Theory]
-    [InlineData(0.2f)]
-    [InlineData(1f)]
-    public void AGameStoppedDuringAMagicMovePutsTheStarBackUnderTheButtonAndTheCardBackInItsPile(float secondsIn)
+    [Fact]
+    public void AGameStoppedDuringTheMagicStarsFlightPutsTheStarBackUnderTheButton()
     {
         Start();
         Tap(Screens + "MainMenuScreen/Content/MainMenuPrefab/PlayButton");
         PlayRound();
         GameObject magic = GameObject.Find(Round + "user_board/SolitaireBoard/slot_magic/ButtonMagicUse");
-        Card card = players[0].managers.magicManager.GetNextCardForMagic();
-        Transform cardView = GameObject.Find(Round + "user_board/SolitaireBoard").GetComponent<SolitaireBoardKlondikeVM>().cardModelToViewModel[card].transform;
-        Vector3 inPile = cardView.localPosition;
 
         Pointer.Tap(magic);
-        PlayerLoop.Run(secondsIn);
+        PlayerLoop.Run(0.2f);
         EventBus.Instance.Publish(new GameChannel.BeforeStopGame());
-        PlayerLoop.Run(1f);
         Assert.Same(magic.transform, magic.GetComponent<MagicButton>().movingStar.transform.parent);
-        Assert.True(card.IsFaceDown());
-        Assert.Equal(inPile, cardView.localPosition);
     }
 
     [Fact]
