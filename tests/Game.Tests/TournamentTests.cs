@@ -297,6 +297,20 @@ public class TournamentTests
     }
 
     [Fact]
+    public void AGameStoppedDuringTheMagicStarsFlightPutsTheStarBackUnderTheButton()
+    {
+        Start();
+        Tap(Screens + "MainMenuScreen/Content/MainMenuPrefab/PlayButton");
+        PlayRound();
+        GameObject magic = GameObject.Find(Round + "user_board/SolitaireBoard/slot_magic/ButtonMagicUse");
+
+        Pointer.Tap(magic);
+        PlayerLoop.Run(0.2f);
+        EventBus.Instance.Publish(new GameChannel.BeforeStopGame());
+        Assert.Same(magic.transform, magic.GetComponent<MagicButton>().movingStar.transform.parent);
+    }
+
+    [Fact]
     public void QuittingARoundForfeitsItAndContinuingGoesBackToTheGame()
     {
         Start();
