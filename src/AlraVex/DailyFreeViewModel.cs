@@ -40,13 +40,6 @@ namespace AlraVex
             myButt.onClick.AddListener (BuyProduct);
             clickableArea.onClick.AddListener (BuyProduct);
 
-            if (quantity != null)
-            {
-                // Reads package, so Init has to follow AttachPackage. Calling HideSeparatorLine or
-                // ReleaseObject first breaks when quantity is set.
-                quantity.text = package.GetFirstProduct().GetQuantity().ToString();
-            }
-
             initialized = true;
         }
 
@@ -54,6 +47,12 @@ namespace AlraVex
     	{
             this.package = package;
             Init ();
+
+            if (quantity != null)
+            {
+                // Set on each attach, as a pooled view comes back with another package.
+                quantity.text = package.GetFirstProduct().GetQuantity().ToString();
+            }
         }
 
         void BuyProduct()

@@ -114,7 +114,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void TheMagicShopOpensFromTheExtrasButtonWithItsPacksPricedAndAnUnpaidPurchaseGrantsNothing()
+    public void TheMagicShopOpensFromTheExtrasButtonWithItsPacksPricedAndAnUnpaidPurchaseGrantsNothingAndItsPooledDailyFreeViewTakesAnotherPackage()
     {
         Boot();
         Tap(MainMenu + "ExtrasBtn");
@@ -138,6 +138,14 @@ public class ShopTests
         Assert.Null(Shop("DefaultMagicShop"));
         ShopChannel.ShopModalFinished finished = Assert.IsType<ShopChannel.ShopModalFinished>(heard[2]);
         Assert.False(finished.userPurchased);
+
+        GameObject prefab = Resources.Load<GameObject>("DailyFreeInShop/DailyFreePrefab");
+        DailyFreeViewModel daily = PoolManager.SpawnObject(prefab).GetComponent<DailyFreeViewModel>();
+        daily.AttachPackage((DailyFreeMagicPackage)SoomlaCurrencyAssets.Instance.GetPackage("1_magic_0_free"));
+        daily.ReleaseObject();
+        Assert.Same(daily, PoolManager.SpawnObject(prefab).GetComponent<DailyFreeViewModel>());
+        daily.AttachPackage(new DailyFreeMagicPackage("3_magic_0_free", PayingStatus.any, OfferType.none, new List<ShopType>()));
+        Assert.Equal("3", daily.quantity.text);
     }
 
     [Fact]
