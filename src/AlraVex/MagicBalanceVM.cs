@@ -82,7 +82,8 @@ namespace AlraVex
       }
       else
       {
-        amount.text = magicManager.GetAvailableMagic().ToString();
+        currentAmount = magicManager.GetAvailableMagic();
+        amount.text = currentAmount.ToString();
       }
     }
 

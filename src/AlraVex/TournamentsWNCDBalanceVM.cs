@@ -92,7 +92,8 @@ namespace AlraVex
             }
             else
             {
-                this.amount.text = manager.GetAvailableFreeTournaments().ToString();
+                this.currentAmount = manager.GetAvailableFreeTournaments();
+                this.amount.text = this.currentAmount.ToString();
             }
 
         }

@@ -175,6 +175,23 @@ public class ShopTests
     }
 
     [Fact]
+    public void MagicSpentWhileTheShopIsOpenIsWhereItsBalanceCountsUpFromAfterAPurchase()
+    {
+        Boot();
+        Tap(MainMenu + "ExtrasBtn");
+        Text balance = Shop("DefaultMagicShop").GetComponentInChildren<MagicBalanceVM>().amount;
+        EventBus.Instance.Publish(new CurrenciesChannel.UpdateCurrencyQuantity<Currency.Magic>(-5, CurrencyUpdateSource.InGame));
+        Assert.Equal("0", balance.text);
+
+        SoomlaStore.PaysForTest = true;
+        Pointer.Tap(Rows()[0].transform.Find("Button").gameObject);
+        PlayerLoop.Run(0.6f);
+        Assert.InRange(int.Parse(balance.text), 1, 4);
+        PlayerLoop.Run(3f);
+        Assert.Equal("5", balance.text);
+    }
+
+    [Fact]
     public void TheDailyFreeMagicIsClaimedInTheShopWithoutTheStoreThenCountsDownToTheNextDay()
     {
         Boot();

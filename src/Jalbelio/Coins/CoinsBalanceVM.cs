@@ -95,8 +95,9 @@ namespace Jalbelio.Coins
 				}
 			}else
 			{
-				amount.text = coinManager.GetAvailableCoins().ToString();
-				secondAmount.text = coinManager.GetAvailableCoins().ToString();
+				currentAmount = coinManager.GetAvailableCoins();
+				amount.text = currentAmount.ToString();
+				secondAmount.text = currentAmount.ToString();
 			}		
 		}
 		
