@@ -151,6 +151,11 @@ namespace AlraVex
 
 		public Vector3 GetNextVisibleCardLocalPosition()
 		{
+			// The offsets are shared by every pile, so they are worked out again for this one.
+			if (this.views.Count > 0)
+			{
+				CalculateOffsetsForCardView(this.views[0]);
+			}
 			Calculations();
 			// Uses views.Count as the index, which is the slot just past the last card.
 			return new Vector3(GetXOffsetForCardView(views.Count),GetYOffsetForCardView(views.Count));

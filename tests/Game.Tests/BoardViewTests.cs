@@ -169,6 +169,29 @@ public class BoardViewTests
         Assert.False(board.IsBoardBusyWithAnimation());
     }
 
+    List<CardViewModel> Views(CardPileModel pile)
+    {
+        return view.pileModelToViewModel[pile].container.Cast<Transform>().Select(t => t.GetComponent<CardViewModel>()).ToList();
+    }
+
+    [Fact]
+    public void APilesNextCardSlotIsWhereItsNextCardIsLaidAfterAnotherPileWasLaidOutTighter()
+    {
+        Show(1, new DeckDealerTestTableau(), autoEnd: false);
+        for (int i = 0; i < 7; i++)
+        {
+            Tap(PileView(board.pileDraw));
+        }
+        CardPileModel tight = board.pilesTableau[0];
+        new CardPileViewBehaviourPileDynamic(Views(tight), view.pileModelToViewModel[tight], 120).ArrangeCardViews();
+        GameObject eight = CardView(CardValue.EIGHT, CardSuit.SPADE);
+        CardPileModel pile = board.cardModelToPileModel[eight.GetComponent<CardViewModel>().GetCard()];
+        Vector3 slot = new CardPileViewBehaviourPileDynamic(Views(pile), view.pileModelToViewModel[pile], view.maxHeightForTableau).GetNextVisibleCardLocalPosition();
+
+        Drag(CardView(CardValue.SEVEN, CardSuit.HEART), eight);
+        Assert.Equal(slot, CardView(CardValue.SEVEN, CardSuit.HEART).transform.localPosition);
+    }
+
     [Fact]
     public void TappingTheDrawPileTurnsACardAndTappingItEmptyResetsTheDeck()
     {
