@@ -83,9 +83,11 @@ namespace AlraVex
 
 				heightReservedForAllFaceUpNotSelected =  maxHeightForTableau - heightReservedForFaceDown - heightReservedForSelected - cardSize;
 
-				// With one face-up card or none, faceUpCardsCount is 0 or -1, so this divides by
-				// zero or flips the sign.
-				cardUpYOffsetPX =  -heightReservedForAllFaceUpNotSelected / faceUpCardsCount;
+				// With one face-up card or none, no card takes this offset, so it keeps its default.
+				if (faceUpCardsCount > 0)
+				{
+					cardUpYOffsetPX =  -heightReservedForAllFaceUpNotSelected / faceUpCardsCount;
+				}
 			}
 		}
 	}
