@@ -71,6 +71,7 @@ namespace AlraVex
 			Init();
 			
 			this.playerModel = newModel;
+			photoPath = string.Empty;
 			AttachListeners();
 			UpdateFlagWith(this.playerModel.GetCountry());
 			
@@ -205,10 +206,13 @@ namespace AlraVex
 			if(photoPath == null || photoPath.Length == 0)
 				return;
 			
+			// An answer for a photo this view no longer shows (another player, another avatar) is
+			// dropped.
+			string path = photoPath;
 			LeanLoader.load(photoPath, new LLOptions()
-				.setOnLoad(OnPhotoFinishDownload)
+				.setOnLoad(tex => { if(path == photoPath) OnPhotoFinishDownload(tex); })
 				.setUseCache(true)
-				.setOnError(OnDownloadFailed)
+				.setOnError(error => { if(path == photoPath) OnDownloadFailed(error); })
 			);
 		}
 		
@@ -394,6 +398,7 @@ namespace AlraVex
 			
 			playerModel = null;
 			couldNotLoadImage = false;
+			photoPath = string.Empty;
 			
 			SetMask(true);
 			
@@ -448,6 +453,7 @@ namespace AlraVex
 			
 			playerModel = null;
 			couldNotLoadImage = false;            
+			photoPath = string.Empty;
 			
 			this.transform.SetParent(Singleton<PoolManager>.Instance.root);
 			

@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Threading;
+using System.Threading.Tasks;
 using AlraVex;
 using Jalbelio.Currencies;
 using Jalbelio.Events;
@@ -237,6 +239,32 @@ public class LeaderboardTests : WithWebApi
         Assert.False(Ranks(Player("Me", 1, 6, true, 5)).UserIsInLeaderboardAndHasRankUpAnimation());
         Assert.Throws<UnityException>(() => Ranks(Player("Me", 1, 6, true), -1));
         Assert.Throws<UnityException>(() => Ranks(Player("Me", 1, 6, true) + "," + Player("Me", 2, 5, true)));
+    }
+
+    [Fact]
+    public void AnAvatarGivenToAnotherPlayerWhileThePhotoOfTheFirstIsLoadingKeepsTheSecondsPicture()
+    {
+        HttpListener photos = new HttpListener();
+        string url = "http://127.0.0.1:" + FreePort() + "/";
+        photos.Prefixes.Add(url);
+        photos.Start();
+        Task<HttpListenerContext> asked = photos.GetContextAsync();
+        Player ann = new Player("Ann") { isLdbPlayer = true };
+        ann.SetFacebookId("7");
+        ann.SetPhotoPath(url + "ann.png");
+        GameObject prefab = Resources.Load<GameObject>("Avatar/Avatar");
+        AvatarView avatar = PoolManager.SpawnObject(prefab).GetComponent<AvatarView>();
+        avatar.AttachModel(ann);
+        Assert.True(asked.Wait(5000));
+
+        avatar.ReleaseObject();
+        Assert.Same(avatar, PoolManager.SpawnObject(prefab).GetComponent<AvatarView>());
+        avatar.AttachModel(new Player("Bob"));
+        asked.Result.Response.Close();
+        TickFor(1);
+        photos.Stop();
+        Assert.True(avatar.transform.Find("PhotoMask/PhotoImage").gameObject.activeSelf);
+        Assert.False(avatar.transform.Find("PhotoMask/PhotoRaw").gameObject.activeSelf);
     }
 
     [Fact]
