@@ -222,7 +222,7 @@ namespace AlraVex
 		/// </summary>
 		private void OnPhotoFinishDownload(Texture2D tex)
 		{
-			bool isFBDefaultAvatar = tex.height == tex.width && tex.height == 8;
+			bool isFBDefaultAvatar = tex != null && tex.height == tex.width && tex.height == 8;
 			
 			if(!couldNotLoadImage && tex != null && !isFBDefaultAvatar)
 				SetRealAvatar(tex);
