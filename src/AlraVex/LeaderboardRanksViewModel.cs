@@ -440,10 +440,11 @@ namespace AlraVex
 		private int GetUniqueDefaultAvatar()
 		{
 			// Refilled through the UserManager provider; the list is read right after, so an
-			// answer must arrive synchronously or index 0 on an empty list fails.
+			// answer must arrive synchronously or index 0 on an empty list fails. The listener is
+			// removed once it has answered, so refills do not pile listeners up.
 			if (defaultAvatarIndexesNotUsed.Count == 0)
 			{
-				EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<UserManager>>(this, (StickyChannel.ProviderRequestAsync<UserManager> ev) => {
+				Action<StickyChannel.ProviderRequestAsync<UserManager>> refill = (StickyChannel.ProviderRequestAsync<UserManager> ev) => {
 					// Negative means the player has no default avatar yet; it is picked once and
 					// kept on the player.
 					if (ev.instance.userPlayer.defaultPictureAvatarIndex < 0)
@@ -461,7 +462,9 @@ namespace AlraVex
 					// randomize the order in which the others will get chosen
 					var shuffler = new Shuffler<int>();
 					shuffler.ShuffleList(defaultAvatarIndexesNotUsed, UnityEngine.Random.Range(0, 1000000));
-				});
+				};
+				EventBus.Instance.AddListener(this, refill);
+				EventBus.Instance.RemoveListener(this, refill);
 			}
 			// Takes the front of the shuffled pool and removes it, so repeated calls return
 			// distinct indexes until the pool runs out.
