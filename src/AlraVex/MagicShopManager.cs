@@ -42,11 +42,14 @@ namespace AlraVex
         {
             UserManager um = null;
             // Relies on the sticky provider answering synchronously; if no UserManager was
-            // published yet, um stays null and the welcome check below throws.
-            EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<UserManager>>(this, (ev) =>
+            // published yet, um stays null and the welcome check below throws. The listener is
+            // removed at once, so each call leaves none behind.
+            System.Action<StickyChannel.ProviderRequestAsync<UserManager>> atUserManager = (ev) =>
             {
                 um = ev.instance;
-            });
+            };
+            EventBus.Instance.AddListener(this, atUserManager);
+            EventBus.Instance.RemoveListener(this, atUserManager);
 
             int currentMagic = 0;
             // The currency answer is read through a callback; if nothing answers, currentMagic
