@@ -178,6 +178,7 @@ namespace AlraVex
 		protected void AddMagic(int quantity, CurrencyUpdateSource source)
 		{
 			int totalQuantity = GetAvailableMagic();
+			int oldQuantity = totalQuantity;
 			totalQuantity = totalQuantity + quantity;
 			totalQuantity = Math.Max(0, totalQuantity);
 			MHPlayerPrefs.SetPref(PrefType.INT, magicQuantityKey, totalQuantity);
@@ -185,9 +186,9 @@ namespace AlraVex
 
 			try 
 			{
-				// The old value is rebuilt as total minus quantity, so after a clamp it can differ
-				// from the real previous balance (2 - 5 clamped gives 0 - (-5) = 5).
-				EventBus.Instance.Publish (new CurrenciesChannel.CurrencyQuantityHasBeenUpdated<Currency.Magic> ((totalQuantity - quantity), totalQuantity, source));
+				// The old value is the balance read before the change, so a clamp (2 - 5 stores 0)
+				// still reports 2.
+				EventBus.Instance.Publish (new CurrenciesChannel.CurrencyQuantityHasBeenUpdated<Currency.Magic> (oldQuantity, totalQuantity, source));
 			}
 			catch (Exception e) 
 			{
