@@ -114,7 +114,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void TheMagicShopOpensFromTheExtrasButtonWithItsPacksPricedAndAnUnpaidPurchaseGrantsNothing()
+    public void TheMagicShopOpensFromTheExtrasButtonWithItsPacksPricedAndAnUnpaidPurchaseGrantsNothingAndItsPooledDailyFreeViewTakesAnotherPackage()
     {
         Boot();
         Tap(MainMenu + "ExtrasBtn");
@@ -138,6 +138,14 @@ public class ShopTests
         Assert.Null(Shop("DefaultMagicShop"));
         ShopChannel.ShopModalFinished finished = Assert.IsType<ShopChannel.ShopModalFinished>(heard[2]);
         Assert.False(finished.userPurchased);
+
+        GameObject prefab = Resources.Load<GameObject>("DailyFreeInShop/DailyFreePrefab");
+        DailyFreeViewModel daily = PoolManager.SpawnObject(prefab).GetComponent<DailyFreeViewModel>();
+        daily.AttachPackage((DailyFreeMagicPackage)SoomlaCurrencyAssets.Instance.GetPackage("1_magic_0_free"));
+        daily.ReleaseObject();
+        Assert.Same(daily, PoolManager.SpawnObject(prefab).GetComponent<DailyFreeViewModel>());
+        daily.AttachPackage(new DailyFreeMagicPackage("3_magic_0_free", PayingStatus.any, OfferType.none, new List<ShopType>()));
+        Assert.Equal("3", daily.quantity.text);
     }
 
     [Fact]
@@ -164,6 +172,23 @@ public class ShopTests
         Tap(MainMenu + "ExtrasBtn");
         Assert.Equal("20", Shop("DefaultMagicShop").GetComponentInChildren<MagicBalanceVM>().amount.text);
         Assert.Equal(new[] { "400", "150", "70" }, Rows().Select(r => Text(r.gameObject, "TextQuantity")));
+    }
+
+    [Fact]
+    public void MagicSpentWhileTheShopIsOpenIsWhereItsBalanceCountsUpFromAfterAPurchase()
+    {
+        Boot();
+        Tap(MainMenu + "ExtrasBtn");
+        Text balance = Shop("DefaultMagicShop").GetComponentInChildren<MagicBalanceVM>().amount;
+        EventBus.Instance.Publish(new CurrenciesChannel.UpdateCurrencyQuantity<Currency.Magic>(-5, CurrencyUpdateSource.InGame));
+        Assert.Equal("0", balance.text);
+
+        SoomlaStore.PaysForTest = true;
+        Pointer.Tap(Rows()[0].transform.Find("Button").gameObject);
+        PlayerLoop.Run(0.6f);
+        Assert.InRange(int.Parse(balance.text), 1, 4);
+        PlayerLoop.Run(3f);
+        Assert.Equal("5", balance.text);
     }
 
     [Fact]
