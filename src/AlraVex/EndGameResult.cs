@@ -89,19 +89,24 @@ namespace AlraVex
 		}
 
 		/// <summary>
-		/// Any opponent with exactly the local score makes a draw, even if another opponent scored
+		/// An opponent with exactly the local score makes a draw, unless another opponent scored
 		/// higher.
 		/// </summary>
 		private bool Check_Draw()
 		{
+			bool draw = false;
 			foreach (Player player in this.players)
 			{
+				if (!player.isLocalPlayer && player.gameData.GetPlayerScore() > this.localPlayer.gameData.GetPlayerScore())
+				{
+					return false;
+				}
 				if (!player.isLocalPlayer && player.gameData.GetPlayerScore() == this.localPlayer.gameData.GetPlayerScore())
 				{
-					return true;
+					draw = true;
 				}
 			}
-			return false;
+			return draw;
 		}
 
 		private bool Check_Win()
@@ -151,22 +156,22 @@ namespace AlraVex
 
 		private int GetLossPointsDifference()
 		{
-			// Starting value for the minimum; it stays 154 when there is no opponent.
-			int otherPlayerLowest = 154;
+			// Starting value for the maximum; it stays 0 when there is no opponent.
+			int otherPlayerHighest = 0;
 			foreach (Player player in this.players)
 			{
 				if (!player.isLocalPlayer)
 				{
 					int playerScore = player.gameData.GetPlayerScore();
-					if (playerScore < otherPlayerLowest)
+					if (playerScore > otherPlayerHighest)
 					{
-						otherPlayerLowest = playerScore;
+						otherPlayerHighest = playerScore;
 					}
 				}
 			}
 			int localPlayerScore = this.GetLocalUser().gameData.GetPlayerScore();
-			// Lowest opponent minus local score, e.g. 80 and 60 give 20.
-			return otherPlayerLowest - localPlayerScore;
+			// Highest opponent (the winner) minus local score, e.g. 80 and 60 give 20.
+			return otherPlayerHighest - localPlayerScore;
 		}
 
 		public int GetLocalUserScore()

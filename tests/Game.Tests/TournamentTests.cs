@@ -505,4 +505,20 @@ public class TournamentTests
         user.gameData.CardsSent = 51;
         Assert.Equal(ResultType.Won, new EndGameResult(match).GetResult());
     }
+
+    [Fact]
+    public void AgainstTwoOpponentsATieWithTheTrailingOneIsALossMeasuredToTheWinner()
+    {
+        UnityStandIn.PlayerLoop.Reset();
+        Player user = new Player { isLocalPlayer = true };
+        Player winner = new Player();
+        Player other = new Player();
+        List<Player> match = new List<Player> { user, winner, other };
+        user.gameData.SetPlayerScore(60);
+        winner.gameData.SetPlayerScore(70);
+        other.gameData.SetPlayerScore(60);
+        Assert.Equal(ResultType.Lost, new EndGameResult(match).GetResult());
+        other.gameData.SetPlayerScore(50);
+        Assert.Equal(10, new EndGameResult(match).GetLossPointDifference());
+    }
 }
