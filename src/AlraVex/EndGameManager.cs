@@ -73,11 +73,14 @@ namespace AlraVex {
         private void RemoveListeners(){
             bus.RemoveAllListeners(this);
             EventBus.Instance.RemoveAllListeners(this);
+            foreach (Player p in allPlayers){
+                p.gameData.board.myBus.RemoveAllListeners(this);
+            }
         }
 
         private void AtTheGameHasFinished(GameChannel.TheGameHasFinished e){
-            // Removes listeners from both buses so this manager stops reacting once the match is
-            // over.
+            // Removes listeners from its own bus, the global one and the boards' so this manager
+            // stops reacting once the match is over.
             RemoveListeners();
         }
 
@@ -333,14 +336,16 @@ namespace AlraVex {
                 return;
             }
 
-            // Only one end-game timer runs per match; the first stuck player starts it.
-            if (timerAlreadyStarted == true || userBoughtNarrowLossTime == true)
+            if (userBoughtNarrowLossTime == true)
             {
                 return;
             }
-            timerAlreadyStarted = true;
-
-            GetLocalPlayer().gameData.board.myBus.Publish(new BoardChannel.StartEndGameTimer(e.user));
+            // Only one end-game timer runs per match; the first stuck player starts it.
+            if (timerAlreadyStarted == false)
+            {
+                timerAlreadyStarted = true;
+                GetLocalPlayer().gameData.board.myBus.Publish(new BoardChannel.StartEndGameTimer(e.user));
+            }
 
             // Only the local player getting stuck arms the 20-second timer. While it runs, each
             // opponent card reaching a foundation rechecks whether the local player has fallen to

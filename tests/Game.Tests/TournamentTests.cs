@@ -521,4 +521,29 @@ public class TournamentTests
         other.gameData.SetPlayerScore(50);
         Assert.Equal(10, new EndGameResult(match).GetLossPointDifference());
     }
+
+    [Fact]
+    public void AUserStuckAfterAnOpponentLosesOnFallingLastAndTheEndedMatchNoLongerHearsTheBoards()
+    {
+        UnityStandIn.PlayerLoop.Reset();
+        List<Player> match = new List<Player> { new Player { isLocalPlayer = true }, new Player(), new Player() };
+        foreach (Player player in match)
+        {
+            player.gameData.board = new SolitaireBoardModel(1, player);
+            player.gameData.board.myBus.Publish(new SolitaireChannel.StartDeal());
+        }
+        new EndGameManager(match);
+        EventBus.Instance.AddListener<GameChannel.TheGameHasFinished>(this, e => heard.Add(e.gameResult.GetResult().ToString()));
+        match[1].gameData.SetPlayerScore(5);
+        match[1].gameData.SetStuck(true);
+        match[0].gameData.SetStuck(true);
+        match[2].gameData.SetPlayerScore(10);
+        VersusTests.SendAceHome(match[2]);
+        PlayerLoop.Run(2f);
+        Assert.Equal(new[] { "Lost" }, heard);
+
+        List<GameChannel.PauseGame> paused = BoardTests.Record<GameChannel.PauseGame>(EventBus.Instance);
+        VersusTests.SendAceHome(match[2]);
+        Assert.Empty(paused);
+    }
 }
