@@ -51,7 +51,8 @@ namespace AlraVex
 		}
 		public void Disable()
 		{
-			if(isEnabled)
+			// A pause during a started game clears the flag with the listeners still attached.
+			if(isEnabled || isGameStarted)
 			{
 				isEnabled = false;
 				DetachListeners();

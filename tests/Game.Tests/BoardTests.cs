@@ -258,6 +258,23 @@ public class BoardTests
     }
 
     [Fact]
+    public void AutoEndStoppedWhilePausedSendsNothingInTheNextGame()
+    {
+        SolitaireBoardModel board = Empty();
+        List<BoardChannel.MoveCardsFromPileToPileWithAnimation> moves = Record<BoardChannel.MoveCardsFromPileToPileWithAnimation>(board.myBus);
+        new AutoEndManager(board.player);
+        GameChannel.StartGame start = new GameChannel.StartGame(new List<Player> { board.player }, board.myBus, board.endGameManagerBus);
+        EventBus.Instance.Publish(start);
+        EventBus.Instance.Publish(new GameChannel.PauseGame());
+        EventBus.Instance.Publish(new GameChannel.BeforeStopGame());
+        Put(board, board.pilesTableau[0], CardValue.ACE, CardSuit.CLUB);
+
+        EventBus.Instance.Publish(start);
+        EventBus.Instance.Publish(new GameChannel.ResumeGame());
+        Assert.Empty(moves);
+    }
+
+    [Fact]
     public void AStuckBoardOffersANewGameAndAStuckPlayerIsReportedToTheEndOfGame()
     {
         SolitaireBoardModel board = Empty();
