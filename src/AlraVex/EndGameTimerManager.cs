@@ -55,7 +55,7 @@ namespace AlraVex
 			if (isFromNarrowLoss == false) 	totalTime = END_GAME_TIMER_DURATION;
 
 			endGameRemainingTimer = totalTime;
-			if(isFromNarrowLoss == true) eventSentForTwentySeconds = true;
+			eventSentForTwentySeconds = isFromNarrowLoss;
 			timeWhenStarted = DateTimeUtil.GetUnixTimestamp ();
 			UpdateEndGameTimerText();
 			// Polls twice a second, enough to update a seconds display without missing a tick.

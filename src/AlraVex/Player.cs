@@ -250,8 +250,8 @@ namespace AlraVex
 				property.name = "level";
 				myBus.Publish(property);
 
-				// Only the local player's level is persisted.
-				if (isLocalPlayer)
+				// Only the local player's level is persisted, and only when the caller asks.
+				if (isLocalPlayer && saveOnDisk)
 				{
 					SaveLevel();
 				}
@@ -266,8 +266,7 @@ namespace AlraVex
 			}
 
 			string levelKey = uuid + "_level";
-			// Loaded with saveOnDisk false, though SetLevel saves based on isLocalPlayer, which is
-			// still false during construction.
+			// Loaded with saveOnDisk false, so the level just read is not written back.
 			SetLevel((int)MHPlayerPrefs.GetPref(PrefType.INT, levelKey, aiHelper.GetDefaultLevel()), false);
 		}
 
