@@ -211,8 +211,8 @@ namespace CrossPromo
 		}
 		
 		/// <summary>
-		/// Receives the events named by the AppLovin listener set up in AtModalShow; callbacks are
-		/// used without a null check here, unlike the AdMob and FAN handlers.
+		/// Receives the events named by the AppLovin listener set up in AtModalShow; as in the AdMob
+		/// and FAN handlers, a callback that is not set is skipped.
 		/// </summary>
 		void onAppLovinEventReceived(string ev)
 		{
@@ -224,11 +224,17 @@ namespace CrossPromo
 				{
 					case "DISPLAYED":
 					case "DISPLAYEDINTER":
-						callbacks.onAdView(banners[0]);
+						if (callbacks != null && callbacks.onAdView != null)
+						{
+							callbacks.onAdView(banners[0]);
+						}
 						break;
 					case "HIDDEN":
 					case "HIDDENINTER":
-						callbacks.onAdClose(banners[0]);
+						if (callbacks != null && callbacks.onAdClose != null)
+						{
+							callbacks.onAdClose(banners[0]);
+						}
 						myModalView.Finish();
 
 						// Sale banners skip the close event here because it is sent after the
@@ -243,12 +249,18 @@ namespace CrossPromo
 						AppLovin.PreloadInterstitial();
 						break;
 					case "CLICKED":
-						callbacks.onAdClick(banners[0]);
+						if (callbacks != null && callbacks.onAdClick != null)
+						{
+							callbacks.onAdClick(banners[0]);
+						}
 						break;
 					case "LOADFAILED":
 					case "LOADINTERFAILED":
 						myModalView.Finish();
-						callbacks.onAdFail(banners[0]);
+						if (callbacks != null && callbacks.onAdFail != null)
+						{
+							callbacks.onAdFail(banners[0]);
+						}
 						break;
 					case "LOADED":
 					case "LOADEDINTER":

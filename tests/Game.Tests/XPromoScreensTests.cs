@@ -89,6 +89,16 @@ public class XPromoScreensTests
     }
 
     [Fact]
+    public void AnAdNetworkEventAtAnInterstitialWithoutAdCallbacksStillClosesIt()
+    {
+        Start();
+        GameObject.Find(Interstitial + "Content/XPromoInterstitialPrefab").SendMessage("onAppLovinEventReceived", "HIDDENINTER");
+        PlayerLoop.Run(0.5f);
+        Assert.Contains("closed freecell_interstitial", heard);
+        Assert.Null(GameObject.Find(Interstitial));
+    }
+
+    [Fact]
     public void TheFlowSkipsTheInterstitialWithoutAValidBannerAndAfterItsFirstChanceInARun()
     {
         Start(() => MHCrossPromo.GetInstance().bannerManager.banners.RemoveAll(b => b.slug == "freecell_interstitial"));
