@@ -98,16 +98,18 @@ namespace CrossPromo
 
 			this.parentBannerGO = parentBannerGO;
 			this.slotGO = slotGO;
-			this.banners = banners;
+			this.banners = new List<Banner>();
 			this.placementZone = placementZone;
 			this.callbacks = callbacks;
 
 			versions = new List<MHBannerVersion>();
 
-			// Only MHBanner entries add a version, so versions can be shorter than banners.
-			foreach (var banner in this.banners) {
+			// Only MHBanner entries are kept, each with its version, so banners and versions pair
+			// by index.
+			foreach (var banner in banners) {
 				if (banner is MHBanner) {
 					var mhBanner = (MHBanner)banner;
+					this.banners.Add (banner);
 					versions.Add (mhBanner.GetRandomVersion (orientation));
 				}
 			}
@@ -520,8 +522,9 @@ namespace CrossPromo
 
 		public void Release()
 		{
-			// Returns only children marked with the pooled component; items without it stay.
-			var pooledGo = slotGO.GetComponentsInChildren<XpromoModalPooledResource> ();
+			// Returns only children marked with the pooled component, inactive ones too (a hidden
+			// slot); items without it stay.
+			var pooledGo = slotGO.GetComponentsInChildren<XpromoModalPooledResource> (true);
 			if (pooledGo != null) {
 				foreach (var p in pooledGo) {
 					p.ReleaseObject();

@@ -17,8 +17,8 @@ namespace CrossPromo
 			base.CustomAttaches();
 
 			if (callbacks != null && callbacks.onView != null) {
-				// Assumes versions has an entry per banner; a banner that is not an MHBanner gets
-				// no version, so this index can run past the end.
+				// Setup keeps only MHBanner entries, each with its version, so versions has an
+				// entry per banner.
 				for ( int i = 0 ; i < banners.Count ; i++ ) {
 					callbacks.onView(banners[i], versions[i], null);
 				}

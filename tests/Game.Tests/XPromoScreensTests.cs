@@ -199,6 +199,25 @@ public class XPromoScreensTests
     }
 
     [Fact]
+    public void ABannerViewDrawsItsHouseBannersBesideAnAdOneAndAHiddenViewReleasesAllItsPieces()
+    {
+        Start();
+        Tap(Interstitial + "CloseButton");
+        List<Banner> banners = BannerManager.Parse(SlotCatalogue).GetRange(0, 1);
+        banners.Add(new AppLovinBanner { slug = "ad" });
+        heard.Clear();
+        BaseBannerAttacher view = (BaseBannerAttacher)BannerViewHelper.Show(GameObject.Find("RootScreenContainer/Container"), CrossPromo.MHxPromo.Type.BANNER, banners, "mixed", CrossPromo.MHxPromo.PlacementZone.UNKNOWN);
+        PlayerLoop.Run(0.1f);
+        Assert.Equal(new[] { "view news unknown" }, heard);
+        GameObject slot = GameObject.Find("mixed");
+        Assert.NotNull(slot.transform.Find("XPromoBannerGroup/XPromoBannerBackground/XPromoBannerZone"));
+
+        view.Hide();
+        view.Release();
+        Assert.Empty(slot.GetComponentsInChildren<XpromoModalPooledResource>(true));
+    }
+
+    [Fact]
     public void TheRoundsBannerSlotDrawsTheBannerOfItsZoneAndATapOpensItsStorePage()
     {
         StartTests.Start(firstScreen: (int)MainScreen.TournamentNoTree);
