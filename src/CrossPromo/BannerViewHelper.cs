@@ -35,6 +35,7 @@ namespace CrossPromo
 			if (parentBannerGO == null)
 			{
 				Debug.LogError("BannerViewHelper show - parentBannerGO is null");
+				GameObject.Destroy(slotGo);
 				return null;
 			}
 
@@ -100,6 +101,7 @@ namespace CrossPromo
 			}
 			else
 			{
+				GameObject.Destroy(slotGo);
 				throw new UnityException("Unknown xpromo type - Show " + type);
 			}
 
