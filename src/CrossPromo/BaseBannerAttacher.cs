@@ -26,8 +26,8 @@ namespace CrossPromo
 		protected float referenceWidth;
 		protected float referenceHeight;
 		/// <summary>
-		/// Scale for interstitial images and zone buttons; set to 0.8 once an interstitial image is
-		/// too large and never reset on this instance.
+		/// Scale for interstitial images and zone buttons; 0.8 while the last interstitial image
+		/// was too large, else 1.
 		/// </summary>
 		protected float magicRatio = 1.0f;
 
@@ -220,12 +220,14 @@ namespace CrossPromo
 				// Interstitial images over 90% of canvas width or 70% of height are shown at 80%,
 				// e.g. 1000 px on a 1080 canvas becomes 800.
 				mustAdjust = image.sprite.texture.width > Wdt * 0.9f || image.sprite.texture.height > Hgt * 0.7f;
+				magicRatio = 1.0f;
 				if (mustAdjust) {
 					magicRatio = 0.8f;
 					referenceWidth = image.sprite.texture.width * magicRatio;
 					referenceHeight = image.sprite.texture.height * magicRatio;
-					backgroundImage.transform.localScale = new Vector3 (magicRatio, magicRatio, magicRatio);
 				}
+				// Set either way, so a pooled image shrunk for an earlier banner is not kept small.
+				backgroundImage.transform.localScale = new Vector3 (magicRatio, magicRatio, magicRatio);
 				containerForSizeCalculation.GetComponent<LayoutElement> ().preferredWidth = referenceWidth;
 				containerForSizeCalculation.GetComponent<LayoutElement> ().preferredHeight = referenceHeight;
 			} else {
