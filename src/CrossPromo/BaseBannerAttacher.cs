@@ -482,9 +482,9 @@ namespace CrossPromo
 
 			// Android only: an app counts as installed when the package manager returns a launch
 			// intent for it.
-			AndroidJavaClass up = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject> ("currentActivity");
-			AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject> ("getPackageManager");
+			using AndroidJavaClass up = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
+			using AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject> ("currentActivity");
+			using AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject> ("getPackageManager");
 			AndroidJavaObject intent = null;
 			
 			try {
@@ -494,6 +494,9 @@ namespace CrossPromo
 					intent = packageManager.Call<AndroidJavaObject> ("getLaunchIntentForPackage", zone.bundle_id);
 				}
 				hasAppInstalled = intent != null;
+				if (intent != null) {
+					intent.Dispose ();
+				}
 			} catch (Exception){
 				hasAppInstalled = false;
 			}

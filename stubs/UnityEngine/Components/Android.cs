@@ -1,12 +1,16 @@
 // Stand-in for Unity's Android bridge (AndroidJavaClass, AndroidJavaObject, AndroidJNI, AndroidJNIHelper),
 // written for this project to run the game under .NET. There is no Java side: static fields and calls
 // without arguments give a blank AndroidJavaObject, calls with arguments give the default value
-// (so an app looked up by package name counts as not installed), and plain calls do nothing.
+// (so an app looked up by package name counts as not installed), and plain calls and Dispose do nothing.
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : System.IDisposable
     {
         public AndroidJavaObject(string className)
+        {
+        }
+
+        public void Dispose()
         {
         }
 
