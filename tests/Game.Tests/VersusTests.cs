@@ -161,13 +161,16 @@ public class VersusTests
         Tap(Top + "slot_new_game/NewGameButton");
         Assert.Equal("02:59", Text(Bottom + "slot_end_game_timer/EndGameTimerBottom/endGameTimerText"));
         Assert.Equal("02:59", Text(Top + "slot_end_game_timer/EndGameTimerTop/endGameTimerText"));
+        GameObject.Find(Bottom + "slot_end_game_timer/EndGameTimerBottom/LastSecondsAnimation").GetComponent<DG.Tweening.DOTweenAnimation>().onPlay.AddListener(() => heard.Add("last seconds"));
         PlayerLoop.Run(100f);
         Assert.Equal("01:19", Text(Top + "slot_end_game_timer/EndGameTimerTop/endGameTimerText"));
         Assert.DoesNotContain("Won", heard);
+        Assert.DoesNotContain("last seconds", heard);
 
         Players()[0].gameData.SetPlayerScore(20);
         Players()[1].gameData.SetPlayerScore(10);
         PlayerLoop.Run(80f);
+        Assert.Contains("last seconds", heard);
         Assert.Equal("You won!", Text(PostRibbon + "resultText"));
         Assert.Equal("10", Text(PostRibbon + "topScore"));
         PlayerLoop.Run(2f);

@@ -92,11 +92,11 @@ namespace Jalbelio.VersusSolitaire
 		
 		private void UpdateLastSecondsAnimation()
 		{
-			// This is true whenever the game is running and a countdown exists.
-			// animationLastSeconds is not consulted here.
+			// Runs while the game is running and the countdown is within its last
+			// animationLastSeconds.
 			bool shouldRunLastSecondsAnimation =
 				gameIsRunning && countdown != null &&
-				true;
+				countdown.GetCurrentTime() <= animationLastSeconds;
 
 			if (shouldRunLastSecondsAnimation)
 			{
