@@ -283,6 +283,11 @@ public class ShopTests
         Assert.Equal("30", view.amount.text);
         EventBus.Instance.Publish(new CurrenciesChannel.UpdateCurrencyQuantity<Currency.Coins>(-40, CurrencyUpdateSource.Purchase));
         Assert.Equal("0", view.secondAmount.text);
+
+        // One gone before it started, so before the coin manager answered it.
+        CoinsBalanceVM gone = Balance<CoinsBalanceVM>();
+        gone.gameObject.SetActive(true);
+        Assert.DoesNotContain("Exception", SoundTests.Logged(() => Object.DestroyImmediate(gone.gameObject)));
     }
 
     static List<string> Quantities()

@@ -27,8 +27,8 @@ namespace Jalbelio.Coins
 			{
 				coinManager = e.instance;
 			
-				// Timer listeners are removed in OnDestroy, which relies on coinManager having
-				// been set by this callback.
+				// Timer listeners are removed in OnDestroy once coinManager has been set by this
+				// callback.
 				coinManager.GetDailyCooldown().GetTimer().StepChanged.AddListener(AtCountdownTick);
 				coinManager.GetDailyCooldown().GetTimer().StatusChanged.AddListener(AtCountdownStatusChanged);
 
@@ -144,13 +144,15 @@ namespace Jalbelio.Coins
 		}
 
 		/// <summary>
-		/// Throws if the object is destroyed before the CoinManager provider answered, since
-		/// coinManager is still null.
+		/// The timer listeners are there only once the CoinManager provider answered.
 		/// </summary>
 		void OnDestroy()
 		{
-			coinManager.GetDailyCooldown().GetTimer().StepChanged.RemoveListener(AtCountdownTick);
-			coinManager.GetDailyCooldown().GetTimer().StatusChanged.RemoveListener(AtCountdownStatusChanged);
+			if (coinManager != null)
+			{
+				coinManager.GetDailyCooldown().GetTimer().StepChanged.RemoveListener(AtCountdownTick);
+				coinManager.GetDailyCooldown().GetTimer().StatusChanged.RemoveListener(AtCountdownStatusChanged);
+			}
 			RemoveListeners();
 		}
 	}
