@@ -224,6 +224,7 @@ namespace Jalbelio.SinglePlayer
                 if (this.autoWinButtonActive)
                 {
                     this.autoWinButton.SetActive(true);
+                    this.autoWinButtonActive = false;
                 }
 
                 // The slot order changes with the menu, so the open menu draws above the board and
