@@ -58,6 +58,10 @@ namespace Jalbelio.SplitTests
         protected FacebookManager facebookManager = null;
         protected bool facebookManagerLoginFailed = false;
         protected IFtueStorage ftueManager = null;
+        /// <summary>
+        /// Set once every dependency has arrived and the manager was set up and published.
+        /// </summary>
+        protected bool initialized = false;
 
 
         // Use this for initialization
@@ -218,12 +222,13 @@ namespace Jalbelio.SplitTests
         protected void AfterProviderReceived()
         {
             // All five dependencies must be present; this check runs on each provider and login
-            // event and returns until the last one arrives.
-            if(userManager == null || statsModel == null || magicManager == null || !HasFacebookIdIfAutoLogin() ||
+            // event and returns until the last one arrives, and for any event after that.
+            if(initialized || userManager == null || statsModel == null || magicManager == null || !HasFacebookIdIfAutoLogin() ||
                 ftueManager == null)
             {
                 return;
             }
+            initialized = true;
             // Defaults are written before the request so every key exists on the first call. Later
             // property events only overwrite single keys.
             SetDefaultParams();
