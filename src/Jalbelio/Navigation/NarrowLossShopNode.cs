@@ -27,6 +27,7 @@ namespace Jalbelio.Navigation
             {
                 this.tm = ev.instance;
             });
+            AddListeneres();
         }
 
         public override bool IsValid(object args)
@@ -81,7 +82,6 @@ namespace Jalbelio.Navigation
         {
             ignoreEnterTransition = true;
             ignoreExitTransition = true;
-            AddListeneres();
             // Set before attaching so a repeated IsValid in the same round returns false.
             alreadyOpened = true;
 
@@ -104,8 +104,8 @@ namespace Jalbelio.Navigation
 
         void AddListeneres()
         {
-            // A new tournament round clears the flag so the offer can show again; each Attach adds
-            // one more such listener.
+            // A new tournament round clears the flag so the offer can show again; added once, when
+            // the node is made.
             EventBus.Instance.AddListener<NavigationChannelTournament.TournamentRoundStart>(this, delegate(NavigationChannelTournament.TournamentRoundStart ev)
                 {
                     alreadyOpened = false;
