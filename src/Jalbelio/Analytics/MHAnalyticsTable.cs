@@ -53,6 +53,7 @@ namespace Jalbelio.Analytics
             catch (Exception e)
             {
                 UnityEngine.Debug.LogError("Failed to get events! " + e.Message);
+                result = null;
             }
             return result;
         }
