@@ -30,8 +30,12 @@ namespace Jalbelio.Analytics
             }
             List<MHAnalyticsSchema> list = new List<MHAnalyticsSchema>(this.storage.GetRange(0, count));
             this.storage.RemoveRange(0, count);
-            // Replaces any earlier queue, so only the most recent batch can be reset.
-            this.queue = new List<MHAnalyticsSchema>(list);
+            // Adds to any earlier batch still queued, so a reset puts back every batch handed out.
+            if (this.queue == null)
+            {
+                this.queue = new List<MHAnalyticsSchema>();
+            }
+            this.queue.AddRange(list);
             return list;
         }
 
