@@ -26,8 +26,8 @@ namespace CrossPromo
 		protected float referenceWidth;
 		protected float referenceHeight;
 		/// <summary>
-		/// Scale for interstitial images and zone buttons; set to 0.8 once an interstitial image is
-		/// too large and never reset on this instance.
+		/// Scale for interstitial images and zone buttons; 0.8 while the last interstitial image
+		/// was too large, else 1.
 		/// </summary>
 		protected float magicRatio = 1.0f;
 
@@ -98,16 +98,18 @@ namespace CrossPromo
 
 			this.parentBannerGO = parentBannerGO;
 			this.slotGO = slotGO;
-			this.banners = banners;
+			this.banners = new List<Banner>();
 			this.placementZone = placementZone;
 			this.callbacks = callbacks;
 
 			versions = new List<MHBannerVersion>();
 
-			// Only MHBanner entries add a version, so versions can be shorter than banners.
-			foreach (var banner in this.banners) {
+			// Only MHBanner entries are kept, each with its version, so banners and versions pair
+			// by index.
+			foreach (var banner in banners) {
 				if (banner is MHBanner) {
 					var mhBanner = (MHBanner)banner;
+					this.banners.Add (banner);
 					versions.Add (mhBanner.GetRandomVersion (orientation));
 				}
 			}
@@ -218,12 +220,14 @@ namespace CrossPromo
 				// Interstitial images over 90% of canvas width or 70% of height are shown at 80%,
 				// e.g. 1000 px on a 1080 canvas becomes 800.
 				mustAdjust = image.sprite.texture.width > Wdt * 0.9f || image.sprite.texture.height > Hgt * 0.7f;
+				magicRatio = 1.0f;
 				if (mustAdjust) {
 					magicRatio = 0.8f;
 					referenceWidth = image.sprite.texture.width * magicRatio;
 					referenceHeight = image.sprite.texture.height * magicRatio;
-					backgroundImage.transform.localScale = new Vector3 (magicRatio, magicRatio, magicRatio);
 				}
+				// Set either way, so a pooled image shrunk for an earlier banner is not kept small.
+				backgroundImage.transform.localScale = new Vector3 (magicRatio, magicRatio, magicRatio);
 				containerForSizeCalculation.GetComponent<LayoutElement> ().preferredWidth = referenceWidth;
 				containerForSizeCalculation.GetComponent<LayoutElement> ().preferredHeight = referenceHeight;
 			} else {
@@ -478,9 +482,9 @@ namespace CrossPromo
 
 			// Android only: an app counts as installed when the package manager returns a launch
 			// intent for it.
-			AndroidJavaClass up = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject> ("currentActivity");
-			AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject> ("getPackageManager");
+			using AndroidJavaClass up = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
+			using AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject> ("currentActivity");
+			using AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject> ("getPackageManager");
 			AndroidJavaObject intent = null;
 			
 			try {
@@ -490,6 +494,9 @@ namespace CrossPromo
 					intent = packageManager.Call<AndroidJavaObject> ("getLaunchIntentForPackage", zone.bundle_id);
 				}
 				hasAppInstalled = intent != null;
+				if (intent != null) {
+					intent.Dispose ();
+				}
 			} catch (Exception){
 				hasAppInstalled = false;
 			}
@@ -520,8 +527,9 @@ namespace CrossPromo
 
 		public void Release()
 		{
-			// Returns only children marked with the pooled component; items without it stay.
-			var pooledGo = slotGO.GetComponentsInChildren<XpromoModalPooledResource> ();
+			// Returns only children marked with the pooled component, inactive ones too (a hidden
+			// slot); items without it stay.
+			var pooledGo = slotGO.GetComponentsInChildren<XpromoModalPooledResource> (true);
 			if (pooledGo != null) {
 				foreach (var p in pooledGo) {
 					p.ReleaseObject();

@@ -89,6 +89,16 @@ public class XPromoScreensTests
     }
 
     [Fact]
+    public void AnAdNetworkEventAtAnInterstitialWithoutAdCallbacksStillClosesIt()
+    {
+        Start();
+        GameObject.Find(Interstitial + "Content/XPromoInterstitialPrefab").SendMessage("onAppLovinEventReceived", "HIDDENINTER");
+        PlayerLoop.Run(0.5f);
+        Assert.Contains("closed freecell_interstitial", heard);
+        Assert.Null(GameObject.Find(Interstitial));
+    }
+
+    [Fact]
     public void TheFlowSkipsTheInterstitialWithoutAValidBannerAndAfterItsFirstChanceInARun()
     {
         Start(() => MHCrossPromo.GetInstance().bannerManager.banners.RemoveAll(b => b.slug == "freecell_interstitial"));
@@ -186,6 +196,25 @@ public class XPromoScreensTests
         Tap("RootScreenContainer/Container/banner_slot/xpromo_banner_unknown/XPromoBannerCloseButton");
         Assert.Equal(new[] { "close news unknown" }, heard);
         Assert.Equal(0, GameObject.Find("RootScreenContainer/Container/banner_slot").transform.childCount);
+    }
+
+    [Fact]
+    public void ABannerViewDrawsItsHouseBannersBesideAnAdOneAndAHiddenViewReleasesAllItsPieces()
+    {
+        Start();
+        Tap(Interstitial + "CloseButton");
+        List<Banner> banners = BannerManager.Parse(SlotCatalogue).GetRange(0, 1);
+        banners.Add(new AppLovinBanner { slug = "ad" });
+        heard.Clear();
+        BaseBannerAttacher view = (BaseBannerAttacher)BannerViewHelper.Show(GameObject.Find("RootScreenContainer/Container"), CrossPromo.MHxPromo.Type.BANNER, banners, "mixed", CrossPromo.MHxPromo.PlacementZone.UNKNOWN);
+        PlayerLoop.Run(0.1f);
+        Assert.Equal(new[] { "view news unknown" }, heard);
+        GameObject slot = GameObject.Find("mixed");
+        Assert.NotNull(slot.transform.Find("XPromoBannerGroup/XPromoBannerBackground/XPromoBannerZone"));
+
+        view.Hide();
+        view.Release();
+        Assert.Empty(slot.GetComponentsInChildren<XpromoModalPooledResource>(true));
     }
 
     [Fact]
