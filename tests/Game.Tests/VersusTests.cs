@@ -148,8 +148,9 @@ public class VersusTests
     {
         float bottomScore = Players()[0].gameData.GetPlayerScore(), topScore = Players()[1].gameData.GetPlayerScore();
         float total = bottomScore + topScore;
-        Assert.Equal(total == 0 ? 0.5f : bottomScore / total, Bar(Bottom), 3);
-        Assert.Equal(total == 0 ? 0.5f : topScore / total, Bar(Top), 3);
+        // `show` rounds the fill half away from zero (13/16 shows 0.813).
+        Assert.Equal(total == 0 ? 0.5f : bottomScore / total, Bar(Bottom), 3, System.MidpointRounding.AwayFromZero);
+        Assert.Equal(total == 0 ? 0.5f : topScore / total, Bar(Top), 3, System.MidpointRounding.AwayFromZero);
     }
 
     [Fact]
