@@ -236,7 +236,7 @@ namespace CrossPromo
 				mustAdjust = image.sprite.texture.width > Wdt;
 				if (mustAdjust) {
 					referenceWidth = Wdt;
-					referenceHeight = Wdt / ((float)image.sprite.texture.width / (float)image.sprite.texture.height);
+					referenceHeight = Wdt / ((float)image.sprite.texture.width / image.sprite.texture.height);
 				}
 			}
 

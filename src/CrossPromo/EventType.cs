@@ -43,7 +43,7 @@ namespace CrossPromo
 
         public static explicit operator EventType(string str)
         {
-            return (EventType)EnumBase<EventType, int>.Parse(str);
+            return EnumBase<EventType, int>.Parse(str);
         }
 
         /// <summary>

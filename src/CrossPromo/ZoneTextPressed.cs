@@ -40,7 +40,7 @@ namespace CrossPromo
 
         public static explicit operator ZoneTextPressed(string str)
         {
-            return (ZoneTextPressed)EnumBase<ZoneTextPressed, int>.Parse(str);
+            return EnumBase<ZoneTextPressed, int>.Parse(str);
         }
 
         /// <summary>
