@@ -69,7 +69,7 @@ namespace CrossPromo
 				bannerGroupObject.transform.SetParent (slotGO.transform, false);
 				SetStretched (bannerGroupObject);
 
-				GameObject containerBackgroundSize = null;
+				GameObject containerBackgroundSize;
 				// Zones are started as separate coroutines; they read referenceWidth and
 				// referenceHeight, which the next banner's image overwrites.
 				for ( int i = 0 ; i < banners.Count ; i++ ) {
@@ -188,7 +188,7 @@ namespace CrossPromo
 
 			// Interstitials wrap the image in a container whose LayoutElement carries the size;
 			// other types size the image itself.
-			GameObject containerForSizeCalculation = null;
+			GameObject containerForSizeCalculation;
 			if(isInterstitialType) {
 				containerForSizeCalculation = PoolManager.SpawnObject (ResourceLoader.LoadPrefab ("XpromoModalsAndBanners", "XPromoInterstitialBackgroundContainer", "Common"));
 				containerForSizeCalculation.transform.SetParent (parentGroup.transform, false);
@@ -215,7 +215,7 @@ namespace CrossPromo
 			}
 			referenceWidth = image.sprite.texture.width;
 			referenceHeight = image.sprite.texture.height;
-			bool mustAdjust = false;
+			bool mustAdjust;
 			if (isInterstitialType) {
 				// Interstitial images over 90% of canvas width or 70% of height are shown at 80%,
 				// e.g. 1000 px on a 1080 canvas becomes 800.
@@ -475,7 +475,7 @@ namespace CrossPromo
 		}
 
 		private bool CheckApplicationOnDevice(MHBannerVersionZone zone = null){
-			bool hasAppInstalled = false;
+			bool hasAppInstalled;
 			if (banners [0].type == MHxPromo.Type.MOBILE_SALE) {
 				return false;
 			}
