@@ -202,15 +202,15 @@ namespace CrossPromo
 			Image image = backgroundImage.GetComponent<Image> ();
 			image.sprite = ImageUtil.LoadSpriteFromFile (version.image);
 
-			float Wdt = 0;
-			float Hgt = 0;
+			float canvasWidth = 0;
+			float canvasHeight = 0;
 			// Without a parent canvas width and height stay 0, so every interstitial is scaled and
 			// any non-empty banner image is shrunk to zero width.
 			if (parentBannerGO != null) {
 				Canvas parentCanvas = parentBannerGO.transform.GetComponentInParent<Canvas> ();
 				if (parentCanvas != null) {
-					Wdt = parentCanvas.GetComponent<RectTransform> ().rect.width;
-					Hgt = parentCanvas.GetComponent<RectTransform> ().rect.height;
+					canvasWidth = parentCanvas.GetComponent<RectTransform> ().rect.width;
+					canvasHeight = parentCanvas.GetComponent<RectTransform> ().rect.height;
 				}
 			}
 			referenceWidth = image.sprite.texture.width;
@@ -219,7 +219,7 @@ namespace CrossPromo
 			if (isInterstitialType) {
 				// Interstitial images over 90% of canvas width or 70% of height are shown at 80%,
 				// e.g. 1000 px on a 1080 canvas becomes 800.
-				mustAdjust = image.sprite.texture.width > Wdt * 0.9f || image.sprite.texture.height > Hgt * 0.7f;
+				mustAdjust = image.sprite.texture.width > canvasWidth * 0.9f || image.sprite.texture.height > canvasHeight * 0.7f;
 				magicRatio = 1.0f;
 				if (mustAdjust) {
 					magicRatio = 0.8f;
@@ -233,10 +233,10 @@ namespace CrossPromo
 			} else {
 				// Non-interstitial images wider than the canvas keep aspect: 2000x500 on a 1000
 				// canvas gives reference 1000x250.
-				mustAdjust = image.sprite.texture.width > Wdt;
+				mustAdjust = image.sprite.texture.width > canvasWidth;
 				if (mustAdjust) {
-					referenceWidth = Wdt;
-					referenceHeight = Wdt / ((float)image.sprite.texture.width / image.sprite.texture.height);
+					referenceWidth = canvasWidth;
+					referenceHeight = canvasWidth / ((float)image.sprite.texture.width / image.sprite.texture.height);
 				}
 			}
 
