@@ -34,7 +34,7 @@ public class ApplicationPause : MHBehaviour
                 return;
 
             pauseWasSet = false;
-            EventBus.Instance.Publish(new ApplicationChannel.ApplicationResumed((int)DateTimeUtil.GetUnixTimestamp() - timeAppWentToBg));
+            EventBus.Instance.Publish(new ApplicationChannel.ApplicationResumed(DateTimeUtil.GetUnixTimestamp() - timeAppWentToBg));
         }
     }
 

@@ -32,15 +32,15 @@ public class FTUEInGameManager : MonoBehaviour
     {
         buttonClick = new ThrottleCallback(() =>
         {
-            EventBus.Instance.Publish(new Jalbelio.Navigation.NavigationChannel.Open((MHScreen)new AlraVex.MHNavigationChannel.FTUEScreenAfterFTUE(Jalbelio.Navigation.Manager.ScreenType.Modal)));
+            EventBus.Instance.Publish(new Jalbelio.Navigation.NavigationChannel.Open(new AlraVex.MHNavigationChannel.FTUEScreenAfterFTUE(Jalbelio.Navigation.Manager.ScreenType.Modal)));
         }, "FTUEInGmeManagerClick");
 
         EventBus.Instance.Publish(new SlotChannel.AttachPrefab(
             "TutorialModal",
             "FtueButton",
             "ftue_button_slot",
-            (SlotChannel.CustomModalSetup)null,
-            (GameObject)null,
+            null,
+            null,
             false));
 
         ftueButton = GetComponentInChildren<Button>();

@@ -39,7 +39,7 @@ public class LeaderboardTimerView : MHBehaviour
 	void InitCountdown()
 	{
 		// Without weekly ranks there is no reset time to count to, so the timer hides itself.
-		if (ldb.HasRanksFor(LeaderboardTypes.Types.GLOBAL_WEEKLY) == false)
+		if (!ldb.HasRanksFor(LeaderboardTypes.Types.GLOBAL_WEEKLY))
 		{
 			gameObject.SetActive(false);
 			return;

@@ -17,7 +17,7 @@ public class Logger : MHModel
 	
 	public static void Info(string value)
 	{
-		if (enabled == true)
+		if (enabled)
 		{
 			Debug.Log(value);
 		}
@@ -30,7 +30,7 @@ public class Logger : MHModel
 
 	public static void Warn(string value)
 	{
-		if (enabled == true)
+		if (enabled)
 		{
 			Debug.LogWarning(value);
 		}
