@@ -62,12 +62,11 @@ public class DebugMenuFunctionality : MonoBehaviour
 
     var bus = Jalbelio.Events.EventBus.Instance;
 
-    Jalbelio.Events.IEventBus playerBus = null;
     // registering for getting info from UserManager as provider
     bus.AddListener<Jalbelio.Events.StickyChannel.ProviderRequestAsync<UserManager>>(this, (Jalbelio.Events.StickyChannel.ProviderRequestAsync<UserManager> ev) =>
     {
       UserManager user = ev.instance;
-      playerBus = user.userPlayer.myBus;
+      Jalbelio.Events.IEventBus playerBus = user.userPlayer.myBus;
       // Both listeners get every int property update and filter by name.
       playerBus.AddListener<Jalbelio.Events.PrivateChannel.PropertyUpdate<int>>(this, (Jalbelio.Events.PrivateChannel.PropertyUpdate<int> evUpdate) =>
       {

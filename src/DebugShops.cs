@@ -38,8 +38,7 @@ public class DebugShops : MHBehaviour
                 name = "Set WelcomeShop Not Shown",
                 function = delegate
                 {
-                    bool tvar = false;
-                    WelcomePackageShop.SetWelcomeShopModalShown(tvar);
+                    WelcomePackageShop.SetWelcomeShopModalShown(false);
                 }
             });
         eventBus.Publish<DebugChannel.AddDebugFunction>(new DebugChannel.AddDebugFunction

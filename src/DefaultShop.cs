@@ -18,10 +18,9 @@ public class DefaultShop : ShopModal
     void InitShop()
     {
 
-        UserManager um = null;
         EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<UserManager>>(this, (ev) =>
         {
-            um = ev.instance;
+            UserManager um = ev.instance;
 
             if (um != null)
             {

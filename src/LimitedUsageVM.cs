@@ -28,8 +28,7 @@ public class LimitedUsageVM : MHBehaviour
 
 		if (autoCreateModel)
 		{
-			LimitedUsageModel newModel = new LimitedUsageModel(defaultQuantity, this.ID);
-			this.AttachModel(newModel);
+			this.AttachModel(new LimitedUsageModel(defaultQuantity, this.ID));
 		}
 	}
 
