@@ -13,10 +13,10 @@ public class DebounceCallback : ThrottleCallback {
 	protected DG.Tweening.Tween timer;
 
 	public DebounceCallback(Action callback, string debugName) : base(callback, debugName) {
-		int xChecker = 0;
+		int tweenValue = 0;
 		// A looping tween of throttleTime seconds serves as the timer. The 0-to-100 value is never
 		// read; only the end of each loop matters.
-		timer = DOTween.To(()=> xChecker, x => xChecker = x, 100, throttleTime)
+		timer = DOTween.To(()=> tweenValue, x => tweenValue = x, 100, throttleTime)
 		.SetDelay(0)
 		.SetEase(Ease.Linear)
 		.SetLoops(-1)

@@ -25,10 +25,8 @@ public class DebugConsoleManager : MHBehaviour {
     // Set before the build check, so it also applies when the console is switched off.
     AndroidJNIHelper.debug = AndroidJNIHelperDebug;
     base.Start();
-    bool delete = true;
-    // delete starts true, so this is just isDebugBuild || EnableConsoleInRelease.
-    delete &= (Debug.isDebugBuild || this.EnableConsoleInRelease);
-    if (!delete) {
+    bool showConsole = Debug.isDebugBuild || this.EnableConsoleInRelease;
+    if (!showConsole) {
       this.gameObject.SetActive(false);
       return;
     }

@@ -5,14 +5,14 @@ using UnityEngine.Events;
 
 public class FTUEDebug : MHBehaviour
 {
-    IFtueStorage sm;
+    IFtueStorage ftueStorage;
 
     void Start()
     {
         base.Start();
 
         eventBus.AddListener<StickyChannel.ProviderRequestAsync<IFtueStorage>>(
-            this, (StickyChannel.ProviderRequestAsync<IFtueStorage> e) => { sm = e.instance; });
+            this, (StickyChannel.ProviderRequestAsync<IFtueStorage> e) => { ftueStorage = e.instance; });
 
         AddDebug();
     }
@@ -27,7 +27,7 @@ public class FTUEDebug : MHBehaviour
         eventBus.Publish(new DebugChannel.AddDebugFunction()
         {
             name = "reset FTUe",
-            function = () => { sm.Reset("main"); }
+            function = () => { ftueStorage.Reset("main"); }
         });
     }
 }

@@ -42,12 +42,12 @@ public class GameResultsModal : Jalbelio.Base.MHBehaviour, IModalEventListener
 			Debug.LogException(ex);
 		}
 
-		bool fourkPopup = false;;
+		bool isPracticeGame = false;
 		try {
 			// A practice game outside a tournament suppresses the redirect.
 			if (tm != null && tm.GetCurrentTournamentModel() == null && tm.GetPracticeGameModel() != null)
 			{
-				fourkPopup = true;
+				isPracticeGame = true;
 			}
 		}
 			catch (Exception ex)
@@ -61,7 +61,7 @@ public class GameResultsModal : Jalbelio.Base.MHBehaviour, IModalEventListener
 			// synchronous reply; if none comes it stays 0 and no redirect happens.
 			EventBus.Instance.Publish(new CurrenciesChannel.GetAvailableCurrency<Currency.Magic>
 				(new CurrenciesChannel.UserAvailableCurrency((int magic) =>{currentMagic = magic;})));
-			if (ev.result.IsAnyLose() && currentMagic > 0 && !fourkPopup)
+			if (ev.result.IsAnyLose() && currentMagic > 0 && !isPracticeGame)
 			{
 					EventBus.Instance.Publish(new NavigationChannel.ResetStack(new AlraVex.MHNavigationChannel.AfterLoseTournamentMetaScreen()));
 			}
