@@ -123,7 +123,7 @@ public class DebugGame : MHBehaviour {
                     // large opponent totals.
                     otherRandomPlayer.gameData.CardsSent = 52;
                     otherRandomPlayer.gameData.CardsSentFirst = 52;
-                    otherRandomPlayer.gameData.KingsBonus = 50;
+                    otherRandomPlayer.gameData.KingsBonus = AlraVex.PlayerScore.KINGS_BONUS;
                 }
 
                 eventBus.Publish(new GameChannel.BeforeStopGame());
