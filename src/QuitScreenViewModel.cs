@@ -120,7 +120,7 @@ public class QuitScreenViewModel : Jalbelio.Base.MHBehaviour
         Hide();
         // Only a live match outside the navigation tree is forfeited, and only once the game
         // reference has been supplied.
-        if (isInTree == false && gameManager != null)
+        if (!isInTree && gameManager != null)
         {
             gameManager.UserForfeit();
         }
@@ -157,7 +157,7 @@ public class QuitScreenViewModel : Jalbelio.Base.MHBehaviour
     {
         // Shares the alreadyFinished flag with Hide, so only the first of the stop-game or hide
         // paths finishes the modal.
-        if (alreadyFinished == true)
+        if (alreadyFinished)
         {
             return;
         }
@@ -189,7 +189,7 @@ public class QuitScreenViewModel : Jalbelio.Base.MHBehaviour
     {
         // Later Hide calls from navigation or game events are ignored once the out animation has
         // started.
-        if (alreadyFinished == true)
+        if (alreadyFinished)
         {
             return;
         }

@@ -21,7 +21,7 @@ public class SaleClickHandler : XPromoClickHandler
 		{
 			// The purchase starts only when no zone exists or the zone does not close the modal,
 			// so close zones never buy.
-			if (zone == null || (zone != null && zone.closeModal == false))
+			if (zone == null || (zone != null && !zone.closeModal))
 			{
 				saleModal.BuyPackage();
 			}

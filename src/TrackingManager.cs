@@ -58,7 +58,7 @@ public class TrackingManager : MHModel {
 			EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<MagicManager>>
 				(this, ev => { magicManager = ev.instance; });
 			EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<Jalbelio.Framework.FTUE.IFtueStorage>>
-				(this, ev => { ftueManager = (FtueStorageDefaultMobile)(object)ev.instance; });
+				(this, ev => { ftueManager = (FtueStorageDefaultMobile)ev.instance; });
 
 			// listeners
 			AttachListeners();

@@ -21,7 +21,7 @@ public class WelcomePackageShop : ShopModal
 		
 		bool isAbleToShow = false;
 		
-		if (alreadyShownWelcomeShop == false && MHSessionID.GetUserLifetime() < 2)
+		if (!alreadyShownWelcomeShop && MHSessionID.GetUserLifetime() < 2)
 		{
 			isAbleToShow = true;
 		}
