@@ -214,9 +214,7 @@ public class TrackingManager : MHModel {
     }
 
     protected void AtShopOpened(ShopChannel.ShopModalOpened e) {
-        CurrencyName currency = CurrencyName.Magic;
-        // The Magic default above is always overwritten by the build's default currency.
-        currency = SoomlaCurrencyAssets.Instance.GetDefaultCurrencyFromThisBuild();
+        CurrencyName currency = SoomlaCurrencyAssets.Instance.GetDefaultCurrencyFromThisBuild();
 
         string category = GetShopCategory(e.shopType, currency);
         string label    = GetUserPayingStatus();
@@ -225,8 +223,7 @@ public class TrackingManager : MHModel {
     }
 
     protected void AtShopClosed(ShopChannel.ShopModalFinished e) {
-        CurrencyName currency = CurrencyName.Magic;
-        currency = SoomlaCurrencyAssets.Instance.GetDefaultCurrencyFromThisBuild();
+        CurrencyName currency = SoomlaCurrencyAssets.Instance.GetDefaultCurrencyFromThisBuild();
 
         string category = GetShopCategory(e.shopType, currency);
         string label    = GetUserPayingStatus();
@@ -344,7 +341,7 @@ public class TrackingManager : MHModel {
 
     // compute the shop category
     protected string GetShopCategory(ShopType shopType, CurrencyName currencyType, bool isMissOut = false) {
-        string category = string.Empty;
+        string category;
 
         switch (currencyType) {
             case CurrencyName.Magic:
@@ -660,10 +657,7 @@ public class TrackingManager : MHModel {
             if (gameResult == ResultType.Lost4K || gameResult == ResultType.Lost) {
                 int pointsDifference = endGame.GetLossPointDifference();
                 if (pointsDifference > 0 && pointsDifference <= 5) {
-                    string eventCategory = "Game";
-                    string eventAction = "Narrow loss";
-                    string eventLabel = pointsDifference + " points";
-                    LogEvent(eventCategory, eventAction, eventLabel);
+                    LogEvent("Game", "Narrow loss", pointsDifference + " points");
                 }
             }
         }
@@ -756,8 +750,7 @@ public class TrackingManager : MHModel {
     }
 
     protected void AtXpromoLogEvent(XPromoChannel.LogEvent e) {
-        CurrencyName currency = CurrencyName.Magic;
-        currency = SoomlaCurrencyAssets.Instance.GetDefaultCurrencyFromThisBuild();
+        CurrencyName currency = SoomlaCurrencyAssets.Instance.GetDefaultCurrencyFromThisBuild();
         CrossPromo.EventType prop = e.eventType;
 
         // A sale view records isMissOut for later purchase categories. A view takes its category
@@ -871,11 +864,9 @@ public class TrackingManager : MHModel {
     }
 
     protected void AtShopHelpBubbleOpened(ShopChannel.ShopHelpBubbleOpened e) {
-        CurrencyName currency = CurrencyName.Magic;
-        currency = SoomlaCurrencyAssets.Instance.GetDefaultCurrencyFromThisBuild();
+        CurrencyName currency = SoomlaCurrencyAssets.Instance.GetDefaultCurrencyFromThisBuild();
 
-        ShopType shopType = e.shopType;
-        string category = GetShopCategory(shopType, currency);
+        string category = GetShopCategory(e.shopType, currency);
 		LogEvent(category, "Help", "Help bubble");
     }
 
