@@ -45,9 +45,7 @@ namespace UndoPowerUp
         {
             if (history.Count > 0)
             {
-                var nextMove = history[history.Count - 1];
-
-                return nextMove;
+                return history[history.Count - 1];
             }
             else
             {

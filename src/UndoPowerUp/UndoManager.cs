@@ -95,9 +95,6 @@ namespace UndoPowerUp
                 return;
             }
 
-            CardPileModel toPile = reachedEvent.pileTo;
-            CardPileModel fromPile = reachedEvent.pileFrom;
-
             // Moves made by undo itself are not recorded, so undo never undoes itself.
             if(reachedEvent.moveCardSource == BoardChannel.MoveCardSource.UNDO)
             {

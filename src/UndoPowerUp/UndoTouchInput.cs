@@ -35,7 +35,7 @@ namespace UndoPowerUp
             Transform arrowT = this.gameObject.transform.FindChild("ArrowImage");
             if(arrowT != null)
             {
-                ArrowImage = this.gameObject.transform.FindChild("ArrowImage").GetComponent<UnityEngine.UI.Image>();
+                ArrowImage = arrowT.GetComponent<UnityEngine.UI.Image>();
             }
             
 
