@@ -365,7 +365,7 @@ public class MagicButton : MHBehaviour, IPointerClickHandler
       yield break;
     }
     SolitaireBoardModel boardModel = boardViewModel.getModel();
-    CardPileModel destinationPile = null;
+    CardPileModel destinationPile;
     // The suit's foundation is preferred; when the card cannot be added there it goes to the
     // discard pile.
     if (boardModel.cardRules.CanAddCards(card, boardModel.pileFoundations[suit]))

@@ -22,8 +22,7 @@ public class MagicLorroVel : LorroVel
 	{
 		// Construction alone registers listeners and the sticky provider; nothing more is needed
 		// from the instance.
-		MagicManager magicManager = new MagicManager();
-		magicManager.ToString();
+		new MagicManager();
 	}
 
 }

@@ -44,11 +44,9 @@ public class NarrowLossShopModal : ShopModal
         {
             Logger.Warn("Opening narrow loss shop with point difference 0!");
         }        
-        string bubbleKey = "NARROW_LOSS_BUBBLE_TEXT";
         System.Collections.Generic.Dictionary<string,string> parms = new System.Collections.Generic.Dictionary<string, string>();
         parms.Add("score_diff", pointDifference.ToString());
-        string bubbleTextInLanguage = Language.Get(bubbleKey, parms);
-        bubbleText.text = bubbleTextInLanguage;
+        bubbleText.text = Language.Get("NARROW_LOSS_BUBBLE_TEXT", parms);
 
         Button button = buyButton.GetComponent<Button>();
         if (button == null)

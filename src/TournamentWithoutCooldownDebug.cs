@@ -43,8 +43,7 @@ public class TournamentWithoutCooldownDebug : MHBehaviour
             {
                 // Subtracts a large amount instead of setting zero; the manager clamps the balance
                 // at 0, so this empties any realistic balance.
-                var channel = new CurrenciesChannel.UpdateCurrencyQuantity<Currency.TournamentWithoutCooldown>(-10000000, CurrencyUpdateSource.Debug);
-                this.eventBus.Publish(channel);
+                this.eventBus.Publish(new CurrenciesChannel.UpdateCurrencyQuantity<Currency.TournamentWithoutCooldown>(-10000000, CurrencyUpdateSource.Debug));
             }
         }
         );
@@ -54,8 +53,7 @@ public class TournamentWithoutCooldownDebug : MHBehaviour
             name = "TWNCD +1",
             function = delegate
             {
-                var channel = new CurrenciesChannel.UpdateCurrencyQuantity<Currency.TournamentWithoutCooldown>(1, CurrencyUpdateSource.Debug);
-                this.eventBus.Publish(channel);
+                this.eventBus.Publish(new CurrenciesChannel.UpdateCurrencyQuantity<Currency.TournamentWithoutCooldown>(1, CurrencyUpdateSource.Debug));
             }
         }
         );
@@ -67,8 +65,7 @@ public class TournamentWithoutCooldownDebug : MHBehaviour
             {
                 // Despite the "TWC" label this adds to the same TournamentWithoutCooldown currency
                 // as the other entries.
-                var channel = new CurrenciesChannel.UpdateCurrencyQuantity<Currency.TournamentWithoutCooldown>(10, CurrencyUpdateSource.Debug);
-                this.eventBus.Publish(channel);
+                this.eventBus.Publish(new CurrenciesChannel.UpdateCurrencyQuantity<Currency.TournamentWithoutCooldown>(10, CurrencyUpdateSource.Debug));
             }
         }
         );

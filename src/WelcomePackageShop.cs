@@ -32,8 +32,7 @@ public class WelcomePackageShop : ShopModal
 	
 	public static bool WasWelcomeShopModalShown()
 	{
-		bool result = (bool)MHPlayerPrefs.GetPref(PrefType.BOOL, alreadyShownWelcomeShop, false);
-		return result;
+		return (bool)MHPlayerPrefs.GetPref(PrefType.BOOL, alreadyShownWelcomeShop, false);
 	}
 	
 	public static void SetWelcomeShopModalShown(bool wasShown)

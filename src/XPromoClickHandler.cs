@@ -82,7 +82,7 @@ public class XPromoClickHandler : MonoBehaviour, IPointerClickHandler
 		AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
 		AndroidJavaObject manager = activity.Call<AndroidJavaObject>("getPackageManager");
-		AndroidJavaObject launchIntent = null;
+		AndroidJavaObject launchIntent;
 
 		// Failures from the Android calls, such as a missing package giving a null intent, are
 		// caught and only logged.

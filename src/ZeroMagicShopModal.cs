@@ -14,13 +14,11 @@ public class ZeroMagicShopModal : ShopModal
 
 	void InitShop()
 	{
-		UserManager userManager = null;
-
 		// The model and view model are attached inside the callback, so nothing is shown until a
 		// UserManager arrives.
 		EventBus.Instance.AddListener<ProviderRequestAsync<UserManager> >(this, (ev) =>
 		{
-			userManager = ev.instance;
+			UserManager userManager = ev.instance;
 
 			if (userManager != null)
 			{
