@@ -78,11 +78,11 @@ public partial class ShopModal : MHBehaviour, IModalEventListener {
 				"MagicBalancePrefab",
 				"slot_magic_balance",
 				(go) =>{
-					var commingCoins = go.GetComponent<CoinsBalanceVM>();
-					if (commingCoins != null)
+					var coinsBalance = go.GetComponent<CoinsBalanceVM>();
+					if (coinsBalance != null)
 					{
-						commingCoins.ChangeState(false);
-						commingCoins.forceNoTimer = true;
+						coinsBalance.ChangeState(false);
+						coinsBalance.forceNoTimer = true;
 					}
 				},
 				this.gameObject,

@@ -751,18 +751,18 @@ public class TrackingManager : MHModel {
 
     protected void AtXpromoLogEvent(XPromoChannel.LogEvent e) {
         CurrencyName currency = SoomlaCurrencyAssets.Instance.GetDefaultCurrencyFromThisBuild();
-        CrossPromo.EventType prop = e.eventType;
+        CrossPromo.EventType eventType = e.eventType;
 
         // A sale view records isMissOut for later purchase categories. A view takes its category
         // from the last opened shop type, while a close always uses ShopType.sale. Other sale
         // event types log nothing.
         if (e.isSale) {
-            if (prop == CrossPromo.EventType.VIEW) {
+            if (eventType == CrossPromo.EventType.VIEW) {
                 isWithMissout = e.isMissOut;
                 string category = GetShopCategory(shopManager.GetLastOpenedShopType(), currency, e.isMissOut);
                 string label = GetUserPayingStatus();
                 LogEvent(category, "Open", label);
-            } else if (prop == CrossPromo.EventType.CLOSE) {
+            } else if (eventType == CrossPromo.EventType.CLOSE) {
                 string category = GetShopCategory(ShopType.sale, currency, e.isMissOut);
                 string label = GetUserPayingStatus();
                 LogEvent(category, "Close", label);
@@ -772,25 +772,25 @@ public class TrackingManager : MHModel {
             // Dictionary.Add never meets a duplicate key. Event types other than the four below
             // log nothing.
             Dictionary<TrackingManager.Extras, string> extras = new Dictionary<Extras, string>();
-            if (prop == CrossPromo.EventType.VIEW) {
+            if (eventType == CrossPromo.EventType.VIEW) {
                 extras.Add(Extras.SOURCE_APP, ConfigManager.ConfigMain.Bundle_identifier.ToString());
                 extras.Add(Extras.BANNER, e.banner);
                 extras.Add(Extras.BANNER_VERSION, e.version);
                 LogEvent("XPromo", "Open", e.placementZone.ToString(), extras);
-            } else if (prop == CrossPromo.EventType.CLOSE) {
+            } else if (eventType == CrossPromo.EventType.CLOSE) {
                 extras.Add(Extras.SOURCE_APP, ConfigManager.ConfigMain.Bundle_identifier.ToString());
                 extras.Add(Extras.TARGET_APP, e.target);                
                 extras.Add(Extras.BANNER, e.banner);
                 extras.Add(Extras.BANNER_VERSION, e.version);
                 LogEvent("XPromo", "Close", e.placementZone.ToString(), extras);
-            } else if (prop == CrossPromo.EventType.CLICK) {
+            } else if (eventType == CrossPromo.EventType.CLICK) {
                 extras.Add(Extras.SOURCE_APP, ConfigManager.ConfigMain.Bundle_identifier.ToString());
                 extras.Add(Extras.TARGET_APP, e.target);
                 extras.Add(Extras.BANNER, e.banner);
                 extras.Add(Extras.BANNER_VERSION, e.version);
                 extras.Add(Extras.ZONE, e.zone);
                 LogEvent("XPromo", e.zoneTextPressed.ToString(), e.placementZone.ToString(), extras);
-            } else if (prop == CrossPromo.EventType.INSTALL) {
+            } else if (eventType == CrossPromo.EventType.INSTALL) {
                 // For installs the source app comes from the event rather than this build's bundle
                 // identifier.
                 extras.Add(Extras.SOURCE_APP, e.source);

@@ -10,7 +10,7 @@ public class WelcomePackageShop : ShopModal
 	ShopModel model;
 	UserManager userManager;
 
-	private static string alreadyShownWelcomeShop = "alreadyShownWelcomeShopKey";
+	private static string alreadyShownWelcomeShopKey = "alreadyShownWelcomeShopKey";
 	
 	/// <summary>
 	/// Shown only once, and only while the user lifetime is below 2.
@@ -32,12 +32,12 @@ public class WelcomePackageShop : ShopModal
 	
 	public static bool WasWelcomeShopModalShown()
 	{
-		return (bool)MHPlayerPrefs.GetPref(PrefType.BOOL, alreadyShownWelcomeShop, false);
+		return (bool)MHPlayerPrefs.GetPref(PrefType.BOOL, alreadyShownWelcomeShopKey, false);
 	}
 	
 	public static void SetWelcomeShopModalShown(bool wasShown)
 	{
-		MHPlayerPrefs.SetPref(PrefType.BOOL, alreadyShownWelcomeShop, wasShown);
+		MHPlayerPrefs.SetPref(PrefType.BOOL, alreadyShownWelcomeShopKey, wasShown);
 	}
 
 	/// <summary>
