@@ -58,7 +58,7 @@ public class TrackingManager : MHModel {
 			EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<MagicManager>>
 				(this, ev => { magicManager = ev.instance; });
 			EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<Jalbelio.Framework.FTUE.IFtueStorage>>
-				(this, ev => { ftueManager = (FtueStorageDefaultMobile)(object)ev.instance; });
+				(this, ev => { ftueManager = (FtueStorageDefaultMobile)ev.instance; });
 
 			// listeners
 			AttachListeners();
@@ -214,9 +214,7 @@ public class TrackingManager : MHModel {
     }
 
     protected void AtShopOpened(ShopChannel.ShopModalOpened e) {
-        CurrencyName currency = CurrencyName.Magic;
-        // The Magic default above is always overwritten by the build's default currency.
-        currency = SoomlaCurrencyAssets.Instance.GetDefaultCurrencyFromThisBuild();
+        CurrencyName currency = SoomlaCurrencyAssets.Instance.GetDefaultCurrencyFromThisBuild();
 
         string category = GetShopCategory(e.shopType, currency);
         string label    = GetUserPayingStatus();
@@ -225,8 +223,7 @@ public class TrackingManager : MHModel {
     }
 
     protected void AtShopClosed(ShopChannel.ShopModalFinished e) {
-        CurrencyName currency = CurrencyName.Magic;
-        currency = SoomlaCurrencyAssets.Instance.GetDefaultCurrencyFromThisBuild();
+        CurrencyName currency = SoomlaCurrencyAssets.Instance.GetDefaultCurrencyFromThisBuild();
 
         string category = GetShopCategory(e.shopType, currency);
         string label    = GetUserPayingStatus();
@@ -344,7 +341,7 @@ public class TrackingManager : MHModel {
 
     // compute the shop category
     protected string GetShopCategory(ShopType shopType, CurrencyName currencyType, bool isMissOut = false) {
-        string category = string.Empty;
+        string category;
 
         switch (currencyType) {
             case CurrencyName.Magic:
@@ -660,10 +657,7 @@ public class TrackingManager : MHModel {
             if (gameResult == ResultType.Lost4K || gameResult == ResultType.Lost) {
                 int pointsDifference = endGame.GetLossPointDifference();
                 if (pointsDifference > 0 && pointsDifference <= 5) {
-                    string eventCategory = "Game";
-                    string eventAction = "Narrow loss";
-                    string eventLabel = pointsDifference + " points";
-                    LogEvent(eventCategory, eventAction, eventLabel);
+                    LogEvent("Game", "Narrow loss", pointsDifference + " points");
                 }
             }
         }
@@ -756,20 +750,19 @@ public class TrackingManager : MHModel {
     }
 
     protected void AtXpromoLogEvent(XPromoChannel.LogEvent e) {
-        CurrencyName currency = CurrencyName.Magic;
-        currency = SoomlaCurrencyAssets.Instance.GetDefaultCurrencyFromThisBuild();
-        CrossPromo.EventType prop = e.eventType;
+        CurrencyName currency = SoomlaCurrencyAssets.Instance.GetDefaultCurrencyFromThisBuild();
+        CrossPromo.EventType eventType = e.eventType;
 
         // A sale view records isMissOut for later purchase categories. A view takes its category
         // from the last opened shop type, while a close always uses ShopType.sale. Other sale
         // event types log nothing.
         if (e.isSale) {
-            if (prop == CrossPromo.EventType.VIEW) {
+            if (eventType == CrossPromo.EventType.VIEW) {
                 isWithMissout = e.isMissOut;
                 string category = GetShopCategory(shopManager.GetLastOpenedShopType(), currency, e.isMissOut);
                 string label = GetUserPayingStatus();
                 LogEvent(category, "Open", label);
-            } else if (prop == CrossPromo.EventType.CLOSE) {
+            } else if (eventType == CrossPromo.EventType.CLOSE) {
                 string category = GetShopCategory(ShopType.sale, currency, e.isMissOut);
                 string label = GetUserPayingStatus();
                 LogEvent(category, "Close", label);
@@ -779,25 +772,25 @@ public class TrackingManager : MHModel {
             // Dictionary.Add never meets a duplicate key. Event types other than the four below
             // log nothing.
             Dictionary<TrackingManager.Extras, string> extras = new Dictionary<Extras, string>();
-            if (prop == CrossPromo.EventType.VIEW) {
+            if (eventType == CrossPromo.EventType.VIEW) {
                 extras.Add(Extras.SOURCE_APP, ConfigManager.ConfigMain.Bundle_identifier.ToString());
                 extras.Add(Extras.BANNER, e.banner);
                 extras.Add(Extras.BANNER_VERSION, e.version);
                 LogEvent("XPromo", "Open", e.placementZone.ToString(), extras);
-            } else if (prop == CrossPromo.EventType.CLOSE) {
+            } else if (eventType == CrossPromo.EventType.CLOSE) {
                 extras.Add(Extras.SOURCE_APP, ConfigManager.ConfigMain.Bundle_identifier.ToString());
                 extras.Add(Extras.TARGET_APP, e.target);                
                 extras.Add(Extras.BANNER, e.banner);
                 extras.Add(Extras.BANNER_VERSION, e.version);
                 LogEvent("XPromo", "Close", e.placementZone.ToString(), extras);
-            } else if (prop == CrossPromo.EventType.CLICK) {
+            } else if (eventType == CrossPromo.EventType.CLICK) {
                 extras.Add(Extras.SOURCE_APP, ConfigManager.ConfigMain.Bundle_identifier.ToString());
                 extras.Add(Extras.TARGET_APP, e.target);
                 extras.Add(Extras.BANNER, e.banner);
                 extras.Add(Extras.BANNER_VERSION, e.version);
                 extras.Add(Extras.ZONE, e.zone);
                 LogEvent("XPromo", e.zoneTextPressed.ToString(), e.placementZone.ToString(), extras);
-            } else if (prop == CrossPromo.EventType.INSTALL) {
+            } else if (eventType == CrossPromo.EventType.INSTALL) {
                 // For installs the source app comes from the event rather than this build's bundle
                 // identifier.
                 extras.Add(Extras.SOURCE_APP, e.source);
@@ -871,11 +864,9 @@ public class TrackingManager : MHModel {
     }
 
     protected void AtShopHelpBubbleOpened(ShopChannel.ShopHelpBubbleOpened e) {
-        CurrencyName currency = CurrencyName.Magic;
-        currency = SoomlaCurrencyAssets.Instance.GetDefaultCurrencyFromThisBuild();
+        CurrencyName currency = SoomlaCurrencyAssets.Instance.GetDefaultCurrencyFromThisBuild();
 
-        ShopType shopType = e.shopType;
-        string category = GetShopCategory(shopType, currency);
+        string category = GetShopCategory(e.shopType, currency);
 		LogEvent(category, "Help", "Help bubble");
     }
 

@@ -10,7 +10,7 @@ public class WelcomePackageShop : ShopModal
 	ShopModel model;
 	UserManager userManager;
 
-	private static string alreadyShownWelcomeShop = "alreadyShownWelcomeShopKey";
+	private static string alreadyShownWelcomeShopKey = "alreadyShownWelcomeShopKey";
 	
 	/// <summary>
 	/// Shown only once, and only while the user lifetime is below 2.
@@ -21,7 +21,7 @@ public class WelcomePackageShop : ShopModal
 		
 		bool isAbleToShow = false;
 		
-		if (alreadyShownWelcomeShop == false && MHSessionID.GetUserLifetime() < 2)
+		if (!alreadyShownWelcomeShop && MHSessionID.GetUserLifetime() < 2)
 		{
 			isAbleToShow = true;
 		}
@@ -32,13 +32,12 @@ public class WelcomePackageShop : ShopModal
 	
 	public static bool WasWelcomeShopModalShown()
 	{
-		bool result = (bool)MHPlayerPrefs.GetPref(PrefType.BOOL, alreadyShownWelcomeShop, false);
-		return result;
+		return (bool)MHPlayerPrefs.GetPref(PrefType.BOOL, alreadyShownWelcomeShopKey, false);
 	}
 	
 	public static void SetWelcomeShopModalShown(bool wasShown)
 	{
-		MHPlayerPrefs.SetPref(PrefType.BOOL, alreadyShownWelcomeShop, wasShown);
+		MHPlayerPrefs.SetPref(PrefType.BOOL, alreadyShownWelcomeShopKey, wasShown);
 	}
 
 	/// <summary>
