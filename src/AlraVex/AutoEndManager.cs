@@ -43,7 +43,7 @@ namespace AlraVex
 		/// </summary>
 		public void Enable() 
 		{
-			if(isEnabled == false)
+			if(!isEnabled)
 			{
 				isEnabled = true;
 				AttachListeners();
@@ -147,7 +147,7 @@ namespace AlraVex
 
 		public void AtAfterCardTurnFace(BoardChannel.AfterCardTurnFace e)
 		{
-			if(isGameStarted == false)
+			if(!isGameStarted)
 				return;
 			
 			// OBS: when pile is moving while AFFirst
@@ -175,7 +175,7 @@ namespace AlraVex
 
 		public void TryDoAutoEndMove(Card specificCard = null)
 		{
-			if(isEnabled == false)
+			if(!isEnabled)
 				return;
 			
 			AutoEndMove autoEndMove = GetAutoEndMove(specificCard);
@@ -211,7 +211,7 @@ namespace AlraVex
 				
 				if(specificCard.IsFaceUp() && !specificCard.hasViewInTransit && 
 				   board.cardRules.CanAddCards(specificCard, dest) && 
-				   lastSentCards.Contains(specificCard) == false)
+				   !lastSentCards.Contains(specificCard))
 				{
 					lastSentCards.Add(specificCard);
 					if(debug)
@@ -237,7 +237,7 @@ namespace AlraVex
 				dest = board.pileFoundations[card.Suit];
 				if(card.IsFaceUp() && !card.hasViewInTransit && 
 				   board.cardRules.CanAddCards(card, dest)  && 
-				   lastSentCards.Contains(card) == false)
+				   !lastSentCards.Contains(card))
 				{
 					lastSentCards.Add(card);
 					if(debug)
@@ -260,7 +260,7 @@ namespace AlraVex
 				
 				if(card.IsFaceUp() && !card.hasViewInTransit && 
 				   board.cardRules.CanAddCards(card, dest) && 
-				   lastSentCards.Contains(card) == false)
+				   !lastSentCards.Contains(card))
 				{
 					lastSentCards.Add(card);
 					if(debug)

@@ -27,7 +27,7 @@ namespace AlraVex
             module = this.GetLorroVel<BeingBehindLorroVel>();
             
             // if module is disabled, does nothing
-            if (module == null || module.enabled.AsBool == false)
+            if (module == null || !module.enabled.AsBool)
                 return;
 			
 			EventBus.Instance.AddListener<GameChannel.StopGame> (this, AtTheGameHasStopped);
@@ -64,7 +64,7 @@ namespace AlraVex
 			// the points needed to start beeing behind
 			if(opponentScore - userScore >= module.advance_points.AsInt)
 			{
-				if(alreadyAnimatedBeingBehind == false)
+				if(!alreadyAnimatedBeingBehind)
 				{
 					alreadyAnimatedBeingBehind = true;
 

@@ -135,7 +135,7 @@ namespace AlraVex {
         {
             if(e.shopType == MHIAP.ShopType.narrowLoss)
             {
-                if(e.userPurchased == true)
+                if(e.userPurchased)
                 {
                     // Buying more time cancels the held-back end and resumes play. The local
                     // player is then exempt from ending on stuck, the 20-second timer or the
@@ -210,7 +210,7 @@ namespace AlraVex {
             bool gameShouldEnd = false;
 
             // After buying time, being stuck never ends the match and is not counted.
-            if(userBoughtNarrowLossTime == true)
+            if(userBoughtNarrowLossTime)
             {
                 return gameShouldEnd;
             }
@@ -336,12 +336,12 @@ namespace AlraVex {
                 return;
             }
 
-            if (userBoughtNarrowLossTime == true)
+            if (userBoughtNarrowLossTime)
             {
                 return;
             }
             // Only one end-game timer runs per match; the first stuck player starts it.
-            if (timerAlreadyStarted == false)
+            if (!timerAlreadyStarted)
             {
                 timerAlreadyStarted = true;
                 GetLocalPlayer().gameData.board.myBus.Publish(new BoardChannel.StartEndGameTimer(e.user));
@@ -350,7 +350,7 @@ namespace AlraVex {
             // Only the local player getting stuck arms the 20-second timer. While it runs, each
             // opponent card reaching a foundation rechecks whether the local player has fallen to
             // last place.
-            if (twentySecsTimerAlreadyStarted == false)
+            if (!twentySecsTimerAlreadyStarted)
             {
                 if (e.user.isLocalPlayer)
                 {
@@ -369,7 +369,7 @@ namespace AlraVex {
 
         private void AtAfterCardsReachedDestination(BoardChannel.AfterCardsReachedDestination e)
         {
-            if(userBoughtNarrowLossTime == true)
+            if(userBoughtNarrowLossTime)
             {
                 return;
             }
@@ -388,7 +388,7 @@ namespace AlraVex {
 
         private void On20SecondsFinished(BoardChannel.Elapsed20SecondsTimer e)
         {
-            if(userBoughtNarrowLossTime == true)
+            if(userBoughtNarrowLossTime)
             {
                 return;
             }

@@ -43,7 +43,7 @@ namespace AlraVex
 			totalTime = totalTime + minutes * 60;
 			// A narrow-loss extension suppresses the 20-second event so it does not fire a second
 			// time.
-			if(isFromNarrowLoss == true) eventSentForTwentySeconds = true;
+			if(isFromNarrowLoss) eventSentForTwentySeconds = true;
 		}
 
 		public void StartTimer(bool isFromNarrowLoss = false)
@@ -52,7 +52,7 @@ namespace AlraVex
 
 			// A normal start always resets to 180 s; a narrow-loss start keeps the totalTime set
 			// through SetMinutesToCount or AddMinutesToCounter.
-			if (isFromNarrowLoss == false) 	totalTime = END_GAME_TIMER_DURATION;
+			if (!isFromNarrowLoss) 	totalTime = END_GAME_TIMER_DURATION;
 
 			endGameRemainingTimer = totalTime;
 			eventSentForTwentySeconds = isFromNarrowLoss;

@@ -346,7 +346,7 @@ namespace AlraVex
 
 		public bool HasRankUpAnimation()
 		{
-			if (ldb.HasRanksFor(type) == false)
+			if (!ldb.HasRanksFor(type))
 			{
 				return false;
 			}

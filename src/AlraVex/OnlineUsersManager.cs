@@ -83,7 +83,7 @@ namespace AlraVex
 		{
 			EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<SplitTestsManager>> (this, (StickyChannel.ProviderRequestAsync<SplitTestsManager> ev) => 
 			{
-				if (ev.instance.HasData() == true)
+				if (ev.instance.HasData())
 				{
 					minOnlineUsers = ev.instance.GetCurrentData().GetValueFor("min_online_users", minOnlineUsers.ToString()).AsInt;
 					maxOnlineUsers = ev.instance.GetCurrentData().GetValueFor("max_online_users", maxOnlineUsers.ToString()).AsInt;

@@ -57,7 +57,7 @@ namespace AlraVex
             {
                 // On the first step, yes only swaps text and images and leaves the modal open. On
                 // the second step, yes opens the store and closes.
-                if (pleaseRateText.gameObject.activeSelf == false)
+                if (!pleaseRateText.gameObject.activeSelf)
                 {
                     doYouLikeText.gameObject.SetActive(false);
                     pleaseRateText.gameObject.SetActive(true);
@@ -80,7 +80,7 @@ namespace AlraVex
             // No always closes the modal. The event records which step was declined.
             noButt.GetComponent<Button>().onClick.AddListener(() =>
             {
-                if (pleaseRateText.gameObject.activeSelf == false)
+                if (!pleaseRateText.gameObject.activeSelf)
                 {
 	                bool rateActive = false;
 	                EventBus.Instance.Publish(new NavigationChannelTournament.RateUsTracking(RateHelper.RateModalType.likeUs, rateActive));
