@@ -110,17 +110,17 @@ namespace AlraVex
 				return 0;
 			}
 	
-			float totalFacedownCardsOffset = cardDownYOffsetPX * (float)facedownCards;
-			float totalUpCardsBlockedOffset = cardUpBlockedYOffsetPX * (float)faceupBlockedCards;
+			float totalFacedownCardsOffset = cardDownYOffsetPX * facedownCards;
+			float totalUpCardsBlockedOffset = cardUpBlockedYOffsetPX * faceupBlockedCards;
 
-			if (index < (float)facedownCards) 
+			if (index < facedownCards) 
 			{
-				return (cardDownYOffsetPX * (float)index);
+				return (cardDownYOffsetPX * index);
 			}
 			
-			if(index < ((float)facedownCards + (float)faceupBlockedCards))
+			if(index < (facedownCards + faceupBlockedCards))
 			{
-				return (totalFacedownCardsOffset + cardUpBlockedYOffsetPX * ((float)index - (float)facedownCards));
+				return (totalFacedownCardsOffset + cardUpBlockedYOffsetPX * (index - facedownCards));
 			}
 
 			float upperCardsYOffset = totalFacedownCardsOffset + totalUpCardsBlockedOffset;
@@ -138,7 +138,7 @@ namespace AlraVex
 			// E.g. 2 face-down, 1 blocked and 100 px cards: index 5 is at -20 - 30 - 50 - 30 =
 			// -130.
 			byte yMultiplier = (byte)(index - facedownCards - faceupBlockedCards - 1);
-			return (upperCardsYOffset + secondUpCardYOffsetPX + cardUpYOffsetPX * (float)yMultiplier);
+			return (upperCardsYOffset + secondUpCardYOffsetPX + cardUpYOffsetPX * yMultiplier);
 		}
 
 		private void Calculations()

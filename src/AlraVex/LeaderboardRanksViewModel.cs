@@ -365,7 +365,7 @@ namespace AlraVex
 				return null;
 			// Indexed by the order before the animation, so the avatar starts where the user's row
 			// sits before moving; it must be below the 3 listed positions.
-			return slotsAvatarsFinalPositions[userRow.orderInModalBeforeAnim] as Vector3?;
+			return slotsAvatarsFinalPositions[userRow.orderInModalBeforeAnim];
 		}
 
 		public void DetachListeners()
