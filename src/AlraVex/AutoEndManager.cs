@@ -255,7 +255,6 @@ namespace AlraVex
 					continue;
 				
 				card = origin.GetLastCard();
-				origin = board.pilesTableau[pileColumn];
 				dest = board.pileFoundations[card.Suit];
 				
 				if(card.IsFaceUp() && !card.hasViewInTransit && 

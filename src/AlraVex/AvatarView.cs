@@ -457,8 +457,7 @@ namespace AlraVex
 			
 			this.transform.SetParent(Singleton<PoolManager>.Instance.root);
 			
-			IEnumerator enumerator = ResetDelayedCoroutine(delayInFrames);
-			StartCoroutine(enumerator);
+			StartCoroutine(ResetDelayedCoroutine(delayInFrames));
 		}
 		
 		// This is necessary to avoid calling OnRectTransformDimensionsChange during windows scrollnig

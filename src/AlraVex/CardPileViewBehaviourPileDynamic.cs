@@ -33,9 +33,9 @@ namespace AlraVex
 			}
 			
 			float cardSize = oneRandomCardView.gameObject.GetComponent<RectTransform>().sizeDelta.y;
-			int faceDownCardsCount = 0;
-			int faceUpCardsCount = 0;
-			int selectedCardsCount = 0;
+			int faceDownCardsCount;
+			int faceUpCardsCount;
+			int selectedCardsCount;
 			float tmpCardsMoreSpaceMultiplier = 0.3f;
 			if(firstCardMoreSpace) 
 			{

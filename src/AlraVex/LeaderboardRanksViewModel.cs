@@ -193,9 +193,7 @@ namespace AlraVex
 
 		public void SparkleMe()
 		{
-			var SparkleEvent = highlightObject;
-
-			AnimationHelper.StartAllAnimationsInChildren(SparkleEvent, "HIGHLIGHT_RANKS_UP");
+			AnimationHelper.StartAllAnimationsInChildren(highlightObject, "HIGHLIGHT_RANKS_UP");
 		}
 
 		/// <summary>

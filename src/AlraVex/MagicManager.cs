@@ -64,9 +64,7 @@ namespace AlraVex
 
 		private void AtUpdateMagic(CurrenciesChannel.UpdateCurrencyQuantity<Currency.Magic> updateEv)
 		{
-			int updateQuantity = updateEv.quantity;
-
-			AddMagic(updateQuantity, updateEv.source);
+			AddMagic(updateEv.quantity, updateEv.source);
 		}
 
 		private void AtGetMagic(CurrenciesChannel.GetAvailableCurrency<Currency.Magic> getEv)

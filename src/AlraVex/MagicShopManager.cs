@@ -85,10 +85,9 @@ namespace AlraVex
         }
         void AtXpromoLogEvent(Jalbelio.Events.XPromoChannel.LogEvent e)
         {
-            CrossPromo.EventType eventType = e.eventType;
             // Only a sale cross-promo view counts as opening a shop; other cross-promo events
             // leave lastOpenedShop unchanged.
-            if (e.isSale && eventType == CrossPromo.EventType.VIEW)
+            if (e.isSale && e.eventType == CrossPromo.EventType.VIEW)
             {
                 lastOpenedShop = ShopType.sale;
             }

@@ -199,8 +199,7 @@ namespace AlraVex
 					break;
 			}
 			
-			BoardChannel.MoveCardSource BCMOVESOURCE = BoardChannel.MoveCardSource.CONTROLLER;
-			board.myBus.Publish(new BoardChannel.MoveCardsFromPileToPile(cards, fromPile, toPile, BCMOVESOURCE));
+			board.myBus.Publish(new BoardChannel.MoveCardsFromPileToPile(cards, fromPile, toPile, BoardChannel.MoveCardSource.CONTROLLER));
 		}
 
 		public IEnumerator SetStuck(bool newStuckValue)

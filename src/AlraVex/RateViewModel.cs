@@ -32,15 +32,13 @@ namespace AlraVex
             pleaseRateText.gameObject.SetActive(false);
 
             Text headerTextComponent = doYouLikeText.GetComponent<Text>();
-            string headerTextKey = "DO_YOU_LIKE";
-            headerTextComponent.text = Language.Get(headerTextKey, new Dictionary<string,string>()
+            headerTextComponent.text = Language.Get("DO_YOU_LIKE", new Dictionary<string,string>()
                 {
                     { "application_name", ConfigManager.ConfigMain.App_name }
                 });
 
              Text pleaseRateTextComponent = pleaseRateText.GetComponent<Text>();
-             string headerTextKey2 = "PLEASE_RATE";
-             pleaseRateTextComponent.text = Language.Get(headerTextKey2, new Dictionary<string,string>()
+             pleaseRateTextComponent.text = Language.Get("PLEASE_RATE", new Dictionary<string,string>()
              {
                  { "application_name", ConfigManager.ConfigMain.App_name }
              });
@@ -72,8 +70,7 @@ namespace AlraVex
                     bool rateActive = true;
                     EventBus.Instance.Publish(new NavigationChannelTournament.RateUsTracking(RateHelper.RateModalType.rateUs, rateActive));
 
-                    string storeUrl = ConfigManager.ConfigStore.GetFullStoreUrl();                    
-                    Application.OpenURL(storeUrl);
+                    Application.OpenURL(ConfigManager.ConfigStore.GetFullStoreUrl());
                     myModalView.Finish();
                 }
             });
