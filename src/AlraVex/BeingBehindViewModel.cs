@@ -18,7 +18,7 @@ namespace AlraVex
 		int userScore;
 		int opponentScore;
 		private BeingBehindLorroVel module;
-		protected float timeSinceLastAnimation;
+		protected float lastAnimationTime;
 
 		void Start () {			
             base.Start();
@@ -92,10 +92,10 @@ namespace AlraVex
 		{
 			// The last glow time starts at 0, so no glow plays before Time.time reaches the
 			// cooldown. With a 3 s cooldown, a glow at 10 s blocks updates until 13 s.
-			float timeSinceLastAnim = Time.time - timeSinceLastAnimation;
+			float timeSinceLastAnim = Time.time - lastAnimationTime;
 			if (timeSinceLastAnim < module.glow_cooldown_seconds.AsFloat)
 				return;
-			timeSinceLastAnimation = Time.time;
+			lastAnimationTime = Time.time;
 			try {
 				if (gameObject != null) {
 					AnimationHelper.StartAllAnimationsInChildren (gameObject, "RedGlow");

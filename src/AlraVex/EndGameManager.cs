@@ -193,7 +193,7 @@ namespace AlraVex {
             return null;
         }
 
-        private Player GetRandomPlayerNonUser()
+        private Player GetFirstNonUserPlayer()
         {
             foreach (Player p in allPlayers)
             {
@@ -241,7 +241,7 @@ namespace AlraVex {
             // Seeding with one opponent's score, then taking the minimum over all opponents, gives
             // the lowest opponent score. Both lookups throw if no local or non-local player
             // exists.
-            int scoreRandom = GetRandomPlayerNonUser().gameData.GetPlayerScore();
+            int lowestOpponentScore = GetFirstNonUserPlayer().gameData.GetPlayerScore();
 
             foreach (Player p in allPlayers)
             {
@@ -250,11 +250,11 @@ namespace AlraVex {
                 {
                     continue;
                 }
-                scoreRandom = Mathf.Min(scoreRandom, p.gameData.GetPlayerScore());
+                lowestOpponentScore = Mathf.Min(lowestOpponentScore, p.gameData.GetPlayerScore());
             }
             // The local player is last only when strictly below every opponent, so a tie is not
             // last. For example, local 10 with opponents 12 and 15 returns true.
-            return scoreRandom > scoreLocal;
+            return lowestOpponentScore > scoreLocal;
         }
 
         private int GetRankForUser(Player userToCheck)

@@ -22,7 +22,7 @@ namespace AlraVex
 		private float endGameRemainingTimer;
 		private float totalTime;
 		private int timeWhenStarted;
-		private float twentySeconds;
+		private float elapsedSeconds;
 		private float minutes;
 		private float seconds;
 		private bool eventSentForTwentySeconds;
@@ -87,10 +87,10 @@ namespace AlraVex
 				endGameRemainingTimer = totalTime;
 			}
 
-			twentySeconds = DateTimeUtil.GetUnixTimestamp () - timeWhenStarted;
+			elapsedSeconds = DateTimeUtil.GetUnixTimestamp () - timeWhenStarted;
 			// The 20-second event takes the tick it fires on, so that tick neither updates the
 			// text nor checks for expiry.
-			if (twentySeconds >= NARROW_LOSS_TIMER_DURATION && !eventSentForTwentySeconds) 
+			if (elapsedSeconds >= NARROW_LOSS_TIMER_DURATION && !eventSentForTwentySeconds) 
 			{
 				eventSentForTwentySeconds = true;
 				endManagerBus.Publish (new BoardChannel.Elapsed20SecondsTimer ());

@@ -98,7 +98,7 @@ namespace AlraVex
 			int middleRanger = (minOnlineUsers + maxOnlineUsers) / 2; 
 			// One third of the span; the daytime range drops it from both ends, e.g. 1300-2400
 			// gives 1666-2034.
-			int intervalPercentage = (maxOnlineUsers - minOnlineUsers) / 3; 
+			int thirdOfRange = (maxOnlineUsers - minOnlineUsers) / 3; 
 			int currentOnlineUsers = UnityEngine.Random.Range(minOnlineUsers, maxOnlineUsers);
 
 			if(currentOnlineUsers == 0)
@@ -124,7 +124,7 @@ namespace AlraVex
 
 			if ( date.Hour >= morningStart && date.Hour < eveningStart ) 
 			{
-				currentOnlineUsers = UnityEngine.Random.Range (minOnlineUsers + intervalPercentage, maxOnlineUsers - intervalPercentage);
+				currentOnlineUsers = UnityEngine.Random.Range (minOnlineUsers + thirdOfRange, maxOnlineUsers - thirdOfRange);
 			}
 			
 			onlineUsers = currentOnlineUsers;

@@ -29,7 +29,7 @@ namespace AlraVex
 
 		private Player player;
 		private SolitaireBoardModel board;
-		private IPlayerAutoControllerStrategy controller;
+		private IPlayerAutoControllerStrategy strategy;
 
 		public BoardOpponentState state;
 
@@ -48,7 +48,7 @@ namespace AlraVex
 			board = player.gameData.board;
 			// The strategy is built once here with timings for the player's current level, so
 			// later level changes do not alter its move speed.
-			controller = new PlayerAutoControllerHintStrategy(this, player.aiHelper.GetMinMaxTimingsHintStrategy(player.GetLevel()), player.managers.hintStrategy, player.aiHelper.GetPlayerMagicCount(), player.aiHelper.GetChancesForScoreDifferenceToUseMagic(), player.aiHelper.GetOperationsCountToUseMagic());
+			strategy = new PlayerAutoControllerHintStrategy(this, player.aiHelper.GetMinMaxTimingsHintStrategy(player.GetLevel()), player.managers.hintStrategy, player.aiHelper.GetPlayerMagicCount(), player.aiHelper.GetChancesForScoreDifferenceToUseMagic(), player.aiHelper.GetOperationsCountToUseMagic());
 
 			if (isDefaultEnable)
 			{
@@ -150,9 +150,9 @@ namespace AlraVex
 				return;
 			}
 
-			// Each Start calls controller.Start() again, so a resume after a pause begins a fresh
+			// Each Start calls strategy.Start() again, so a resume after a pause begins a fresh
 			// strategy run rather than continuing the stopped one.
-			currentCouroutine = mono.StartCoroutine(controller.Start());
+			currentCouroutine = mono.StartCoroutine(strategy.Start());
 		}
 
 		public void Stop()
@@ -168,7 +168,7 @@ namespace AlraVex
 
 		public bool HasStrategy()
 		{
-			return controller != null;
+			return strategy != null;
 		}
 
 		#region Board operations

@@ -192,10 +192,10 @@ namespace AlraVex
 
 				// Pads the run so stuck is never reported sooner than "min_stuck_seconds" after
 				// Start; at 5 s elapsed and a 20 s minimum it waits 15 s more.
-				float timeToWaitMinimum = Time.time - timeStarted;
-				if (timeToWaitMinimum < minMaxTimings["min_stuck_seconds"])
+				float timeElapsed = Time.time - timeStarted;
+				if (timeElapsed < minMaxTimings["min_stuck_seconds"])
 				{
-					yield return mono.StartCoroutine(Delay(minMaxTimings["min_stuck_seconds"] - timeToWaitMinimum));
+					yield return mono.StartCoroutine(Delay(minMaxTimings["min_stuck_seconds"] - timeElapsed));
 				}
 			}
 
@@ -228,12 +228,12 @@ namespace AlraVex
 			// Positive when the user leads; the opponent's chance of using magic comes from the
 			// range this difference falls into.
 			int scoreDiffrence = user.gameData.GetPlayerScore() - playerAutoController.GetPlayer().gameData.GetPlayerScore();
-			int rnd = GetChanceForScoreDifference(scoreDiffrence);
-			// Random.Range on ints excludes 100, so rnd of 100 always passes; rnd of 0 never does,
+			int chance = GetChanceForScoreDifference(scoreDiffrence);
+			// Random.Range on ints excludes 100, so chance of 100 always passes; chance of 0 never does,
 			// despite 0 <= 0 being possible.
-			bool shouldUseMagic = (Random.Range(0, 100) <= rnd) && rnd != 0;
+			bool shouldUseMagic = (Random.Range(0, 100) <= chance) && chance != 0;
 		    result.CanUse=shouldUseMagic;
-		    result.Probability = rnd;
+		    result.Probability = chance;
 			return result;
 		}
 

@@ -72,9 +72,9 @@ namespace AlraVex
 		{
 			if (localPlayer != null)
 			{
-				ResultType wonResult = e.gameResult.GetResult();
+				ResultType result = e.gameResult.GetResult();
 
-			    if (wonResult == ResultType.Won || wonResult ==  ResultType.Won4K)
+			    if (result == ResultType.Won || result ==  ResultType.Won4K)
 				{
 					// remove level modifier on player mode, after round 3 is won
 					if (tournamentManager.GetCurrentTournamentModel() != null && tournamentManager.GetCurrentTournamentModel().GetRoundNumber()==3){
@@ -84,7 +84,7 @@ namespace AlraVex
 					this.Log("PRM", "Increasing AI level for player");
 					PlayerAILevelHelper.UpdatePlayerRealLevelAtWon(localPlayer);
 			    }
-			    else if (wonResult == ResultType.Lost)
+			    else if (result == ResultType.Lost)
 				{
 					// Any loss removes the round modifier before the real level is lowered.
 					localPlayer.gameData.SetLevelTemporaryModifier(0);
