@@ -240,7 +240,7 @@ namespace AlraVex
 					{
 						// The target is read before the callbacks so the highlight and the move
 						// both use the same slot position.
-						var moveToLocalPos = slotsOriginalLocalPositions[rank.orderInModalAfterAnim] as Vector3?;
+						var moveToLocalPos = slotsOriginalLocalPositions[rank.orderInModalAfterAnim];
 						seq.AppendCallback(() =>
 						{
 							// Drawn last among its siblings so the moving row passes over the rows
@@ -248,10 +248,10 @@ namespace AlraVex
 							rowView.transform.SetAsLastSibling();
 							if (highlightObject.gameObject != null)
 							{
-								highlightObject.transform.localPosition = moveToLocalPos.Value;
+								highlightObject.transform.localPosition = moveToLocalPos;
 							}
 						});
-						seq.Append(rowView.transform.DOLocalMove(moveToLocalPos.Value, userSlotMoveUpDuration, false));
+						seq.Append(rowView.transform.DOLocalMove(moveToLocalPos, userSlotMoveUpDuration, false));
 						// zoom from sitting to moving
 						seq.Insert(pauseBeforeFirstAnim, rowView.transform.DOScale(userSlotOvershootWidening, maximStepDuration));
 						// Starts at 0.5 + 0.28 = 0.78 s, right as the scale-up ends, returning the
