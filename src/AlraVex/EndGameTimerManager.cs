@@ -22,7 +22,7 @@ namespace AlraVex
 		private float endGameRemainingTimer;
 		private float totalTime;
 		private int timeWhenStarted;
-		private float twentySeconds;
+		private float elapsedSeconds;
 		private float minutes;
 		private float seconds;
 		private bool eventSentForTwentySeconds;
@@ -43,7 +43,7 @@ namespace AlraVex
 			totalTime = totalTime + minutes * 60;
 			// A narrow-loss extension suppresses the 20-second event so it does not fire a second
 			// time.
-			if(isFromNarrowLoss == true) eventSentForTwentySeconds = true;
+			if(isFromNarrowLoss) eventSentForTwentySeconds = true;
 		}
 
 		public void StartTimer(bool isFromNarrowLoss = false)
@@ -52,7 +52,7 @@ namespace AlraVex
 
 			// A normal start always resets to 180 s; a narrow-loss start keeps the totalTime set
 			// through SetMinutesToCount or AddMinutesToCounter.
-			if (isFromNarrowLoss == false) 	totalTime = END_GAME_TIMER_DURATION;
+			if (!isFromNarrowLoss) 	totalTime = END_GAME_TIMER_DURATION;
 
 			endGameRemainingTimer = totalTime;
 			eventSentForTwentySeconds = isFromNarrowLoss;
@@ -87,10 +87,10 @@ namespace AlraVex
 				endGameRemainingTimer = totalTime;
 			}
 
-			twentySeconds = DateTimeUtil.GetUnixTimestamp () - timeWhenStarted;
+			elapsedSeconds = DateTimeUtil.GetUnixTimestamp () - timeWhenStarted;
 			// The 20-second event takes the tick it fires on, so that tick neither updates the
 			// text nor checks for expiry.
-			if (twentySeconds >= NARROW_LOSS_TIMER_DURATION && !eventSentForTwentySeconds) 
+			if (elapsedSeconds >= NARROW_LOSS_TIMER_DURATION && !eventSentForTwentySeconds) 
 			{
 				eventSentForTwentySeconds = true;
 				endManagerBus.Publish (new BoardChannel.Elapsed20SecondsTimer ());

@@ -193,9 +193,7 @@ namespace AlraVex
 
 		public void SparkleMe()
 		{
-			var SparkleEvent = highlightObject;
-
-			AnimationHelper.StartAllAnimationsInChildren(SparkleEvent, "HIGHLIGHT_RANKS_UP");
+			AnimationHelper.StartAllAnimationsInChildren(highlightObject, "HIGHLIGHT_RANKS_UP");
 		}
 
 		/// <summary>
@@ -242,7 +240,7 @@ namespace AlraVex
 					{
 						// The target is read before the callbacks so the highlight and the move
 						// both use the same slot position.
-						var moveToLocalPos = slotsOriginalLocalPositions[rank.orderInModalAfterAnim] as Vector3?;
+						var moveToLocalPos = slotsOriginalLocalPositions[rank.orderInModalAfterAnim];
 						seq.AppendCallback(() =>
 						{
 							// Drawn last among its siblings so the moving row passes over the rows
@@ -250,10 +248,10 @@ namespace AlraVex
 							rowView.transform.SetAsLastSibling();
 							if (highlightObject.gameObject != null)
 							{
-								highlightObject.transform.localPosition = moveToLocalPos.Value;
+								highlightObject.transform.localPosition = moveToLocalPos;
 							}
 						});
-						seq.Append(rowView.transform.DOLocalMove(moveToLocalPos.Value, userSlotMoveUpDuration, false));
+						seq.Append(rowView.transform.DOLocalMove(moveToLocalPos, userSlotMoveUpDuration, false));
 						// zoom from sitting to moving
 						seq.Insert(pauseBeforeFirstAnim, rowView.transform.DOScale(userSlotOvershootWidening, maximStepDuration));
 						// Starts at 0.5 + 0.28 = 0.78 s, right as the scale-up ends, returning the
@@ -346,7 +344,7 @@ namespace AlraVex
 
 		public bool HasRankUpAnimation()
 		{
-			if (ldb.HasRanksFor(type) == false)
+			if (!ldb.HasRanksFor(type))
 			{
 				return false;
 			}
@@ -365,7 +363,7 @@ namespace AlraVex
 				return null;
 			// Indexed by the order before the animation, so the avatar starts where the user's row
 			// sits before moving; it must be below the 3 listed positions.
-			return slotsAvatarsFinalPositions[userRow.orderInModalBeforeAnim] as Vector3?;
+			return slotsAvatarsFinalPositions[userRow.orderInModalBeforeAnim];
 		}
 
 		public void DetachListeners()
