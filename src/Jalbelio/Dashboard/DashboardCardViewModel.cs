@@ -64,7 +64,7 @@ namespace Jalbelio.Dashboard
             
             // Needs a VersusCardViewAttributes component, because UpdateUINow casts attributes to
             // that type for the value sprite.
-            attributes = this.GetComponent<VersusCardViewAttributes>() as VersusCardViewAttributes;
+            attributes = this.GetComponent<VersusCardViewAttributes>();
         }
 
         #region UPDATE_UI

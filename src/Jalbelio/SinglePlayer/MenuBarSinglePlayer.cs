@@ -142,7 +142,7 @@ namespace Jalbelio.SinglePlayer
             //VOLUME
             Jalbelio.Events.EventBus.Instance.Publish(
             new SlotChannel.AttachPrefab("VolumeButton", "VolumeToggleParent", "slot_toggle_volume",
-                (SlotChannel.CustomModalSetup)null, this.gameObject
+                null, this.gameObject
             )
             );
 

@@ -83,11 +83,11 @@ namespace Jalbelio.VersusSolitaire
 			// The listener is subscribed before Init, so the cards-generated event from that Init
 			// is counted in userCardsReady.
 			userBottomBoardVM.getModel().myBus.AddListener<BoardChannel.BoardGeneratedCards>(this, AtBoardGeneratedCards);
-			(userBottomBoardVM as SolitaireBoardVersusVM).tournamentModel = tournamentManager.versusTournament;
+			userBottomBoardVM.tournamentModel = tournamentManager.versusTournament;
 			yield return StartCoroutine(userBottomBoardVM.Init(true));
 
 			userTopBoardVM.getModel().myBus.AddListener<BoardChannel.BoardGeneratedCards>(this, AtBoardGeneratedCards);
-			(userTopBoardVM as SolitaireBoardVersusVM).tournamentModel = tournamentManager.versusTournament;
+			userTopBoardVM.tournamentModel = tournamentManager.versusTournament;
 			yield return StartCoroutine(userTopBoardVM.Init(false));
 
 			// This runs after all players exist, because BonusManager is initialized with the full
