@@ -36,7 +36,7 @@ namespace Jalbelio.Coins
 				amount.text = currentAmount.ToString();
 				secondAmount.text = currentAmount.ToString();
 			
-				if(forceNoTimer == false)
+				if(!forceNoTimer)
 				{
 					// The timer shows only while the daily cooldown quantity is 0, meaning no free
 					// coins are waiting to be claimed.
@@ -55,7 +55,7 @@ namespace Jalbelio.Coins
 
 		protected override void AnimationForIconsFinished()
 		{
-			if(gameObject.activeSelf == false)return;
+			if(!gameObject.activeSelf)return;
 		
 			if(isFromDailyFree)
 			{
@@ -138,7 +138,7 @@ namespace Jalbelio.Coins
 		
 		void AtDailyFreeClaimed(CurrenciesChannel.RewardWasClaimed<Rewards.FreeCoinsCooldown> e)
 		{
-			if(forceNoTimer == false)
+			if(!forceNoTimer)
 			{
 				ChangeState(true);
 			}

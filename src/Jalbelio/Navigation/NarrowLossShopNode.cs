@@ -38,7 +38,7 @@ namespace Jalbelio.Navigation
             }
 
             // A boxed true forces the shop open, still subject to the once-per-round check above.
-            if (args is bool && ((bool)args) == true)
+            if (args is bool && (bool)args)
             {
                 return true;
             }

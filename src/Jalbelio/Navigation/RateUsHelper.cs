@@ -54,12 +54,12 @@ namespace Jalbelio.Navigation
 
             RateUsScreenLorroVel module = GetLorroVel<RateUsScreenLorroVel>();
 
-            if (module == null || module.enabled.AsBool == false)
+            if (module == null || !module.enabled.AsBool)
             {
                 return false;
             }
 
-            return (RateHelper.WasRateModalShown() == false);
+            return !RateHelper.WasRateModalShown();
         }
 
         public override void Attach(MHScreen screen, object args)

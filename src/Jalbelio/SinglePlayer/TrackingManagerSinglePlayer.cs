@@ -56,7 +56,7 @@ namespace Jalbelio.SinglePlayer
 		/// </summary>
 		protected void AtCheckFaceDownCards(BoardChannel.CheckFaceDownCards e)
 		{
-			if(e.hasFaceDownCards == false)
+			if(!e.hasFaceDownCards)
 			{
 				LogEvent("Game","Auto-win","Available");
 			}
