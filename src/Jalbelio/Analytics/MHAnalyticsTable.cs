@@ -37,7 +37,7 @@ namespace Jalbelio.Analytics
         /// </summary>
         public List<MHAnalyticsSchema> GetEvents(int count)
         {
-            List<MHAnalyticsSchema> result = null;
+            List<MHAnalyticsSchema> result;
             try
             {
                 result = dbHelper.Query<MHAnalyticsSchema>(

@@ -213,8 +213,7 @@ namespace Jalbelio.Leaderboard
 					return 0;
 				}
 
-				int lastWeekVersion = ranks.GetLastVersionVersion();
-				return lastWeekVersion;
+				return ranks.GetLastVersionVersion();
 			}
 		}
 
@@ -235,8 +234,7 @@ namespace Jalbelio.Leaderboard
 
 	
 
-				int currentVersion = ranks.GetCurrentVersion();
-				return currentVersion;
+				return ranks.GetCurrentVersion();
 			}
 		}
 
@@ -260,9 +258,7 @@ namespace Jalbelio.Leaderboard
 		{
 			int lastWeekVersion = GetLastVersion(type);
 			string rewardKeyName = "ldb_reward_q_" + type.ToString() + "_" + lastWeekVersion;
-			int reward = (int)MHPlayerPrefs.GetPref(PrefType.INT, rewardKeyName, 0);
-
-			return reward;
+			return (int)MHPlayerPrefs.GetPref(PrefType.INT, rewardKeyName, 0);
 		}
 
 		public void ClearLastVersionReward(LeaderboardTypes.Types type)

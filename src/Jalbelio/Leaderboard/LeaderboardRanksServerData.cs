@@ -140,9 +140,7 @@ namespace Jalbelio.Leaderboard
 
 		public bool UserIsInLeaderboard()
 		{
-			var user = GetUserRow(modalRanks3);
-
-			return user != null;
+			return GetUserRow(modalRanks3) != null;
 		}
 
 		public bool UserIsInLeaderboardAndHasRankUpAnimation()
@@ -312,9 +310,7 @@ namespace Jalbelio.Leaderboard
 			{
 				// Counts down from the fetch time using time since app start; the result never
 				// goes below 0.
-				int left = Mathf.Max(0, (int)(version_payload_seconds - (Time.realtimeSinceStartup - secondsTimeWhenFecthed)));
-
-				return left;
+				return Mathf.Max(0, (int)(version_payload_seconds - (Time.realtimeSinceStartup - secondsTimeWhenFecthed)));
 			}
 
 			return 0;

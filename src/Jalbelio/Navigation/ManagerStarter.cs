@@ -20,8 +20,7 @@ namespace Jalbelio.Navigation
         private void Start()
         {
             base.Start();
-            Manager nav = Manager.Instance;
-            nav.Setup();
+            Manager.Instance.Setup();
             ExecuteNav();
         }
 

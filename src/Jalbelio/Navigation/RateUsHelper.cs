@@ -23,8 +23,7 @@ public class RateHelper : MonoBehaviour
 
     public static bool WasRateModalShown()
     {
-        bool showRateUs = (bool)MHPlayerPrefs.GetPref(PrefType.BOOL, alreadyShownRateModalPrefsKey, false );
-        return showRateUs;
+        return (bool)MHPlayerPrefs.GetPref(PrefType.BOOL, alreadyShownRateModalPrefsKey, false );
     }
 
     public static void SetRateModalShown(bool wasShown)
