@@ -20,7 +20,7 @@ namespace Jalbelio.VersusSolitaire
 
 		public void Init()
 		{
-			// The game reference arrives through the provider that GameVersus publishes. DoTheDo
+			// The game reference arrives through the provider that GameVersus publishes. AtClick
 			// reads game.gameIsRunning, so a click before that provider answers would hit a null
 			// game.
 			EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<GameVersus>>(this, delegate (StickyChannel.ProviderRequestAsync<GameVersus> ev)
@@ -32,14 +32,14 @@ namespace Jalbelio.VersusSolitaire
 			EventBus.Instance.AddListener<GameChannel.PauseGame>(this, AtPauseGame);
 			EventBus.Instance.AddListener<GameChannel.ResumeGame>(this, AtResumeGame);
 
-			click = new ThrottleCallback(DoTheDo, "PauseButtonBoard");
+			click = new ThrottleCallback(AtClick, "PauseButtonBoard");
 			click.throttleTime = 1f;
 
 			GetComponent<Button>().onClick.AddListener(click.Trigger);
 			gameObject.SetActive(false);
 		}
 
-		protected void DoTheDo()
+		protected void AtClick()
 		{
 			Log("AtClick" + game.gameIsRunning);
 			// The pause dialog opens only while the game is running.
