@@ -98,30 +98,30 @@ namespace Jalbelio.Leaderboard
 
 			GetRanks(type, new WebRequest.WebRequestCallback(/* Callback */ (WebRequest.Result result) =>
 			{
-				var modal = new LeaderboardRanksServerData(type, result.GetResponseAsJSON());
-				currentRank[type] = modal;
+				var ranks = new LeaderboardRanksServerData(type, result.GetResponseAsJSON());
+				currentRank[type] = ranks;
 
-				if (modal.HasLastVersionData())
+				if (ranks.HasLastVersionData())
 				{
-					AfterRanksUpdate(type, modal.GetLastVersionVersion(), modal.GetLastVersionReward());
+					AfterRanksUpdate(type, ranks.GetLastVersionVersion(), ranks.GetLastVersionReward());
 					// Stored so GetLastVersion can find last week's reward key after a restart,
 					// before any ranks are cached.
-					MHPlayerPrefs.SetPref(PrefType.INT, "ldb_last_week_version_" + type.ToString(), modal.GetLastVersionVersion());
+					MHPlayerPrefs.SetPref(PrefType.INT, "ldb_last_week_version_" + type.ToString(), ranks.GetLastVersionVersion());
 				}
 
 				// Stored so the pending-points key keeps the same version while no ranks are
 				// cached.
-				MHPlayerPrefs.SetPref(PrefType.INT, "ldb_last_known_version_" + type.ToString(), modal.GetCurrentVersion());
+				MHPlayerPrefs.SetPref(PrefType.INT, "ldb_last_known_version_" + type.ToString(), ranks.GetCurrentVersion());
 
 				if (enabledLogging)
 				{
-					foreach (var row in modal.modalRanks3)
+					foreach (var row in ranks.modalRanks3)
 					{
 						Debug.LogFormat("LDB Rank {0}=>{1} Points {2}=>{3} Name {4}", row.visibleRankBeforeAnim, row.visibleRankAfterAnim, row.visiblePointsBeforeAnim, row.visiblePointsAfterAnim, row.name);
 					}
-					if (modal.HasLastVersionData())
+					if (ranks.HasLastVersionData())
 					{
-						Debug.LogFormat("LDB Last week #{0} points {1} magic reward: {2} ldb version {3}", modal.GetLastVersionRank(), modal.GetLastVersionPoints(), modal.GetLastVersionReward(), modal.GetLastVersionVersion());
+						Debug.LogFormat("LDB Last week #{0} points {1} magic reward: {2} ldb version {3}", ranks.GetLastVersionRank(), ranks.GetLastVersionPoints(), ranks.GetLastVersionReward(), ranks.GetLastVersionVersion());
 					}
 				}
 
@@ -160,15 +160,15 @@ namespace Jalbelio.Leaderboard
 			// Get latest value both in RAM and in disk
 			int newPointsToIncrement = GetPointsToIncrement(type) + points;
 			// add points to given total
-			string k = ("ldb_wins_" + MHSessionID.Get() + "_" + type.ToString() + "_" + GetCurrentVersion(type));
-			MHPlayerPrefs.SetPref(PrefType.INT, k, newPointsToIncrement);
+			string key = ("ldb_wins_" + MHSessionID.Get() + "_" + type.ToString() + "_" + GetCurrentVersion(type));
+			MHPlayerPrefs.SetPref(PrefType.INT, key, newPointsToIncrement);
 		}
 
 		protected int GetPointsToIncrement(LeaderboardTypes.Types type)
 		{
-			string k = ("ldb_wins_" + MHSessionID.Get() + "_" + type.ToString() + "_" + GetCurrentVersion(type));
+			string key = ("ldb_wins_" + MHSessionID.Get() + "_" + type.ToString() + "_" + GetCurrentVersion(type));
 
-			int cachedPointsToIncrement = (int)MHPlayerPrefs.GetPref(PrefType.INT, k, 0);
+			int cachedPointsToIncrement = (int)MHPlayerPrefs.GetPref(PrefType.INT, key, 0);
 			// Negative stored values read as zero, so deducting more than is stored cannot produce
 			// a negative count sent to the server.
 			return Mathf.Max(0, cachedPointsToIncrement);

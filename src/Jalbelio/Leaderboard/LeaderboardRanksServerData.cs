@@ -223,25 +223,25 @@ namespace Jalbelio.Leaderboard
 				return out_ranks;
 			}
 
-			int index = 1;
+			int offset = 1;
 			int orderedRankCount = 1;
 
 			LeaderboardRanksRow row;
-			int index2;
+			int serverIndex;
 
 			// The window grows around the user by offsets +1, -1, +2, -2 ... Example: user at
 			// index 0 of 5 rows gives offsets +1, -1 (skipped), +2, so the rows are indexes 0, 1,
 			// 2.
 			while(out_ranks.Count < maxRanksTokeep && orderedRankCount < serverRanks.Count)
 			{
-				index2 = user.orderInServerData + index;
-				if (index2 >= 0 && index2 < serverRanks.Count)
+				serverIndex = user.orderInServerData + offset;
+				if (serverIndex >= 0 && serverIndex < serverRanks.Count)
 				{
-					row = (LeaderboardRanksRow) serverRanks[index2].Clone ();
+					row = (LeaderboardRanksRow) serverRanks[serverIndex].Clone ();
 					// Counted only for indexes that exist, so the loop stops once every server row
 					// is taken even if the window is not full.
 					orderedRankCount++;
-					if (index < 0)
+					if (offset < 0)
 					{
 						animBelowUserOld.Insert(0, row);
 						out_ranks.Insert(0, row);
@@ -254,10 +254,10 @@ namespace Jalbelio.Leaderboard
 				}
 
 
-				if (index < 0) {
-					index = Mathf.Abs(index) + 1;
+				if (offset < 0) {
+					offset = Mathf.Abs(offset) + 1;
 				} else {
-					index = index * -1;
+					offset = offset * -1;
 				}
 			}
 
