@@ -52,7 +52,7 @@ namespace Jalbelio.Navigation
                 return false;
             }
 
-            bool toReturn = false;
+            bool shouldOpen = false;
 
             if (tm == null)
             {
@@ -62,20 +62,20 @@ namespace Jalbelio.Navigation
             {
                 // The cast assumes the tournament manager returns an EndGameResult; null means no
                 // tournament game result is available.
-                EndGameResult egr = (EndGameResult)tm.GetGameResult();
-                if (egr == null)
+                EndGameResult result = (EndGameResult)tm.GetGameResult();
+                if (result == null)
                 {
                     Logger.Warn("Trying to shop narrow loss shop from outside a tournament!");
-                    toReturn = false;
+                    shouldOpen = false;
                 }
-                else if (egr.GetResult() == ResultType.Lost && egr.GetLossPointDifference() <= maxPointDifference)
+                else if (result.GetResult() == ResultType.Lost && result.GetLossPointDifference() <= maxPointDifference)
                 {
-                    toReturn = true;
+                    shouldOpen = true;
                 }
             }
 
-            Logger.Info("NLS : Should open narrow loss shop " + toReturn);
-            return toReturn;
+            Logger.Info("NLS : Should open narrow loss shop " + shouldOpen);
+            return shouldOpen;
         }
 
         public override void Attach(MHScreen screen, object args)
