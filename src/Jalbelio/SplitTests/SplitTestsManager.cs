@@ -261,7 +261,7 @@ namespace Jalbelio.SplitTests
                 serverParams["fbid"] = "0";
             });
             // update at resume
-            Jalbelio.Events.EventBus.Instance.AddListener<global::ApplicationChannel.ApplicationResumed>(this, AtResumeGame);
+            Jalbelio.Events.EventBus.Instance.AddListener<global::ApplicationChannel.ApplicationResumed>(this, AtApplicationResumed);
         }
 
         protected void SetDefaultParams(){
@@ -294,7 +294,7 @@ namespace Jalbelio.SplitTests
         /// Checks for refresh data when the game is resumed from background.
         /// </summary>
         /// <param name="e">E.</param>
-        protected void AtResumeGame(global::ApplicationChannel.ApplicationResumed e)
+        protected void AtApplicationResumed(global::ApplicationChannel.ApplicationResumed e)
         {
             if(!HasData()){ // there is no critical data to refresh
                 return;

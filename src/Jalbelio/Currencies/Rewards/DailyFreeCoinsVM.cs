@@ -58,7 +58,7 @@ namespace Jalbelio.Currencies.Rewards
             {
                 throw new UnityException("DailyFreeCoinsVM does not have FreeCoinsCooldown");
             }
-            EventBus.Instance.AddListener<CurrenciesChannel.RewardWasClaimed<FreeCoinsCooldown>> (this, AtPurchaseEnd);
+            EventBus.Instance.AddListener<CurrenciesChannel.RewardWasClaimed<FreeCoinsCooldown>> (this, AtDailyFreeClaimed);
 
             myButt.onClick.AddListener (BuyProduct);
             clickableArea.onClick.AddListener (BuyProduct);
@@ -174,7 +174,7 @@ namespace Jalbelio.Currencies.Rewards
         /// <summary>
         /// Any claim of the daily coin reward sends this button into cooldown.
         /// </summary>
-        void AtPurchaseEnd(CurrenciesChannel.RewardWasClaimed<FreeCoinsCooldown> ev)
+        void AtDailyFreeClaimed(CurrenciesChannel.RewardWasClaimed<FreeCoinsCooldown> ev)
         {
             SwitchToCountdownState();
         }
