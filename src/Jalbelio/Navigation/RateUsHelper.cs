@@ -23,8 +23,7 @@ public class RateHelper : MonoBehaviour
 
     public static bool WasRateModalShown()
     {
-        bool showRateUs = (bool)MHPlayerPrefs.GetPref(PrefType.BOOL, alreadyShownRateModalPrefsKey, false );
-        return showRateUs;
+        return (bool)MHPlayerPrefs.GetPref(PrefType.BOOL, alreadyShownRateModalPrefsKey, false );
     }
 
     public static void SetRateModalShown(bool wasShown)
@@ -54,12 +53,12 @@ namespace Jalbelio.Navigation
 
             RateUsScreenLorroVel module = GetLorroVel<RateUsScreenLorroVel>();
 
-            if (module == null || module.enabled.AsBool == false)
+            if (module == null || !module.enabled.AsBool)
             {
                 return false;
             }
 
-            return (RateHelper.WasRateModalShown() == false);
+            return !RateHelper.WasRateModalShown();
         }
 
         public override void Attach(MHScreen screen, object args)
