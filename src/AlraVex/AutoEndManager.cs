@@ -182,7 +182,7 @@ namespace AlraVex
 			
 			if(autoEndMove != null)
 			{            
-				DoTheDo(autoEndMove, (wasSuccess) => {
+				DoAutoEndMove(autoEndMove, (wasSuccess) => {
 				});
 			}
 		}
@@ -272,7 +272,7 @@ namespace AlraVex
 		}
 
 		
-		private void DoTheDo(AutoEndMove move, BoardChannel.AtFinish moveCardAnimationCallback)
+		private void DoAutoEndMove(AutoEndMove move, BoardChannel.AtFinish moveCardAnimationCallback)
 		{           
 			// This counts moves published, not moves that finished.
 			this.triggerCount += 1;
