@@ -17,6 +17,9 @@ namespace AlraVex {
 
         public IEventBus bus;
 
+        // The boards given at the start; a later round may hand the same players new game data.
+        private readonly List<SolitaireBoardModel> boards = new List<SolitaireBoardModel>();
+
         private int numberOfstuckPlayers;
 
         private bool timerAlreadyStarted = false;
@@ -48,6 +51,7 @@ namespace AlraVex {
         private void AttachPlayersBoardToMyBus(){
             foreach (Player p in allPlayers){
                 p.gameData.board.endGameManagerBus = bus;
+                boards.Add(p.gameData.board);
             }
         }
 
@@ -73,8 +77,8 @@ namespace AlraVex {
         private void RemoveListeners(){
             bus.RemoveAllListeners(this);
             EventBus.Instance.RemoveAllListeners(this);
-            foreach (Player p in allPlayers){
-                p.gameData.board.myBus.RemoveAllListeners(this);
+            foreach (SolitaireBoardModel board in boards){
+                board.myBus.RemoveAllListeners(this);
             }
         }
 

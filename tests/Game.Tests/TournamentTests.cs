@@ -536,8 +536,10 @@ public class TournamentTests
         Assert.Equal(10, new EndGameResult(match).GetLossPointDifference());
     }
 
-    [Fact]
-    public void AUserStuckAfterAnOpponentLosesOnFallingLastAndTheEndedMatchNoLongerHearsTheBoards()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AUserStuckAfterAnOpponentLosesOnFallingLastAndTheEndedMatchNoLongerHearsTheBoards(bool gameDataRenewedFirst)
     {
         UnityStandIn.PlayerLoop.Reset();
         List<Player> match = new List<Player> { new Player { isLocalPlayer = true }, new Player(), new Player() };
@@ -545,6 +547,17 @@ public class TournamentTests
         {
             player.gameData.board = new SolitaireBoardModel(1, player);
             player.gameData.board.myBus.Publish(new SolitaireChannel.StartDeal());
+        }
+        Player endedMatchOpponent = new Player { gameData = match[2].gameData };
+        if (gameDataRenewedFirst)
+        {
+            // The versus build's next round hears the end first and gives the players new game
+            // data, here with the user trailing.
+            EventBus.Instance.AddListener<GameChannel.TheGameHasFinished>(this, e => match.ForEach(p =>
+            {
+                p.gameData = new PlayerGameData(p);
+                p.gameData.SetPlayerScore(match.IndexOf(p) * 5);
+            }));
         }
         new EndGameManager(match);
         EventBus.Instance.AddListener<GameChannel.TheGameHasFinished>(this, e => heard.Add(e.gameResult.GetResult().ToString()));
@@ -557,7 +570,7 @@ public class TournamentTests
         Assert.Equal(new[] { "Lost" }, heard);
 
         List<GameChannel.PauseGame> paused = BoardTests.Record<GameChannel.PauseGame>(EventBus.Instance);
-        VersusTests.SendAceHome(match[2]);
+        VersusTests.SendAceHome(endedMatchOpponent);
         Assert.Empty(paused);
     }
 }
